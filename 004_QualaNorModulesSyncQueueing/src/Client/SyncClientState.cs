@@ -1,0 +1,9 @@
+namespace QualaNor.Modules.SyncQueueing.Client;
+
+public enum SyncClientState
+{
+	Starting,
+	Started,
+	Stopped,
+	Faulted
+}

@@ -1,0 +1,7 @@
+using Sylenix.Observable.Db.Helpers;
+using Sylenix.Observable.Db.Helpers.Attributes;
+using QualaNor.Core.Sync.Interfaces;
+
+namespace QualaNor.Modules.SyncQueueing.Client;
+
+public delegate SyncConnectionManager SyncConnectionManagerFactory(ISyncConfig syncConfig);

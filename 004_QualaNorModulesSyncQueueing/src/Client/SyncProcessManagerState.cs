@@ -1,0 +1,10 @@
+namespace QualaNor.Modules.SyncQueueing.Client;
+
+public enum SyncProcessManagerState
+{
+	None,
+	Running,
+	Stopped,
+	Completed,
+	Faulted
+}

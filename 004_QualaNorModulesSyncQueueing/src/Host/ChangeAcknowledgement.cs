@@ -1,0 +1,8 @@
+namespace QualaNor.Modules.SyncQueueing.Host;
+
+public class ChangeAcknowledgement
+{
+    public bool IsFullSyncEntry { get; set; }
+
+    public long HostChangeNo { get; set; }
+}

@@ -1,0 +1,7 @@
+namespace QualaNor.Modules.SyncQueueing.Interfaces;
+
+public interface ISyncRoleReader
+{
+	bool IsClient();
+	bool IsHost();
+}

@@ -1,0 +1,128 @@
+using Sylenix.ElectronicDosemeter;
+using Mk2 = Sylenix.EpdReader.CommandLayer.Mk2;
+using QualaNor.SensorTypes.Epd.Enums;
+
+namespace Sylenix.EpdReader
+{
+    public static class StatusExtensions
+    {
+        public static bool IsIssued(this EpdStatus status)
+        { 
+            return status.OperatingStatus.HasFlag(OperatingStatus.Issued); 
+        }
+
+        /// <summary>
+        /// True for any hard fault, and also when the LostInternal alarm is set. OutOfCalibration2
+        /// counts as a fault here, but OutOfCalibration1 does not; that one is reported by
+        /// IsOutOfCal instead.
+        /// </summary>
+        public static bool IsFaulty(this ErrorStatus faults, AlarmStatus alarms)
+        {
+            var isFault = faults.HasFlag(ErrorStatus.CommunicationsError)  
+                || faults.HasFlag(ErrorStatus.DetectorError) 
+                || faults.HasFlag(ErrorStatus.NotValid)
+                || faults.HasFlag(ErrorStatus.ProgramMemoryError)
+                || faults.HasFlag(ErrorStatus.RTCOscillatorError)
+                || faults.HasFlag(ErrorStatus.OutOfCalibration2)
+                || alarms.HasFlag(AlarmStatus.LostInternal);
+
+            return isFault;
+        }
+
+        /// <summary>
+        /// Out of calibration when OutOfCalibration1 is set or the device is emulating expiry. This
+        /// check is separate from IsFaulty.
+        /// </summary>
+        public static bool IsOutOfCal(this ErrorStatus faults, OperatingStatus opStatus)
+        {
+            var outOfCal = faults.HasFlag(ErrorStatus.OutOfCalibration1)
+                || opStatus.HasFlag(OperatingStatus.EmulateExpired);
+            
+            return outOfCal;
+        }
+
+        /// <summary>
+        /// Returns one message by priority: a hard fault first, then OutOfCalibration2, then
+        /// LostInternal. Returns None when no flag matches, so it reports the same conditions as
+        /// IsFaulty.
+        /// </summary>
+        public static DosemeterExceptionMessage FaultMessage(this ErrorStatus faults, AlarmStatus alarms)
+        {
+            DosemeterExceptionMessage result = DosemeterExceptionMessage.None;
+            
+            if (faults.HasFlag(ErrorStatus.CommunicationsError)
+                || faults.HasFlag(ErrorStatus.DetectorError)
+                || faults.HasFlag(ErrorStatus.ProgramMemoryError)
+                || faults.HasFlag(ErrorStatus.RTCOscillatorError)
+                || faults.HasFlag(ErrorStatus.NotValid))
+            {
+                result = DosemeterExceptionMessage.ElectronicDosimeterFault;
+            }
+            else if (faults.HasFlag(ErrorStatus.OutOfCalibration2))
+            {
+                result = DosemeterExceptionMessage.ElectronicDosimeterOutOfCalibration;
+            }
+            else if (alarms.HasFlag(AlarmStatus.LostInternal))
+            {
+                result = DosemeterExceptionMessage.MemoryLost;
+            }
+
+            return result;
+        }
+
+        /// <summary>
+        /// Maps Mk2 operating flags to the common enum. TransmittingRadioFrame comes from the Mk2
+        /// other-alarms word, not from the operating status. Mk2 flags with no mapping are dropped.
+        /// </summary>
+        public static OperatingStatus AsTruDoseStatus(this Mk2.OperatingStatus operatingStatus, Mk2.OtherAlarmsStatus otherAlarms)
+        {
+            OperatingStatus status =
+                (operatingStatus.HasFlag(Mk2.OperatingStatus.DetectorsOn) ? OperatingStatus.Active : 0)
+                | (operatingStatus.HasFlag(Mk2.OperatingStatus.EpdIssued) ? OperatingStatus.Issued : 0)
+                | (operatingStatus.HasFlag(Mk2.OperatingStatus.Locked) ? OperatingStatus.PasswordLocked : 0)
+                | (operatingStatus.HasFlag(Mk2.OperatingStatus.DetTestActive) ? OperatingStatus.DetectorPulseTest : 0)
+                | (otherAlarms.HasFlag(Mk2.OtherAlarmsStatus.RadioCarrier) ? OperatingStatus.TransmittingRadioFrame : 0);
+
+
+            return status;
+        }
+
+        /// <summary>
+        /// Several Mk2 alarm flags are merged into one common flag each. For example, either
+        /// Hp07Dose or Hp10Dose2 sets Dose, and any of the three latched rate alarms sets
+        /// LatchedRateAlarm.
+        /// </summary>
+        public static AlarmStatus AsTruDoseStatus(this Mk2.AlarmStatus alarmStatus, Mk2.OtherAlarmsStatus otherAlarms)
+        {
+            AlarmStatus status =
+                (alarmStatus.HasFlag(Mk2.AlarmStatus.Hp07Dose) || alarmStatus.HasFlag(Mk2.AlarmStatus.Hp10Dose2) ? AlarmStatus.Dose : 0)
+                | (alarmStatus.HasFlag(Mk2.AlarmStatus.Hp10Dose1) || alarmStatus.HasFlag(Mk2.AlarmStatus.Hp10Rate1) ? AlarmStatus.DoseRateAlarm1 : 0)
+                | (alarmStatus.HasFlag(Mk2.AlarmStatus.Hp10Rate2) || alarmStatus.HasFlag(Mk2.AlarmStatus.Hp07Rate) ? AlarmStatus.DoseRateAlarm2 : 0)
+                | (otherAlarms.HasFlag(Mk2.OtherAlarmsStatus.Hp07RateLatched) || otherAlarms.HasFlag(Mk2.OtherAlarmsStatus.Hp10Rate1Latched) || otherAlarms.HasFlag(Mk2.OtherAlarmsStatus.Hp10Rate2Latched) ? AlarmStatus.LatchedRateAlarm : 0)
+                | (otherAlarms.HasFlag(Mk2.OtherAlarmsStatus.ReturnForRead) ? AlarmStatus.ReturnForReading : 0)
+                | (otherAlarms.HasFlag(Mk2.OtherAlarmsStatus.BatteryLow) ? AlarmStatus.LowBattery : 0);
+
+            return status;
+        }
+
+        /// <summary>
+        /// Mk2 fault bits are mapped onto the common error flags, which decides which of them
+        /// IsFaulty and IsOutOfCal treat as faults. For example, FaultLogged becomes
+        /// OutOfCalibration2, so IsFaulty treats it as a fault. EpdNotValid comes from the
+        /// operating status.
+        /// </summary>
+        public static ErrorStatus AsTruDoseStatus(this Mk2.ErrorStatus faultStatus, Mk2.OperatingStatus operatingStatus)
+        {
+            ErrorStatus status =
+                (faultStatus.HasFlag(Mk2.ErrorStatus.DetThreshFault) ? ErrorStatus.DetectorError : 0)
+                | (faultStatus.HasFlag(Mk2.ErrorStatus.CalFactorFault) ? ErrorStatus.OutOfCalibration1 : 0)
+                | (faultStatus.HasFlag(Mk2.ErrorStatus.DetTestFail) ? ErrorStatus.CommunicationsError : 0)
+                | (faultStatus.HasFlag(Mk2.ErrorStatus.EepromFault) ? ErrorStatus.ProgramMemoryError : 0)
+                | (faultStatus.HasFlag(Mk2.ErrorStatus.FaultLogged) ? ErrorStatus.OutOfCalibration2 : 0)
+                | (faultStatus.HasFlag(Mk2.ErrorStatus.CommsLost) ? ErrorStatus.CommsLost : 0)
+                | (operatingStatus.HasFlag(Mk2.OperatingStatus.EpdNotValid) ? ErrorStatus.NotValid : 0);
+            
+            return status;
+        }
+    }
+}

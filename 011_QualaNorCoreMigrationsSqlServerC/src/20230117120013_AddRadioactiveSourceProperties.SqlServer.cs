@@ -1,0 +1,11 @@
+using Microsoft.EntityFrameworkCore.Migrations;
+
+#nullable disable
+
+namespace QualaNor.Core.Migrations.SqlServer.CoreDb
+{
+    /// <inheritdoc />
+    public partial class AddRadioactiveSourceProperties : Migration
+    {
+    }
+}

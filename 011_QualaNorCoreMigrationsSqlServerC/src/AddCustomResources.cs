@@ -1,0 +1,14 @@
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
+using QualaNor.Core.Database;
+
+namespace QualaNor.Core.Migrations.SqlServer.CoreDb
+{
+    [DbContext(typeof(CoreDbContext))]
+    [Migration("20220225203648_AddCustomResources")]
+    public partial class AddCustomResources : Migration
+    {
+
+    }
+}

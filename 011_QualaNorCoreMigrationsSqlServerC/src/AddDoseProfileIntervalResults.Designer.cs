@@ -1,0 +1,18 @@
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
+using QualaNor.Core.Database;
+
+#nullable disable
+
+namespace QualaNor.Core.Migrations.SqlServer.CoreDb
+{
+    [DbContext(typeof(CoreDbContext))]
+    [Migration("20250709144614_AddDoseProfileIntervalResults")]
+    public partial class AddDoseProfileIntervalResults : Migration
+    {
+        public AddDoseProfileIntervalResults()
+        {
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
+using QualaNor.Core.Database;
+
+#nullable disable
+
+namespace QualaNor.Core.Migrations.SqlServer.CoreDb
+{
+    /// <inheritdoc />
+    [DbContext(typeof(CoreDbContext))]
+    [Migration("20230712124746_AddIssueForGeneralUseSetting")]
+    public partial class AddIssueForGeneralUseSetting : Migration
+    {
+    }
+}

@@ -1,0 +1,17 @@
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
+using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
+using QualaNor.Core.Database;
+using QualaNor.Core.Models.DataProviders;
+
+#nullable disable
+
+namespace QualaNor.Core.Migrations.SqlServer.CoreDb
+{
+    [DbContext(typeof(CoreDbContext))]
+    [Migration("20221013160442_AddNotifications")]
+    public partial class AddNotifications : Migration
+    {
+    }
+}

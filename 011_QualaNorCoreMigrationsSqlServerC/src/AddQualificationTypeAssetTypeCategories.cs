@@ -1,0 +1,16 @@
+#nullable disable
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
+using QualaNor.Core.Database;
+
+#nullable disable
+
+namespace QualaNor.Core.Migrations.SqlServer.CoreDb
+{
+    [DbContext(typeof(CoreDbContext))]
+    [Migration("20250930080139_AddQualificationTypeAssetTypeCategories")]
+    public partial class AddQualificationTypeAssetTypeCategories : Migration
+    {
+
+    }
+}

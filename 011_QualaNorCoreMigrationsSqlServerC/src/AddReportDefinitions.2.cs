@@ -1,0 +1,7 @@
+using Microsoft.EntityFrameworkCore.Migrations;
+
+namespace QualaNor.Core.Migrations.SqlServer.CoreDb;
+
+public partial class AddReportDefinitions : Migration
+{
+}

@@ -1,0 +1,8 @@
+using Microsoft.EntityFrameworkCore.Migrations;
+
+namespace QualaNor.Core.Migrations.SqlServer.CoreDb
+{
+    public partial class AddRoutineTestResultScheduleIndex : Migration
+    {
+    }
+}

@@ -1,0 +1,10 @@
+#nullable disable
+
+namespace QualaNor.Core.Migrations.SqlServer.CoreDb
+{
+    /// <inheritdoc />
+    public partial class AddUserStartEndDates : Microsoft.EntityFrameworkCore.Migrations.Migration
+    {
+
+    }
+}

@@ -1,0 +1,14 @@
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
+using QualaNor.Core.Database;
+
+#nullable disable
+
+namespace QualaNor.Core.Migrations.SqlServer.CoreDb;
+
+/// <inheritdoc />
+[DbContext(typeof(CoreDbContext))]
+[Migration("20240124110526_AssetCalibrationDueDate")]
+public partial class AssetCalibrationDueDate : Migration
+{
+}

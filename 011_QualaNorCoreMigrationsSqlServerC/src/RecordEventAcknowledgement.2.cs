@@ -1,0 +1,18 @@
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
+
+namespace QualaNor.Core.Migrations.SqlServer.CoreDb
+{
+    [DbContext(typeof(QualaNor.Core.Database.CoreDbContext))]
+    [Migration("20260929190000_RecordEventAcknowledgement")]
+    public partial class RecordEventAcknowledgement : Migration
+    {
+        /// <summary>
+        /// Empty constructor; the migration's Up and Down steps must come from the other half of
+        /// this partial class.
+        /// </summary>
+        public RecordEventAcknowledgement()
+        {
+        }
+    }
+}

@@ -1,0 +1,2228 @@
+using System;
+
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Metadata;
+using Microsoft.EntityFrameworkCore.Migrations;
+
+namespace QualaNor.Core.Migrations.SqlServer.CoreDb
+{
+    /// <summary>
+    /// This binds the migration to CoreDbContext. It only runs when that context is migrated.
+    /// </summary>
+    [DbContext(typeof(global::QualaNor.Core.Database.CoreDbContext))]
+    [Migration("20210514163458_RenameBatchMoveTimestampToIssuePeriod")]
+    public class RenameBatchMoveTimestampToIssuePeriod : Migration
+    {
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+            // RenameColumn turns into a column rename on SQL Server (sp_rename), not a drop and
+            // add, so every stored value in BatchMoveRecords stays put and keeps its
+            // datetimeoffset type. A drop-and-add pair here would lose every stored value. The
+            // rename applies only to this table: Events and SensorResults also have Timestamp
+            // columns, and they keep that name.
+            migrationBuilder.RenameColumn(
+                name: "Timestamp",
+                table: "BatchMoveRecords",
+                newName: "IssuePeriod");
+        }
+
+        protected override void Down(MigrationBuilder migrationBuilder)
+        {
+            // Down is the exact inverse of Up, with name and newName swapped. Keep the two in
+            // step. If Up ever renames or adds something else, Down has to undo it as well.
+            // Otherwise rolling back leaves a schema that the previous migration's model does not
+            // describe. The rename fails if BatchMoveRecords already has a column called
+            // Timestamp.
+            migrationBuilder.RenameColumn(
+                name: "IssuePeriod",
+                table: "BatchMoveRecords",
+                newName: "Timestamp");
+        }
+
+        /// <summary>
+        /// This method describes the model as it stands after Up. EF uses it when it needs the
+        /// model at this point, for example when the migration after this one is removed and the
+        /// snapshot is rolled back here. Entity types are named by string rather than by CLR type,
+        /// so this method keeps compiling after the classes are renamed or removed.
+        /// </summary>
+        protected override void BuildTargetModel(ModelBuilder modelBuilder)
+        {
+            // This records the EF Core version that built this model. It is metadata only and
+            // produces no schema.
+            modelBuilder
+                .HasAnnotation("ProductVersion", "2.2.6-servicing-10079");
+
+            // All entity types are declared first, with their columns, keys and indexes.
+            // Relationships follow in a second pass further down. Calling Entity again with the
+            // same name reopens the same type.
+            modelBuilder.Entity("QualaNor.Core.DbModels.Abstract.Endpoint", b =>
+                {
+                    // EF produces the key value when the row is added, so callers do not assign
+                    // it. Every entity here has a Guid key configured the same way.
+                    b.Property<Guid>("ID")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<Guid?>("CustomerId");
+
+                    b.Property<DateTimeOffset>("DateCreated");
+
+                    b.Property<DateTimeOffset?>("DateDeleted");
+
+                    b.Property<Guid>("DomainId");
+
+                    b.Property<string>("EndpointType")
+                        .IsRequired();
+
+                    b.Property<Guid?>("FacilityId");
+
+                    b.Property<bool>("IsAutoCreateSensorsEnabled");
+
+                    b.Property<bool>("IsDeleted");
+
+                    b.Property<bool>("IsEnabled");
+
+                    b.Property<string>("ProviderName");
+
+                    b.Property<string>("SensorType");
+
+                    b.Property<string>("SerialNo");
+
+                    b.HasKey("ID");
+
+                    // There is an index on each foreign key column, matching the relationships
+                    // declared later. CustomerId and FacilityId are nullable throughout, so a row
+                    // may carry either, both or neither.
+                    b.HasIndex("CustomerId");
+
+                    b.HasIndex("FacilityId");
+
+                    b.ToTable("Endpoints");
+
+                    // Endpoints is a table-per-hierarchy table. HttpEndpoint and TcpEndpoint rows
+                    // live here too, and the required EndpointType string tells them apart. That
+                    // string is written into every row. Renaming any HasValue string leaves
+                    // existing rows holding a value that no type maps to, and EF fails when it
+                    // loads them.
+                    b.HasDiscriminator<string>("EndpointType").HasValue("Endpoint");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.Abstract.EventTrigger", b =>
+                {
+                    b.Property<Guid>("ID")
+                        .ValueGeneratedOnAdd();
+
+                    // TimeSpan maps to the SQL Server time type, which only holds values under 24
+                    // hours, so a timeout of 1 day 2 hours cannot be stored. IdleTimeout,
+                    // TelemetryTimeout, SensorIdleTimeout and Offset have the same range.
+                    b.Property<TimeSpan?>("AutoCloseTimeout");
+
+                    b.Property<Guid?>("CustomerId");
+
+                    b.Property<DateTimeOffset>("DateCreated");
+
+                    b.Property<DateTimeOffset?>("DateDeleted");
+
+                    b.Property<Guid>("DomainId");
+
+                    b.Property<string>("EventTriggerType")
+                        .IsRequired();
+
+                    b.Property<Guid?>("FacilityId");
+
+                    b.Property<bool>("IsDeleted");
+
+                    b.Property<string>("Name");
+
+                    b.Property<int>("Priority");
+
+                    b.Property<Guid>("SensorTypeId");
+
+                    b.HasKey("ID");
+
+                    b.HasIndex("CustomerId");
+
+                    b.HasIndex("FacilityId");
+
+                    b.HasIndex("SensorTypeId");
+
+                    b.ToTable("EventTriggers");
+
+                    // SensorIdleEventTrigger and ThresholdEventTrigger rows share EventTriggers.
+                    // Only threshold triggers can own criteria in the model.
+                    b.HasDiscriminator<string>("EventTriggerType").HasValue("EventTrigger");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.Abstract.MoveOperationRule", b =>
+                {
+                    b.Property<Guid>("ID")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<DateTimeOffset>("DateCreated");
+
+                    b.Property<DateTimeOffset?>("DateDeleted");
+
+                    b.Property<bool>("IsCompulsory");
+
+                    b.Property<bool>("IsDeleted");
+
+                    b.Property<string>("MoveOperationRuleType")
+                        .IsRequired();
+
+                    b.Property<int>("MoveType");
+
+                    b.Property<string>("Name");
+
+                    b.Property<Guid?>("SensorTypeId");
+
+                    b.HasKey("ID");
+
+                    b.HasIndex("SensorTypeId");
+
+                    b.ToTable("MoveOperationRules");
+
+                    // Batch rules and sensor rules share this table. Each criteria table attaches
+                    // to one of the two subtypes.
+                    b.HasDiscriminator<string>("MoveOperationRuleType").HasValue("MoveOperationRule");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.Abstract.NotificationTarget", b =>
+                {
+                    b.Property<Guid>("ID")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<Guid?>("CustomerId");
+
+                    b.Property<DateTimeOffset>("DateCreated");
+
+                    b.Property<DateTimeOffset?>("DateDeleted");
+
+                    b.Property<Guid>("DomainId");
+
+                    b.Property<Guid>("EventTriggerId");
+
+                    b.Property<Guid?>("FacilityId");
+
+                    b.Property<bool>("IsDeleted");
+
+                    b.Property<string>("NotificationTargetType")
+                        .IsRequired();
+
+                    b.Property<bool>("NotifyOnClose");
+
+                    b.Property<bool>("NotifyOnCreate");
+
+                    b.HasKey("ID");
+
+                    b.HasIndex("CustomerId");
+
+                    b.HasIndex("EventTriggerId");
+
+                    b.HasIndex("FacilityId");
+
+                    b.ToTable("NotificationTargets");
+
+                    b.HasDiscriminator<string>("NotificationTargetType").HasValue("NotificationTarget");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.Abstract.ViewSetting", b =>
+                {
+                    b.Property<Guid>("ID")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<DateTimeOffset>("DateCreated");
+
+                    b.Property<DateTimeOffset?>("DateDeleted");
+
+                    b.Property<bool>("IsDeleted");
+
+                    b.Property<Guid?>("TokenId");
+
+                    b.Property<Guid?>("UserId");
+
+                    b.Property<string>("ViewSettingType")
+                        .IsRequired();
+
+                    b.HasKey("ID");
+
+                    b.HasIndex("TokenId");
+
+                    b.HasIndex("UserId");
+
+                    b.ToTable("ViewSettings");
+
+                    b.HasDiscriminator<string>("ViewSettingType").HasValue("ViewSetting");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.AccessToken", b =>
+                {
+                    b.Property<Guid>("ID")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<Guid?>("CustomerId");
+
+                    b.Property<DateTimeOffset>("DateCreated");
+
+                    b.Property<DateTimeOffset?>("DateDeleted");
+
+                    b.Property<DateTimeOffset?>("DateExpires");
+
+                    b.Property<Guid>("DomainId");
+
+                    b.Property<Guid?>("FacilityId");
+
+                    b.Property<bool>("IsDeleted");
+
+                    b.Property<DateTimeOffset?>("LastUsed");
+
+                    b.Property<string>("Name");
+
+                    b.Property<string>("SourceAddress");
+
+                    b.Property<string>("Token");
+
+                    b.Property<string>("URL");
+
+                    b.HasKey("ID");
+
+                    b.HasIndex("CustomerId");
+
+                    b.HasIndex("FacilityId");
+
+                    b.ToTable("AccessTokens");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.Activity", b =>
+                {
+                    b.Property<Guid>("ID")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<string>("ActivityCode");
+
+                    b.Property<Guid?>("CustomerId");
+
+                    b.Property<DateTimeOffset>("DateCreated");
+
+                    b.Property<DateTimeOffset?>("DateDeleted");
+
+                    b.Property<Guid>("DomainId");
+
+                    b.Property<int>("DoseProfileConfiguration");
+
+                    b.Property<DateTimeOffset?>("EndDate");
+
+                    b.Property<Guid?>("FacilityId");
+
+                    b.Property<bool>("IsDeleted");
+
+                    b.Property<bool>("IsEnabled");
+
+                    b.Property<string>("Name");
+
+                    b.Property<Guid>("SensorTypeId");
+
+                    b.Property<DateTimeOffset?>("StartDate");
+
+                    b.Property<Guid?>("ZoneId");
+
+                    b.HasKey("ID");
+
+                    b.HasIndex("CustomerId");
+
+                    b.HasIndex("FacilityId");
+
+                    b.HasIndex("SensorTypeId");
+
+                    b.HasIndex("ZoneId");
+
+                    // Table names are fixed by these strings. Changing a ToTable name in the model
+                    // produces a table rename in the next migration.
+                    b.ToTable("issuereturn_Activities");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.ActivityThreshold", b =>
+                {
+                    b.Property<Guid>("ID")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<Guid>("ActivityId");
+
+                    b.Property<string>("Name");
+
+                    b.Property<string>("PropertyName");
+
+                    b.Property<Guid>("SensorTypeId");
+
+                    // A lower-case backing field is mapped to the ThresholdValue column, which
+                    // holds JSON text. The explicit column name keeps the schema unchanged if the
+                    // field is renamed. This is a different column from the double ThresholdValue
+                    // on ThresholdEventTriggerCriterion, which lives in EventTriggerCriteria.
+                    b.Property<string>("thresholdValueJson")
+                        .HasColumnName("ThresholdValue");
+
+                    b.HasKey("ID");
+
+                    b.HasIndex("ActivityId");
+
+                    b.HasIndex("SensorTypeId");
+
+                    b.ToTable("issuereturn_ActivityThresholds");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.Address", b =>
+                {
+                    b.Property<Guid>("ID")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<string>("City");
+
+                    b.Property<DateTimeOffset>("DateCreated");
+
+                    b.Property<DateTimeOffset?>("DateDeleted");
+
+                    b.Property<bool>("IsDeleted");
+
+                    b.Property<string>("State");
+
+                    b.Property<string>("ZipCode");
+
+                    b.Property<string>("street")
+                        .HasColumnName("Street");
+
+                    b.HasKey("ID");
+
+                    b.ToTable("Addresses");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.BatchMoveChecklist", b =>
+                {
+                    b.Property<Guid>("ID")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<DateTimeOffset>("DateCreated");
+
+                    b.Property<DateTimeOffset?>("DateDeleted");
+
+                    b.Property<bool>("IsActive");
+
+                    b.Property<bool>("IsDeleted");
+
+                    b.Property<int>("MoveType");
+
+                    b.Property<string>("Name");
+
+                    b.Property<Guid>("SensorTypeId");
+
+                    b.HasKey("ID");
+
+                    b.HasIndex("SensorTypeId");
+
+                    b.ToTable("BatchMoveChecklists");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.BatchMoveRecord", b =>
+                {
+                    b.Property<Guid>("ID")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<string>("BatchNo");
+
+                    b.Property<DateTimeOffset>("DateCreated");
+
+                    b.Property<DateTimeOffset?>("DateDeleted");
+
+                    b.Property<bool>("IsDeleted");
+
+                    // Up renamed this column from Timestamp and left its type unchanged. The name
+                    // here must match newName in Up, or this model and the database disagree about
+                    // what the column is called.
+                    b.Property<DateTimeOffset>("IssuePeriod");
+
+                    b.Property<int>("MoveType");
+
+                    b.Property<Guid>("ZoneId");
+
+                    b.HasKey("ID");
+
+                    b.HasIndex("ZoneId");
+
+                    b.ToTable("BatchMoveRecords");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.Customer", b =>
+                {
+                    b.Property<Guid>("ID")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<Guid?>("AddressId");
+
+                    b.Property<string>("ContactName");
+
+                    b.Property<DateTimeOffset>("DateCreated");
+
+                    b.Property<DateTimeOffset?>("DateDeleted");
+
+                    b.Property<Guid>("DomainId");
+
+                    b.Property<string>("EmailAddress");
+
+                    b.Property<bool>("IsDeleted");
+
+                    b.Property<string>("Name");
+
+                    b.Property<string>("Telephone");
+
+                    b.HasKey("ID");
+
+                    b.HasIndex("AddressId");
+
+                    b.ToTable("Customers");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.DbEntityTag", b =>
+                {
+                    b.Property<Guid>("ID")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<DateTimeOffset>("DateCreated");
+
+                    b.Property<DateTimeOffset?>("DateDeleted");
+
+                    b.Property<bool>("IsDeleted");
+
+                    b.Property<Guid?>("SensorId");
+
+                    b.Property<Guid>("TagId");
+
+                    b.HasKey("ID");
+
+                    b.HasIndex("SensorId");
+
+                    b.HasIndex("TagId");
+
+                    b.ToTable("DbEntityTags");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.DisplaySettings", b =>
+                {
+                    b.Property<Guid>("ID")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<Guid?>("CustomerId");
+
+                    b.Property<DateTimeOffset>("DateCreated");
+
+                    b.Property<DateTimeOffset?>("DateDeleted");
+
+                    b.Property<Guid>("DomainId");
+
+                    b.Property<string>("DoseRateUnit");
+
+                    b.Property<string>("DoseUnit");
+
+                    b.Property<string>("ExposureRateUnit");
+
+                    b.Property<Guid?>("FacilityId");
+
+                    b.Property<bool>("IsAnonymousIssueEnabled");
+
+                    b.Property<bool>("IsClientUserCreationEnabled");
+
+                    b.Property<bool>("IsDeleted");
+
+                    b.Property<bool>("IsDemoModeEnabled");
+
+                    b.Property<bool>("IsEpdBeepEnabled");
+
+                    b.Property<bool>("IsInstrumentCreationDuringIssueEnabled");
+
+                    b.Property<bool>("IsLightControlEnabled");
+
+                    b.Property<bool>("IsLogScaleEnabled");
+
+                    b.Property<bool>("IsMappingEnabled");
+
+                    b.Property<bool>("IsPinEntryEnabled");
+
+                    b.Property<bool>("IsShowUserNameEnabled");
+
+                    b.Property<bool>("IsSparklineEnabled");
+
+                    b.Property<bool>("IsTaskCreationDuringIssueEnabled");
+
+                    b.Property<bool>("IsTelemetryForwardingEnabled");
+
+                    b.Property<bool>("IsTransferTerminal");
+
+                    b.Property<bool>("PlaySoundOnAlarm");
+
+                    b.Property<string>("SupervisorPin");
+
+                    b.Property<TimeSpan?>("TelemetryTimeout");
+
+                    b.Property<string>("TemperatureUnit");
+
+                    b.Property<Guid?>("TokenId");
+
+                    // The DisplayProperties column holds JSON text, and the database sees only a
+                    // string.
+                    b.Property<string>("displayPropertiesJson")
+                        .HasColumnName("DisplayProperties");
+
+                    b.HasKey("ID");
+
+                    b.HasIndex("CustomerId");
+
+                    b.HasIndex("FacilityId");
+
+                    b.HasIndex("TokenId");
+
+                    b.ToTable("DisplaySettings");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.DoseLimit", b =>
+                {
+                    b.Property<Guid>("ID")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<DateTimeOffset>("DateCreated");
+
+                    b.Property<DateTimeOffset?>("DateDeleted");
+
+                    b.Property<double?>("Hp07DoseLimit");
+
+                    b.Property<double?>("Hp10DoseLimit");
+
+                    b.Property<bool>("IsDefault");
+
+                    b.Property<bool>("IsDeleted");
+
+                    b.Property<string>("Name");
+
+                    b.HasKey("ID");
+
+                    b.ToTable("DoseLimits");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.Event", b =>
+                {
+                    b.Property<Guid>("ID")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<Guid?>("CustomerId");
+
+                    b.Property<DateTimeOffset?>("DateClosed");
+
+                    b.Property<DateTimeOffset>("DateCreated");
+
+                    b.Property<DateTimeOffset?>("DateDeleted");
+
+                    b.Property<string>("Description");
+
+                    b.Property<Guid>("DomainId");
+
+                    b.Property<Guid?>("FacilityId");
+
+                    b.Property<bool>("IsDeleted");
+
+                    b.Property<bool>("IsOpen");
+
+                    b.Property<string>("Name");
+
+                    b.Property<int>("Priority");
+
+                    b.Property<Guid?>("SensorId");
+
+                    b.Property<DateTimeOffset>("Timestamp");
+
+                    b.Property<Guid?>("TriggerId");
+
+                    b.Property<double?>("latitude")
+                        .HasColumnName("Latitude");
+
+                    b.Property<double?>("longitude")
+                        .HasColumnName("Longitude");
+
+                    b.HasKey("ID");
+
+                    b.HasIndex("CustomerId");
+
+                    b.HasIndex("FacilityId");
+
+                    b.HasIndex("SensorId");
+
+                    b.HasIndex("TriggerId");
+
+                    b.ToTable("Events");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.EventTriggers.EventTriggerCriterion", b =>
+                {
+                    b.Property<Guid>("ID")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<string>("EventTriggerCriterionType")
+                        .IsRequired();
+
+                    b.Property<Guid>("EventTriggerId");
+
+                    b.Property<string>("PropertyName");
+
+                    b.HasKey("ID");
+
+                    b.HasIndex("EventTriggerId");
+
+                    b.ToTable("EventTriggerCriteria");
+
+                    b.HasDiscriminator<string>("EventTriggerCriterionType").HasValue("EventTriggerCriterion");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.Facility", b =>
+                {
+                    b.Property<Guid>("ID")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<Guid?>("AddressId");
+
+                    b.Property<string>("ContactName");
+
+                    b.Property<Guid?>("CustomerId");
+
+                    b.Property<DateTimeOffset>("DateCreated");
+
+                    b.Property<DateTimeOffset?>("DateDeleted");
+
+                    b.Property<Guid>("DomainId");
+
+                    b.Property<string>("EmailAddress");
+
+                    b.Property<bool>("IsDeleted");
+
+                    b.Property<string>("Name");
+
+                    b.Property<string>("Telephone");
+
+                    b.HasKey("ID");
+
+                    b.HasIndex("AddressId");
+
+                    b.HasIndex("CustomerId");
+
+                    b.ToTable("Facilities");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.InstrumentMoveRecord", b =>
+                {
+                    b.Property<Guid>("ID")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<Guid>("BatchMoveRecordId");
+
+                    b.Property<DateTimeOffset>("DateCreated");
+
+                    b.Property<DateTimeOffset?>("DateDeleted");
+
+                    b.Property<bool>("IsDeleted");
+
+                    b.Property<Guid>("SensorId");
+
+                    b.Property<DateTimeOffset?>("SensorResultDateUpdated");
+
+                    b.Property<Guid?>("SensorResultId");
+
+                    b.HasKey("ID");
+
+                    b.HasIndex("BatchMoveRecordId");
+
+                    b.HasIndex("SensorId");
+
+                    b.HasIndex("SensorResultId");
+
+                    // InstrumentMoveRecord maps to the MoveRecords table, and
+                    // MovePromptValue.MoveRecordId refers to that table.
+                    b.ToTable("MoveRecords");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.IssueReturnRecord", b =>
+                {
+                    b.Property<Guid>("ID")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<Guid?>("ActivityId");
+
+                    b.Property<int>("ApprovalBatchNo");
+
+                    b.Property<int>("ApprovalStatus");
+
+                    b.Property<Guid?>("CustomerId");
+
+                    b.Property<DateTimeOffset>("DateCreated");
+
+                    b.Property<DateTimeOffset?>("DateDeleted");
+
+                    b.Property<DateTimeOffset>("DateIssued");
+
+                    b.Property<DateTimeOffset?>("DateReturned");
+
+                    b.Property<Guid>("DomainId");
+
+                    b.Property<Guid?>("FacilityId");
+
+                    b.Property<bool>("IsDeleted");
+
+                    b.Property<bool>("IsManual");
+
+                    b.Property<bool>("IsTransfer");
+
+                    b.Property<Guid?>("IssueResultId");
+
+                    b.Property<Guid?>("ReturnResultId");
+
+                    b.Property<Guid>("SensorId");
+
+                    b.Property<Guid?>("UserId");
+
+                    b.Property<Guid?>("ZoneId");
+
+                    b.HasKey("ID");
+
+                    b.HasIndex("ActivityId");
+
+                    b.HasIndex("CustomerId");
+
+                    b.HasIndex("FacilityId");
+
+                    b.HasIndex("IssueResultId");
+
+                    b.HasIndex("ReturnResultId");
+
+                    b.HasIndex("SensorId");
+
+                    b.HasIndex("UserId");
+
+                    b.HasIndex("ZoneId");
+
+                    b.ToTable("issuereturn_Records");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.MoveOperationRules.BatchCriteria.Abstractions.BatchMoveCriterion", b =>
+                {
+                    b.Property<Guid>("ID")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<string>("BatchMoveCriterionType")
+                        .IsRequired();
+
+                    b.Property<Guid>("MoveOperationRuleId");
+
+                    b.HasKey("ID");
+
+                    b.HasIndex("MoveOperationRuleId");
+
+                    b.ToTable("BatchMoveCriteria");
+
+                    b.HasDiscriminator<string>("BatchMoveCriterionType").HasValue("BatchMoveCriterion");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.MoveOperationRules.SensorCriteria.Abstractions.SensorMoveCriterion", b =>
+                {
+                    b.Property<Guid>("ID")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<Guid>("MoveOperationRuleId");
+
+                    b.Property<string>("PropertyName");
+
+                    b.Property<string>("SensorMoveCriterionType")
+                        .IsRequired();
+
+                    b.HasKey("ID");
+
+                    b.HasIndex("MoveOperationRuleId");
+
+                    b.ToTable("SensorMoveCriteria");
+
+                    b.HasDiscriminator<string>("SensorMoveCriterionType").HasValue("SensorMoveCriterion");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.MovePrompts.Abstractions.MovePrompt", b =>
+                {
+                    b.Property<Guid>("ID")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<Guid>("BatchMoveChecklistId");
+
+                    b.Property<DateTimeOffset>("DateCreated");
+
+                    b.Property<DateTimeOffset?>("DateDeleted");
+
+                    b.Property<string>("Description");
+
+                    b.Property<bool>("IsDeleted");
+
+                    b.Property<bool>("IsPerInstrument");
+
+                    b.Property<bool>("IsRequired");
+
+                    b.Property<string>("MovePromptType")
+                        .IsRequired();
+
+                    b.Property<string>("Name");
+
+                    b.HasKey("ID");
+
+                    b.HasIndex("BatchMoveChecklistId");
+
+                    b.ToTable("MovePrompts");
+
+                    b.HasDiscriminator<string>("MovePromptType").HasValue("MovePrompt");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.MovePrompts.Abstractions.MovePromptValue", b =>
+                {
+                    b.Property<Guid>("ID")
+                        .ValueGeneratedOnAdd();
+
+                    // A prompt value can hang off a batch move record, an instrument move record,
+                    // or both. Both keys are nullable, and nothing in this model requires exactly
+                    // one of them.
+                    b.Property<Guid?>("BatchMoveRecordId");
+
+                    b.Property<DateTimeOffset>("DateCreated");
+
+                    b.Property<DateTimeOffset?>("DateDeleted");
+
+                    b.Property<bool>("IsDeleted");
+
+                    b.Property<Guid>("MovePromptId");
+
+                    b.Property<string>("MovePromptValueType")
+                        .IsRequired();
+
+                    b.Property<Guid?>("MoveRecordId");
+
+                    b.HasKey("ID");
+
+                    b.HasIndex("BatchMoveRecordId");
+
+                    b.HasIndex("MovePromptId");
+
+                    b.HasIndex("MoveRecordId");
+
+                    b.ToTable("MovePromptValues");
+
+                    b.HasDiscriminator<string>("MovePromptValueType").HasValue("MovePromptValue");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.ScopedModule", b =>
+                {
+                    b.Property<Guid>("ID")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<Guid?>("CustomerId");
+
+                    b.Property<DateTimeOffset>("DateCreated");
+
+                    b.Property<DateTimeOffset?>("DateDeleted");
+
+                    b.Property<Guid>("DomainId");
+
+                    b.Property<Guid?>("FacilityId");
+
+                    b.Property<bool>("IsDeleted");
+
+                    b.Property<Guid>("ModuleId");
+
+                    b.HasKey("ID");
+
+                    b.HasIndex("CustomerId");
+
+                    b.HasIndex("FacilityId");
+
+                    b.HasIndex("ModuleId");
+
+                    b.ToTable("ScopedModules");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.ScopedSensorSettings", b =>
+                {
+                    b.Property<Guid>("ID")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<Guid?>("CustomerId");
+
+                    b.Property<DateTimeOffset>("DateCreated");
+
+                    b.Property<DateTimeOffset?>("DateDeleted");
+
+                    b.Property<Guid>("DomainId");
+
+                    b.Property<Guid?>("FacilityId");
+
+                    b.Property<bool>("IsDeleted");
+
+                    b.Property<Guid>("SensorSettingsId");
+
+                    b.HasKey("ID");
+
+                    b.HasIndex("CustomerId");
+
+                    b.HasIndex("FacilityId");
+
+                    b.HasIndex("SensorSettingsId");
+
+                    b.ToTable("ScopedSensorSettings");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.Sensor", b =>
+                {
+                    b.Property<Guid>("ID")
+                        .ValueGeneratedOnAdd();
+
+                    // This is a DateTime, not a DateTimeOffset, so it is stored with no offset,
+                    // unlike the DateCreated and DateDeleted columns.
+                    b.Property<DateTime?>("CalibrationDueDate");
+
+                    b.Property<Guid?>("CustomerId");
+
+                    b.Property<DateTimeOffset>("DateCreated");
+
+                    b.Property<DateTimeOffset?>("DateDeleted");
+
+                    b.Property<DateTimeOffset>("DateDisabled");
+
+                    b.Property<Guid>("DomainId");
+
+                    b.Property<Guid?>("EventTriggerID");
+
+                    b.Property<Guid?>("FacilityId");
+
+                    b.Property<TimeSpan>("IdleTimeout");
+
+                    b.Property<bool>("IsDeleted");
+
+                    b.Property<bool>("IsEnabled");
+
+                    b.Property<bool>("IsStatic");
+
+                    b.Property<DateTime?>("LastCalibratedDate");
+
+                    b.Property<string>("Name");
+
+                    b.Property<Guid?>("ScopedSensorSettingsId");
+
+                    b.Property<Guid>("SensorTypeId");
+
+                    b.Property<string>("SerialNo");
+
+                    b.Property<bool>("SettingsInSync");
+
+                    // The Color column is limited to 9 characters, enough for '#' plus eight hex
+                    // digits such as #RRGGBBAA. SQL Server rejects a longer string on save.
+                    b.Property<string>("hexColor")
+                        .HasColumnName("Color")
+                        .HasMaxLength(9);
+
+                    b.Property<double?>("latitude")
+                        .HasColumnName("Latitude");
+
+                    b.Property<double?>("longitude")
+                        .HasColumnName("Longitude");
+
+                    b.HasKey("ID");
+
+                    b.HasIndex("CustomerId");
+
+                    b.HasIndex("EventTriggerID");
+
+                    b.HasIndex("FacilityId");
+
+                    b.HasIndex("ScopedSensorSettingsId");
+
+                    b.HasIndex("SensorTypeId");
+
+                    // A sensor type can have at most one row for each pair of SerialNo and
+                    // DateDisabled. A serial number can be reused for the same type only when
+                    // DateDisabled differs. Two sensors of different types may share a serial
+                    // freely.
+                    b.HasIndex("SensorTypeId", "SerialNo", "DateDisabled")
+                        .IsUnique();
+
+                    b.ToTable("Sensors");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.SensorReader", b =>
+                {
+                    b.Property<Guid>("ID")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<Guid>("AccessTokenId");
+
+                    b.Property<Guid?>("CustomerId");
+
+                    b.Property<DateTimeOffset>("DateCreated");
+
+                    b.Property<DateTimeOffset?>("DateDeleted");
+
+                    b.Property<Guid>("DomainId");
+
+                    b.Property<Guid?>("FacilityId");
+
+                    b.Property<bool>("IsDeleted");
+
+                    b.Property<string>("Name");
+
+                    b.Property<string>("SerialNo");
+
+                    b.Property<Guid>("ZoneId");
+
+                    b.HasKey("ID");
+
+                    b.HasIndex("AccessTokenId");
+
+                    b.HasIndex("CustomerId");
+
+                    b.HasIndex("FacilityId");
+
+                    b.HasIndex("ZoneId");
+
+                    b.ToTable("SensorReaders");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.Tag", b =>
+                {
+                    b.Property<Guid>("ID")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<DateTimeOffset>("DateCreated");
+
+                    b.Property<DateTimeOffset?>("DateDeleted");
+
+                    b.Property<bool>("IsDeleted");
+
+                    b.Property<string>("Value");
+
+                    b.HasKey("ID");
+
+                    // Tag values are unique across every row, including rows with IsDeleted set. A
+                    // new tag cannot reuse the value of a deleted tag while the deleted row
+                    // remains.
+                    b.HasIndex("Value")
+                        .IsUnique();
+
+                    b.ToTable("Tags");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.User", b =>
+                {
+                    b.Property<Guid>("ID")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<string>("CellPhoneNumber");
+
+                    b.Property<Guid?>("CustomerId");
+
+                    b.Property<DateTimeOffset>("DateCreated");
+
+                    b.Property<DateTimeOffset?>("DateDeleted");
+
+                    b.Property<DateTime?>("DoB");
+
+                    b.Property<Guid>("DomainId");
+
+                    b.Property<Guid?>("DoseLimitId");
+
+                    b.Property<string>("EmailAddress");
+
+                    b.Property<Guid?>("FacilityId");
+
+                    b.Property<string>("FirstName");
+
+                    b.Property<int>("Gender");
+
+                    b.Property<bool>("IsDeleted");
+
+                    b.Property<bool>("IsEnabled");
+
+                    b.Property<string>("LastName");
+
+                    b.Property<int>("NotificationOption");
+
+                    b.Property<string>("Pin");
+
+                    b.Property<string>("UserNumber");
+
+                    b.HasKey("ID");
+
+                    b.HasIndex("CustomerId");
+
+                    b.HasIndex("DoseLimitId");
+
+                    b.HasIndex("FacilityId");
+
+                    b.ToTable("Users");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.Zone", b =>
+                {
+                    b.Property<Guid>("ID")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<Guid?>("CustomerId");
+
+                    b.Property<DateTimeOffset>("DateCreated");
+
+                    b.Property<DateTimeOffset?>("DateDeleted");
+
+                    b.Property<Guid>("DomainId");
+
+                    b.Property<Guid?>("FacilityId");
+
+                    b.Property<bool>("IsDeleted");
+
+                    b.Property<string>("Name");
+
+                    b.Property<double?>("latitude")
+                        .HasColumnName("Latitude");
+
+                    b.Property<double?>("longitude")
+                        .HasColumnName("Longitude");
+
+                    b.HasKey("ID");
+
+                    b.HasIndex("CustomerId");
+
+                    b.HasIndex("FacilityId");
+
+                    b.ToTable("issuereturn_Zones");
+                });
+
+            modelBuilder.Entity("QualaNor.Modules.Module", b =>
+                {
+                    b.Property<Guid>("ID")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<string>("Name");
+
+                    b.Property<string>("TypeName");
+
+                    b.HasKey("ID");
+
+                    b.ToTable("Modules");
+                });
+
+            modelBuilder.Entity("QualaNor.SensorTypes.SensorResult", b =>
+                {
+                    b.Property<Guid>("ID")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<string>("SensorResultType")
+                        .IsRequired();
+
+                    b.Property<string>("SerialNo");
+
+                    // This column is separate from the one Up renames, and SensorResults keeps its
+                    // Timestamp column.
+                    b.Property<DateTimeOffset>("Timestamp");
+
+                    b.HasKey("ID");
+
+                    b.ToTable("SensorResults");
+
+                    b.HasDiscriminator<string>("SensorResultType").HasValue("SensorResult");
+                });
+
+            modelBuilder.Entity("QualaNor.SensorTypes.SensorResultAmendment", b =>
+                {
+                    b.Property<Guid>("ID")
+                        .ValueGeneratedOnAdd();
+
+                    // None of AmendedById, NewResultsId or OldResultsId has a relationship
+                    // configured below. The database therefore has no foreign key or index for
+                    // them and never checks that the referenced rows exist.
+                    b.Property<Guid>("AmendedById");
+
+                    b.Property<DateTime>("AmendmentDate");
+
+                    b.Property<string>("Description");
+
+                    b.Property<Guid>("NewResultsId");
+
+                    b.Property<Guid?>("OldResultsId");
+
+                    b.HasKey("ID");
+
+                    b.ToTable("SensorResultAmendments");
+                });
+
+            modelBuilder.Entity("QualaNor.SensorTypes.SensorSettings", b =>
+                {
+                    b.Property<Guid>("ID")
+                        .ValueGeneratedOnAdd();
+
+                    b.Property<DateTimeOffset>("DateCreated");
+
+                    b.Property<DateTimeOffset?>("DateDeleted");
+
+                    b.Property<string>("GroupName");
+
+                    b.Property<bool>("IsDeleted");
+
+                    b.Property<string>("SensorSettingsType")
+                        .IsRequired();
+
+                    b.HasKey("ID");
+
+                    b.ToTable("SensorSettings");
+
+                    // Adr1500Settings and EpdSettings rows share SensorSettings, selected by the
+                    // SensorSettingsType value.
+                    b.HasDiscriminator<string>("SensorSettingsType").HasValue("SensorSettings");
+                });
+
+            modelBuilder.Entity("QualaNor.SensorTypes.SensorType", b =>
+                {
+                    b.Property<Guid>("ID")
+                        .ValueGeneratedOnAdd();
+
+                    // The property is DisplayName but the column stays FullName, so renaming the
+                    // property alone makes no schema change.
+                    b.Property<string>("DisplayName")
+                        .HasColumnName("FullName");
+
+                    b.Property<string>("MeasurementTypeName");
+
+                    b.Property<string>("Name");
+
+                    b.Property<string>("TypeName");
+
+                    b.HasKey("ID");
+
+                    b.ToTable("SensorTypes");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.Endpoints.HttpEndpoint", b =>
+                {
+                    // A derived type has no key or table of its own. Its properties become columns
+                    // in Endpoints.
+                    b.HasBaseType("QualaNor.Core.DbModels.Abstract.Endpoint");
+
+                    b.Property<string>("Template");
+
+                    b.Property<int?>("authenticationType")
+                        .HasColumnName("AuthenticationType");
+
+                    // The call without arguments reuses the base type's EndpointType column.
+                    // 'HttpEndpoint' is the value stored in each row of this type.
+                    b.HasDiscriminator().HasValue("HttpEndpoint");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.Endpoints.TcpEndpoint", b =>
+                {
+                    b.HasBaseType("QualaNor.Core.DbModels.Abstract.Endpoint");
+
+                    b.Property<string>("EncryptionKey");
+
+                    // Port is an int in the class, but in the shared Endpoints table its column
+                    // must allow nulls, because plain Endpoint and HttpEndpoint rows have no port.
+                    // The same holds for every non-nullable property declared on a derived type
+                    // here. Examples are SensorIdleTimeout, UserId on PersonTarget, ThresholdValue
+                    // on threshold criteria and the Hp07/Hp10 fields of EpdResult.
+                    b.Property<int>("Port");
+
+                    b.Property<int?>("encryptionType")
+                        .HasColumnName("EncryptionType");
+
+                    b.HasDiscriminator().HasValue("TcpEndpoint");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.EventTriggers.SensorIdleEventTrigger", b =>
+                {
+                    b.HasBaseType("QualaNor.Core.DbModels.Abstract.EventTrigger");
+
+                    b.Property<TimeSpan>("SensorIdleTimeout");
+
+                    b.HasDiscriminator().HasValue("SensorIdleEventTrigger");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.EventTriggers.ThresholdEventTrigger", b =>
+                {
+                    b.HasBaseType("QualaNor.Core.DbModels.Abstract.EventTrigger");
+
+                    b.HasDiscriminator().HasValue("ThresholdEventTrigger");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.MoveOperationRules.BatchMoveOperationRule", b =>
+                {
+                    b.HasBaseType("QualaNor.Core.DbModels.Abstract.MoveOperationRule");
+
+                    b.HasDiscriminator().HasValue("BatchMoveOperationRule");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.MoveOperationRules.SensorMoveOperationRule", b =>
+                {
+                    b.HasBaseType("QualaNor.Core.DbModels.Abstract.MoveOperationRule");
+
+                    b.HasDiscriminator().HasValue("SensorMoveOperationRule");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.NotificationTargets.EmailTarget", b =>
+                {
+                    b.HasBaseType("QualaNor.Core.DbModels.Abstract.NotificationTarget");
+
+                    b.Property<string>("EmailAddress");
+
+                    b.HasDiscriminator().HasValue("EmailTarget");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.NotificationTargets.GroupTarget", b =>
+                {
+                    b.HasBaseType("QualaNor.Core.DbModels.Abstract.NotificationTarget");
+
+                    // No relationship is configured for UserGroupID, so the database does not
+                    // check it against any table.
+                    b.Property<Guid>("UserGroupID");
+
+                    b.HasDiscriminator().HasValue("GroupTarget");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.NotificationTargets.PersonTarget", b =>
+                {
+                    b.HasBaseType("QualaNor.Core.DbModels.Abstract.NotificationTarget");
+
+                    b.Property<Guid>("UserId");
+
+                    // The UserId column and this index exist in NotificationTargets only for
+                    // PersonTarget rows. Rows of other target types leave the column null.
+                    b.HasIndex("UserId");
+
+                    b.HasDiscriminator().HasValue("PersonTarget");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.NotificationTargets.SmsTarget", b =>
+                {
+                    b.HasBaseType("QualaNor.Core.DbModels.Abstract.NotificationTarget");
+
+                    b.Property<string>("SmsNumber");
+
+                    b.HasDiscriminator().HasValue("SmsTarget");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.ViewSettings.DashboardViewSettings", b =>
+                {
+                    b.HasBaseType("QualaNor.Core.DbModels.Abstract.ViewSetting");
+
+                    // Both DashboardViewSettings and IssueReturnTeamViewSettings declare
+                    // SelectedZoneId. The explicit column name makes them share one SelectedZoneId
+                    // column in ViewSettings rather than get two separately named columns. Both
+                    // are Guid?, so the shared column has one agreed type.
+                    b.Property<Guid?>("SelectedZoneId")
+                        .HasColumnName("SelectedZoneId");
+
+                    b.HasDiscriminator().HasValue("DashboardViewSettings");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.ViewSettings.IssueReturnTeamViewSettings", b =>
+                {
+                    b.HasBaseType("QualaNor.Core.DbModels.Abstract.ViewSetting");
+
+                    b.Property<bool>("IsAudibleAlarmEnabled");
+
+                    b.Property<bool>("IsFlashOnAlarmEnabled");
+
+                    b.Property<bool>("IsHideOnIdleEnabled");
+
+                    b.Property<bool>("IsLogScaleEnabled");
+
+                    b.Property<bool>("IsMaxValueMarkerVisible");
+
+                    b.Property<bool>("IsValueVisible");
+
+                    b.Property<Guid?>("SelectedZoneId")
+                        .HasColumnName("SelectedZoneId");
+
+                    b.HasDiscriminator().HasValue("IssueReturnTeamViewSettings");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.ViewSettings.IssueReturnWizardViewSettings", b =>
+                {
+                    b.HasBaseType("QualaNor.Core.DbModels.Abstract.ViewSetting");
+
+                    b.Property<Guid?>("SelectedReaderId");
+
+                    b.HasDiscriminator().HasValue("IssueReturnWizardViewSettings");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.ViewSettings.MapHomeViewSettings", b =>
+                {
+                    b.HasBaseType("QualaNor.Core.DbModels.Abstract.ViewSetting");
+
+                    b.Property<bool>("IsAutoZoomEnabled");
+
+                    b.Property<bool>("IsDataHistoryVisible");
+
+                    b.Property<string>("SelectedMapId");
+
+                    b.HasDiscriminator().HasValue("MapHomeViewSettings");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.EventTriggers.AlarmFlagEventTriggerCriterion", b =>
+                {
+                    b.HasBaseType("QualaNor.Core.DbModels.EventTriggers.EventTriggerCriterion");
+
+                    b.Property<bool>("AlarmValue");
+
+                    b.HasDiscriminator().HasValue("AlarmFlagEventTriggerCriterion");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.EventTriggers.ThresholdEventTriggerCriterion", b =>
+                {
+                    b.HasBaseType("QualaNor.Core.DbModels.EventTriggers.EventTriggerCriterion");
+
+                    // RelativeDateTimeSensorMoveCriterion also declares ComparisonType. That type
+                    // lives in SensorMoveCriteria, so the two never share a column.
+                    b.Property<int>("ComparisonType");
+
+                    // Because the base type is shared, this column sits in EventTriggerCriteria
+                    // and must be nullable there, since AlarmFlag criteria rows have no threshold.
+                    b.Property<double>("ThresholdValue");
+
+                    b.HasDiscriminator().HasValue("ThresholdEventTriggerCriterion");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.MoveOperationRules.BatchCriteria.SingleSensorTypeBatchMoveCriterion", b =>
+                {
+                    b.HasBaseType("QualaNor.Core.DbModels.MoveOperationRules.BatchCriteria.Abstractions.BatchMoveCriterion");
+
+                    b.HasDiscriminator().HasValue("SingleSensorTypeBatchMoveCriterion");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.MoveOperationRules.SensorCriteria.BooleanSensorMoveCriterion", b =>
+                {
+                    b.HasBaseType("QualaNor.Core.DbModels.MoveOperationRules.SensorCriteria.Abstractions.SensorMoveCriterion");
+
+                    b.Property<bool>("ComparisonValue");
+
+                    b.HasDiscriminator().HasValue("BooleanSensorMoveCriterion");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.MoveOperationRules.SensorCriteria.RelativeDateTimeSensorMoveCriterion", b =>
+                {
+                    b.HasBaseType("QualaNor.Core.DbModels.MoveOperationRules.SensorCriteria.Abstractions.SensorMoveCriterion");
+
+                    b.Property<int>("ComparisonType");
+
+                    b.Property<TimeSpan>("Offset");
+
+                    b.HasDiscriminator().HasValue("RelativeDateTimeSensorMoveCriterion");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.MovePrompts.BooleanMovePrompt", b =>
+                {
+                    b.HasBaseType("QualaNor.Core.DbModels.MovePrompts.Abstractions.MovePrompt");
+
+                    b.HasDiscriminator().HasValue("BooleanMovePrompt");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.MovePrompts.OptionMovePrompt", b =>
+                {
+                    b.HasBaseType("QualaNor.Core.DbModels.MovePrompts.Abstractions.MovePrompt");
+
+                    b.Property<string>("optionsJson")
+                        .HasColumnName("Options");
+
+                    b.HasDiscriminator().HasValue("OptionMovePrompt");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.MovePrompts.TextMovePrompt", b =>
+                {
+                    b.HasBaseType("QualaNor.Core.DbModels.MovePrompts.Abstractions.MovePrompt");
+
+                    b.HasDiscriminator().HasValue("TextMovePrompt");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.MovePrompts.BooleanMovePromptValue", b =>
+                {
+                    b.HasBaseType("QualaNor.Core.DbModels.MovePrompts.Abstractions.MovePromptValue");
+
+                    // BooleanMovePromptValue and TextMovePromptValue both have a field named
+                    // value, one bool and one string, and both live in the one MovePromptValues
+                    // table. Each is given its own column name so the two do not collide.
+                    b.Property<bool>("value")
+                        .HasColumnName("BooleanValue");
+
+                    b.HasDiscriminator().HasValue("BooleanMovePromptValue");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.MovePrompts.OptionMovePromptValue", b =>
+                {
+                    b.HasBaseType("QualaNor.Core.DbModels.MovePrompts.Abstractions.MovePromptValue");
+
+                    b.Property<string>("SelectedOption");
+
+                    b.HasDiscriminator().HasValue("OptionMovePromptValue");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.MovePrompts.TextMovePromptValue", b =>
+                {
+                    b.HasBaseType("QualaNor.Core.DbModels.MovePrompts.Abstractions.MovePromptValue");
+
+                    // This pairs with BooleanValue above. A text answer goes into TextValue, and
+                    // rows of the other value types leave this column null.
+                    b.Property<string>("value")
+                        .HasColumnName("TextValue");
+
+                    b.HasDiscriminator().HasValue("TextMovePromptValue");
+                });
+
+            modelBuilder.Entity("QualaNor.SensorTypes.Epd.EpdResult", b =>
+                {
+                    b.HasBaseType("QualaNor.SensorTypes.SensorResult");
+
+                    // EpdResult and TldResult share SensorResults, so each row carries the columns
+                    // of both types. The columns belonging to the other type stay null, and every
+                    // column of either subtype must therefore allow nulls.
+                    b.Property<int?>("An1Counts");
+
+                    b.Property<int?>("BcCounts");
+
+                    b.Property<int>("EepromBadsectors");
+
+                    b.Property<int>("EpdClock");
+
+                    b.Property<short?>("EpdType");
+
+                    b.Property<int?>("Fb2Counts");
+
+                    b.Property<int?>("FbCounts");
+
+                    b.Property<int?>("Fn2Counts");
+
+                    b.Property<int?>("FnCounts");
+
+                    b.Property<int>("FuncFlags");
+
+                    b.Property<int?>("Hg2Counts");
+
+                    b.Property<int?>("HgCounts");
+
+                    b.Property<double>("Hp07Dose");
+
+                    b.Property<double>("Hp07DoseAlarm");
+
+                    b.Property<double>("Hp07PeakRate");
+
+                    b.Property<DateTime>("Hp07PeakTime");
+
+                    b.Property<double>("Hp07RateOffAlarm");
+
+                    b.Property<double>("Hp07RateOnAlarm");
+
+                    b.Property<double>("Hp07TotalDose");
+
+                    b.Property<double>("Hp10Dose");
+
+                    b.Property<double>("Hp10DoseAlarm");
+
+                    b.Property<double>("Hp10PeakRate");
+
+                    b.Property<DateTime>("Hp10PeakTime");
+
+                    b.Property<double>("Hp10RateOffAlarm");
+
+                    b.Property<double>("Hp10RateOffWarning");
+
+                    b.Property<double>("Hp10RateOnAlarm");
+
+                    b.Property<double>("Hp10RateOnWarning");
+
+                    b.Property<double>("Hp10TotalDose");
+
+                    b.Property<double>("HpGPlusHpNDoseAlarm");
+
+                    b.Property<int>("HwVer");
+
+                    b.Property<bool>("IsTelemetryEnabled");
+
+                    b.Property<int>("IssueCount");
+
+                    b.Property<int>("Knocks");
+
+                    b.Property<int>("OffTime");
+
+                    b.Property<int>("OtherAlarms");
+
+                    b.Property<int>("QualityData");
+
+                    b.Property<int>("RealTime");
+
+                    b.Property<int>("Resets");
+
+                    b.Property<int?>("Sg2Counts");
+
+                    b.Property<int?>("Sg3Counts");
+
+                    b.Property<int?>("SgCounts");
+
+                    b.Property<int>("SwVer");
+
+                    b.Property<string>("TaskId");
+
+                    b.Property<string>("WearerId");
+
+                    b.Property<string>("WearerName");
+
+                    b.Property<int>("alarmStatus")
+                        .HasColumnName("AlarmStatus");
+
+                    b.Property<int>("errorStatus")
+                        .HasColumnName("ErrorStatus");
+
+                    b.Property<int>("operatingStatus")
+                        .HasColumnName("OperatingStatus");
+
+                    b.HasDiscriminator().HasValue("EpdResult");
+                });
+
+            modelBuilder.Entity("QualaNor.SensorTypes.Tld.TldResult", b =>
+                {
+                    b.HasBaseType("QualaNor.SensorTypes.SensorResult");
+
+                    b.Property<double?>("Dose1");
+
+                    b.Property<double?>("Dose2");
+
+                    b.Property<double?>("Dose3");
+
+                    b.Property<double?>("Dose4");
+
+                    b.HasDiscriminator().HasValue("TldResult");
+                });
+
+            modelBuilder.Entity("QualaNor.SensorTypes.Adr1500.Adr1500Settings", b =>
+                {
+                    b.HasBaseType("QualaNor.SensorTypes.SensorSettings");
+
+                    b.Property<double>("AlarmLevel");
+
+                    b.Property<int>("AlarmType");
+
+                    b.Property<double>("CalibrationFactor");
+
+                    b.Property<bool>("RhCorrect");
+
+                    b.HasDiscriminator().HasValue("Adr1500Settings");
+                });
+
+            modelBuilder.Entity("QualaNor.SensorTypes.Epd.EpdSettings", b =>
+                {
+                    b.HasBaseType("QualaNor.SensorTypes.SensorSettings");
+
+                    b.Property<double>("Hp07Scalar");
+
+                    b.Property<double>("Hp10DoseAlarmThreshold");
+
+                    b.Property<double>("Hp10DoseRateAlarmThreshold");
+
+                    b.Property<double>("Hp10DoseRateWarningThreshold");
+
+                    b.Property<double>("HpGPlusHpNDoseAlarmThreshold");
+
+                    b.Property<double>("HpNScalar");
+
+                    b.Property<bool>("IsNeutronEpdOnly");
+
+                    b.Property<bool>("IsTelemetryEnabled");
+
+                    b.HasDiscriminator().HasValue("EpdSettings");
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.Abstract.Endpoint", b =>
+                {
+                    // Every relationship below uses Restrict unless stated otherwise. The foreign
+                    // key gets no ON DELETE action, so deleting a referenced row fails while
+                    // dependents exist, and EF does not remove the dependents for you.
+                    b.HasOne("QualaNor.Core.DbModels.Customer", "Customer")
+                        .WithMany()
+                        .HasForeignKey("CustomerId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    b.HasOne("QualaNor.Core.DbModels.Facility", "Facility")
+                        .WithMany()
+                        .HasForeignKey("FacilityId")
+                        .OnDelete(DeleteBehavior.Restrict);
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.Abstract.EventTrigger", b =>
+                {
+                    b.HasOne("QualaNor.Core.DbModels.Customer", "Customer")
+                        .WithMany("Triggers")
+                        .HasForeignKey("CustomerId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    b.HasOne("QualaNor.Core.DbModels.Facility", "Facility")
+                        .WithMany("Triggers")
+                        .HasForeignKey("FacilityId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    b.HasOne("QualaNor.SensorTypes.SensorType", "SensorType")
+                        .WithMany()
+                        .HasForeignKey("SensorTypeId")
+                        .OnDelete(DeleteBehavior.Restrict);
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.Abstract.MoveOperationRule", b =>
+                {
+                    b.HasOne("QualaNor.SensorTypes.SensorType", "SensorType")
+                        .WithMany()
+                        .HasForeignKey("SensorTypeId")
+                        .OnDelete(DeleteBehavior.Restrict);
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.Abstract.NotificationTarget", b =>
+                {
+                    b.HasOne("QualaNor.Core.DbModels.Customer", "Customer")
+                        .WithMany()
+                        .HasForeignKey("CustomerId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    // EventTriggerId is required. A trigger cannot be deleted while notification
+                    // targets still reference it.
+                    b.HasOne("QualaNor.Core.DbModels.Abstract.EventTrigger", "EventTrigger")
+                        .WithMany("NotificationTargets")
+                        .HasForeignKey("EventTriggerId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    b.HasOne("QualaNor.Core.DbModels.Facility", "Facility")
+                        .WithMany()
+                        .HasForeignKey("FacilityId")
+                        .OnDelete(DeleteBehavior.Restrict);
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.Abstract.ViewSetting", b =>
+                {
+                    // A view setting may belong to an access token, a user, or neither, since both
+                    // keys are nullable. Either parent is blocked from deletion while settings
+                    // reference it.
+                    b.HasOne("QualaNor.Core.DbModels.AccessToken", "Token")
+                        .WithMany()
+                        .HasForeignKey("TokenId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    b.HasOne("QualaNor.Core.DbModels.User", "User")
+                        .WithMany()
+                        .HasForeignKey("UserId")
+                        .OnDelete(DeleteBehavior.Restrict);
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.AccessToken", b =>
+                {
+                    b.HasOne("QualaNor.Core.DbModels.Customer", "Customer")
+                        .WithMany()
+                        .HasForeignKey("CustomerId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    b.HasOne("QualaNor.Core.DbModels.Facility", "Facility")
+                        .WithMany()
+                        .HasForeignKey("FacilityId")
+                        .OnDelete(DeleteBehavior.Restrict);
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.Activity", b =>
+                {
+                    b.HasOne("QualaNor.Core.DbModels.Customer", "Customer")
+                        .WithMany()
+                        .HasForeignKey("CustomerId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    b.HasOne("QualaNor.Core.DbModels.Facility", "Facility")
+                        .WithMany()
+                        .HasForeignKey("FacilityId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    b.HasOne("QualaNor.SensorTypes.SensorType", "SensorType")
+                        .WithMany()
+                        .HasForeignKey("SensorTypeId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    b.HasOne("QualaNor.Core.DbModels.Zone", "Zone")
+                        .WithMany("Activities")
+                        .HasForeignKey("ZoneId")
+                        .OnDelete(DeleteBehavior.Restrict);
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.ActivityThreshold", b =>
+                {
+                    b.HasOne("QualaNor.Core.DbModels.Activity", "Activity")
+                        .WithMany("Thresholds")
+                        .HasForeignKey("ActivityId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    b.HasOne("QualaNor.SensorTypes.SensorType", "SensorType")
+                        .WithMany()
+                        .HasForeignKey("SensorTypeId")
+                        .OnDelete(DeleteBehavior.Restrict);
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.BatchMoveChecklist", b =>
+                {
+                    b.HasOne("QualaNor.SensorTypes.SensorType", "SensorType")
+                        .WithMany()
+                        .HasForeignKey("SensorTypeId")
+                        .OnDelete(DeleteBehavior.Restrict);
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.BatchMoveRecord", b =>
+                {
+                    // Every batch move record needs a zone, because ZoneId is not nullable. A zone
+                    // cannot be deleted while records point at it.
+                    b.HasOne("QualaNor.Core.DbModels.Zone", "Zone")
+                        .WithMany()
+                        .HasForeignKey("ZoneId")
+                        .OnDelete(DeleteBehavior.Restrict);
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.Customer", b =>
+                {
+                    b.HasOne("QualaNor.Core.DbModels.Address", "Address")
+                        .WithMany()
+                        .HasForeignKey("AddressId")
+                        .OnDelete(DeleteBehavior.Restrict);
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.DbEntityTag", b =>
+                {
+                    b.HasOne("QualaNor.Core.DbModels.Sensor", "Sensor")
+                        .WithMany("Tags")
+                        .HasForeignKey("SensorId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    b.HasOne("QualaNor.Core.DbModels.Tag", "Tag")
+                        .WithMany("EntityTags")
+                        .HasForeignKey("TagId")
+                        .OnDelete(DeleteBehavior.Restrict);
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.DisplaySettings", b =>
+                {
+                    b.HasOne("QualaNor.Core.DbModels.Customer", "Customer")
+                        .WithMany()
+                        .HasForeignKey("CustomerId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    b.HasOne("QualaNor.Core.DbModels.Facility", "Facility")
+                        .WithMany()
+                        .HasForeignKey("FacilityId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    b.HasOne("QualaNor.Core.DbModels.AccessToken", "Token")
+                        .WithMany()
+                        .HasForeignKey("TokenId")
+                        .OnDelete(DeleteBehavior.Restrict);
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.Event", b =>
+                {
+                    b.HasOne("QualaNor.Core.DbModels.Customer", "Customer")
+                        .WithMany("Events")
+                        .HasForeignKey("CustomerId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    b.HasOne("QualaNor.Core.DbModels.Facility", "Facility")
+                        .WithMany("Events")
+                        .HasForeignKey("FacilityId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    b.HasOne("QualaNor.Core.DbModels.Sensor", "Sensor")
+                        .WithMany("Events")
+                        .HasForeignKey("SensorId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    // TriggerId is nullable, so an event can exist without a trigger. A trigger
+                    // that has events cannot be deleted.
+                    b.HasOne("QualaNor.Core.DbModels.Abstract.EventTrigger", "Trigger")
+                        .WithMany("Events")
+                        .HasForeignKey("TriggerId")
+                        .OnDelete(DeleteBehavior.Restrict);
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.EventTriggers.EventTriggerCriterion", b =>
+                {
+                    // The navigation targets the ThresholdEventTrigger subtype, but the foreign
+                    // key points at the shared EventTriggers table. The database therefore only
+                    // checks that the trigger row exists. That the trigger is a threshold trigger
+                    // is kept by the model alone, so SensorIdleEventTrigger rows cannot own
+                    // criteria through EF.
+                    b.HasOne("QualaNor.Core.DbModels.EventTriggers.ThresholdEventTrigger", "EventTrigger")
+                        .WithMany("EventTriggerCriteria")
+                        .HasForeignKey("EventTriggerId")
+                        .OnDelete(DeleteBehavior.Restrict);
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.Facility", b =>
+                {
+                    b.HasOne("QualaNor.Core.DbModels.Address", "Address")
+                        .WithMany()
+                        .HasForeignKey("AddressId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    b.HasOne("QualaNor.Core.DbModels.Customer", "Customer")
+                        .WithMany("Facilities")
+                        .HasForeignKey("CustomerId")
+                        .OnDelete(DeleteBehavior.Restrict);
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.InstrumentMoveRecord", b =>
+                {
+                    // An instrument move record must belong to a batch because BatchMoveRecordId
+                    // is not nullable. With Restrict, a batch cannot be deleted while instrument
+                    // records or prompt values point at it.
+                    b.HasOne("QualaNor.Core.DbModels.BatchMoveRecord", "BatchMoveRecord")
+                        .WithMany("MoveRecords")
+                        .HasForeignKey("BatchMoveRecordId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    b.HasOne("QualaNor.Core.DbModels.Sensor", "Sensor")
+                        .WithMany("InstrumentMoveRecords")
+                        .HasForeignKey("SensorId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    b.HasOne("QualaNor.SensorTypes.SensorResult", "SensorResult")
+                        .WithMany()
+                        .HasForeignKey("SensorResultId")
+                        .OnDelete(DeleteBehavior.Restrict);
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.IssueReturnRecord", b =>
+                {
+                    b.HasOne("QualaNor.Core.DbModels.Activity", "Activity")
+                        .WithMany("Records")
+                        .HasForeignKey("ActivityId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    b.HasOne("QualaNor.Core.DbModels.Customer", "Customer")
+                        .WithMany()
+                        .HasForeignKey("CustomerId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    b.HasOne("QualaNor.Core.DbModels.Facility", "Facility")
+                        .WithMany()
+                        .HasForeignKey("FacilityId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    // The issue result and the return result are two separate nullable links into
+                    // SensorResults, and neither has an inverse navigation. A result row cannot
+                    // reach the record that uses it.
+                    b.HasOne("QualaNor.SensorTypes.SensorResult", "IssueResult")
+                        .WithMany()
+                        .HasForeignKey("IssueResultId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    b.HasOne("QualaNor.SensorTypes.SensorResult", "ReturnResult")
+                        .WithMany()
+                        .HasForeignKey("ReturnResultId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    b.HasOne("QualaNor.Core.DbModels.Sensor", "Sensor")
+                        .WithMany()
+                        .HasForeignKey("SensorId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    b.HasOne("QualaNor.Core.DbModels.User", "User")
+                        .WithMany("IssueReturnRecords")
+                        .HasForeignKey("UserId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    b.HasOne("QualaNor.Core.DbModels.Zone", "Zone")
+                        .WithMany()
+                        .HasForeignKey("ZoneId")
+                        .OnDelete(DeleteBehavior.Restrict);
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.MoveOperationRules.BatchCriteria.Abstractions.BatchMoveCriterion", b =>
+                {
+                    // As with event trigger criteria, the target is a subtype stored in the shared
+                    // MoveOperationRules table. The key constraint accepts any rule row, and only
+                    // the model limits batch criteria to BatchMoveOperationRule.
+                    b.HasOne("QualaNor.Core.DbModels.MoveOperationRules.BatchMoveOperationRule", "MoveOperationRule")
+                        .WithMany("Criteria")
+                        .HasForeignKey("MoveOperationRuleId")
+                        .OnDelete(DeleteBehavior.Restrict);
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.MoveOperationRules.SensorCriteria.Abstractions.SensorMoveCriterion", b =>
+                {
+                    // Sensor criteria attach only to SensorMoveOperationRule in the model. In the
+                    // database the key can reference any row in MoveOperationRules.
+                    b.HasOne("QualaNor.Core.DbModels.MoveOperationRules.SensorMoveOperationRule", "MoveOperationRule")
+                        .WithMany("Criteria")
+                        .HasForeignKey("MoveOperationRuleId")
+                        .OnDelete(DeleteBehavior.Restrict);
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.MovePrompts.Abstractions.MovePrompt", b =>
+                {
+                    // Together with PersonTarget, this is one of only two cascades in the model:
+                    // deleting a checklist deletes its prompts. MovePromptValue references
+                    // MovePrompt with Restrict, so deleting a checklist fails if any of its
+                    // prompts already has recorded values.
+                    b.HasOne("QualaNor.Core.DbModels.BatchMoveChecklist", "BatchMoveChecklist")
+                        .WithMany("AllPrompts")
+                        .HasForeignKey("BatchMoveChecklistId")
+                        .OnDelete(DeleteBehavior.Cascade);
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.MovePrompts.Abstractions.MovePromptValue", b =>
+                {
+                    b.HasOne("QualaNor.Core.DbModels.BatchMoveRecord", "BatchMoveRecord")
+                        .WithMany("PromptValues")
+                        .HasForeignKey("BatchMoveRecordId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    b.HasOne("QualaNor.Core.DbModels.MovePrompts.Abstractions.MovePrompt", "MovePrompt")
+                        .WithMany()
+                        .HasForeignKey("MovePromptId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    b.HasOne("QualaNor.Core.DbModels.InstrumentMoveRecord", "MoveRecord")
+                        .WithMany("PromptValues")
+                        .HasForeignKey("MoveRecordId")
+                        .OnDelete(DeleteBehavior.Restrict);
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.ScopedModule", b =>
+                {
+                    b.HasOne("QualaNor.Core.DbModels.Customer", "Customer")
+                        .WithMany()
+                        .HasForeignKey("CustomerId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    b.HasOne("QualaNor.Core.DbModels.Facility", "Facility")
+                        .WithMany()
+                        .HasForeignKey("FacilityId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    b.HasOne("QualaNor.Modules.Module", "Module")
+                        .WithMany()
+                        .HasForeignKey("ModuleId")
+                        .OnDelete(DeleteBehavior.Restrict);
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.ScopedSensorSettings", b =>
+                {
+                    b.HasOne("QualaNor.Core.DbModels.Customer", "Customer")
+                        .WithMany()
+                        .HasForeignKey("CustomerId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    b.HasOne("QualaNor.Core.DbModels.Facility", "Facility")
+                        .WithMany()
+                        .HasForeignKey("FacilityId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    b.HasOne("QualaNor.SensorTypes.SensorSettings", "SensorSettings")
+                        .WithMany()
+                        .HasForeignKey("SensorSettingsId")
+                        .OnDelete(DeleteBehavior.Restrict);
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.Sensor", b =>
+                {
+                    b.HasOne("QualaNor.Core.DbModels.Customer", "Customer")
+                        .WithMany("Sensors")
+                        .HasForeignKey("CustomerId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    // This relationship has no navigation on the Sensor side, so a trigger reaches
+                    // its sensors through its Sensors collection. EventTriggerID is spelled with
+                    // an upper-case ID, and the column name follows that spelling.
+                    b.HasOne("QualaNor.Core.DbModels.Abstract.EventTrigger")
+                        .WithMany("Sensors")
+                        .HasForeignKey("EventTriggerID")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    b.HasOne("QualaNor.Core.DbModels.Facility", "Facility")
+                        .WithMany("Sensors")
+                        .HasForeignKey("FacilityId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    b.HasOne("QualaNor.Core.DbModels.ScopedSensorSettings", "ScopedSensorSettings")
+                        .WithMany("Sensors")
+                        .HasForeignKey("ScopedSensorSettingsId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    b.HasOne("QualaNor.SensorTypes.SensorType", "SensorType")
+                        .WithMany()
+                        .HasForeignKey("SensorTypeId")
+                        .OnDelete(DeleteBehavior.Restrict);
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.SensorReader", b =>
+                {
+                    b.HasOne("QualaNor.Core.DbModels.AccessToken", "AccessToken")
+                        .WithMany()
+                        .HasForeignKey("AccessTokenId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    b.HasOne("QualaNor.Core.DbModels.Customer", "Customer")
+                        .WithMany()
+                        .HasForeignKey("CustomerId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    b.HasOne("QualaNor.Core.DbModels.Facility", "Facility")
+                        .WithMany()
+                        .HasForeignKey("FacilityId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    b.HasOne("QualaNor.Core.DbModels.Zone", "Zone")
+                        .WithMany("SensorReaders")
+                        .HasForeignKey("ZoneId")
+                        .OnDelete(DeleteBehavior.Restrict);
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.User", b =>
+                {
+                    b.HasOne("QualaNor.Core.DbModels.Customer", "Customer")
+                        .WithMany("Users")
+                        .HasForeignKey("CustomerId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    // A user's dose limit is optional, and a DoseLimit row still in use cannot be
+                    // deleted.
+                    b.HasOne("QualaNor.Core.DbModels.DoseLimit", "DoseLimit")
+                        .WithMany()
+                        .HasForeignKey("DoseLimitId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    b.HasOne("QualaNor.Core.DbModels.Facility", "Facility")
+                        .WithMany("Users")
+                        .HasForeignKey("FacilityId")
+                        .OnDelete(DeleteBehavior.Restrict);
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.Zone", b =>
+                {
+                    b.HasOne("QualaNor.Core.DbModels.Customer", "Customer")
+                        .WithMany()
+                        .HasForeignKey("CustomerId")
+                        .OnDelete(DeleteBehavior.Restrict);
+
+                    b.HasOne("QualaNor.Core.DbModels.Facility", "Facility")
+                        .WithMany()
+                        .HasForeignKey("FacilityId")
+                        .OnDelete(DeleteBehavior.Restrict);
+                });
+
+            modelBuilder.Entity("QualaNor.Core.DbModels.NotificationTargets.PersonTarget", b =>
+                {
+                    // Deleting a user removes that user's PersonTarget rows. Other rows that
+                    // reference the user, such as view settings and issue/return records, use
+                    // Restrict and still block the delete.
+                    b.HasOne("QualaNor.Core.DbModels.User", "User")
+                        .WithMany()
+                        .HasForeignKey("UserId")
+                        .OnDelete(DeleteBehavior.Cascade);
+                });
+        }
+    }
+}

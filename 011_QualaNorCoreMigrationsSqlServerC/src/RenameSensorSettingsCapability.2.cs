@@ -1,0 +1,17 @@
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Metadata;
+using Microsoft.EntityFrameworkCore.Migrations;
+using Microsoft.EntityFrameworkCore.SqlServer;
+using QualaNor.Core.Database;
+
+#nullable disable
+
+namespace QualaNor.Core.Migrations.SqlServer.CoreDb
+{
+    /// <inheritdoc />
+    [DbContext(typeof(CoreDbContext))]
+    [Migration("20251211112443_RenameSensorSettingsCapability")]
+    public partial class RenameSensorSettingsCapability : Migration
+    {
+    }
+}

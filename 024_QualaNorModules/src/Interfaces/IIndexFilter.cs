@@ -1,0 +1,9 @@
+using System;
+using System.Linq.Expressions;
+
+namespace QualaNor.Modules.Interfaces;
+
+public interface IIndexFilter
+{
+    Expression<Func<object, bool>> GetExpression();
+}

@@ -1,0 +1,6 @@
+namespace QualaNor.Modules.Interfaces;
+
+public interface ISearchFilter
+{
+    string? SearchTerm { get; set; }
+}

@@ -1,0 +1,13 @@
+namespace Sylenix.ElectronicDosemeter
+{
+    /// <summary>
+    /// Manufacturer of a dosemeter, used in connection info to choose device handling.
+    /// </summary>
+    public enum DosemeterMake
+    {
+        BrimerelFisher,
+        Mirion,
+        Polimaster,
+        TracerCo
+    }
+}

@@ -1,0 +1,9 @@
+using Xamarin.Forms;
+
+namespace BraviTra.Controls
+{
+    public partial class TeamRow : ContentView
+    {       
+        
+    }
+}

@@ -1,0 +1,14 @@
+using QualaNor.SensorTypes.Attributes;
+using QualaNor.SensorTypes.Units;
+
+namespace QualaNor.Core.Classes
+{
+    public class PersonalEquivalentDose
+    {
+        [UnitType(typeof(Dose))]
+        public double Hp10Dose { get; set; }
+
+        [UnitType(typeof(Dose))]
+        public double? Hp07Dose { get; set; }
+    }
+}

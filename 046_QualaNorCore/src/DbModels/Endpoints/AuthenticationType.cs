@@ -1,0 +1,15 @@
+using Sylenix.CS.Attributes;
+using QualaNor.Core.Resources;
+
+namespace QualaNor.Core.DbModels.Endpoints;
+
+/// <summary>
+/// None is zero, so an endpoint without a set value needs no authentication.
+/// </summary>
+public enum AuthenticationType
+{
+    [Display(nameof(AuthenticationType_None), typeof(LocalizedText))]
+    None,
+    [Display(nameof(AuthenticationType_Token), typeof(LocalizedText))]
+    Token
+}

@@ -1,0 +1,22 @@
+using Sylenix.CS.Attributes;
+using QualaNor.Core.Resources;
+
+namespace QualaNor.Core.DbModels;
+
+/// <summary>
+/// Labels come from LocalizedText keys, and the implicit values follow declaration order.
+/// </summary>
+public enum MedicalExamType
+{
+    [Display(nameof(MedicalExamType_PreEmployment), typeof(LocalizedText))]
+    PreEmployment,
+
+    [Display(nameof(MedicalExamType_Annual), typeof(LocalizedText))]
+    Annual,
+
+    [Display(nameof(MedicalExamType_Special), typeof(LocalizedText))]
+    Special,
+
+    [Display(nameof(MedicalExamType_Review), typeof(LocalizedText))]
+    Review
+}

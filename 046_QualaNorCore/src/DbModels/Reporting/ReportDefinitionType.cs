@@ -1,0 +1,16 @@
+using Sylenix.CS.Attributes;
+using QualaNor.Core.Resources;
+
+namespace QualaNor.Core.DbModels.Reporting;
+
+/// <summary>
+/// A master report is kept apart from a plain report in the same enum.
+/// </summary>
+public enum ReportDefinitionType
+{
+    [Display(nameof(ReportDefinitionType_Report), typeof(LocalizedText))]
+    Report,
+
+    [Display(nameof(ReportDefinitionType_MasterReport), typeof(LocalizedText))]
+    MasterReport
+}

@@ -1,0 +1,16 @@
+using Sylenix.CS.Attributes;
+using QualaNor.Core.Resources;
+
+namespace QualaNor.Core.DbModels.Reporting;
+
+/// <summary>
+/// None is zero and means no failure is recorded.
+/// </summary>
+public enum ReportSubscriptionState
+{
+    [Display(nameof(ReportSubscriptionState_None), typeof(LocalizedText))]
+    None,
+
+    [Display(nameof(ReportSubscriptionState_Failed), typeof(LocalizedText))]
+    Failed
+}

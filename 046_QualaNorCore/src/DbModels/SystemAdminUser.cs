@@ -1,0 +1,9 @@
+namespace QualaNor.Core.DbModels
+{
+    public class SystemAdminUser : User
+    {
+        public SystemAdminUser()
+        {
+        }
+    }
+}

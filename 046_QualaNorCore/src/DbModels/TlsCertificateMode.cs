@@ -1,0 +1,16 @@
+using Sylenix.CS.Attributes;
+using QualaNor.Core.Resources;
+
+namespace QualaNor.Core.DbModels;
+
+/// <summary>
+/// Label keys use the Domain_CertificateMode prefix rather than the enum name.
+/// </summary>
+public enum TlsCertificateMode
+{
+    [Display(nameof(Domain_CertificateMode_SelfSigned), typeof(LocalizedText))]
+    SelfSigned,
+
+    [Display(nameof(Domain_CertificateMode_Custom), typeof(LocalizedText))]
+    Custom
+}

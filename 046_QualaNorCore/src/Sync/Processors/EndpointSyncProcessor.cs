@@ -1,0 +1,15 @@
+using QualaNor.Core.Database;
+using QualaNor.Core.DbModels.Abstract;
+using QualaNor.Core.Sync.Processors.Abstractions;
+
+namespace QualaNor.Core.Sync.Processors;
+
+/// <summary>
+/// Endpoints are left alone by sync.
+/// </summary>
+public class EndpointSyncProcessor : DoNothingSyncProcessor<Endpoint>
+{
+	public EndpointSyncProcessor(CoreDbContext dbContext) : base(dbContext) { }
+
+	protected override IQueryable<Endpoint> DbSet => db.Endpoints;
+}

@@ -1,0 +1,75 @@
+using Sylenix.CS.Universal.Classes;
+using Sylenix.Mvc.Builders;
+using Sylenix.SignalR.MvcServer.Controllers;
+using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Mvc;
+using QualaNor.Core.Database;
+using QualaNor.Core.DbModels;
+using QualaNor.Modules.Simulation.Scenario.Extensions;
+
+namespace QualaNor.Modules.Simulation.Scenario.Controllers
+{
+    [Authorize]
+    public class ScenarioSimulationSetMeasurementGroupsController : ApiController<CoreDbContext, ScenarioSimulationSetMeasurementGroup>
+    {
+        public ScenarioSimulationSetMeasurementGroupsController(CoreDbContext dbContext) : base(dbContext)
+        {
+        }
+
+        [HttpPost]
+        public ApiResponse Save(ScenarioSimulationSetMeasurementGroup scenarioSimulationSetMeasurementGroup)
+        {
+            return ApiResponseBuilder.Create(() =>
+            {
+                var group = db.ScenarioSimulationSetMeasurementGroups.SingleOrDefault(x => x.ID == scenarioSimulationSetMeasurementGroup.ID);
+
+                // Only a new link seeds values; changing the group of an existing link leaves its
+                // values untouched.
+                if (group == null)
+                {
+                    db.ScenarioSimulationSetMeasurementGroups.Add(scenarioSimulationSetMeasurementGroup);
+
+                    // All positions on the set's timeline get a zero value for the new group,
+                    // matching what InitializePosition creates for points added later.
+                    var positions = db.ScenarioTimelinePoints
+                        .Where(x => x.ScenarioSimulationSetId == scenarioSimulationSetMeasurementGroup.ScenarioSimulationSetId)
+                        .SelectMany(x => x.ScenarioPointPositions);
+
+                    foreach (var position in positions)
+                    {
+                        var value = new ScenarioPointPositionMeasurmentGroupValue()
+                        {
+                            ScenarioMeasurementGroupId = scenarioSimulationSetMeasurementGroup.ScenarioMeasurementGroupId,
+                            ScenarioPointPositionId = position.ID,
+                            Value = 0
+                        };
+
+                        db.ScenarioPointPositionMeasurmentGroupValues.Add(value);
+                    }
+                }
+                else
+                {
+                    // The old group's value rows remain under their previous group ID.
+                    group.ScenarioMeasurementGroupId = scenarioSimulationSetMeasurementGroup.ScenarioMeasurementGroupId;
+                }
+
+                db.SaveChanges();
+            });
+        }
+
+        [HttpPost]
+        public ApiResponse Delete(ScenarioSimulationSetMeasurementGroup group)
+        {
+            return ApiResponseBuilder.Create(() =>
+            {
+                // Removal of dependent rows is left to
+                // DeleteScenarioSimulationSetMeasurementGroup; SaveChanges then commits it as one
+                // unit.
+                db.DeleteScenarioSimulationSetMeasurementGroup(group);
+
+                db.SaveChanges();
+            });
+        }
+
+    }
+}

@@ -1,0 +1,7 @@
+namespace BraviTra.Core.Net.Filters.Abstractions;
+
+public enum ScopeFilterMode
+{
+    Default,
+    Access,
+}

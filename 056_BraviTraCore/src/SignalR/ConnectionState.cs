@@ -1,0 +1,7 @@
+namespace BraviTra.Core.SignalR;
+
+public enum ConnectionState
+{
+    Disconnected,
+    Connected,
+}

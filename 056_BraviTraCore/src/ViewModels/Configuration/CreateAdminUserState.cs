@@ -1,0 +1,10 @@
+namespace BraviTra.Core.ViewModels.Configuration
+{
+    public enum CreateAdminUserState
+    {
+        None,
+        Creating,
+        CreateAdminUserFailed,
+        CreatedAndLoggedIn,
+    }
+}

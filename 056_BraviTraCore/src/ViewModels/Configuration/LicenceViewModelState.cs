@@ -1,0 +1,10 @@
+namespace BraviTra.Core.ViewModels.Configuration
+{
+    public enum LicenceViewModelState
+    {
+        None,
+        SettingLicence,
+        SetLicenceFailed,
+        Completed,
+    }
+}

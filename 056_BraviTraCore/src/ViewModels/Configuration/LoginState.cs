@@ -1,0 +1,10 @@
+namespace BraviTra.Core.ViewModels.Configuration
+{
+    public enum LoginState
+    {
+        None,
+        LoggingIn,
+        LogInFailed,
+        LoggedIn,
+    }
+}

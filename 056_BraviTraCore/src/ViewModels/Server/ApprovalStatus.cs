@@ -1,0 +1,9 @@
+namespace BraviTra.Core.ViewModels.Server
+{
+    public enum ApprovalStatus
+    {
+        Unapproved,
+        PendingApproval,
+        Approved,
+    }
+}

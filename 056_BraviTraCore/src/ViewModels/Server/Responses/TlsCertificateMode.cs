@@ -1,0 +1,7 @@
+namespace BraviTra.Core.ViewModels.Server.Responses;
+
+public enum TlsCertificateMode
+{
+    SelfSigned,
+    Custom,
+}

@@ -1,0 +1,5 @@
+namespace AspNetCoreGeneratedDocument
+{
+    using Microsoft.AspNetCore.Mvc.TagHelpers;
+    using Sylenix.Mvc;
+}

@@ -1,0 +1,13 @@
+using Sylenix.CS.Attributes;
+using QualaNor.Core.DbModels.Abstract;
+
+namespace QualaNor.Modules.Enterprise.Controllers;
+
+[JSViewModel]
+public class EndpointOverviewViewModel
+{
+    public Endpoint? Endpoint { get; set; }
+    public QueueInfo? OutboundQueueInfo { get; set; }
+    public QueueInfo? AlarmedQueueInfo { get; set; }
+    public QueueInfo? FailedQueueInfo { get; set; }
+}

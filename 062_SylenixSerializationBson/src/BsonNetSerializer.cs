@@ -1,0 +1,63 @@
+using Sylenix.Serialization.Converters;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Bson;
+using System;
+using System.IO;
+
+namespace Sylenix.Serialization.Bson
+{
+    public static class BsonNetSerializer
+    {
+        private static JsonSerializer serializer
+        {
+            get
+            {
+                JsonSerializer S = new JsonSerializer();
+                S.Converters.Add(new PreciseIsoDateTimeConverter(3));
+                S.Converters.Add(new CastToStringJsonConverter());
+                S.TypeNameHandling = TypeNameHandling.Objects;
+
+                return S;
+            }
+        }
+
+        /// <summary>
+        /// Deserialize BSON received in param "data" to an object. 
+        /// </summary>
+        public static T DeserializeBsonNet<T>(this byte[] data)
+        {
+            var obj = (T)DeserializeBsonNet(data, typeof(T));
+            return obj;
+        }
+        public static object DeserializeBsonNet(byte[] data, Type T)
+        {
+            object obj = null;
+
+            if (data != null)
+                using (MemoryStream ms = new MemoryStream(data))
+                using (BsonDataReader reader = new BsonDataReader(ms, false, System.DateTimeKind.Utc))
+                {
+                    obj = serializer.Deserialize(reader, T);
+                }
+
+            return obj;
+        }
+        /// <summary>
+        /// Serialize object received in param "data" to BSON. Object will be serialized by BSON.NET
+        /// </summary>
+        public static byte[] SerializeBsonNet(this object data)
+        {
+            byte[] bytes = null;
+
+            if (data != null)
+                using (MemoryStream ms = new MemoryStream())
+                using (BsonDataWriter wr = new BsonDataWriter(ms))
+                {
+                    serializer.Serialize(wr, data);
+                    bytes = ms.ToArray();
+                }
+
+            return bytes;
+        }
+    }
+}

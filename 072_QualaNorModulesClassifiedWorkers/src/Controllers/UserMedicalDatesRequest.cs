@@ -1,0 +1,11 @@
+using Sylenix.CS.Attributes;
+
+namespace QualaNor.Modules.ClassifiedWorkers.Controllers;
+
+[JSViewModel]
+public class UserMedicalDatesRequest
+{
+	public Guid UserId { get; set; }
+
+	public DateOnly ExamDate { get; set; }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Sylenix.Serialization.Binary
+{
+    /// <summary>
+    /// Marker attribute with no members.
+    /// </summary>
+    public class IgnoreAttribute : Attribute
+    {
+    }
+}

@@ -1,0 +1,14 @@
+using Sylenix.CS.Attributes;
+using QualaNor.Core.DbModels.RoutineTesting.Abstractions;
+using QualaNor.Modules.RoutineTesting.Models.Filters.Abstractions;
+
+namespace QualaNor.Modules.RoutineTesting.Models.Filters
+{
+    /// <summary>
+    /// Non-generic filter over the base result type, covering all routine test results in one list.
+    /// </summary>
+    [JSViewModel]
+    public class RoutineTestResultIndexFilter : RoutineTestResultIndexFilter<RoutineTestResult>
+    {
+    }
+}

@@ -1,0 +1,15 @@
+#nullable disable
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
+using QualaNor.Core.Database;
+
+#pragma warning disable CS1591
+
+namespace QualaNor.Core.Migrations.Sqlite.CoreDb
+{
+    [DbContext(typeof(CoreDbContext))]
+    [Migration("20220801132308_AddCompaniesAndDepartments")]
+    public partial class AddCompaniesAndDepartments : Migration
+    {
+    }
+}

@@ -1,0 +1,8 @@
+#nullable disable
+
+namespace QualaNor.Core.Migrations.Sqlite.CoreDb
+{
+    public partial class AddCustomFields : Microsoft.EntityFrameworkCore.Migrations.Migration
+    {
+    }
+}

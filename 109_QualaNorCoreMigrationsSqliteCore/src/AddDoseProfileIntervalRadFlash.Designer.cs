@@ -1,0 +1,16 @@
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Metadata;
+using Microsoft.EntityFrameworkCore.Migrations;
+using QualaNor.Core.Database;
+
+#nullable disable
+
+namespace QualaNor.Core.Migrations.Sqlite.CoreDb
+{
+    [DbContext(typeof(CoreDbContext))]
+    [Migration("20230116163428_AddDoseProfileIntervalRadFlash")]
+    public partial class AddDoseProfileIntervalRadFlash : Migration
+    {
+    }
+}

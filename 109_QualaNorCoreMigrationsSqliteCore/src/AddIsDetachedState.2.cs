@@ -1,0 +1,21 @@
+#nullable disable
+
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
+using QualaNor.Core.Database;
+
+namespace QualaNor.Core.Migrations.Sqlite.CoreDb;
+
+
+[DbContext(typeof(CoreDbContext))]
+[Migration("20230612132932_AddIsDetachedState")]
+public partial class AddIsDetachedState : Migration
+{
+	/// <summary>
+	/// Empty constructor; the attributes above bind this migration to CoreDbContext and its
+	/// ordering identifier.
+	/// </summary>
+	public AddIsDetachedState()
+	{
+	}
+}

@@ -1,0 +1,15 @@
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
+using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
+using QualaNor.Core.Database;
+
+#nullable disable
+
+namespace QualaNor.Core.Migrations.Sqlite.CoreDb;
+
+[DbContext(typeof(CoreDbContext))]
+[Migration("20260108135523_AddIssueReturnRecordKioskZones")]
+public partial class AddIssueReturnRecordKioskZones : Migration
+{
+}

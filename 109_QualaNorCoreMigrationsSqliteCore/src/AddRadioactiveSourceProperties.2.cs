@@ -1,0 +1,5 @@
+namespace QualaNor.Core.Migrations.Sqlite.CoreDb;
+
+using Microsoft.EntityFrameworkCore.Migrations;
+
+public partial class AddRadioactiveSourceProperties : Migration;

@@ -1,0 +1,24 @@
+using Microsoft.EntityFrameworkCore.Migrations;
+using Microsoft.EntityFrameworkCore.Migrations.Operations;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using QualaNor.Core.Database;
+using System.Linq.Expressions;
+
+#nullable disable
+
+namespace QualaNor.Core.Migrations.Sqlite.CoreDb
+{
+    /// <inheritdoc />
+    [DbContext(typeof(CoreDbContext))]
+    [Migration("20251003084107_AddRadioactiveSourceWorkingLifeExtension")]
+    public partial class AddRadioactiveSourceWorkingLifeExtension : Migration
+    {
+        /// <summary>
+        /// Entity Framework Core creates migrations through a public parameterless constructor, so
+        /// this must stay public and take no arguments.
+        /// </summary>
+        public AddRadioactiveSourceWorkingLifeExtension()
+        {
+        }
+    }
+}

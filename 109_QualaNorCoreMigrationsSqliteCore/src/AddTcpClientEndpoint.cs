@@ -1,0 +1,17 @@
+#nullable disable
+
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Metadata;
+using Microsoft.EntityFrameworkCore.Migrations;
+using QualaNor.Core.Database;
+
+namespace QualaNor.Core.Migrations.Sqlite.CoreDb
+{
+    [DbContext (typeof (CoreDbContext))]
+    [Migration ("20260524003300_AddTcpClientEndpoint")]
+    public partial class AddTcpClientEndpoint : Migration
+    {
+    }
+
+}

@@ -1,0 +1,18 @@
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
+
+namespace QualaNor.Core.Migrations.Sqlite.CoreDb;
+
+[DbContext(typeof(QualaNor.Core.Database.CoreDbContext))]
+[Migration("20260928120000_AddTelemetryEventAutoCloseState")]
+public partial class AddTelemetryEventAutoCloseState : Migration
+{
+    /// <summary>
+    /// EF Core creates migrations by reflection, so this parameterless constructor must remain
+    /// public.
+    /// </summary>
+    public AddTelemetryEventAutoCloseState()
+        : base()
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using Microsoft.EntityFrameworkCore.Migrations;
+
+namespace QualaNor.Core.Migrations.Sqlite.CoreDb
+{
+    /// <inheritdoc />
+    public partial class AddUserIsLegalBools : Migration
+    {
+    }
+}

@@ -1,0 +1,8 @@
+#nullable disable
+using Microsoft.EntityFrameworkCore.Migrations;
+
+namespace QualaNor.Core.Migrations.Sqlite.CoreDb;
+
+public partial class GpsLocationSimulation : Migration
+{
+}

@@ -1,0 +1,16 @@
+#nullable disable
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
+using QualaNor.Core.Database;
+
+#pragma warning disable CA1814 // Prefer jagged arrays over multidimensional
+
+namespace QualaNor.Core.Migrations.Sqlite.CoreDb
+{
+    /// <inheritdoc />
+    [DbContext(typeof(CoreDbContext))]
+    [Migration("20230308114241_RemoveRadioactiveSourceManufacturerId")]
+    public partial class RemoveRadioactiveSourceManufacturerId : Migration
+    {
+    }
+}

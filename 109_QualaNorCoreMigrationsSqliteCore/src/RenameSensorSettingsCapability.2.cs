@@ -1,0 +1,16 @@
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
+using QualaNor.Core.Database;
+
+#nullable disable
+
+namespace QualaNor.Core.Migrations.Sqlite.CoreDb
+{
+    /// <inheritdoc />
+    [DbContext(typeof(CoreDbContext))]
+    [Migration("20251211112409_RenameSensorSettingsCapability")]
+    public partial class RenameSensorSettingsCapability : Migration
+    {
+
+    }
+}

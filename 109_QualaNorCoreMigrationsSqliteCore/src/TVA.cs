@@ -1,0 +1,9 @@
+#nullable disable
+
+namespace QualaNor.Core.Migrations.Sqlite.CoreDb;
+
+using Microsoft.EntityFrameworkCore.Migrations;
+
+public partial class TVA : Migration
+{
+}
