@@ -48,7 +48,17 @@ internal static class Program
         startInfo.Environment.Remove(DashboardPathVariable);
         startInfo.Environment.Remove(DashboardManagedVariable);
 
-        using Process? dashboard = Process.Start(startInfo);
+        Process? started = null;
+        try
+        {
+            started = Process.Start(startInfo);
+        }
+        catch (System.ComponentModel.Win32Exception)
+        {
+            // A path that cannot be run throws here instead of giving no process.
+        }
+
+        using Process? dashboard = started;
         if (dashboard is null)
         {
             Console.Error.WriteLine($"Could not start the Aspire dashboard at '{dashboardPath}'.");
