@@ -104,7 +104,7 @@ namespace QualaNor.Core.Endpoints
 						catch (OperationCanceledException) when (cancellationToken.IsCancellationRequested)
 						{
 							log.Debug(m => m("Listening to serial endpoint '{0}' on port {1} has been cancelled. (endpointId: {2})",
-							  serialEndpoint.Name, serialEndpoint.ComPort, serialEndpoint.ID), er: null);
+							  serialEndpoint.Name, serialEndpoint.ComPort, serialEndpoint.ID), exception: null);
 						}
 						finally
 						{
@@ -119,7 +119,7 @@ namespace QualaNor.Core.Endpoints
                 {
                     serialEndpoint.State = EndpointState.Faulted;
                     log.Warn(m => m("Unable to open serial endpoint '{0}' on port {1}. {2}. Will retry again in {3}. (endpointId: {4})",
-                      serialEndpoint.Name, serialEndpoint.ComPort, er.Message, RETRY_TIMEOUT.ToFriendlyString(), serialEndpoint.ID), er: null);
+                      serialEndpoint.Name, serialEndpoint.ComPort, er.Message, RETRY_TIMEOUT.ToFriendlyString(), serialEndpoint.ID), exception: null);
                     // A cancel during this delay throws OperationCanceledException out of the
                     // loop, and the top-level catch in StartAsync logs it.
                     await Task.Delay(RETRY_TIMEOUT, cancellationToken).ConfigureAwait(false);
@@ -164,7 +164,7 @@ namespace QualaNor.Core.Endpoints
             catch (Exception)
             {
                 // top level catch statement handles all unhandled exceptions
-                log.Error(m => m("Error reading data on {0}. Closing port.", serialEndpoint.ComPort), er: null);
+                log.Error(m => m("Error reading data on {0}. Closing port.", serialEndpoint.ComPort), exception: null);
             }
         }
     }

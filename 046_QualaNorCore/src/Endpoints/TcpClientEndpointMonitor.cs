@@ -108,14 +108,14 @@ namespace QualaNor.Core.Endpoints
                 catch (OperationCanceledException) when (cancellationToken.IsCancellationRequested)
                 {
                     log.Debug(m => m("Listening to TCP client endpoint '{0}:{1}' has been cancelled. (endpointId: {2})", endpoint.Host,
-                      endpoint.Port, endpoint.ID), er: null);
+                      endpoint.Port, endpoint.ID), exception: null);
                     endpoint.State = EndpointState.Stopped;
                 }
                 catch (Exception er)
                 {
                     endpoint.State = EndpointState.Faulted;
                     log.Warn(m => m("Unable to connect TCP client endpoint '{0}:{1}'. {2}. Will retry again in {3}. (endpointId: {4})", endpoint.Host,
-                      endpoint.Port, er.Message, RETRY_TIMEOUT.ToFriendlyString(), endpoint.ID), er: null);
+                      endpoint.Port, er.Message, RETRY_TIMEOUT.ToFriendlyString(), endpoint.ID), exception: null);
                     // A cancel during this delay throws out of the loop, and StartAsync's catch
                     // logs it as an error.
                     await Task.Delay(RETRY_TIMEOUT, cancellationToken).ConfigureAwait(false);
