@@ -17,7 +17,7 @@ namespace Sylenix.Observable
         /// Returns null for a null collection; throws only when a non-null collection is neither
         /// IQueryable&lt;T&gt; nor IEnumerable&lt;T&gt;.
         /// </summary>
-        public static IQueryable<T> AsQueryable<T>(object collection)
+        public static IQueryable<T> AsQueryable<T>(this object collection)
         {
             var result = collection as IQueryable<T> ?? (collection as IEnumerable<T>)?.AsQueryable();
 

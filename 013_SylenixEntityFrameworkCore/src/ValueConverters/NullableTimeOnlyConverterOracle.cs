@@ -7,10 +7,16 @@ using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
 namespace Sylenix.EntityFrameworkCore.ValueConverters
 {
     /// <summary>
-    /// Declares no conversion of its own; EPOCH is day one of year one.
+    /// Stores a time of day as that time on EPOCH, day one of year one (Oracle has no time-only
+    /// column); reading back keeps only the time of day.
     /// </summary>
     public class NullableTimeOnlyConverterOracle : ValueConverter<TimeOnly?, DateTime?>
     {
         static readonly DateTime EPOCH = new(1, 1, 1);
+
+        public NullableTimeOnlyConverterOracle() : base(
+            timeOnly => timeOnly.HasValue ? EPOCH.Add(timeOnly.Value.ToTimeSpan()) : (DateTime?)null,
+            dateTime => dateTime.HasValue ? TimeOnly.FromTimeSpan(dateTime.Value.TimeOfDay) : (TimeOnly?)null)
+        { }
     }
 }

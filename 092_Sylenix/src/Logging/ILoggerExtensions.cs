@@ -41,6 +41,8 @@ namespace Microsoft.Extensions.Logging
         public static void Fatal(this ILogger log, Action<LogDelegate> messageTemplate) => Write(log, LogLevel.Critical, messageTemplate, null);
         public static void Fatal(this ILogger log, Action<LogDelegate> messageTemplate, Exception exception) => Write(log, LogLevel.Critical, messageTemplate, exception);
 
+        public static void Log(this ILogger log, LogLevel level, Action<LogDelegate> messageTemplate, Exception exception = null) => Write(log, level, messageTemplate, exception);
+
         /// <summary>
         /// A logger whose messages are put into <paramref name="format"/> at {0} before they are written.
         /// </summary>

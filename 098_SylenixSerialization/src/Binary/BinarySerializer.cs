@@ -231,7 +231,9 @@ namespace Sylenix.Serialization.Binary
                             // must come from another property.
                             foreach (var value in (Array)sourceProperty)
                             {
-                                SerializeClass(byteWriter, context, value, depth);
+                                // Value elements are written as values, as the reader reads them.
+                                if (byteWriter.Write(value) == 0)
+                                    SerializeClass(byteWriter, context, value, depth);
                             }
                         }
                         else if (propertyType.IsClass)

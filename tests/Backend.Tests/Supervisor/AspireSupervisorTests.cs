@@ -22,6 +22,8 @@ public class AspireSupervisorTests
         return Process.Start(info);
     }
 
+    private static string ThisFolder([System.Runtime.CompilerServices.CallerFilePath] string path = null) => Path.GetDirectoryName(path);
+
     private static int WaitForExit(Process process)
     {
         Assert.True(process.WaitForExit(30000), "the supervisor did not end");
@@ -45,7 +47,7 @@ public class AspireSupervisorTests
     [Fact]
     public void Closing_its_input_stops_the_dashboard_and_it_ends_with_0()
     {
-        string dashboard = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../stubs/AspireDashboard/dashboard.sh"));
+        string dashboard = Path.GetFullPath(Path.Combine(ThisFolder(), "../../../stubs/AspireDashboard/dashboard.sh"));
         using var supervisor = Start(dashboard);
         string firstLine = supervisor.StandardOutput.ReadLine();
         Assert.StartsWith("Aspire dashboard stand-in: running", firstLine);

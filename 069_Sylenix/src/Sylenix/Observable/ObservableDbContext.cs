@@ -1,4 +1,5 @@
 using Sylenix.Observable.EventArguments;
+using SavedChangesEventArgs = Sylenix.Observable.EventArguments.SavedChangesEventArgs;
 using Sylenix.Observable.Interfaces;
 using Microsoft.EntityFrameworkCore;
 using System;

@@ -8,6 +8,8 @@ namespace Sylenix.CS.Attributes
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
     public class CollectionDisplayAttribute : TextAttribute
     {
+        public CollectionDisplayAttribute() { }
+
         public CollectionDisplayAttribute(string name)
             : base(name) { }
 

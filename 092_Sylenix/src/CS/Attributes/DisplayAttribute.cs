@@ -8,6 +8,8 @@ namespace Sylenix.CS.Attributes
     [AttributeUsage(AttributeTargets.All, AllowMultiple = false)]
     public class DisplayAttribute : TextAttribute
     {
+        public DisplayAttribute() { }
+
         public DisplayAttribute(string name)
             : base(name) { }
 

@@ -18,9 +18,14 @@ namespace Sylenix.CS.Attributes
         /// reflection once and reused by all attributes.
         /// </summary>
         private static readonly ThreadSafeDictionary<Type, ResourceManager> resourceManagers = new ThreadSafeDictionary<Type, ResourceManager>();
-        private readonly string name;
+        private string name;
 
-        private readonly Type resourceType;
+        private Type resourceType;
+
+        /// <summary>
+        /// For the named form, e.g. [Display(ResourceType = typeof(X), Name = "Key")].
+        /// </summary>
+        protected TextAttribute() { }
 
         public TextAttribute(string name)
         {
@@ -51,6 +56,18 @@ namespace Sylenix.CS.Attributes
             }
 
             this.resourceType = resourceType;
+        }
+
+        public string Name
+        {
+            get => name;
+            set => name = value;
+        }
+
+        public Type ResourceType
+        {
+            get => resourceType;
+            set => resourceType = value;
         }
 
         public string DisplayName

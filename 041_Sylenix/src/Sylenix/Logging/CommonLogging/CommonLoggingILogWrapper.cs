@@ -1,6 +1,7 @@
 using Common.Logging;
 using Microsoft.Extensions.Logging;
 using System;
+using LogLevel = Microsoft.Extensions.Logging.LogLevel;
 
 namespace Sylenix.Logging.CommonLogging
 {

@@ -1,6 +1,7 @@
 using Sylenix.Observable.EntityFramework.Interceptors;
 using Sylenix.Observable.EntityFramework.Interceptors.EventArguments;
 using Sylenix.Observable.EventArguments;
+using SavedChangesEventArgs = Sylenix.Observable.EventArguments.SavedChangesEventArgs;
 using Sylenix.Observable.Interfaces;
 using System.Text.Json.Serialization;
 using Microsoft.EntityFrameworkCore;

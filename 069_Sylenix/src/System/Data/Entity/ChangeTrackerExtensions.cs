@@ -3,6 +3,7 @@ using Sylenix.Logging;
 using Sylenix.Observable.Attributes;
 using Sylenix.Observable.EntityFramework.Extensions;
 using Sylenix.Observable.EventArguments;
+using SavedChangesEventArgs = Sylenix.Observable.EventArguments.SavedChangesEventArgs;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.ChangeTracking;
 using Microsoft.Extensions.Logging;

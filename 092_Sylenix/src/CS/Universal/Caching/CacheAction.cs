@@ -6,6 +6,10 @@ namespace Sylenix.CS.Universal.Caching
     public enum CacheAction
     {
         Update,
-        Create
+        Create,
+
+        // Names other callers use for Create.
+        Created = Create,
+        SetNew = Create
     }
 }

@@ -42,6 +42,14 @@ namespace Sylenix.CS.Universal.Classes {
         public bool Successful { get; set; }
 
         /// <summary>
+        /// Marks the request failed, with the message of the innermost exception for the user.
+        /// </summary>
+        public void OnException(System.Exception exception) {
+            Successful = false;
+            Message = exception.GetBaseException().Message;
+        }
+
+        /// <summary>
         /// Casts a standard API response to a typed response.
         /// </summary>
         public static explicit operator ApiResponse<T>(ApiResponse a) {

@@ -8,7 +8,7 @@ namespace Sylenix.CS.Universal.Classes {
         /// <summary>
         /// Converts a byte amount to a user-friendly string.
         /// </summary>
-        public static string ToFriendlyString(long? bytes, string defaultValue = "? KB") {
+        public static string ToFriendlyString(this long? bytes, string defaultValue = "? KB") {
             if (!bytes.HasValue) {
                 return defaultValue;
             }
@@ -19,7 +19,7 @@ namespace Sylenix.CS.Universal.Classes {
         /// <summary>
         /// Converts a byte amount to a user-friendly string.
         /// </summary>
-        public static string ToFriendlyString(long bytes) {
+        public static string ToFriendlyString(this long bytes) {
             double doubleBytes = bytes;
             int i;
             // Divides by 1024 until below 1024 or the largest suffix is reached; for example, 1536

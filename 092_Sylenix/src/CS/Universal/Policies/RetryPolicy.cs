@@ -44,6 +44,12 @@ namespace Sylenix.CS.Universal.Policies
             this.backoffStrategy = backoffStrategy;
         }
 
+        /// <summary>
+        /// Retries on exceptions, waiting a fixed retryDelay (none by default) between attempts.
+        /// </summary>
+        public RetryPolicy(int maxAttempts, TimeSpan retryDelay = default)
+            : this(maxAttempts, retryDelay, true) { }
+
         public RetryPolicy(int maxAttempts, TimeSpan retryDelay, bool allowRetryOnException, BackoffType backoffType)
             : this(maxAttempts, retryDelay, allowRetryOnException, new BackoffOptions(backoffType, retryDelay).ToStrategy()) { }
 

@@ -1,0 +1,6 @@
+namespace Sylenix.Core;
+
+public static class Constants
+{
+    public const string CsvContentTypeCharsetUtf8 = "text/csv; charset=utf-8";
+}

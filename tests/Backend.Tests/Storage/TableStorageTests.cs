@@ -1,0 +1,45 @@
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.Logging;
+using QualaNor.TableStorage;
+using QualaNor.TableStorage.File;
+using Xunit;
+using Options = Microsoft.Extensions.Options.Options;
+
+namespace Backend.Tests.Storage;
+
+public class TableStorageTests
+{
+    private static ITableStorage CreateFileStorage()
+    {
+        var path = Path.Combine(Path.GetTempPath(), "storage-tests", Guid.NewGuid().ToString("N"));
+        var configuration = new ConfigurationBuilder()
+            .AddInMemoryCollection(new Dictionary<string, string> { ["TableStorageOptions:Path"] = path })
+            .Build();
+        var options = configuration.GetSection(nameof(TableStorageOptions)).Get<TableStorageOptions>();
+        return new FileStorage(Options.Create(options));
+    }
+
+    [Fact]
+    public async Task File_storage_writes_a_log_message_and_reads_it_back()
+    {
+        ITableStorage storage = CreateFileStorage();
+        var message = new LogMessage(LogLevel.Warning, "Tests", 7, "disk nearly full", null);
+
+        await storage.Insert(LogMessage.HandlerInfo.CreatePacket(Guid.Empty, message));
+        var logs = await storage.GetLogs(message.Timestamp.AddSeconds(-1), message.Timestamp.AddSeconds(1));
+
+        var stored = Assert.Single(logs);
+        Assert.Equal("disk nearly full", stored.Message);
+        Assert.Equal(LogLevel.Warning, stored.LogLevel);
+        Assert.Equal(message.Timestamp, stored.Timestamp);
+    }
+
+    [Fact]
+    public async Task File_storage_refuses_a_timestamp_that_is_not_utc()
+    {
+        ITableStorage storage = CreateFileStorage();
+        var message = new LogMessage { Timestamp = DateTime.Now, Message = "local time" };
+
+        await Assert.ThrowsAsync<TableStorageException>(() => storage.Insert(LogMessage.HandlerInfo.CreatePacket(Guid.Empty, message)));
+    }
+}
