@@ -8,6 +8,8 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using QualaNor.Client.Shared.Helpers;
 using QualaNor.Client.Shared.Http;
+using Sylenix.Reflection;
+using JsonContent = QualaNor.Client.Shared.Http.JsonContent;
 using QualaNor.DataIntegration.DbModels.Interfaces;
 using QualaNor.DataIntegration.Extensions;
 using QualaNor.DataIntegration.Net.Requests;

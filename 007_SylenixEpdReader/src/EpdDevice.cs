@@ -19,6 +19,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using OperatingStatus = QualaNor.SensorTypes.Epd.Enums.OperatingStatus;
 
 namespace Sylenix.EpdReader
 {
@@ -158,7 +159,7 @@ namespace Sylenix.EpdReader
             // For neutron types the result is swapped for a NeutronEpdResult holding the fields
             // read so far. This must happen before the second batch, because those tasks write
             // into whatever object result points at.
-            if (result.EpdType == EpdType.Neutron_YP || result.EpdType == EpdType.Neutron)
+            if (result.EpdType == EpdType.TruDoseNeutron || result.EpdType == EpdType.Mk2Neutron)
             {
                 var epdResult = result;
                 result = new NeutronEpdResult();
@@ -275,7 +276,7 @@ namespace Sylenix.EpdReader
             }
         }
 
-        public async Task<EpdIssueReturnResponse> Issue(string wearerId, string wearerName, string activityCode, SensorSettings settings, CancellationToken token, byte? zoneId = null, Units.Unit<Units.DoseRate> doseRateUnit = null)
+        public async Task<EpdIssueReturnResponse> Issue(string wearerId, string wearerName, string activityCode, SensorSettings settings, CancellationToken token, byte? zoneId = null, QualaNor.SensorTypes.Units.Unit<QualaNor.SensorTypes.Units.DoseRate> doseRateUnit = null)
         {
             if (!(settings is BaseEpdSettings epdSettings))
             {
@@ -439,13 +440,13 @@ namespace Sylenix.EpdReader
                 // if its our last attempt, do not catch any exceptions from IssueEpd.
                 if (attempts == maxAttempts)
                 {
-                    await this.IssueEpd(wearerId, true, token).ConfigureAwait(false);
+                    await this.IssueEpd(token, wearerId).ConfigureAwait(false);
                     return;
                 }
 
                 try
                 {
-                    await this.IssueEpd(wearerId, true, token).ConfigureAwait(false);
+                    await this.IssueEpd(token, wearerId).ConfigureAwait(false);
                     log.Info(m => m("IssueEpd succeeded on {0}. Attempt ({1}/{2}).", this, attempts, maxAttempts));
                     return;
                 }
@@ -745,7 +746,7 @@ namespace Sylenix.EpdReader
             // it was on.
             var status = await this.GetEpdStatus(token).ConfigureAwait(false);
 
-            var isEpdOn = status.OperatingStatus.HasFlag(OperatingStatus.EPDOn);
+            var isEpdOn = status.OperatingStatus.HasFlag(OperatingStatus.EpdOn);
             log.Info(m => m("Finished reading EPD on/off status."));
 
             if (EpdGeneration == EpdGeneration.TruDose)
@@ -990,7 +991,7 @@ namespace Sylenix.EpdReader
             {
                 Status = (
                         0 |
-                        (status.OperatingStatus.HasFlag(OperatingStatus.EPDOn) ? ConfigurationStatus.PoweredOn : 0) |
+                        (status.OperatingStatus.HasFlag(OperatingStatus.EpdOn) ? ConfigurationStatus.PoweredOn : 0) |
                         (status.IsTelemetryEnabled ? ConfigurationStatus.TelemetryEnabled : 0) |
                         ((EpdGeneration == EpdGeneration.Mk2 && status.Mk2Config.ChirpRate > 0) || (EpdGeneration == EpdGeneration.TruDose && status.IsChirpEnabled) ? ConfigurationStatus.ChirpEnabled : 0) |
                         (status.IsIssued() ? ConfigurationStatus.Issued : 0)

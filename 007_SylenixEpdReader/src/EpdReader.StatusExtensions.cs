@@ -8,7 +8,7 @@ namespace Sylenix.EpdReader
     {
         public static bool IsIssued(this EpdStatus status)
         { 
-            return status.OperatingStatus.HasFlag(OperatingStatus.Issued); 
+            return status.OperatingStatus.HasFlag(OperatingStatus.EpdIssued); 
         }
 
         /// <summary>
@@ -18,12 +18,12 @@ namespace Sylenix.EpdReader
         /// </summary>
         public static bool IsFaulty(this ErrorStatus faults, AlarmStatus alarms)
         {
-            var isFault = faults.HasFlag(ErrorStatus.CommunicationsError)  
-                || faults.HasFlag(ErrorStatus.DetectorError) 
-                || faults.HasFlag(ErrorStatus.NotValid)
-                || faults.HasFlag(ErrorStatus.ProgramMemoryError)
-                || faults.HasFlag(ErrorStatus.RTCOscillatorError)
-                || faults.HasFlag(ErrorStatus.OutOfCalibration2)
+            var isFault = faults.HasFlag(ErrorStatus.DetectorTestFail)  
+                || faults.HasFlag(ErrorStatus.BadThreshold) 
+                || faults.HasFlag(ErrorStatus.NotInitialized)
+                || faults.HasFlag(ErrorStatus.EepromFailure)
+                || faults.HasFlag(ErrorStatus.TimeInvalid)
+                || faults.HasFlag(ErrorStatus.ErrorLogged)
                 || alarms.HasFlag(AlarmStatus.LostInternal);
 
             return isFault;
@@ -35,7 +35,7 @@ namespace Sylenix.EpdReader
         /// </summary>
         public static bool IsOutOfCal(this ErrorStatus faults, OperatingStatus opStatus)
         {
-            var outOfCal = faults.HasFlag(ErrorStatus.OutOfCalibration1)
+            var outOfCal = faults.HasFlag(ErrorStatus.BadSensitivities)
                 || opStatus.HasFlag(OperatingStatus.EmulateExpired);
             
             return outOfCal;
@@ -50,15 +50,15 @@ namespace Sylenix.EpdReader
         {
             DosemeterExceptionMessage result = DosemeterExceptionMessage.None;
             
-            if (faults.HasFlag(ErrorStatus.CommunicationsError)
-                || faults.HasFlag(ErrorStatus.DetectorError)
-                || faults.HasFlag(ErrorStatus.ProgramMemoryError)
-                || faults.HasFlag(ErrorStatus.RTCOscillatorError)
-                || faults.HasFlag(ErrorStatus.NotValid))
+            if (faults.HasFlag(ErrorStatus.DetectorTestFail)
+                || faults.HasFlag(ErrorStatus.BadThreshold)
+                || faults.HasFlag(ErrorStatus.EepromFailure)
+                || faults.HasFlag(ErrorStatus.TimeInvalid)
+                || faults.HasFlag(ErrorStatus.NotInitialized))
             {
                 result = DosemeterExceptionMessage.ElectronicDosimeterFault;
             }
-            else if (faults.HasFlag(ErrorStatus.OutOfCalibration2))
+            else if (faults.HasFlag(ErrorStatus.ErrorLogged))
             {
                 result = DosemeterExceptionMessage.ElectronicDosimeterOutOfCalibration;
             }
@@ -77,10 +77,10 @@ namespace Sylenix.EpdReader
         public static OperatingStatus AsTruDoseStatus(this Mk2.OperatingStatus operatingStatus, Mk2.OtherAlarmsStatus otherAlarms)
         {
             OperatingStatus status =
-                (operatingStatus.HasFlag(Mk2.OperatingStatus.DetectorsOn) ? OperatingStatus.Active : 0)
-                | (operatingStatus.HasFlag(Mk2.OperatingStatus.EpdIssued) ? OperatingStatus.Issued : 0)
-                | (operatingStatus.HasFlag(Mk2.OperatingStatus.Locked) ? OperatingStatus.PasswordLocked : 0)
-                | (operatingStatus.HasFlag(Mk2.OperatingStatus.DetTestActive) ? OperatingStatus.DetectorPulseTest : 0)
+                (operatingStatus.HasFlag(Mk2.OperatingStatus.DetectorsOn) ? OperatingStatus.EpdOn : 0)
+                | (operatingStatus.HasFlag(Mk2.OperatingStatus.EpdIssued) ? OperatingStatus.EpdIssued : 0)
+                | (operatingStatus.HasFlag(Mk2.OperatingStatus.Locked) ? OperatingStatus.ProtectedSession : 0)
+                | (operatingStatus.HasFlag(Mk2.OperatingStatus.DetTestActive) ? OperatingStatus.DetectorTestRequested : 0)
                 | (otherAlarms.HasFlag(Mk2.OtherAlarmsStatus.RadioCarrier) ? OperatingStatus.TransmittingRadioFrame : 0);
 
 
@@ -95,11 +95,11 @@ namespace Sylenix.EpdReader
         public static AlarmStatus AsTruDoseStatus(this Mk2.AlarmStatus alarmStatus, Mk2.OtherAlarmsStatus otherAlarms)
         {
             AlarmStatus status =
-                (alarmStatus.HasFlag(Mk2.AlarmStatus.Hp07Dose) || alarmStatus.HasFlag(Mk2.AlarmStatus.Hp10Dose2) ? AlarmStatus.Dose : 0)
-                | (alarmStatus.HasFlag(Mk2.AlarmStatus.Hp10Dose1) || alarmStatus.HasFlag(Mk2.AlarmStatus.Hp10Rate1) ? AlarmStatus.DoseRateAlarm1 : 0)
-                | (alarmStatus.HasFlag(Mk2.AlarmStatus.Hp10Rate2) || alarmStatus.HasFlag(Mk2.AlarmStatus.Hp07Rate) ? AlarmStatus.DoseRateAlarm2 : 0)
+                (alarmStatus.HasFlag(Mk2.AlarmStatus.Hp07Dose) || alarmStatus.HasFlag(Mk2.AlarmStatus.Hp10Dose2) ? AlarmStatus.DoseAlarm : 0)
+                | (alarmStatus.HasFlag(Mk2.AlarmStatus.Hp10Dose1) || alarmStatus.HasFlag(Mk2.AlarmStatus.Hp10Rate1) ? AlarmStatus.RateWarning : 0)
+                | (alarmStatus.HasFlag(Mk2.AlarmStatus.Hp10Rate2) || alarmStatus.HasFlag(Mk2.AlarmStatus.Hp07Rate) ? AlarmStatus.RateAlarm : 0)
                 | (otherAlarms.HasFlag(Mk2.OtherAlarmsStatus.Hp07RateLatched) || otherAlarms.HasFlag(Mk2.OtherAlarmsStatus.Hp10Rate1Latched) || otherAlarms.HasFlag(Mk2.OtherAlarmsStatus.Hp10Rate2Latched) ? AlarmStatus.LatchedRateAlarm : 0)
-                | (otherAlarms.HasFlag(Mk2.OtherAlarmsStatus.ReturnForRead) ? AlarmStatus.ReturnForReading : 0)
+                | (otherAlarms.HasFlag(Mk2.OtherAlarmsStatus.ReturnForRead) ? AlarmStatus.ReturnForRead : 0)
                 | (otherAlarms.HasFlag(Mk2.OtherAlarmsStatus.BatteryLow) ? AlarmStatus.LowBattery : 0);
 
             return status;
@@ -114,13 +114,13 @@ namespace Sylenix.EpdReader
         public static ErrorStatus AsTruDoseStatus(this Mk2.ErrorStatus faultStatus, Mk2.OperatingStatus operatingStatus)
         {
             ErrorStatus status =
-                (faultStatus.HasFlag(Mk2.ErrorStatus.DetThreshFault) ? ErrorStatus.DetectorError : 0)
-                | (faultStatus.HasFlag(Mk2.ErrorStatus.CalFactorFault) ? ErrorStatus.OutOfCalibration1 : 0)
-                | (faultStatus.HasFlag(Mk2.ErrorStatus.DetTestFail) ? ErrorStatus.CommunicationsError : 0)
-                | (faultStatus.HasFlag(Mk2.ErrorStatus.EepromFault) ? ErrorStatus.ProgramMemoryError : 0)
-                | (faultStatus.HasFlag(Mk2.ErrorStatus.FaultLogged) ? ErrorStatus.OutOfCalibration2 : 0)
-                | (faultStatus.HasFlag(Mk2.ErrorStatus.CommsLost) ? ErrorStatus.CommsLost : 0)
-                | (operatingStatus.HasFlag(Mk2.OperatingStatus.EpdNotValid) ? ErrorStatus.NotValid : 0);
+                (faultStatus.HasFlag(Mk2.ErrorStatus.DetThreshFault) ? ErrorStatus.BadThreshold : 0)
+                | (faultStatus.HasFlag(Mk2.ErrorStatus.CalFactorFault) ? ErrorStatus.BadSensitivities : 0)
+                | (faultStatus.HasFlag(Mk2.ErrorStatus.DetTestFail) ? ErrorStatus.DetectorTestFail : 0)
+                | (faultStatus.HasFlag(Mk2.ErrorStatus.EepromFault) ? ErrorStatus.EepromFailure : 0)
+                | (faultStatus.HasFlag(Mk2.ErrorStatus.FaultLogged) ? ErrorStatus.ErrorLogged : 0)
+                | (faultStatus.HasFlag(Mk2.ErrorStatus.CommsLost) ? ErrorStatus.EarlyCommsTermination : 0)
+                | (operatingStatus.HasFlag(Mk2.OperatingStatus.EpdNotValid) ? ErrorStatus.NotInitialized : 0);
             
             return status;
         }

@@ -483,7 +483,7 @@ public class EpdReader : ElectronicDosemeterReader<EpdDevice, EpdConnectionInfo>
                         {
                             args = new EpdDiscoveredEventArgs(ID, frameData.Address.Address, EpdGeneration.Mk2);
                         }
-                        else if (frameData.Session.Control.ControlMessageId == ControlMessageId.StartAcknowledge)
+                        else if (frameData.Session.Control.ControlMessageId == ControlMessageId.StartImmediate)
                         {
                             if (frameData.Session.Data is StartAcknowledgeData startAcknowledgeData)
                             {

@@ -10,6 +10,7 @@ namespace Sylenix.EpdReader
     {
         None,
         Discovery = 0x1,
-        Session = 0x2
+        Session = 0x2,
+        Inactive = None
     }
 }

@@ -109,7 +109,7 @@ namespace QualaNor.Providers.Wam500
                         // This is the raw status byte from part 11.
                         var gpsStatus = (GpsStatus)byte.Parse(parts[11]);
                         if (gpsStatus == GpsStatus.Lock2D || gpsStatus == GpsStatus.Lock3D)
-                            loc = GpsLocation.Parse($"{parts[13]},{parts[12]}", GpsStringFormat.Coordinates);
+                            loc = GpsLocation.Parse($"{parts[13]},{parts[12]}", GpsStringFormat.Decimal);
                     }
 
                     Wam500Measurement measurement = new Wam500Measurement() {
@@ -132,7 +132,7 @@ namespace QualaNor.Providers.Wam500
                     // as test data.
                     if (measurement.ExtSimulatedDataAlarm || measurement.IntSimulatedDataAlarm)
                     {
-                        measurement.Kind |= MeasurementKind.SimulatedTestData;
+                        measurement.Kind |= MeasurementKind.Simulated;
                     }
 
                     MeasurementReceivedEventArgs args = new MeasurementReceivedEventArgs(sensorId, WAM500_SENSOR_TYPE, new Measurement[] { measurement });

@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using Sylenix.ElectronicDosemeter.Discovery;
 using Sylenix.Logging;
 using Microsoft.Extensions.Logging;
-using QualaNor.EnitityTypes;
 
 namespace Sylenix.ElectronicDosemeter
 {

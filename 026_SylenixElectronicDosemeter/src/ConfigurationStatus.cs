@@ -26,5 +26,14 @@ namespace Sylenix.ElectronicDosemeter
         IsAlternativeProtocolMode = 0x0008,
 
         IsIssued = 0x0010,
+
+        // Other names the device libraries use for the flags above.
+        PoweredOn = IsPowerOn,
+        NeedsPowerOff = IsPowerOn,
+        ChirpEnabled = IsChirpEnabled,
+        TelemetryEnabled = IsTelemetryEnabled,
+        AlternativeProtocolEnabled = IsAlternativeProtocolMode,
+        Issued = IsIssued,
+        Assigned = IsIssued,
     }
 }

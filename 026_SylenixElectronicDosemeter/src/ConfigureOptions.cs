@@ -22,5 +22,27 @@ namespace Sylenix.ElectronicDosemeter
         SetBaseline = 0x400,
         EnableAlternativeProtocolMode = 0x2000,
         DisableAlternativeProtocolMode = 0x4000,
+
+        /// <summary>
+        /// Sets the dose field baseline (the device is badged).
+        /// </summary>
+        Badged = SetBaseline,
+
+        // Other names the device libraries and the client use for the flags above.
+        TelemetryState = WriteTelemetryState,
+        EnableDisableTelemetry = WriteTelemetryState,
+        Thresholds = WriteAlarmThresholds,
+        SetThresholds = WriteAlarmThresholds,
+        SetLimits = WriteAlarmThresholds,
+        UpdateDoseAlarms = WriteAlarmThresholds,
+        ClearDose = ClearAllDose,
+        ClearDoseData = ClearAllDose,
+        ResetDoses = ClearAllDose,
+        ClearAlarmFaults = ClearAllFaults,
+        ChirpOn = EnableChirp,
+        ChirpOff = DisableChirp,
+        SetTime = SetClock,
+        AlternativeProtocolOn = EnableAlternativeProtocolMode,
+        AlternativeProtocolOff = DisableAlternativeProtocolMode,
     }
 }

@@ -7,6 +7,16 @@ namespace Sylenix.ElectronicDosemeter
     {
         None,
         Success,
-        Fail
+        Fail,
+
+        // Other names the readers and the client use: a success beep is short, a failure beep
+        // is the longer alarm.
+        Off = None,
+        Short = None,
+        Ok = Success,
+        Intermittent = Success,
+        Slow = Success,
+        Error = Fail,
+        Solid = Fail
     }
 }

@@ -1,4 +1,3 @@
-using QualaNor.Common;
 using System;
 
 namespace Sylenix.ElectronicDosemeter

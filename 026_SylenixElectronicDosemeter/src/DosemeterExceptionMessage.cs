@@ -141,6 +141,71 @@ namespace Sylenix.ElectronicDosemeter
         /// </summary>        
         [Display("DeviceNotSupported", typeof(ErrorMessages))]
         [Description("The device, or protocol is not supported")]
-        DeviceNotSupported = 0x110
+        DeviceNotSupported = 0x110,
+
+        /// <summary>
+        /// No error; the value an exception built without a code keeps.
+        /// </summary>
+        [Description("No error")]
+        None = 0x0,
+
+        [Display("InvalidSerialNumber", typeof(ErrorMessages))]
+        [Description("The serial number is not valid for this device")]
+        InvalidSerialNumber = 0x200,
+
+        [Display("PassphraseError", typeof(ErrorMessages))]
+        [Description("A passphrase is required to gain access to the device")]
+        PassphraseError = 0x201,
+
+        [Display("MemoryLost", typeof(ErrorMessages))]
+        [Description("The device has lost its stored data")]
+        MemoryLost = 0x202,
+
+        [Display("EpdInAlarm", typeof(ErrorMessages))]
+        [Description("The device denied access because it is in alarm")]
+        EpdInAlarm = 0x203,
+
+        [Display("EpdProtocolModeMismatch", typeof(ErrorMessages))]
+        [Description("The device model or protocol mode is not supported")]
+        EpdProtocolModeMismatch = 0x204,
+
+        [Display("ReadScreenTimeoutExpired", typeof(ErrorMessages))]
+        [Description("The device did not finish reading the screen in time")]
+        ReadScreenTimeoutExpired = 0x205,
+
+        [Display("TestMeasurementsLoadFailed", typeof(ErrorMessages))]
+        [Description("The test measurements could not be loaded from the device")]
+        TestMeasurementsLoadFailed = 0x206,
+
+        [Display("InternalProcessingError", typeof(ErrorMessages))]
+        [Description("The device has an internal processing or memory error")]
+        Dmc2000InternalProcessingOrMemoryError = 0x207,
+
+        [Display("HardwareIssue", typeof(ErrorMessages))]
+        [Description("The device reported a hardware problem")]
+        Hardware_Issue = 0x208,
+
+        // Other names the device libraries use for the codes above.
+        InvalidCommand = UnknownCmd,
+        ParameterValuesIncompatible = ParamOutOfRange,
+        FunctionNotAllowed = InvalidOp,
+        FunctionFailedToComplete = FunctionFail,
+        OPERATION_FAILED = FunctionFail,
+        IncorrectDataLength = IncompleteCommand,
+        MalformedResponse = ParseError,
+        InvalidResponse = ParseError,
+        UnexpectedError = UnknownError,
+        GenericError = UnknownError,
+        EepromFailure = BadStoreData,
+        DataTooLongForBuffer = InsufficientRxBuffer,
+        LowBattery = EpdLowBattery,
+        Dmc2000LowBattery = EpdLowBattery,
+        Fault = EpdFaulty,
+        ElectronicDosimeterFault = EpdFaulty,
+        DetectorFault = EpdTestFail,
+        Dmc2000DetectorError = EpdTestFail,
+        ElectronicDosimeterOutOfCalibration = EpdOutOfCal,
+        UnsupportedDevice = DeviceNotSupported,
+        EpdNotSupported = DeviceNotSupported
     }    
 }

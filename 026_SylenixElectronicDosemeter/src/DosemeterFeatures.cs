@@ -7,7 +7,7 @@ namespace Sylenix.ElectronicDosemeter
     /// operation, because None means the features could not be determined.
     /// </summary>
     [Flags]
-    public enum DosemeterFeatures
+    public enum DosemeterFeatures : long
     {
         /// <summary>
         /// Unable to determine the device features.
@@ -97,6 +97,51 @@ namespace Sylenix.ElectronicDosemeter
         /// <summary>
         /// Device supports the ability to transmit display unit.
         /// </summary>
-        CanTransmitDisplayUnit = 0x20000
+        CanTransmitDisplayUnit = 0x20000,
+
+        // Features the device libraries list that have no flag above.
+        GetSupportedFeatures = 1L << 18,
+        GetConfigurationStatus = 1L << 19,
+        HighDoseMonitoring = 1L << 20,
+        BidirectionalComms = 1L << 21,
+        GeigerCounter = 1L << 22,
+        ActivityCodes = 1L << 23,
+        DosimeterMode = 1L << 24,
+        DoseProfileDownload = 1L << 25,
+        WearerName = 1L << 26,
+        WearerId = 1L << 27,
+        Clock = 1L << 28,
+        TaskCode = 1L << 29,
+        PerCountChirps = 1L << 30,
+        StatusCheck = 1L << 31,
+        LimitOverride = 1L << 32,
+        Hp10DoseRateWarning = 1L << 33,
+        Hp10PeakRate = 1L << 34,
+        Hp10WeightedDose = 1L << 35,
+        DoseTimeSeconds = 1L << 36,
+        Doses = 1L << 37,
+        Capacity = 1L << 38,
+        SetClockOffset = 1L << 39,
+        ReadProfile = 1L << 40,
+        ReadDose = 1L << 41,
+        ReadTransfer = 1L << 42,
+        TransferSet = 1L << 43,
+        IssueReturn = 1L << 44,
+
+        // Other names the device libraries use for the flags above.
+        Chirp = CanConfigureChirp,
+        Telemetry = CanConfigureTelemetry,
+        PowerOn = CanPowerOnOrOff,
+        Hp10AlarmThreshold = CanConfigureDoseAlarmThresholds,
+        Hp10DoseRateAlarm = CanConfigureDoseRateAlarmThresholds,
+        SetThresholds = CanConfigureDoseAlarmThresholds | CanConfigureDoseRateAlarmThresholds,
+        ClearAllFaults = CanClearFaults,
+        ClearDose = CanClearDose,
+        ClearAllDose = CanClearDose,
+        StartDisplayTest = CanPerformDisplayTest,
+        SetClock = CanSetClock,
+        ClockSet = CanSetClock,
+        AlarmBeeper = CanBeep,
+        CalibrationDueDate = CanSetCalibrationDueDate
     }
 }

@@ -8,6 +8,10 @@ namespace Sylenix.ElectronicDosemeter
         BrimerelFisher,
         Mirion,
         Polimaster,
-        TracerCo
+        TracerCo,
+        Canberra,
+        DMC,
+        Docrates,
+        Sun
     }
 }

@@ -4,8 +4,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Sylenix.ElectronicDosemeter.Discovery;
 using Sylenix.Logging;
-using QualaNor.EnitityTypes;
-using QualaNor.Products.Work;
 
 namespace Sylenix.ElectronicDosemeter
 {

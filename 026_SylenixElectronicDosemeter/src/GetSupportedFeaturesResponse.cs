@@ -1,5 +1,3 @@
-using QualaNor.EnitityTypes;
-using QualaNor.Products.Work;
 
 namespace Sylenix.ElectronicDosemeter
 {

@@ -116,7 +116,7 @@ namespace QualaNor.Providers.RadEye
 
                         measurement.Dose = Dose.Microrem.ToStorageUnit(double.Parse(parts[(int)RadEyeParts.Dose]));
 
-                        IStatusConverter converter = StatusConverter.GetStatusConverter(measurement.Type);
+                        IStatusConverter converter = Status.StatusConverter.GetStatusConverter(measurement.Type);
                         if (converter == null)
                         {
                             log.Warn(m => m("Cannot get status converter for a RadEye of type '{0}'.", measurement.Type));

@@ -763,7 +763,7 @@ public class RocksDbStorage : TableStorageBase, IPurgableTableStorage
                     // Flushes before compacting so memtable entries reach SST files, where the
                     // compaction filter can see them.
                     db.Flush(new FlushOptions().SetWaitForFlush(true));
-                    db.CompactRange(null, null);
+                    db.CompactRange((byte[])null, null);
 
                     logger.Info(m => m("Completed time-based purge for {0} storage. (daysLimit: {1})", category, retention.DaysLimit));
                 }
@@ -793,7 +793,7 @@ public class RocksDbStorage : TableStorageBase, IPurgableTableStorage
 
                     if (updatedCutoff)
                     {
-                        db.CompactRange(null, null); // Single compaction handles both strategies
+                        db.CompactRange((byte[])null, null); // Single compaction handles both strategies
                         logger.Info(m => m("Completed size-based purge for {0} storage. Max size: {1}. Directory size: {2}. Live data size: {3}. (sizeLimit: {4}, totalDiskCapacity: {5})", category, maxSizeBytes.ToFriendlyString(), directorySize.ToFriendlyString(), liveDataSize.ToFriendlyString(), retention.SizeLimit, totalDiskCapacityBytes.ToFriendlyString()));
                     }
                     else

@@ -11,6 +11,13 @@ namespace QualaNor.Core.DbModels
     {
         Unapproved,
         PendingApproval,
-        Approved
+        Approved,
+        Invalid,
+        Completed,
+
+        Pending = PendingApproval,
+        Requested = PendingApproval,
+        Granted = Approved,
+        Denied = Invalid
     }
 }

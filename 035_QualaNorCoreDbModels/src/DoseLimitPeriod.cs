@@ -24,6 +24,12 @@ namespace QualaNor.Core.DbModels
         Month,
 
         [Display(nameof(LocalizedText.DoseLimitPeriod_Day), typeof(LocalizedText))]
-        Day
+        Day,
+
+        Yearly = Year,
+        Annually = Year,
+        Quarterly = Quarter,
+        Monthly = Month,
+        Daily = Day
     }
 }

@@ -29,6 +29,25 @@ namespace QualaNor.Core.DbModels
         ElectronicCheckIn,
 
         [Display(nameof(LocalizedText.IssueReturnRecordType_ElectronicAlarmUpdate), typeof(LocalizedText))]
-        ElectronicAlarmUpdate
+        ElectronicAlarmUpdate,
+
+        Warehouse,
+        Kiosk,
+        IssueOnly,
+        ReturnOnly,
+        DoseReceived,
+        IR_CATCH_UP,
+        Issue,
+        Bump,
+        Active,
+        Passive,
+        ManualIssueReturn,
+        ManualRentalReturn,
+
+        Standard = Electronic,
+        Adjust = Adjustment,
+        DoseAdjustment = Adjustment,
+        AlarmUpdate = ElectronicAlarmUpdate,
+        IssuedOnly = IssueOnly
     }
 }

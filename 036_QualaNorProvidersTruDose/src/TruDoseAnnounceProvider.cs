@@ -1,7 +1,6 @@
 using BinarySerialization;
 using Sylenix.CS.Universal.Caching;
 using Sylenix.CS.Universal.Converters;
-using Sylenix.EnumExtensions;
 using Sylenix.Logging;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
@@ -176,8 +175,7 @@ namespace QualaNor.Providers.TruDose
 
                     switch (epdType)
                     {
-                        case EpdType.HpxNGamma:
-                        case EpdType.HpxNGammaLCd:
+                        case EpdType.TruDoseNeutron:
                             entry.Measurement = new NeutronEpdMeasurement();
                             break;
                         default:

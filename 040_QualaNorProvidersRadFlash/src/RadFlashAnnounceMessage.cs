@@ -1,4 +1,5 @@
 using BinarySerialization;
+using Sylenix.ElectronicDosemeter.RadFlash.Interfaces;
 
 namespace QualaNor.Providers.RadFlash
 {

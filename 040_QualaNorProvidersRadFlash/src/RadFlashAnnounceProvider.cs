@@ -168,7 +168,7 @@ namespace QualaNor.Providers.RadFlash
         /// </summary>
         public static void InjectDemoData(RadFlashMeasurement measurement)
         {
-            measurement.Kind |= MeasurementKind.Spare1;
+            measurement.Kind |= MeasurementKind.Demo;
 
             var timeSinceLastSpike = DateTime.UtcNow - lastSpikeTimestamp;
             if (timeSinceLastSpike > TimeSpan.FromMinutes(2))

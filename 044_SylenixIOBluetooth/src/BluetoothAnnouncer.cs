@@ -43,7 +43,7 @@ namespace Sylenix.IO.Bluetooth
         public BluetoothAnnouncer()
         {
             this.truDoseAnnounceProvider = new TruDoseAnnounceProvider();
-            this.radEyeAnnounceProvider = new RadEyeAnnounceProvider(devicePort: default);
+            this.radEyeAnnounceProvider = new RadEyeAnnounceProvider();
             this.radFlashAnnounceProvider = new RadFlashAnnounceProvider();
 
             foreach (var announceProvider in this.AnnounceProviders)

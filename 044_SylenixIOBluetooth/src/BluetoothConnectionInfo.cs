@@ -1,6 +1,5 @@
 using Sylenix.ElectronicDosemeter;
 using QualaNor.SensorTypes;
-using QualaNor.Work;
 using System;
 
 namespace Sylenix.IO.Bluetooth

@@ -1,6 +1,5 @@
 using Sylenix.CS.Universal.Caching;
 using Sylenix.CS.Universal.Extensions;
-using Sylenix.ExtensionMethods;
 using Sylenix.IO.Bluetooth.Advertisements;
 using Sylenix.IO.Bluetooth.Advertisements.RadFlash;
 using Sylenix.IO.Bluetooth.Discovery;
@@ -72,7 +71,7 @@ namespace Sylenix.IO.Bluetooth
 
 			this.regionSmoother = new RegionSmoother();
 			// Changes in the smoother's region flow into CurrentDiscoveredEpdSmoothedRegion.
-			this.regionSmoother.AttachPropertyChanged(m => m.CurrentRegion, OnRegionSmootherCurrentRegionChanged, true);
+			this.regionSmoother.AttachPropertyChanged<RegionSmoother>(m => m.CurrentRegion, OnRegionSmootherCurrentRegionChanged, true);
 
 			this.deviceDiscoveryCache = new InMemoryCacheClient<UInt64, BluetoothDosemeterDiscoveredEventArgs>();
 			this.dosemeterFactory = dosemeterFactory;
@@ -94,7 +93,7 @@ namespace Sylenix.IO.Bluetooth
 
 			this.deviceDiscoveryCache.Dispose();
 
-			this.regionSmoother.DetachPropertyChanged(m => m.CurrentRegion, OnRegionSmootherCurrentRegionChanged, true);
+			this.regionSmoother.DetachPropertyChanged<RegionSmoother>(m => m.CurrentRegion, OnRegionSmootherCurrentRegionChanged, true);
 			this.regionSmoother.Dispose();
 		}
 

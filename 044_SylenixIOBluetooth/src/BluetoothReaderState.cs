@@ -14,5 +14,10 @@ public enum BluetoothReaderState
    InDiscovery = 1 << 0,
    InSession = 1 << 1,
    InCommand = 1 << 2,
-   InTelemetry = 1 << 3
+   InTelemetry = 1 << 3,
+
+   // Other names the radio readers use.
+   IN_COMMAND = InCommand,
+   SESSION_STARTED = InSession,
+   Connected = InSession
 }

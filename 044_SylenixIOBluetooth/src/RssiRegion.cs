@@ -19,5 +19,15 @@ public enum RssiRegion
    /// the value 3.
    /// </summary>
    [Display(nameof(LocalizedText.RssiRegion_LostContact), typeof(LocalizedText))]
-   LostContact = 3
+   LostContact = 3,
+
+   /// <summary>
+   /// No region can be worked out, for example with no RSSI.
+   /// </summary>
+   Other = 4,
+
+   /// <summary>
+   /// At the reader: the region discovery starts a session in.
+   /// </summary>
+   Near = ReallyClose
 }

@@ -59,5 +59,14 @@ public enum AlarmStatus
    /// <summary>
    /// The last dose rate measurement exceeded the upper bound of the sensor's specified linear response
    /// </summary>
-   RateSaturation = 1 << 20
+   RateSaturation = 1 << 20,
+
+   // The names the DMC 2000 status conversion uses, each on the bit of the same condition.
+   NoError = NoAlarm,
+   DoseAlarmPrimary = DoseAlarm,
+   RateAlarmPrimary = DoseRateAlarm,
+   DoseAlarmSecondary = DoseWarning,
+   RateAlarmSecondary = DoseRateWarning,
+   RateAlarm = RateSaturation,
+   TimerAlarmExpired = RemainingTimeAlarm
 }

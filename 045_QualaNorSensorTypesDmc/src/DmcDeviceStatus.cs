@@ -11,4 +11,5 @@ public enum DmcDeviceStatus: UInt32
    None = 0x00000000,
    AutonomousMode = 0x00800000,
    RunMode = 0x01000000,
+   InRun = RunMode,
 }

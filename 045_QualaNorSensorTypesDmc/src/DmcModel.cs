@@ -44,4 +44,40 @@ public enum DmcModel : byte
 
    [Display("SOR")]
    Sor = 12,
+   // The DMC 3000 family by part number, as its serial number gives it.
+   [Display("DMC 5200-2")]
+   DMC_5200_2 = 13,
+   [Display("DMC 5202")]
+   DMC_5202 = 14,
+   [Display("DMC 5205-1")]
+   DMC_5205_1 = 15,
+   [Display("DMC 5205-2")]
+   DMC_5205_2 = 16,
+   [Display("DMC 6430-1")]
+   DMC_6430_1 = 17,
+   [Display("DMC 6430-2")]
+   DMC_6430_2 = 18,
+   [Display("DMC 6431-1-3")]
+   DMC_6431_1_3 = 19,
+   [Display("DMC 6431-2")]
+   DMC_6431_2 = 20,
+   [Display("DMC 6553")]
+   DMC_6553 = 21,
+   [Display("DMC 6555-2")]
+   DMC_6555_2 = 22,
+   [Display("DMC 6637-1")]
+   DMC_6637_1 = 23,
+   [Display("DMC 6637-2")]
+   DMC_6637_2 = 24,
+   [Display("DMC 1000")]
+   DMC1000 = 25,
+   // Other spellings the DMC readers use.
+   [Display("DMC 3000")]
+   DMC3000 = Dmc3000,
+   [Display("DMC 2000XB")]
+   DMC2000XB = Dmc2000Xb,
+   [Display("DMC 2000S")]
+   DMC2000S = Dmc2000S,
+   [Display("DMC 2000X")]
+   DMC2000X = Dmc2000X,
 }

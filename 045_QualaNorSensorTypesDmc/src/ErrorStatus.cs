@@ -92,5 +92,14 @@ public enum ErrorStatus
    /// <summary>
    /// The frequency for the buzzer fails.
    /// </summary>
-   BuzzerPowerFault = 1 << 24
+   BuzzerPowerFault = 1 << 24,
+
+   // The names the DMC 2000 status conversion uses, each on the bit of the condition it sets it from.
+   NoError = None,
+   BatteryLow = LowBattery,
+   MemoryProtectError = InternalDetectorFault,
+   UncorrectableMemoryError = IntegrityFault1,
+   ErrorFlagRegister = InternalDetectorPulseError,
+   DataCorrupted = EpromMemoryFault,
+   HistoryCorrupted = HistogramFault
 }

@@ -12,6 +12,7 @@ using Sylenix.IO.Ports.ComPort;
 using Sylenix.IO.Ports.ComPort.CombinedReader;
 using Sylenix.IO.Ports.ComPort.Resources;
 using Sylenix.IO.Ports.Interfaces;
+using Sylenix.Reflection;
 using JetBrains.Annotations;
 using Microsoft.Extensions.Logging;
 using QualaNor.Providers.IO;
@@ -149,7 +150,7 @@ public class SerialEpdReader : EpdReader, IComPortDevice
     private static ReaderControlBase GetReaderFromType(InfraRedReaderType readerType)
     {
         ReaderControlBase reader = null;
-        var attribute = readerType.GetAttribute<ReaderControlTypeAttribute>();
+        var attribute = typeof(InfraRedReaderType).GetField(readerType.ToString())?.GetAttribute<ReaderControlTypeAttribute>();
         if (attribute?.ReaderType is not null)
         {
             // The attribute's type must have a public parameterless constructor and derive from

@@ -59,11 +59,11 @@ public class AssetStateRelationshipSeedProvider : DbEntitySeedProvider<AssetStat
         // rotating through the rest. With 5 unmanaged states, assets 0..4 get states 1, 2, 3, 4,
         // 1, so the two links never repeat the same state.
         return assets.SelectMany(
-            (asset, assetIndex) =>
-            [
+            (asset, assetIndex) => new[]
+            {
                 CreateRelationship(asset.ID, states[0].ID),
                 CreateRelationship(asset.ID, states[1 + assetIndex % (states.Count - 1)].ID)
-            ]);
+            });
     }
 
     private static AssetStateRelationship CreateRelationship(Guid assetId, Guid stateId)

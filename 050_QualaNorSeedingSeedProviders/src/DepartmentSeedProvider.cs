@@ -2,6 +2,7 @@ using System.Linq;
 using Bogus;
 using QualaNor.Core.DbModels;
 using QualaNor.Seeding.SeedProviders.Abstractions;
+using QualaNor.Seeding.SeedProviders.Interfaces;
 
 namespace QualaNor.Seeding.SeedProviders;
 
@@ -138,6 +139,6 @@ public class DepartmentSeedProvider : DbEntitySeedProvider<Department>
         return base.CreateFaker()
                 .RuleFor(d => d.Name, f => DEPARTMENT_NAMES[f.IndexFaker])
                 .RuleFor(d => d.Code, f => (1 + f.IndexFaker).ToString())
-                .RuleFor(d => d.CompanyId, f => f.Random.Bool(0.4f) ? f.PickRandom(companyIds) : null);
+                .RuleFor(d => d.CompanyId, f => f.Random.Bool(0.4f) ? f.PickRandom(companyIds) : (Guid?)null);
     }
 }

@@ -1,4 +1,3 @@
-using QualaNor.Core.Enums;
 using QualaNor.Core.Models;
 
 namespace QualaNor.Seeding.SeedProviders;

@@ -1,4 +1,3 @@
-using QualaNor.Core.Enums;
 
 namespace QualaNor.Seeding.SeedProviders;
 

@@ -22,5 +22,5 @@ public class SystemAlertLevelSeedProvider : DbEntitySeedProvider<SystemAlertLeve
       .RuleFor(level => level.Name, (faker, _) => faker.SystemAlertLevels()[faker.IndexFaker].Name)
       .RuleFor(level => level.Priority, (faker, _) => faker.SystemAlertLevels()[faker.IndexFaker].Priority)
       .RuleFor(level => level.Description, (faker, _) => faker.SystemAlertLevels()[faker.IndexFaker].Description)
-      .RuleFor(level => level.Color, (faker, _) => faker.SystemAlertLevels()[faker.IndexFaker].Color);
+      .RuleFor(level => level.Color, (faker, _) => faker.SystemAlertLevels()[faker.IndexFaker].NotificationColor);
 }

@@ -5,6 +5,16 @@ namespace QualaNor.Authentication {
     public enum AccessType {
         User,
         Token,
-        Endpoint
+        Endpoint,
+        Viewer,
+        Company,
+        BelviRioInternal,
+
+        Normal = User,
+        DeviceUser = User,
+        WebPortal = User,
+        AccessToken = Token,
+        Device = Endpoint,
+        InboundEndpoint = Endpoint
     }
 }

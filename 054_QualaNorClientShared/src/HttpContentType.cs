@@ -10,6 +10,7 @@ namespace QualaNor.Client.Shared
         [Display("BSON")]
         Bson,
         [Display("JSON")]
-        Json
+        Json,
+        Protobuf
     }
 }

@@ -5,6 +5,7 @@ using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
 using QualaNor.Client.Shared.Enums;
 using QualaNor.Client.Shared.Http;
+using JsonContent = QualaNor.Client.Shared.Http.JsonContent;
 using QualaNor.Client.Shared.Models;
 using System;
 using System.Collections.Generic;
@@ -181,8 +182,8 @@ namespace QualaNor.Client.Shared
             return response;
         }
 
-        public void PostAsync(Providers.Measurement postContent)
-            => this.PostAsync(new Providers.Measurement[] { postContent });
+        public void PostAsync(QualaNor.Providers.Measurement postContent)
+            => this.PostAsync(new QualaNor.Providers.Measurement[] { postContent });
 
         /// <summary>
         /// async void: exceptions escaping here cannot be awaited by the caller; Post itself
@@ -190,12 +191,12 @@ namespace QualaNor.Client.Shared
         /// </summary>
         public async void Get() => await this.Post(null, true).ConfigureAwait(false);
 
-        public async Task Post(Providers.Measurement postContent) => await this.Post(new[] { postContent }).ConfigureAwait(false);
+        public async Task Post(QualaNor.Providers.Measurement postContent) => await this.Post(new[] { postContent }).ConfigureAwait(false);
 
-        public async void PostAsync(IEnumerable<Providers.Measurement> postContent)
+        public async void PostAsync(IEnumerable<QualaNor.Providers.Measurement> postContent)
             => await this.Post(postContent).ConfigureAwait(false);
 
-        public async Task Post(IEnumerable<Providers.Measurement> postContent, bool useGet = false)
+        public async Task Post(IEnumerable<QualaNor.Providers.Measurement> postContent, bool useGet = false)
         {
             // Create the post instance and attach to the post history
             PostInfo postInfo = new PostInfo();
@@ -350,12 +351,12 @@ namespace QualaNor.Client.Shared
                 // rate.
                 this.UpdatesPerSecond = postHistoryInterval
                     .Select(m => m.PostContent)
-                    .OfType<Providers.Measurement[]>()
+                    .OfType<QualaNor.Providers.Measurement[]>()
                     .Sum(m => m.Length);
             }
         }
 
-        public Task ProcessMeasurements(string serialNo, SensorTypes.SensorType sensorType, CancellationToken token, IEnumerable<Providers.Measurement> measurements)
+        public Task ProcessMeasurements(string serialNo, SensorTypes.SensorType sensorType, CancellationToken token, IEnumerable<QualaNor.Providers.Measurement> measurements)
         {
             // The token argument is not passed on to Post.
             this.SerialNo = serialNo;

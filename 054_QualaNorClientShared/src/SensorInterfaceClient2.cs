@@ -6,6 +6,7 @@ using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
 using QualaNor.Authentication.Extensions;
 using QualaNor.Client.Shared.Http;
+using JsonContent = QualaNor.Client.Shared.Http.JsonContent;
 using QualaNor.Providers;
 using QualaNor.SensorTypes;
 using System;

@@ -78,7 +78,7 @@ public class DmcDevice : DmcDeviceBase
         if (options.HasFlag(ConfigureOptions.SetClock))
         {
             // clock.Value throws when SetClock is requested without a clock.
-            await SendRequest(DmcFunctionRequestId.SetClock, new DmcSetClockRequestData { Clock = clock.Value }, token)
+            await this.SendRequest(DmcFunctionRequestId.SetClock, new DmcSetClockRequestData { Clock = clock.Value }, token)
                 .ConfigureAwait(false);
         }
 
@@ -94,17 +94,17 @@ public class DmcDevice : DmcDeviceBase
                 // clear faults and power on
                 if (options.HasFlag(ConfigureOptions.ClearAllDose) || options.HasFlag(ConfigureOptions.ClearAllFaults))
                 {
-                    await SendRequest(DmcFunctionRequestId.ClearAllDoseAllFaultsPowerOn, token).ConfigureAwait(false);
+                    await this.SendRequest(DmcFunctionRequestId.ClearAllDoseAllFaultsPowerOn, token).ConfigureAwait(false);
                 }
                 else
                 {
-                    await SendRequest(DmcFunctionRequestId.ClearDosePowerOn, token).ConfigureAwait(false);
+                    await this.SendRequest(DmcFunctionRequestId.ClearDosePowerOn, token).ConfigureAwait(false);
                 }
             }
             // just power off
             else
             {
-                await SendRequest(DmcFunctionRequestId.ClearDosePowerOff, token).ConfigureAwait(false);
+                await this.SendRequest(DmcFunctionRequestId.ClearDosePowerOff, token).ConfigureAwait(false);
             }
         }
         else if (options.HasFlag(ConfigureOptions.ClearAllDose) || options.HasFlag(ConfigureOptions.ClearAllFaults))
@@ -121,14 +121,14 @@ public class DmcDevice : DmcDeviceBase
             if (options.HasFlag(ConfigureOptions.ChirpOn))
             {
                 // chirp on
-                await SendRequest(DmcFunctionRequestId.WriteChirpConfig,
+                await this.SendRequest(DmcFunctionRequestId.WriteChirpConfig,
                         new DmcWriteChirpConfigData { ChirpMode = ChirpMode.PerCount }, token)
                     .ConfigureAwait(false);
             }
             else
             {
                 // chirp off
-                await SendRequest(DmcFunctionRequestId.WriteChirpConfig,
+                await this.SendRequest(DmcFunctionRequestId.WriteChirpConfig,
                         new DmcWriteChirpConfigData { ChirpMode = ChirpMode.Disabled }, token)
                     .ConfigureAwait(false);
             }
@@ -139,7 +139,7 @@ public class DmcDevice : DmcDeviceBase
         {
             // The dose warning is written with the alarm value, because the settings carry no
             // separate dose warning threshold.
-            await SendRequest(DmcFunctionRequestId.WriteThresholds, new DmcWriteThresholdsRequestData
+            await this.SendRequest(DmcFunctionRequestId.WriteThresholds, new DmcWriteThresholdsRequestData
             {
                 DoseAlarm = (float)epdSettings.Hp10DoseAlarmThreshold,
                 DoseWarning = (float)epdSettings.Hp10DoseAlarmThreshold,
@@ -272,7 +272,7 @@ public class DmcDevice : DmcDeviceBase
     {
         var result = new EpdIssueReturnResponse();
 
-        await SendRequest(DmcFunctionRequestId.WriteThresholds, new DmcWriteThresholdsRequestData
+        await this.SendRequest(DmcFunctionRequestId.WriteThresholds, new DmcWriteThresholdsRequestData
         {
             DoseAlarm = DEFAULT_THRESHOLD,
             DoseWarning = DEFAULT_THRESHOLD,
@@ -280,22 +280,22 @@ public class DmcDevice : DmcDeviceBase
             DoseRateWarning = DEFAULT_THRESHOLD
         }, token).ConfigureAwait(false);
 
-        await SendRequest(DmcFunctionRequestId.WriteWearerId,
+        await this.SendRequest(DmcFunctionRequestId.WriteWearerId,
                 new DmcWriteWearerIdRequestData(), token)
             .ConfigureAwait(false);
 
-        await SendRequest(DmcFunctionRequestId.WriteWearerName,
+        await this.SendRequest(DmcFunctionRequestId.WriteWearerName,
                 new DmcWriteWearerNameRequestData(), token)
             .ConfigureAwait(false);
 
-        await SendRequest(DmcFunctionRequestId.WriteConfig, new DmcWriteConfigRequestData
+        await this.SendRequest(DmcFunctionRequestId.WriteConfig, new DmcWriteConfigRequestData
         {
             ConfigMask = DmcWriteConfigRequestData.DmcConfig.IsAssigned,
             ConfigValue = DmcWriteConfigRequestData.DmcConfig.None
         }, token).ConfigureAwait(false);
 
         // Power off also clears dose, so the dose must be read before Return is called.
-        await SendRequest(DmcFunctionRequestId.ClearDosePowerOff, token).ConfigureAwait(false);
+        await this.SendRequest(DmcFunctionRequestId.ClearDosePowerOff, token).ConfigureAwait(false);
 
         return result;
     }
@@ -314,7 +314,7 @@ public class DmcDevice : DmcDeviceBase
             // this gets the date projected to be exactly one year minus one day ago. 
             .AddDays(1);
 
-        await SendRequest(DmcFunctionRequestId.WriteCalibrationDates, new DmcWriteCalDatesRequestData
+        await this.SendRequest(DmcFunctionRequestId.WriteCalibrationDates, new DmcWriteCalDatesRequestData
         {
             LastCalibrationDate = lastCalibrationDate,
             CalibrationDueDate = dateOnlyDueDate
@@ -337,7 +337,7 @@ public class DmcDevice : DmcDeviceBase
         //
         if (setThresholds)
         {
-            await SendRequest(DmcFunctionRequestId.WriteThresholds, new DmcWriteThresholdsRequestData
+            await this.SendRequest(DmcFunctionRequestId.WriteThresholds, new DmcWriteThresholdsRequestData
             {
                 DoseAlarm = (float)dmcSettings.Hp10DoseAlarmThreshold,
                 DoseWarning = (float)dmcSettings.Hp10DoseAlarmThreshold,
@@ -522,12 +522,12 @@ public class DmcDevice : DmcDeviceBase
             Hp10DoseAlarmThreshold = Math.Floor(thresholds.DoseAlarm),
             Hp10DoseRateAlarmThreshold = Math.Floor(thresholds.DoseRateAlarm),
             Hp10DoseRateWarningThreshold = Math.Floor(thresholds.DoseRateWarning),
-            AlarmStatus = status.AlarmStatus,
-            ErrorStatus = status.FaultStatus,
+            AlarmStatus = (QualaNor.SensorTypes.Dmc.AlarmStatus)status.AlarmStatus,
+            ErrorStatus = (QualaNor.SensorTypes.Dmc.ErrorStatus)status.FaultStatus,
             DoseTimeSeconds = (int)Math.Floor(dmcDoseResponse.DoseSeconds),
             Model = DmcModel,
             Hp10PeakRate = Math.Floor(dmcDoseResponse.MaxDoseRate),
-            DeviceStatus = status.DeviceStatus
+            DeviceStatus = (QualaNor.SensorTypes.Dmc.DmcDeviceStatus)status.DeviceStatus
         };
 
         return result;
@@ -538,13 +538,13 @@ public class DmcDevice : DmcDeviceBase
         // The configuration status is captured before the power cycle, so it reflects the state
         // the device started in.
         var config = await GetConfigurationStatus(cancellationToken).ConfigureAwait(false);
-        var deviceConfig = await SendRequest<DmcConfigResponseData>(new DmcReadConfigRequestData(), cancellationToken).ConfigureAwait(false);
+        var deviceConfig = await this.SendRequest<DmcConfigResponseData>(new DmcReadConfigRequestData(), cancellationToken).ConfigureAwait(false);
         bool isbacklightEnabled = deviceConfig.DmcConfig.HasFlag(DmcWriteConfigRequestData.DmcConfig.EnableBacklight);
         // The backlight is switched on for the test only when it is off, and switched back off
         // afterwards.
         if (!isbacklightEnabled)
         {
-            await SendRequest(DmcFunctionRequestId.WriteConfig, new DmcWriteConfigRequestData
+            await this.SendRequest(DmcFunctionRequestId.WriteConfig, new DmcWriteConfigRequestData
             {
                 ConfigMask = DmcWriteConfigRequestData.DmcConfig.EnableBacklight,
                 ConfigValue = DmcWriteConfigRequestData.DmcConfig.EnableBacklight
@@ -553,16 +553,16 @@ public class DmcDevice : DmcDeviceBase
 
         if (config.Status.HasFlag(ConfigurationStatus.NeedsPowerOff))
         {
-            await SendRequest(DmcFunctionRequestId.ClearDosePowerOff, cancellationToken).ConfigureAwait(false);
+            await this.SendRequest(DmcFunctionRequestId.ClearDosePowerOff, cancellationToken).ConfigureAwait(false);
             // The device is given two seconds after power off before it is powered on again.
             await Task.Delay(TimeSpan.FromSeconds(2)).ConfigureAwait(false);
         }
 
-        await SendRequest(DmcFunctionRequestId.ClearDosePowerOn, cancellationToken).ConfigureAwait(false);
+        await this.SendRequest(DmcFunctionRequestId.ClearDosePowerOn, cancellationToken).ConfigureAwait(false);
 
         if (!isbacklightEnabled)
         {
-            await SendRequest(DmcFunctionRequestId.WriteConfig, new DmcWriteConfigRequestData
+            await this.SendRequest(DmcFunctionRequestId.WriteConfig, new DmcWriteConfigRequestData
             {
                 ConfigMask = DmcWriteConfigRequestData.DmcConfig.EnableBacklight,
                 ConfigValue = DmcWriteConfigRequestData.DmcConfig.None
@@ -572,7 +572,7 @@ public class DmcDevice : DmcDeviceBase
         //This is really to set back to "PowerOff" Mode.
         if (!config.Status.HasFlag(ConfigurationStatus.NeedsPowerOff)) 
         {
-            await SendRequest(DmcFunctionRequestId.ClearDosePowerOff, cancellationToken).ConfigureAwait(false);
+            await this.SendRequest(DmcFunctionRequestId.ClearDosePowerOff, cancellationToken).ConfigureAwait(false);
         }
     }
 
@@ -609,7 +609,7 @@ public class DmcDevice : DmcDeviceBase
                 }
             };
             
-            await SendRequest(DmcReaderExtensions.DEFAULT_REQUEST_TIMEOUT, request, token).ConfigureAwait(false);
+            await this.SendRequest(DmcReaderExtensions.DEFAULT_REQUEST_TIMEOUT, request, token).ConfigureAwait(false);
             // After a protocol change the device is marked as removed, so it has to be discovered
             // again in its new mode.
             DeviceRemoved();
@@ -617,10 +617,9 @@ public class DmcDevice : DmcDeviceBase
         else if (protocolType == ProtocolType.G3)
         {
             var requestBytes = FrameSerializer.CreateChangeProtocolG3Frame(SerialNumber);
-            // inFlightCommand is set for the raw G3 frame, and a null response is treated as a
-            // failure.
+            // The raw G3 frame is sent with retries, and a null response is treated as a failure.
             var response = await dmcReader.SendCommand(requestBytes,
-                DmcReaderExtensions.DEFAULT_REQUEST_TIMEOUT, token, inFlightCommand: true).ConfigureAwait(false);
+                DmcReaderExtensions.DEFAULT_REQUEST_TIMEOUT, token, withRetries: true).ConfigureAwait(false);
             if (response == null)
             {
                 log.Error(m => m("Error sending CreateChangeProtocolG3Frame command: {0}", requestBytes));

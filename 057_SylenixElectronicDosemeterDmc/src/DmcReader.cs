@@ -11,23 +11,18 @@ using Sylenix.CS.Universal;
 using Sylenix.CS.Universal.Concurrency;
 using Sylenix.CS.Universal.Converters;
 using Sylenix.CS.Universal.Policies;
-using Sylenix.ElectronicDosemeter.Devices;
 using Sylenix.ElectronicDosemeter.Dmc.Abstractions;
-using Sylenix.ElectronicDosemeter.Dmc.Configuration;
 using Sylenix.ElectronicDosemeter.Dmc.DmcRequests;
 using Sylenix.ElectronicDosemeter.Dmc.Enums;
-using Sylenix.ElectronicDosemeter.Dmc.EventArguments;
 using Sylenix.ElectronicDosemeter.Dmc.Extensions;
 using Sylenix.ElectronicDosemeter.Dmc.Interfaces;
 using Sylenix.ElectronicDosemeter.Dmc.Responses;
 using Sylenix.ElectronicDosemeter.Dmc.Serialization;
-using Sylenix.ElectronicDosemeter.Device;
 using Sylenix.ElectronicDosemeter.Extensions;
 using Sylenix.IO.Ports;
 using Sylenix.IO.Ports.ComPort;
 using Sylenix.IO.Ports.ComPort.CombinedReader;
 using Sylenix.IO.Ports.Interfaces;
-using QualaNor.Providers.Faults;
 using QualaNor.SensorTypes.Dmc;
 using JsonConvert = Newtonsoft.Json.JsonConvert;
 
@@ -43,8 +38,8 @@ public class DmcReader : DmcReaderBase<DmcDevice>, IComPortDevice
     private const int POLL_ATTEMPTS = 4;
 
     private static readonly RetryPolicy COMBINED_READER_RETRY_POLICY =
-        new(defaultRetryCount: DEFAULT_RETRY_COUNT, defaultDelay: TimeSpan.FromMilliseconds(200)
-            , exponentialBackOff: true);
+        new(maxAttempts: DEFAULT_RETRY_COUNT, retryDelay: TimeSpan.FromMilliseconds(200)
+            , allowRetryOnException: true, backoffType: BackoffType.Exponential);
 
     private static readonly TimeSpan CONFIGURATION_TIMEOUT = TimeSpan.FromMilliseconds(2000);
 

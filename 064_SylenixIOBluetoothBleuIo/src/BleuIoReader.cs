@@ -34,7 +34,7 @@ namespace Sylenix.IO.Bluetooth.BleuIo
             // state.
             outOfCommandSlidingTask = new SlidingTask(
                 action: OutOfCommandSlidingTask_Elapsed,
-                timeout: OUT_OF_COMMAND_TIMEOUT
+                delay: OUT_OF_COMMAND_TIMEOUT
             );
         }
         #endregion
@@ -140,9 +140,9 @@ namespace Sylenix.IO.Bluetooth.BleuIo
         )
             => new BleuIoSession
             (
-                epdId: ID,
-                bleuIoRadio: bleuIoRadio,
-                serial: serialNo,
+                readerId: ID,
+                adapter: bleuIoRadio,
+                serialNumber: serialNo,
                 bluetoothAddress: bluetoothAddress
             );
 
@@ -245,7 +245,7 @@ namespace Sylenix.IO.Bluetooth.BleuIo
         )
             => ProcessScanResult(
                 scanResult: scanResult,
-                epdScanning: Epd
+                epd: Epd
             );
         #endregion
 

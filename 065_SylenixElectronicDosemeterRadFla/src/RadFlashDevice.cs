@@ -101,7 +101,7 @@ public partial class RadFlashDevice : IBluetoothDosemeter
         ConnectionInfo = new BluetoothConnectionInfo(
             bluetoothSession.ReaderId,
             sensorType: RADFLASH_SENSOR_TYPE,
-            deviceId: bluetoothSession.SerialNumber,
+            serialNo: bluetoothSession.SerialNumber,
             DosemeterMake.Docrates,
             bluetoothAddress: bluetoothSession.BluetoothAddress);
         log.Debug(m => m("Constructed new RadFlash EPD instance for {0}.", SerialNumber));
@@ -189,8 +189,8 @@ public partial class RadFlashDevice : IBluetoothDosemeter
             Frame  = new DateTimeFrame
             {
                 DeviceTime    = (uint)((DateTimeOffset)DateTime.UtcNow).ToUnixTimeSeconds(),
-                TimeZone      = RadFlashTimeZone.Utc,
-                DaylightSaving = RadFlashDaylightSaving.NoDst
+                TimeZone      = RadFlashTimeZone.UTC_plus_0_00,
+                DaylightSaving = RadFlashDaylightSaving.NormalTime
             }
         };
 
@@ -441,8 +441,8 @@ public partial class RadFlashDevice : IBluetoothDosemeter
                 Frame  = new DateTimeFrame
                 {
                     DeviceTime    = (uint)((DateTimeOffset)DateTime.UtcNow).ToUnixTimeSeconds(),
-                    TimeZone      = RadFlashTimeZone.Utc,
-                    DaylightSaving = RadFlashDaylightSaving.NoDst,
+                    TimeZone      = RadFlashTimeZone.UTC_plus_0_00,
+                    DaylightSaving = RadFlashDaylightSaving.NormalTime,
                 }
             };
 
@@ -617,6 +617,11 @@ public partial class RadFlashDevice : IBluetoothDosemeter
 
         if(onProgressPercent is not null)
             await onProgressPercent(100);
+    }
+
+    public Task StartDisplayTest(CancellationToken token, int? duration = null)
+    {
+        throw new NotImplementedException("StartDisplayTest is not supported on RadFlash.");
     }
 
     public Task SetAccessLevel(byte levelId, string password, CancellationToken token)
@@ -845,7 +850,7 @@ public partial class RadFlashDevice : IBluetoothDosemeter
                 if(settings.CRC8 != dataCrc.Hash.FirstOrDefault())
                 {
                     log.Error(m => m("Invalid CRC, received: {0:X}, calculated: {1:X}, data: {2}", settings.CRC8, dataCrc.Hash.FirstOrDefault(), data));
-                    return receivedMessages.Contains(RadFlashSettingsType.Unknown0) && receivedMessages.Contains(RadFlashSettingsType.DateAndTime);
+                    return receivedMessages.Contains(RadFlashSettingsType.Thresholds) && receivedMessages.Contains(RadFlashSettingsType.DateAndTime);
                 }
 
                 log.Debug(m => m("Got data for action {0} to settings characteristic for {1}", settings.Action, SerialNumber));
@@ -888,7 +893,7 @@ public partial class RadFlashDevice : IBluetoothDosemeter
                     }
                 }
 
-                return receivedMessages.Contains(RadFlashSettingsType.Unknown0) && receivedMessages.Contains(RadFlashSettingsType.DateAndTime);
+                return receivedMessages.Contains(RadFlashSettingsType.Thresholds) && receivedMessages.Contains(RadFlashSettingsType.DateAndTime);
             }, cancellationToken).ConfigureAwait(false);
 
         if(!success)

@@ -66,9 +66,9 @@ namespace QualaNor.Providers.Nmea
 						location.Vdop = gsa.Vdop;
 						switch (gsa.Fix)
 						{
-							case Gsa.FixType.NoFix: location.GpsLock = GpsLock.None; break;
-							case Gsa.FixType.Fix2D: location.GpsLock = GpsLock.Gps;  break;
-							case Gsa.FixType.Fix3D: location.GpsLock = GpsLock.Dgps; break;
+							case Gsa.FixType.NoFix: location.GpsLock = GpsLock.NoLock; break;
+							case Gsa.FixType.Fix2D: location.GpsLock = GpsLock.Lock2d;  break;
+							case Gsa.FixType.Fix3D: location.GpsLock = GpsLock.Lock3d; break;
 							default:
 								log.Trace(x => x("Unable to set GPS lock. Unsupported fix type '{0}' has been received.", gsa.Fix));
 								break;

@@ -7,6 +7,7 @@ using Sylenix.IO.Bluetooth.Nrf52.Internal;
 using Sylenix.IO.Ports;
 using Sylenix.IO.Ports.ComPort;
 using Sylenix.IO.Ports.ComPort.CombinedReader;
+using Sylenix.IO.Ports.Interfaces;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
 using System;

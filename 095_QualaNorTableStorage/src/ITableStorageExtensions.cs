@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 
 namespace QualaNor.TableStorage
 {
-    public static class ITableStorageExtensions
+    public static partial class ITableStorageExtensions
     {
         /// <summary>
         /// Uses the single key as both inclusive bounds; returns null when nothing is stored at
@@ -14,6 +14,14 @@ namespace QualaNor.TableStorage
         {
             var providerResults = await tableStorage.Select(handlerInfo, sensorId, key, key);
             return providerResults.ElementAtOrDefault(0);
+        }
+
+        /// <summary>
+        /// Counts every entity stored for the sensor.
+        /// </summary>
+        public static Task<int> Count(this ITableStorage tableStorage, HandlerInfo handlerInfo, Guid sensorId)
+        {
+            return tableStorage.Count(handlerInfo, sensorId, DateTime.MinValue, null);
         }
 
         public static async Task<IStorageEntity> GetMostRecent(this ITableStorage tableStorage, HandlerInfo handlerInfo, Guid sensorId)

@@ -79,7 +79,7 @@ namespace QualaNor.SensorTypes.RadFlash
 		/// <summary>
 		/// Alarm threshold 2 reached
 		/// </summary>
-		[AlarmClassification(AlarmClassification.WARNING)]
+		[AlarmClassification(AlarmClassification.Warning)]
 		[Display(nameof(LocalizedText.Hp10DoseRateAlarm2), typeof(LocalizedText))]
 		public bool Hp10DoseRateAlarm2 { get; set; }
 
@@ -93,14 +93,14 @@ namespace QualaNor.SensorTypes.RadFlash
 		/// <summary>
 		/// Dose Alarm Threshold 2 (overrange) reached
 		/// </summary>
-		[AlarmClassification(AlarmClassification.WARNING)]
+		[AlarmClassification(AlarmClassification.Warning)]
 		[Display(nameof(LocalizedText.Hp10DoseAlarm2), typeof(LocalizedText))]
 		public bool Hp10DoseAlarm2 { get; set; }
 
 		/// <summary>
 		/// Internal Measurement System Overrange
 		/// </summary>
-		[AlarmClassification(AlarmClassification.WARNING)]
+		[AlarmClassification(AlarmClassification.Warning)]
 		[Display(nameof(LocalizedText.OverrangeAlarm), typeof(LocalizedText))]
 		public bool OverrangeAlarm { get; set; }
 

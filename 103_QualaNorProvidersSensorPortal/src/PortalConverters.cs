@@ -1,4 +1,3 @@
-using Sylenix.Diagnostics;
 using Sylenix.Linq;
 using Sylenix.Logging;
 using Microsoft.AspNetCore.Http;

@@ -1,6 +1,5 @@
 using BinarySerialization;
 using Sylenix.Logging;
-using Sylenix.Reflection.Assemblies;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;

@@ -149,7 +149,7 @@ namespace QualaNor.Providers.Dmc
                 {
                     // Exceptions from the callback are also caught here, so a failing consumer
                     // does not stop the stream loop.
-                    log.Warn(m => m("An error occurred when deserializing the following DMC message: {0}", line), innerException: ex);
+                    log.Warn(m => m("An error occurred when deserializing the following DMC message: {0}", line), ex);
                 }
             }
         }

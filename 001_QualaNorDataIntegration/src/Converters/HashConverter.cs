@@ -51,6 +51,11 @@ public static class HashConverter
                 // they are.
                 items = items.Select(m => m is string stringM ? stringM.ToLowerInvariant() : m);
             }
+            else if (hashOptions == HashOptions.SkipFileInfo)
+            {
+                // File and folder details describe where a value lies on this machine, not the value.
+                items = items.Where(m => m is not FileSystemInfo);
+            }
 
             using (var writer = new BsonDataWriter(memoryStream))
             {
@@ -72,4 +77,5 @@ public enum HashOptions
 {
     None,
     CaseInsensitive,
+    SkipFileInfo,
 }

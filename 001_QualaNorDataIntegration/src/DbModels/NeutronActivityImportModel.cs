@@ -6,8 +6,6 @@ using QualaNor.DataIntegration.Converters.Json;
 using QualaNor.DataIntegration.DbModels.Abstractions;
 using QualaNor.DataIntegration.DbModels.Interfaces;
 using QualaNor.DataIntegration.Resources;
-using QualaNor.SensorTypes.Base;
-using QualaNor.SensorTypes.Base.Interfaces;
 using System.ComponentModel.DataAnnotations.Schema;
 
 namespace QualaNor.DataIntegration.DbModels;

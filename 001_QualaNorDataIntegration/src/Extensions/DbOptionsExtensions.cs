@@ -1,4 +1,3 @@
-using Sylenix.CS.Extensions;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
 using Oracle.EntityFrameworkCore.Infrastructure;

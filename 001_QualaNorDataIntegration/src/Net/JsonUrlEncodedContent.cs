@@ -1,4 +1,3 @@
-using Sylenix.CS.Extensions;
 using Sylenix.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -1,4 +1,3 @@
-using Sylenix.CS.Extensions;
 using System;
 
 namespace QualaNor.DataIntegration.Options

@@ -7,6 +7,7 @@ using Sylenix.EpdReader.Serialization;
 using Sylenix.EpdReader.SessionLayer;
 using Sylenix.EpdReader.SessionLayer.Models;
 using Microsoft.Extensions.Logging;
+using CommandId = Sylenix.EpdReader.CommandLayer.Mk2.CommandId;
 
 namespace Sylenix.EpdReader.Controllers
 {

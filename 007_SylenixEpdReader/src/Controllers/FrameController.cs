@@ -1,10 +1,8 @@
 using System;
-using Sylenix.CS.Universal.Helpers;
 using System.Diagnostics.CodeAnalysis;
 using Sylenix.EpdReader.Framing;
 using System.IO;
 using Sylenix.EpdReader.SessionLayer.Models;
-using Sylenix.CS.Universal.Exceptions;
 using Sylenix.EpdReader.CommandLayer;
 using System.Linq;
 using Sylenix.EpdReader.SessionLayer;
@@ -46,9 +44,9 @@ namespace Sylenix.EpdReader.Controllers
         /// Discovery mode frames in TruDose format and normal mode in Mk2. Requests whose frame
         /// type differs from this are not sent.
         /// </summary>
-        public void SetDiscoveryMode(bool isDiscoveryModeEnabled = true)
+        public void SetDiscoveryMode(bool isDiscovery = true)
         {
-            var frameType = isDiscoveryModeEnabled ? FrameType.TruDose : FrameType.Mk2;
+            var frameType = isDiscovery ? FrameType.TruDose : FrameType.Mk2;
             FrameType = frameType;
         }
 
@@ -73,7 +71,7 @@ namespace Sylenix.EpdReader.Controllers
                 log.Debug(m =>
                 {
 
-                    if (requestFrame.Session.Control.ControlMessageId == ControlMessageId.DiscoveryTruDose)
+                    if (requestFrame.Session.Control.ControlMessageId == ControlMessageId.StartImmediate)
                     {
                         m("Broadcasting {0}", requestFrame.Session.Control.ControlMessageId);
                     } 
@@ -145,10 +143,10 @@ namespace Sylenix.EpdReader.Controllers
                         // discovery may be answered by an Mk2 discovery or an error, a data
                         // request by an error, and a connect by a TruDose discovery.
                         if (response.Session.Control.ControlMessageId == frameData.Session.Control.ControlMessageId ||
-                            (response.Session.Control.ControlMessageId == ControlMessageId.Mk2Discovery && frameData.Session.Control.ControlMessageId == ControlMessageId.DiscoveryTruDose) ||
+                            (response.Session.Control.ControlMessageId == ControlMessageId.Mk2Discovery && frameData.Session.Control.ControlMessageId == ControlMessageId.StartImmediate) ||
                             (response.Session.Control.ControlMessageId == ControlMessageId.Error && frameData.Session.Control.ControlMessageId == ControlMessageId.Data) ||
-                            (response.Session.Control.ControlMessageId == ControlMessageId.Error && frameData.Session.Control.ControlMessageId == ControlMessageId.DiscoveryTruDose) ||
-                            (response.Session.Control.ControlMessageId == ControlMessageId.DiscoveryTruDose && frameData.Session.Control.ControlMessageId == ControlMessageId.Connect))
+                            (response.Session.Control.ControlMessageId == ControlMessageId.Error && frameData.Session.Control.ControlMessageId == ControlMessageId.StartImmediate) ||
+                            (response.Session.Control.ControlMessageId == ControlMessageId.StartImmediate && frameData.Session.Control.ControlMessageId == ControlMessageId.Connect))
                         {
                             // The loop ends on the first matching control id even when the data
                             // check below rejects it, so a rejected data reply yields null and is
@@ -204,7 +202,7 @@ namespace Sylenix.EpdReader.Controllers
                     if (frameData.Session.Control.ControlMessageId == ControlMessageId.Data)
                     {
                         log.Debug(m => m("Failed to get a response from command {0} to EPD/{1} before timeout ({2}ms) expired.", (CommandSessionData)frameData.Session.Data, frameData.Address.Address, timeout?.TotalMilliseconds));
-                    } else if(frameData.Session.Control.ControlMessageId == ControlMessageId.DiscoveryTruDose)
+                    } else if(frameData.Session.Control.ControlMessageId == ControlMessageId.StartImmediate)
                     {
                         log.Trace(m => m("Failed to get a response to discovery message {0} before timeout {1}", frameData.Session.Control.ControlMessageId, timeout?.TotalMilliseconds));
                     } else

@@ -5,6 +5,7 @@ using Sylenix.EpdReader.CommandLayer.TruDose;
 using Sylenix.Logging;
 using Microsoft.Extensions.Logging;
 using QualaNor.SensorTypes.Epd;
+using QualaNor.Providers;
 
 namespace Sylenix.EpdReader.Extensions;
 
@@ -319,7 +320,7 @@ public static class EpdDeviceProfileExtensions
         onProgressPercent?.Invoke(0);
 
         // Fetch the device profile
-        var command = new Command(CommandLayer.Mk2.CommandId.ReadDoseProfile, null);
+        var command = new Command(CommandLayer.Mk2.CommandId.Read_ProfileDetails, null);
         var readDetailsResponse = await epdDevice.SendCommand<Mk2ReadDoseProfileDetailsResponse>(command, token).ConfigureAwait(true);
 
         UInt16 offset = 0;
@@ -341,7 +342,7 @@ public static class EpdDeviceProfileExtensions
                 NumberOfBytes = numberOfBytes
             };
 
-            var blockRequest = new Command(CommandLayer.Mk2.CommandId.ReadDoseProfileBlock, blockRequestData);
+            var blockRequest = new Command(CommandLayer.Mk2.CommandId.Read_DoseProfile, blockRequestData);
             var blockResponse = await epdDevice.SendCommand<Mk2ReadDoseProfileBlockResponse>(blockRequest, token).ConfigureAwait(true);
 
             offset += numberOfBytes;
@@ -376,9 +377,9 @@ public static class EpdDeviceProfileExtensions
 
         var commands = new Command[3]
         {
-            new Command(CommandLayer.TruDose.CommandId.ReadDoseProfileStartIndex, startIndexRequest, true),
-            new Command(CommandLayer.TruDose.CommandId.ReadDoseProfileConfiguration, null, true),
-            new Command(CommandLayer.TruDose.CommandId.ReadEpdIndentities, null, true)
+            new Command(CommandLayer.TruDose.CommandId.DoseProfileStartIndex, startIndexRequest, true),
+            new Command(CommandLayer.TruDose.CommandId.DoseProfileConfig, null, true),
+            new Command(CommandLayer.TruDose.CommandId.EpdIdentitiesId, null, true)
         };
 
         var commandResponses = await epdDevice.SendCommands(commands, token).ConfigureAwait(true);
@@ -418,7 +419,7 @@ public static class EpdDeviceProfileExtensions
                     NumberOfRecords = numberOfRecords
                 };
 
-                var byIndexCommand = new Command(CommandLayer.TruDose.CommandId.ReadDoseProfileByIndex, byIndexRequest, true);
+                var byIndexCommand = new Command(CommandLayer.TruDose.CommandId.DoseProfileByIndex, byIndexRequest, true);
 
                 var byIndexResponse = await epdDevice.SendCommand<ReadDoseProfileByIndexResponse>(byIndexCommand, token).ConfigureAwait(true);
 

@@ -65,11 +65,11 @@ namespace Sylenix.EpdReader.Extensions
             // Check EPD Version, prior to TruDose, there was Mk2 only.
             if (IsTruDose(epdDevice))
             {
-                return epdDevice.SendReadCommand(CommandId.ReadRealTimeClock, token, onResult);
+                return epdDevice.SendReadCommand(CommandId.RealTimeClock, token, onResult);
             }
             else
             {
-                return epdDevice.SendReadCommand<Mk2ReadStatusResponse>(Mk2.CommandId.ReadStatus, token, statusResponse => { onResult(new ReadRealTimeClockResponse() { TimeStamp = statusResponse.EpdClock }); });
+                return epdDevice.SendReadCommand<Mk2ReadStatusResponse>(Mk2.CommandId.Read_StatusId, token, statusResponse => { onResult(new ReadRealTimeClockResponse() { TimeStamp = statusResponse.EpdClock }); });
             }
         }
 
@@ -83,7 +83,7 @@ namespace Sylenix.EpdReader.Extensions
             // Check EPD Version, prior to TruDose, there was Mk2 only.
             if (IsTruDose(epdDevice))
             {
-                await epdDevice.SendReadCommand(CommandId.ReadRealtimeClockOnReadResponse, token, (ReadRealTimeClockResponse response) => { result = response.TimeStamp.Value; }).ConfigureAwait(true);
+                await epdDevice.SendReadCommand(CommandId.ReturnForReadTime, token, (ReadRealTimeClockResponse response) => { result = response.TimeStamp.Value; }).ConfigureAwait(true);
             }
             else
             {
@@ -108,10 +108,10 @@ namespace Sylenix.EpdReader.Extensions
                 var telemetryStateRequest = new ReadTelemetryStateRequest() { TelemetryMode = TelemetryMode.On };
                 var statusCommands = new Command[]
                 {
-                    new Command(CommandId.ReadStatus, null, true),
-                    new Command(CommandId.ReadRealTimeClock, null, true),
-                    new Command(CommandId.ReadChirpStatus, null, true),
-                    new Command(CommandId.ReadTelemetryState, telemetryStateRequest, true)
+                    new Command(CommandId.StatusId, null, true),
+                    new Command(CommandId.RealTimeClock, null, true),
+                    new Command(CommandId.ChirpOnOff, null, true),
+                    new Command(CommandId.TelemetryEnable, telemetryStateRequest, true)
                 };
 
                 await epdDevice.SendCommands<ReadStatusResponse, ReadRealTimeClockResponse, ReadChirpStatusResponse, ReadTelemetryStateResponse>(statusCommands, token, statusResponse =>
@@ -137,7 +137,7 @@ namespace Sylenix.EpdReader.Extensions
             }
             else
             {
-                var readMk2StatusCommand = epdDevice.SendReadCommand<Mk2ReadStatusResponse>(Mk2.CommandId.ReadStatus, token, statusResponse =>
+                var readMk2StatusCommand = epdDevice.SendReadCommand<Mk2ReadStatusResponse>(Mk2.CommandId.Read_StatusId, token, statusResponse =>
                 {
                     result.OperatingStatus = statusResponse.OperatingStatus.AsTruDoseStatus(statusResponse.OtherAlarmsStatus);
                     result.AlarmStatus = statusResponse.AlarmStatus.AsTruDoseStatus(statusResponse.OtherAlarmsStatus);
@@ -146,7 +146,7 @@ namespace Sylenix.EpdReader.Extensions
                     result.EpdClock = statusResponse.EpdClock;
                 });
 
-                var readMk2ConfigCommand = epdDevice.SendReadCommand<Mk2ReadConfigResponse>(Mk2.CommandId.ReadConfig, token, configResponse =>
+                var readMk2ConfigCommand = epdDevice.SendReadCommand<Mk2ReadConfigResponse>(Mk2.CommandId.Read_Config, token, configResponse =>
                 {
                     var config = configResponse.Config;
                     result.Mk2Config = config;
@@ -166,7 +166,7 @@ namespace Sylenix.EpdReader.Extensions
         {
             var result = new Mk2Config();
 
-            await epdDevice.SendReadCommand<Mk2ReadConfigResponse>(Mk2.CommandId.ReadConfig, token, configResponse =>
+            await epdDevice.SendReadCommand<Mk2ReadConfigResponse>(Mk2.CommandId.Read_Config, token, configResponse =>
             {
                 result = configResponse.Config;
             }).ConfigureAwait(true);
@@ -184,7 +184,7 @@ namespace Sylenix.EpdReader.Extensions
             result.AlarmStatus = readStatus.AlarmStatus;
             result.ErrorStatus = readStatus.ErrorStatus;
             result.IssueCount = readStatus.IssueCount;
-            result.EpdClock = readStatus.EpdClock.SecondsSinceEpoch;
+            result.EpdClock = (int)readStatus.EpdClock.SecondsSinceEpoch;
             result.IsTelemetryEnabled = readStatus.IsTelemetryEnabled;
         }
 
@@ -205,17 +205,17 @@ namespace Sylenix.EpdReader.Extensions
         {
             if (IsTruDose(epdDevice))
             {
-                return epdDevice.SendReadCommand(CommandId.ReadEpdIdentities, token, (ReadEpdIndentitiesResponse identityResponse) =>
+                return epdDevice.SendReadCommand(CommandId.EpdIdentitiesId, token, (ReadEpdIndentitiesResponse identityResponse) =>
                 {
                     result.SerialNo = identityResponse.EpdId.ToString();
                     result.SwVer = ConvertTruDoseVersionToInt(identityResponse.FirmwareVersion);
-                    result.EpdType = identityResponse.EpdVariant;
+                    result.EpdType = (EpdType)identityResponse.EpdVariant;
                     result.HwVer = identityResponse.MarkNumber.Major * 10 + identityResponse.MarkNumber.Minor;
                 });
             }
             else
             {
-                return epdDevice.SendReadCommand(Mk2.CommandId.ReadEpdIdentities, token, (Mk2ReadEpdIndentitiesResponse identityResponse) =>
+                return epdDevice.SendReadCommand(Mk2.CommandId.Read_EpdIdentitiesId, token, (Mk2ReadEpdIndentitiesResponse identityResponse) =>
                 {
                     result.SerialNo = identityResponse.EpdId.ToString();
                     result.EpdType = (EpdType)((short)(identityResponse.FunctionFlags & 0x1F00) >> 8);
@@ -236,9 +236,9 @@ namespace Sylenix.EpdReader.Extensions
                 var hp07Measurand = epdType == EpdType.TruDoseNeutron ? MeasurandType.Hp10N : MeasurandType.Hp07;
 
                 var commands = new Command[]{
-                    new Command(CommandId.ReadDoses, new ReadDosesRequest(), true),
-                    new Command(CommandId.ReadTotalDoses, new ReadDosesRequest(), true),
-                    new Command(CommandId.ReadQualityData, null, true)
+                    new Command(CommandId.DosesId, new ReadDosesRequest(), true),
+                    new Command(CommandId.TotalDosesId, new ReadDosesRequest(), true),
+                    new Command(CommandId.QualityDataId, null, true)
                     };
 
                 return epdDevice.SendCommands<ReadDosesResponse, ReadTotalDosesResponse, ReadQualityDataResponse>(commands, token, readDosesResponse =>
@@ -282,7 +282,7 @@ namespace Sylenix.EpdReader.Extensions
             }
             else
             {
-                return epdDevice.SendReadCommand(Mk2.CommandId.ReadDoses, token, (Mk2ReadDosesResponse readDosesResponse) =>
+                return epdDevice.SendReadCommand(Mk2.CommandId.Read_Doses, token, (Mk2ReadDosesResponse readDosesResponse) =>
                 {
                     if (result is EpdResult epdResult)
                     {
@@ -318,7 +318,7 @@ namespace Sylenix.EpdReader.Extensions
             {
                 var hp10Measurand = epdType == EpdType.TruDoseNeutron ? MeasurandType.Hp10G : MeasurandType.Hp10;
                 var hp07Measurand = epdType == EpdType.TruDoseNeutron ? MeasurandType.Hp10N : MeasurandType.Hp07;
-                return epdDevice.SendReadCommand(CommandId.ReadPeakRates, token, (ReadPeakRatesResponse readPeakRatesResponse) =>
+                return epdDevice.SendReadCommand(CommandId.PeakRatesId, token, (ReadPeakRatesResponse readPeakRatesResponse) =>
                 {
                     var peakRateDevice1 = readPeakRatesResponse.PeakRates.FirstOrDefault(m => m.Id == hp10Measurand);
                     if(peakRateDevice1 != null)
@@ -362,7 +362,7 @@ namespace Sylenix.EpdReader.Extensions
             }
             else
             {
-                return epdDevice.SendReadCommand(Mk2.CommandId.ReadAndClearPeakRatesIec, token, (Mk2ReadPeakRatesResponse readPeakRatesResponse) =>
+                return epdDevice.SendReadCommand(Mk2.CommandId.Read_PeakRates, token, (Mk2ReadPeakRatesResponse readPeakRatesResponse) =>
                 {
                     if(result is EpdResult epdResult)
                     {
@@ -394,7 +394,7 @@ namespace Sylenix.EpdReader.Extensions
             if (IsTruDose(epdDevice))
             {
                 byte response = 0;
-                await epdDevice.SendReadCommand(CommandId.ReadChirpStatus, token, (ReadChirpStatusResponse readChirpStatusResponse) =>
+                await epdDevice.SendReadCommand(CommandId.ChirpOnOff, token, (ReadChirpStatusResponse readChirpStatusResponse) =>
                 {
                     response = readChirpStatusResponse.Enable;
                 }).ConfigureAwait(true);
@@ -415,31 +415,31 @@ namespace Sylenix.EpdReader.Extensions
         {
             if (IsTruDose(epdDevice))
             {
-                var commandCounts = new Command(CommandId.ReadCounts, new ReadCountsRequest(), true);
-                var commandBaselineCounts = new Command(CommandId.ReadBaselineCounts, null, true);
+                var commandCounts = new Command(CommandId.CountsId, new ReadCountsRequest(), true);
+                var commandBaselineCounts = new Command(CommandId.BaselineCountsId, null, true);
 
                 var responses = await epdDevice.SendCommands(new[] { commandCounts, commandBaselineCounts }, token).ConfigureAwait(true);
                 var readCounts = (ReadCountsResponse)responses[0];
                 var readBaselines = (ReadBaselineCountsResponse)responses[1];
 
-                result.HgCounts = GetActualCounts(readCounts.Counters, readBaselines.Counters, CounterType.HgCounter);
-                result.Hg2Counts = GetActualCounts(readCounts.Counters, readBaselines.Counters, CounterType.Hg2Counter);
+                result.HgCounts = GetActualCounts(readCounts.Counters, readBaselines.Counters, CounterType.Counter_Hg1);
+                result.Hg2Counts = GetActualCounts(readCounts.Counters, readBaselines.Counters, CounterType.Counter_Hg2);
 
-                result.SgCounts = GetActualCounts(readCounts.Counters, readBaselines.Counters, CounterType.SgCounter);
-                result.Sg2Counts = GetActualCounts(readCounts.Counters, readBaselines.Counters, CounterType.Sg2Counter);
-                result.Sg3Counts = GetActualCounts(readCounts.Counters, readBaselines.Counters, CounterType.Sg3Counter);
+                result.SgCounts = GetActualCounts(readCounts.Counters, readBaselines.Counters, CounterType.Counter_Sg1);
+                result.Sg2Counts = GetActualCounts(readCounts.Counters, readBaselines.Counters, CounterType.Counter_Sg2);
+                result.Sg3Counts = GetActualCounts(readCounts.Counters, readBaselines.Counters, CounterType.Counter_Sg3);
 
-                result.FbCounts = GetActualCounts(readCounts.Counters, readBaselines.Counters, CounterType.FbCounter);
-                result.Fb2Counts = GetActualCounts(readCounts.Counters, readBaselines.Counters, CounterType.Fb2Counter);
+                result.FbCounts = GetActualCounts(readCounts.Counters, readBaselines.Counters, CounterType.Counter_Fb1);
+                result.Fb2Counts = GetActualCounts(readCounts.Counters, readBaselines.Counters, CounterType.Counter_Fb2);
 
-                result.BcCounts = result.An1Counts = GetActualCounts(readCounts.Counters, readBaselines.Counters, CounterType.An1Counter);
-                result.FnCounts = GetActualCounts(readCounts.Counters, readBaselines.Counters, CounterType.FnCounter);
-                result.Fn2Counts = GetActualCounts(readCounts.Counters, readBaselines.Counters, CounterType.Fn2Counter);
+                result.BcCounts = result.An1Counts = GetActualCounts(readCounts.Counters, readBaselines.Counters, CounterType.Counter_An1);
+                result.FnCounts = GetActualCounts(readCounts.Counters, readBaselines.Counters, CounterType.Counter_Fn1);
+                result.Fn2Counts = GetActualCounts(readCounts.Counters, readBaselines.Counters, CounterType.Counter_Fn2);
             }
             else
             {
-                var commandRead = new Command(Mk2.CommandId.ReadCounts, null);
-                var commandBaseline = new Command(Mk2.CommandId.ReadBaselineCounts, null);
+                var commandRead = new Command(Mk2.CommandId.Read_Counts, null);
+                var commandBaseline = new Command(Mk2.CommandId.Read_BaselineCounts, null);
                 var responses = await epdDevice.SendCommands(new[] { commandRead, commandBaseline }, token).ConfigureAwait(true);
 
                 var readCounts = (Mk2CountsResponse)responses[0];
@@ -468,16 +468,16 @@ namespace Sylenix.EpdReader.Extensions
 
                 if (epdType != EpdType.TruDoseNeutron)
                 {
-                    commands.Add(new Command(CommandId.ReadAlarmThresholdsByType, new ReadAlarmThresholdsRequest(MeasurandType.Hp10), true));
-                    commands.Add(new Command(CommandId.ReadRateOffThresholds, new ReadRateOffThresholdsRequest(), true));
-                    commands.Add(new Command(CommandId.ReadAlarmThresholdsByType, new ReadAlarmThresholdsRequest(MeasurandType.Hp07), true));
+                    commands.Add(new Command(CommandId.AlarmThresholdsId, new ReadAlarmThresholdsRequest(MeasurandType.Hp10), true));
+                    commands.Add(new Command(CommandId.RateOffThresholdsId, new ReadRateOffThresholdsRequest(), true));
+                    commands.Add(new Command(CommandId.AlarmThresholdsId, new ReadAlarmThresholdsRequest(MeasurandType.Hp07), true));
                 }
                 else
                 {
-                    commands.Add(new Command(CommandId.ReadAlarmThresholdsByType, new ReadAlarmThresholdsRequest(MeasurandType.Hp10G), true));
-                    commands.Add(new Command(CommandId.ReadRateOffThresholds, new ReadRateOffThresholdsRequest(), true));
-                    commands.Add(new Command(CommandId.ReadAlarmThresholdsByType, new ReadAlarmThresholdsRequest(MeasurandType.Hp10N), true));
-                    commands.Add(new Command(CommandId.ReadAlarmThresholdsByType, new ReadAlarmThresholdsRequest(MeasurandType.Hp10), true));
+                    commands.Add(new Command(CommandId.AlarmThresholdsId, new ReadAlarmThresholdsRequest(MeasurandType.Hp10G), true));
+                    commands.Add(new Command(CommandId.RateOffThresholdsId, new ReadRateOffThresholdsRequest(), true));
+                    commands.Add(new Command(CommandId.AlarmThresholdsId, new ReadAlarmThresholdsRequest(MeasurandType.Hp10N), true));
+                    commands.Add(new Command(CommandId.AlarmThresholdsId, new ReadAlarmThresholdsRequest(MeasurandType.Hp10), true));
                 }
 
                 var responses = await epdDevice.SendCommands(commands.ToArray(), token).ConfigureAwait(true);
@@ -536,8 +536,8 @@ namespace Sylenix.EpdReader.Extensions
             {
                 var commands = new[]
                 {
-                    new Command(Mk2.CommandId.ReadAlarmThreshold, null),
-                    new Command(Mk2.CommandId.ReadRateOffThresholds, null)
+                    new Command(Mk2.CommandId.Read_AlarmDoseThreshold, null),
+                    new Command(Mk2.CommandId.Read_AlarmRateThreshold, null)
                 };
 
                 await epdDevice.SendCommands<Mk2ReadAlarmThresholdResponse, Mk2ReadRateOffThresholdsResponse>(commands, token, readThresholdsResponse =>
@@ -604,14 +604,14 @@ namespace Sylenix.EpdReader.Extensions
             if (IsTruDose(epdDevice))
             {
                 var request = new ReadWearerIdRequest() { WearerIdType = WearerIdType.PrimaryIdentity };
-                return epdDevice.SendReadCommand(CommandId.ReadWearerId, token, (ReadWearerIdResponse wearerIdResult) =>
+                return epdDevice.SendReadCommand(CommandId.WearerId, token, (ReadWearerIdResponse wearerIdResult) =>
                  {
                      result.WearerId = Encoding.UTF8.GetString(wearerIdResult.Data.ToArray()).TrimEnd('\0');
                  }, request);
             }
             else
             {
-                return epdDevice.SendReadCommand(Mk2.CommandId.ReadWearerId, token, (Mk2ReadWearerIdResponse wearerIdResult) =>
+                return epdDevice.SendReadCommand(Mk2.CommandId.Read_WearerId, token, (Mk2ReadWearerIdResponse wearerIdResult) =>
                 {
                     result.WearerId = wearerIdResult.WearerId;
                 });
@@ -623,7 +623,7 @@ namespace Sylenix.EpdReader.Extensions
             var result = new List<byte>();
             if (IsTruDose(epdDevice))
             {
-                await epdDevice.SendReadCommand(CommandId.ReadWearerData, token, (ReadWearerDataResponse response) =>
+                await epdDevice.SendReadCommand(CommandId.WearerData, token, (ReadWearerDataResponse response) =>
                 {
                     result.AddRange(response.Data);
                 }).ConfigureAwait(true);
@@ -662,14 +662,14 @@ namespace Sylenix.EpdReader.Extensions
             if (IsTruDose(epdDevice))
             {
                 var request = new ReadWearerIdRequest() { WearerIdType = WearerIdType.Name };
-                return epdDevice.SendReadCommand(CommandId.ReadWearerId, token, (ReadWearerIdResponse wearerIdResult) =>
+                return epdDevice.SendReadCommand(CommandId.WearerId, token, (ReadWearerIdResponse wearerIdResult) =>
                 {
                     result.WearerName = Encoding.UTF8.GetString(wearerIdResult.Data.ToArray()).TrimEnd('\0').Trim();
                 }, request);
             }
             else
             {
-                return epdDevice.SendReadCommand(Mk2.CommandId.ReadWearerName, token, (Mk2ReadWearerNameResponse wearerIdResult) =>
+                return epdDevice.SendReadCommand(Mk2.CommandId.Read_WearerName, token, (Mk2ReadWearerNameResponse wearerIdResult) =>
                 {
                     result.WearerName = Encoding.UTF8.GetString(wearerIdResult.Data.ToArray()).Trim();
                 });
@@ -684,7 +684,7 @@ namespace Sylenix.EpdReader.Extensions
             if (IsTruDose(epdDevice))
             {
                 var request = new ReadTaskIdRequest() { TaskIdType = TaskIdType.PrimaryIdentity };
-                return epdDevice.SendReadCommand(CommandId.ReadTaskId, token, (ReadTaskIdResponse taskIdResult) =>
+                return epdDevice.SendReadCommand(CommandId.TaskId, token, (ReadTaskIdResponse taskIdResult) =>
                 {
                     result.TaskId = Encoding.UTF8.GetString(taskIdResult.Data.ToArray()).TrimEnd('\0');
                 }, request);
@@ -719,7 +719,7 @@ namespace Sylenix.EpdReader.Extensions
                     throw new DosemeterException(DosemeterExceptionMessage.PassphraseError);
                 }
                 var aesKey = GetHashKey(passphrase);
-                await epdDevice.SendReadCommand(CommandId.ReadAccessCode, token, (ReadAccessCodeResponse accessCodeResult) =>
+                await epdDevice.SendReadCommand(CommandId.AccessCode, token, (ReadAccessCodeResponse accessCodeResult) =>
                 {
                     log.Info(m => m("Encrypted Access Code: {0}", BitConverter.ToString(accessCodeResult.EncryptedCode).Replace("-", "")));
                     result.EncryptedCode = AesHelper.DecryptAesEcb(accessCodeResult.EncryptedCode, aesKey);
@@ -742,7 +742,7 @@ namespace Sylenix.EpdReader.Extensions
             }
 
             var result = new ReadBacklightPeriodResponse();
-            await epdDevice.SendReadCommand(CommandId.ReadBacklightPeriod, token, (ReadBacklightPeriodResponse backlightPeriodResult) =>
+            await epdDevice.SendReadCommand(CommandId.BacklightPeriod, token, (ReadBacklightPeriodResponse backlightPeriodResult) =>
             {
                 result.Period = backlightPeriodResult.Period;
             }).ConfigureAwait(true);
@@ -757,7 +757,7 @@ namespace Sylenix.EpdReader.Extensions
             }
 
             var result = new ReadBacklightEnableResponse();
-            await epdDevice.SendReadCommand(CommandId.ReadBacklightEnable, token, (ReadBacklightEnableResponse response) =>
+            await epdDevice.SendReadCommand(CommandId.BacklightEnable, token, (ReadBacklightEnableResponse response) =>
             {
                 result.State = response.State;
             }).ConfigureAwait(false);
@@ -772,7 +772,7 @@ namespace Sylenix.EpdReader.Extensions
             }
 
             var result = new ReadOffModeDisplayResponse();
-            await epdDevice.SendReadCommand(CommandId.ReadOffModeDisplay, token, (ReadOffModeDisplayResponse response) =>
+            await epdDevice.SendReadCommand(CommandId.OffModeDisplay, token, (ReadOffModeDisplayResponse response) =>
             {
                 result.DisplayId = response.DisplayId;
                 result.Enabled = response.Enabled;

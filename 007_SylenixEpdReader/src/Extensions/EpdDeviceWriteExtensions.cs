@@ -5,7 +5,6 @@ using QualaNor.SensorTypes.Epd.Enums;
 using QualaNor.SensorTypes.Epd.Neutron;
 using QualaNor.SensorTypes.Units;
 using QualaNor.Providers.TruDose;
-using QualaNor.Providers.TruDose.Helpers;
 using Microsoft.Extensions.Logging;
 using System.Data.HashFunction.CRC;
 using BinarySerialization;
@@ -48,7 +47,7 @@ public static class EpdDeviceWriteExtensions
     public static Task WriteRealTimeClock(this EpdDevice epdDevice, CancellationToken token, DateTime datetime)
     {
         // No generation check is made here. The TruDose command id is used for every device.
-        return epdDevice.SendWriteCommand<EmptyResponse>(CommandId.WriteRealTimeClock, token, response =>
+        return epdDevice.SendWriteCommand<EmptyResponse>(CommandId.RealTimeClock, token, response =>
         {
         }, commandData: new WriteTimestampRequest(datetime));
     }
@@ -61,7 +60,7 @@ public static class EpdDeviceWriteExtensions
                 response => { });
         }
 
-        return epdDevice.SendWriteCommand<EmptyResponse>(Mk2.CommandId.ClearDoses, token,
+        return epdDevice.SendWriteCommand<EmptyResponse>(Mk2.CommandId.Write_ClearDose, token,
             response => { });
     }
 
@@ -73,7 +72,7 @@ public static class EpdDeviceWriteExtensions
                 response => { });
         }
 
-        return epdDevice.SendWriteCommand<EmptyResponse>(Mk2.CommandId.ClearFaults, token,
+        return epdDevice.SendWriteCommand<EmptyResponse>(Mk2.CommandId.Write_ClearFaults, token,
             response => { });
     }
 
@@ -85,7 +84,7 @@ public static class EpdDeviceWriteExtensions
                 response => { });
         }
 
-        return epdDevice.SendWriteCommand<EmptyResponse>(Mk2.CommandId.ClearPeakRates, token,
+        return epdDevice.SendWriteCommand<EmptyResponse>(Mk2.CommandId.Write_ClearPeakRates, token,
             response => { });
     }
 
@@ -97,7 +96,7 @@ public static class EpdDeviceWriteExtensions
                 response => { });
         }
 
-        return epdDevice.SendWriteCommand<EmptyResponse>(Mk2.CommandId.ClearTotalDoses, token,
+        return epdDevice.SendWriteCommand<EmptyResponse>(Mk2.CommandId.Write_ClearTotalDose, token,
             response => { });
     }
 
@@ -109,7 +108,7 @@ public static class EpdDeviceWriteExtensions
                 response => { });
         }
 
-        return epdDevice.SendWriteCommand<EmptyResponse>(Mk2.CommandId.ClearLatchedAlarms, token,
+        return epdDevice.SendWriteCommand<EmptyResponse>(Mk2.CommandId.Write_ClearLatchedAlarms, token,
             response => { });
     }
 
@@ -117,7 +116,7 @@ public static class EpdDeviceWriteExtensions
     {
         if (epdDevice.IsTruDose())
         {
-            return epdDevice.SendWriteCommand<EmptyResponse>(CommandId.WriteMaxStayTime, token,
+            return epdDevice.SendWriteCommand<EmptyResponse>(CommandId.MaxStayTime, token,
                 response => { }, commandData: new WriteMaxStayTimeRequest(maxStayTime));
         }
         // Mk2 has no max stay time, so this completes without sending anything.
@@ -137,7 +136,7 @@ public static class EpdDeviceWriteExtensions
             uint seconds = (uint)timeSinceRDNA2000Epoch.TotalSeconds;
 
             var calibrationDueDateRequest = new WriteCalibrationDueDateRequest(seconds);
-            return epdDevice.SendWriteCommand<EmptyResponse>(CommandId.WriteCalibrationDueDate,
+            return epdDevice.SendWriteCommand<EmptyResponse>(CommandId.CalibrationDueDate,
                         token,
                         response => { }, commandData: calibrationDueDateRequest);
         }
@@ -151,7 +150,7 @@ public static class EpdDeviceWriteExtensions
     {
         if (epdDevice.IsTruDose())
         {
-            await epdDevice.SendWriteCommand<EmptyResponse>(CommandId.WriteAccessLevel,
+            await epdDevice.SendWriteCommand<EmptyResponse>(CommandId.AccessLevel,
                 token,
                 response => { }, commandData: new WriteAccessLevelRequest
                 {
@@ -164,12 +163,12 @@ public static class EpdDeviceWriteExtensions
     {
         if (epdDevice.IsTruDose())
         {
-            return epdDevice.SendWriteCommand<EmptyResponse>(CommandId.WriteReturnForReadTime, token,
+            return epdDevice.SendWriteCommand<EmptyResponse>(CommandId.ReturnForReadTime, token,
                 response => { }, commandData: new WriteTimestampRequest(datetime));
         }
 
         // On Mk2 the timestamp is wrapped in a length-prefixed payload.
-        return epdDevice.SendWriteCommand<EmptyResponse>(Mk2.CommandId.Mk2CommandWriteReturnForReadTime, token,
+        return epdDevice.SendWriteCommand<EmptyResponse>(Mk2.CommandId.Write_ReturnForReadTime, token,
             response => { }, commandData: new Mk2WriteWithLength
             {
                 Data = new Mk2WriteReturnForRead(datetime),
@@ -180,7 +179,7 @@ public static class EpdDeviceWriteExtensions
     {
         if (epdDevice.IsTruDose())
         {
-            return epdDevice.SendWriteCommand<EmptyResponse>(CommandId.WriteEpdOnOff, token,
+            return epdDevice.SendWriteCommand<EmptyResponse>(CommandId.EpdOnOff, token,
                 response => { }, commandData: new WriteStateValueRequest(epdOn));
         }
         else 
@@ -188,12 +187,12 @@ public static class EpdDeviceWriteExtensions
             // Mk2 uses separate on and off commands instead of a state value.
             if (epdOn)
             {
-                return epdDevice.SendWriteCommand<EmptyResponse>(Mk2.CommandId.Mk2WriteEpdOn, token,
+                return epdDevice.SendWriteCommand<EmptyResponse>(Mk2.CommandId.Write_EpdOn, token,
                     response => { });
             }
             else
             {
-                return epdDevice.SendWriteCommand<EmptyResponse>(Mk2.CommandId.Mk2WriteEpdOff, token,
+                return epdDevice.SendWriteCommand<EmptyResponse>(Mk2.CommandId.Write_EpdOff, token,
                     response => { });
             }
         }
@@ -212,7 +211,7 @@ public static class EpdDeviceWriteExtensions
             Math.Max(1, (float)Math.Round(duration.TotalSeconds * 2f /* 0.5 scale */, MidpointRounding.AwayFromZero));
 
         // Only the TruDose test command is used, whatever the device generation.
-        return epdDevice.SendWriteCommand<EmptyResponse>(CommandId.WriteTestChirp, token,
+        return epdDevice.SendWriteCommand<EmptyResponse>(CommandId.TestSound, token,
             response => { }, commandData: new WriteTestSoundRequest(pattern, volume, tone,
                 patternDurationInSeconds));
     }
@@ -222,7 +221,7 @@ public static class EpdDeviceWriteExtensions
     {
         // Sent without a generation check. WriteTelemetryState routes TruDose devices here.
         return epdDevice.SendWriteCommand<EmptyResponse>(
-            CommandId.WriteTelemetryEnable,
+            CommandId.TelemetryEnable,
             token,
             response =>
             {
@@ -258,7 +257,7 @@ public static class EpdDeviceWriteExtensions
             }
 
             return epdDevice.SendWriteCommand<EmptyResponse>(
-                Mk2.CommandId.Mk2CommandWriteConfig,
+                Mk2.CommandId.Write_Config,
                 token,
                 response =>
                 {
@@ -275,19 +274,19 @@ public static class EpdDeviceWriteExtensions
     {
         if (epdDevice.IsTruDose())
         {
-            return epdDevice.SendWriteCommand<EmptyResponse>(CommandId.WriteZoneIds,
+            return epdDevice.SendWriteCommand<EmptyResponse>(CommandId.Scratchpad,
                 token,
                 response => { }, commandData: new WriteZoneIdsRequest(zoneIds));
         }
 
-        return epdDevice.SendWriteCommand<EmptyResponse>(Mk2.CommandId.Mk2CommandWriteZoneIds, token, response => { }, new Mk2WriteZoneIdsRequest(zoneIds));
+        return epdDevice.SendWriteCommand<EmptyResponse>(Mk2.CommandId.Write_ScratchPad, token, response => { }, new Mk2WriteZoneIdsRequest(zoneIds));
     }
 
     public static Task WriteAlarmThresholds(this EpdDevice epdDevice, CancellationToken token, BaseEpdSettings settings, EpdType epdType)
     {
         // Neutron types need NeutronEpdSettings and all other types need EpdSettings. A mismatch
         // throws before anything is sent.
-        bool isNeutronEpd = epdType == EpdType.NeutronR2 || epdType == EpdType.NeutronNR3;
+        bool isNeutronEpd = epdType == EpdType.Mk2Neutron || epdType == EpdType.TruDoseNeutron;
 
         if ((isNeutronEpd && settings is not NeutronEpdSettings) || (!isNeutronEpd && settings is not EpdSettings))
         {
@@ -430,7 +429,7 @@ public static class EpdDeviceWriteExtensions
             // On TruDose each measurand set becomes its own command, sent in array order.
             var commands = alarmThresholds.Select(alarmThreshold =>
             new Command(
-                commandId: CommandId.WriteAlarmThresholds,
+                commandId: CommandId.AlarmThresholdsId,
                 commandData: alarmThreshold)).ToArray();
 
             await epdDevice.SendCommands(commands, token).ConfigureAwait(true);
@@ -463,14 +462,14 @@ public static class EpdDeviceWriteExtensions
             var commands = new[] {
                 // First, write the dose rate off thresholds as mentioned above:
                 new Command(
-                    commandId: Mk2.CommandId.Mk2CommandWriteDoseRateOffThresholds,
+                    commandId: Mk2.CommandId.Write_AlarmRateThreshold,
                     commandData: new Mk2WriteWithLength
                     {
                         Data = protocolRevP2Mk2AndDuratrendDoseRateOffAlarms,
                     }),
                 // Next, write the dose alarm thresholds:
                 new Command(
-                    commandId: Mk2.CommandId.Mk2CommandWriteAlarmThreshold,
+                    commandId: Mk2.CommandId.Write_AlarmDoseThreshold,
                     commandData: new Mk2WriteWithLength {
                         Data = new Mk2WriteAlarmThresholdRequest
                         {
@@ -494,7 +493,7 @@ public static class EpdDeviceWriteExtensions
             var wearerIdData = wearerId.Concat(new[] { (byte)0x00 });
 
             return epdDevice.SendWriteCommand<EmptyResponse>(
-                CommandId.WriteWearerPrimaryId,
+                CommandId.WearerId,
                 token,
                 response => { }, commandData: new WriteWearerIdRequest(wearerIdType, wearerIdData));
         }
@@ -504,7 +503,7 @@ public static class EpdDeviceWriteExtensions
         if (wearerIdType == 0)
         {
             return epdDevice.SendWriteCommand<EmptyResponse>(
-                Mk2.CommandId.Mk2CommandWriteWearerName,
+                Mk2.CommandId.Write_WearerName,
                 token,
                 response => { }, new Mk2WriteWearerNameRequest(wearerId));
         }
@@ -603,7 +602,7 @@ public static class EpdDeviceWriteExtensions
         if (epdDevice.IsTruDose())
         {
             await epdDevice.SendWriteCommand<EmptyResponse>(
-                CommandId.WriteCustomWearerData,
+                CommandId.WearerData,
                 token,
                 response => { }, commandData: new WriteWearerDataRequest(wearerData));
         }
@@ -624,7 +623,7 @@ public static class EpdDeviceWriteExtensions
         if (epdDevice.IsTruDose())
         {
             return epdDevice.SendWriteCommand<EmptyResponse>(
-                CommandId.WriteChirpEnable,
+                CommandId.ChirpOnOff,
                 token,
                 response => { }, commandData: new WriteStateValueRequest { State = enable });
         }
@@ -638,7 +637,7 @@ public static class EpdDeviceWriteExtensions
         }
 
         return epdDevice.SendWriteCommand<EmptyResponse>(
-            Mk2.CommandId.Mk2CommandWriteConfig,
+            Mk2.CommandId.Write_Config,
             token,
             response => { }, commandData: new Mk2WriteConfigRequest
             {
@@ -666,7 +665,7 @@ public static class EpdDeviceWriteExtensions
             var taskIdData = wearerId.Concat(new[] { (byte)0x00 });
 
             return epdDevice.SendWriteCommand<EmptyResponse>(
-                CommandId.WriteWearerPrimaryId,
+                CommandId.WearerId,
                 token,
                 response => { }, commandData: new WriteTaskIdRequest(taskIdType, taskIdData));
         }
@@ -691,7 +690,7 @@ public static class EpdDeviceWriteExtensions
             return epdDevice.SendWriteCommand<EmptyResponse>(CommandId.SetBaseline, token, response => { });
         }
 
-        return epdDevice.SendWriteCommand<EmptyResponse>(Mk2.CommandId.Mk2CommandSetBaseline, token, response => { });
+        return epdDevice.SendWriteCommand<EmptyResponse>(Mk2.CommandId.Write_BaselineCounts, token, response => { });
     }
 
     public static async Task IssueEpd(this EpdDevice epdDevice, CancellationToken token, string wearerId)
@@ -702,12 +701,12 @@ public static class EpdDeviceWriteExtensions
             // device is issued with the new wearer already set.
             var commands = new Command[] {
                     new Command(
-                        commandId: CommandId.WriteWearerPrimaryId,
+                        commandId: CommandId.WearerId,
                         commandData: new WriteWearerIdRequest(
                             wearerIdType: WearerIdType.PrimaryIdentity,
                             wearerId: Encoding.UTF8.GetBytes(wearerId))),
                     new Command(
-                        commandId: CommandId.IssueEpd)
+                        commandId: CommandId.IssueEPD)
                 };
 
             await epdDevice.SendCommands(commands, token).ConfigureAwait(true);
@@ -715,7 +714,7 @@ public static class EpdDeviceWriteExtensions
         else
         {
             await epdDevice.SendWriteCommand<EmptyResponse>(
-                    commandId: Mk2.CommandId.Mk2CommandIssueEpd,
+                    commandId: Mk2.CommandId.Write_IssueEpd,
                     token: token,
                     onResult: response => { }, commandData: new Mk2IssueEpdRequest(Encoding.UTF8.GetBytes(wearerId))).ConfigureAwait(true);
         }
@@ -728,9 +727,9 @@ public static class EpdDeviceWriteExtensions
             // On return, the device is de-issued first and the primary identity is then
             // overwritten with an empty value.
             var commands = new Command[] {
-                    new Command(commandId: CommandId.DeIssueEpd),
+                    new Command(commandId: CommandId.DeissueEPD),
                     new Command(
-                        commandId: CommandId.WriteWearerPrimaryId,
+                        commandId: CommandId.WearerId,
                         commandData: new WriteWearerIdRequest(
                             wearerIdType: WearerIdType.PrimaryIdentity,
                             wearerId: new byte[]{})),
@@ -741,7 +740,7 @@ public static class EpdDeviceWriteExtensions
         else
         {
             await epdDevice.SendWriteCommand<EmptyResponse>(
-                Mk2.CommandId.Mk2CommandDeIssueEpd,
+                Mk2.CommandId.Write_DeIssueEpd,
                 token,
                 response => { }).ConfigureAwait(true);
         }
@@ -752,7 +751,7 @@ public static class EpdDeviceWriteExtensions
         if (epdDevice.IsTruDose())
         {
             return epdDevice.SendWriteCommand<EmptyResponse>(
-                    CommandId.WriteProtectedSession,
+                    CommandId.ProtectedSession,
                     token,
                     response => { }, commandData: new WriteProtectedSessionRequest(enable));
         }
@@ -767,7 +766,7 @@ public static class EpdDeviceWriteExtensions
             throw new NotSupportedException($"Writing the back light period is not supported on device type {epdDevice.EpdGeneration}.");
 
         return epdDevice.SendWriteCommand<EmptyResponse>(
-                CommandId.WriteBackLightTimeout,
+                CommandId.BacklightPeriod,
                 token,
                 response => { }, commandData: new WriteBacklightPeriodRequest { Period = (byte)period });
     }
@@ -778,7 +777,7 @@ public static class EpdDeviceWriteExtensions
             throw new NotSupportedException($"Enable/Disable back light is not supported on device type {epdDevice.EpdGeneration}.");
 
         return epdDevice.SendWriteCommand<EmptyResponse>(
-                CommandId.BackLightEnable,
+                CommandId.BacklightEnable,
                 token,
                 response => { }, commandData: new WriteBacklightEnableRequest { EnableDisable = (byte)(enable ? 0x01 : 0x00) });
     }
@@ -788,7 +787,7 @@ public static class EpdDeviceWriteExtensions
         if (!epdDevice.IsTruDose())
             throw new NotSupportedException($"Triggering back light is not supported on device type {epdDevice.EpdGeneration}.");
 
-        return epdDevice.SendWriteCommand<EmptyResponse>(CommandId.BackLightTrigger,
+        return epdDevice.SendWriteCommand<EmptyResponse>(CommandId.TriggerBacklight,
                 token,
                 response => { });
     }
@@ -801,7 +800,7 @@ public static class EpdDeviceWriteExtensions
             throw new NotSupportedException($"Writing off mode display is not supported on device type {epdDevice.EpdGeneration}.");
 
         return epdDevice.SendWriteCommand<EmptyResponse>(
-                CommandId.WriteOffModeDisplay,
+                CommandId.OffModeDisplay,
                 token,
                 response => { }, 
                 commandData: new WriteOffModeDisplayRequest
@@ -815,7 +814,7 @@ public static class EpdDeviceWriteExtensions
             throw new NotSupportedException($"Writing graphic size is not supported on device type {epdDevice.EpdGeneration}.");
 
         return epdDevice.SendWriteCommand<EmptyResponse>(
-                    CommandId.WriteGraphicSize,
+                    CommandId.GraphicSize,
                     token,
                     response => { },
                     commandData: new WriteGraphicSizeRequest
@@ -900,7 +899,7 @@ public static class EpdDeviceWriteExtensions
             state.CurrentLength += actualLength;
 
             await epdDevice.SendWriteCommand<EmptyResponse>(
-                    CommandId.WriteGraphicData,
+                    CommandId.GraphicData,
                     token,
                     response => { },
                     commandData: new WriteGraphicDataRequest
@@ -925,7 +924,7 @@ public static class EpdDeviceWriteExtensions
             throw new NotSupportedException($"Writing A2 config is not supported on device type {epdDevice.EpdGeneration}.");
 
         return epdDevice.SendWriteCommand<EmptyResponse>(
-                Mk2.CommandId.Mk2CommandWriteA2Config,
+                Mk2.CommandId.WriteA2Config,
                 token,
                 response => { }, commandData: new WriteA2ConfigRequest { Config = config });
     }

@@ -9,14 +9,10 @@ using System.Runtime.Serialization;
 using System.Threading;
 using System.Threading.Tasks;
 using BinarySerialization;
-using Sylenix.CS.Universal.Comms.Serialization;
 using Sylenix.EpdReader.CommandLayer;
-using Sylenix.EpdReader.CommandLayer.Common.Blocks;
 using Sylenix.EpdReader.CommandLayer.Factories;
 using Sylenix.EpdReader.CommandLayer.Mk2;
-using Sylenix.EpdReader.CommandLayer.Serial;
 using Sylenix.EpdReader.CommandLayer.TruDose;
-using Sylenix.EpdReader.CommandLayer.TruDose.Other;
 using Sylenix.EpdReader.SessionLayer;
 using Sylenix.EpdReader.SessionLayer.Models;
 using Sylenix.EpdReader.Serialization;
@@ -25,15 +21,6 @@ using Sylenix.ElectronicDosemeter.Extensions;
 using Sylenix.Logging;
 using System.Diagnostics;
 using Microsoft.Extensions.Logging;
-using Sylenix.EpdReader.CommandLayer.Container;
-using QualaNor.Core.Utils;
-using Sylenix.ElectronicDosemeter.Configuration.Common;
-using Sylenix.EpdReader.CommandLayer.Mk2.Blocks;
-using Sylenix.EpdReader.CommandLayer.TruDose.Blocks;
-using Sylenix.EpdReader.CommandLayer.TruDose.DoseBanks;
-using Sylenix.EpdReader.CommandLayer.TruDose.Other.Legacy;
-using Sylenix.EpdReader.CommandLayer.TruDose.Other.Legacy.Blocks;
-using Sylenix.EpdReader.CommandLayer.TruDose.Other.Mk3;
 
 namespace Sylenix.EpdReader.Framing
 {
@@ -160,7 +147,7 @@ namespace Sylenix.EpdReader.Framing
         /// <param name="stream">The stream where a frame was received at</param>
         /// <param name="cancellationToken">The token to use to cancel the operation</param>
         /// <returns>The underlying data of the response</returns>
-        public static async Task<FrameData?> UnFrameAsync(Stream stream, CancellationToken cancellationToken, Func<FrameType> frameTypeFunc)
+        public static async Task<FrameData?> UnFrameAsync(this Stream stream, CancellationToken cancellationToken, Func<FrameType> frameTypeFunc)
         {
             if (frameTypeFunc is null) { throw new ArgumentNullException(nameof(frameTypeFunc)); }
 

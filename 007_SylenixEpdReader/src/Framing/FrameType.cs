@@ -6,6 +6,12 @@ namespace Sylenix.EpdReader.Framing
     public enum FrameType
     {
         Discovery,
-        Command
+        Command,
+
+        // Discovery framing is the TruDose form, which Mk2 keeps for its whole session; a TruDose
+        // session switches to the reliable (command) form.
+        TruDose = Discovery,
+        Mk2 = Command,
+        Reliable = Command
     }
 }

@@ -20,7 +20,7 @@ namespace Sylenix.EpdReader.Serialization
         /// </summary>
         internal static Session CreateCommand(params Command[] command)
         {
-            var sessionControl = new ControlMessage(ControlMessageId.Execute);
+            var sessionControl = new ControlMessage(ControlMessageId.Data);
 
             var commandSession = new Session(sessionControl)
             {
@@ -39,7 +39,7 @@ namespace Sylenix.EpdReader.Serialization
             // Connect with no data.
             if (epdType == EpdGeneration.TruDose && !isAwaitingRemoval)
             {
-                var sessionControl = new ControlMessage(ControlMessageId.ConnectToLockedAtBaud);
+                var sessionControl = new ControlMessage(ControlMessageId.Connect);
                 session = new Session(sessionControl)
                 {
                     Data = new ConnectSessionData()
@@ -74,13 +74,13 @@ namespace Sylenix.EpdReader.Serialization
             // DisconnectAndIssue control message.
             if (epdGeneration == EpdGeneration.Mk2)
             {
-                var command = new Command(CommandId.MK2_WAVEFORM, Mk2WriteEndSessionRequest.FromAlarmConfig(alarmConfig, alarmPattern, endDurationMts));
+                var command = new Command(CommandId.Write_EndSession, Mk2WriteEndSessionRequest.FromAlarmConfig(alarmConfig, alarmPattern, endDurationMts));
 
                 session = FrameBuilder.CreateCommand(command);
             }
             else
             {
-                var sessionControl = new ControlMessage(ControlMessageId.DisconnectAndIssue);
+                var sessionControl = new ControlMessage(ControlMessageId.EndSession);
 
                 session = new Session(sessionControl)
                 {

@@ -9,7 +9,7 @@ using Sylenix.Linq.Expressions;
 namespace QualaNor.Modules.Abstractions;
 public abstract class IndexFilter<TEntity> : ApiObservableGetter, IIndexFilter
 {
-    protected abstract IEnumerable<Expression<Func<TEntity, bool>>> BuildExpression();
+    protected virtual IEnumerable<Expression<Func<TEntity, bool>>> BuildExpression() => Enumerable.Empty<Expression<Func<TEntity, bool>>>();
 
     public Expression<Func<TEntity, bool>> GetExpression()
     {

@@ -289,5 +289,86 @@ namespace Sylenix.ElectronicDosemeter.Resources {
                 return ResourceManager.GetString("WearerNameMismatch", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The device denied access because it is in alarm..
+        /// </summary>
+        public static string EpdInAlarm {
+            get {
+                return ResourceManager.GetString("EpdInAlarm", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The device model or protocol mode is not supported. Change the device mode and try again..
+        /// </summary>
+        public static string EpdProtocolModeMismatch {
+            get {
+                return ResourceManager.GetString("EpdProtocolModeMismatch", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The device reported a hardware problem. Send it for repair..
+        /// </summary>
+        public static string HardwareIssue {
+            get {
+                return ResourceManager.GetString("HardwareIssue", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The device has an internal processing or memory error. Send it for repair..
+        /// </summary>
+        public static string InternalProcessingError {
+            get {
+                return ResourceManager.GetString("InternalProcessingError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The device serial number is not valid..
+        /// </summary>
+        public static string InvalidSerialNumber {
+            get {
+                return ResourceManager.GetString("InvalidSerialNumber", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The device has lost its stored data..
+        /// </summary>
+        public static string MemoryLost {
+            get {
+                return ResourceManager.GetString("MemoryLost", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to A passphrase is required to gain access to the device..
+        /// </summary>
+        public static string PassphraseError {
+            get {
+                return ResourceManager.GetString("PassphraseError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The device took too long to read the screen..
+        /// </summary>
+        public static string ReadScreenTimeoutExpired {
+            get {
+                return ResourceManager.GetString("ReadScreenTimeoutExpired", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The test measurements could not be loaded from the device..
+        /// </summary>
+        public static string TestMeasurementsLoadFailed {
+            get {
+                return ResourceManager.GetString("TestMeasurementsLoadFailed", resourceCulture);
+            }
+        }
     }
 }

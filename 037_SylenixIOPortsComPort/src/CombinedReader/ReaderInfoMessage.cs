@@ -7,14 +7,24 @@ public enum MessageType
     LOG_MESSAGE,
     EVENT,
     DEVICE_INFO,
-    DISCOVERY
+    DISCOVERY,
+
+    /// <summary>
+    /// Response type of a DMC reader's discovery poll ("010F..."): the poll's own type code.
+    /// </summary>
+    DiscoveryM = 0x0F
 }
 
 public enum CombinedReaderType
 {
     BLE,
     IRDA,
-    RFID
+    RFID,
+
+    // The readers each kind of combined reader carries.
+    Nrf52Reader = BLE,
+    EpdReader = IRDA,
+    DmcReader = RFID
 }
 
 /// <summary>

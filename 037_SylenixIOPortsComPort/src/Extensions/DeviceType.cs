@@ -10,5 +10,11 @@ public enum DeviceType
     [Display("EPD Reader")]
     EpdReader,
     [Display("Telemetry")]
-    Telemetry
+    Telemetry,
+
+    // Other names the callers use for the same two types.
+    Primary = EpdReader,
+    Reader = EpdReader,
+    Epd = EpdReader,
+    TelemetryReceiver = Telemetry
 }

@@ -43,6 +43,7 @@ public static class PortExtensions
     {
         var confidence = Enum.GetValues(typeof(DeviceType))
             .Cast<DeviceType>()
+            .Distinct()
             .ToDictionary(m => m, m => port.GetConfidenceInternal(m));
 
         // For example, 0x2886/0x8044 scores 1 as a Primary CombinedReader but is exempt, so a

@@ -9,5 +9,6 @@ public enum ReaderType : byte
     InfraRed,
     NearField,
     Bluetooth,
-    CombinedReader
+    CombinedReader,
+    Telemetry
 }

@@ -13,15 +13,17 @@ namespace Sylenix.Observable.Attributes
         /// </summary>
         public bool OverridesOriginalEvent { get; set; } = true;
         public string PropertyName { get; set; }
+        public bool IsInternal { get; set; }
 
 
         public ObservableDbMappingAttribute() : base()
         {}
 
-        public ObservableDbMappingAttribute(string propertyName, bool overridesOriginalEvent = true)
+        public ObservableDbMappingAttribute(string propertyName, bool overridesOriginalEvent = true, bool isInternal = false)
         {
             this.PropertyName = propertyName;
             this.OverridesOriginalEvent = overridesOriginalEvent;
+            this.IsInternal = isInternal;
         }
     }
 }

@@ -26,5 +26,15 @@ public enum ScanState
    /// <summary>
    /// The discovery is looking to see if THIS device is associated with a device.
    /// </summary>
-   TelemetryScanning
+   TelemetryScanning,
+
+   // The names the radio readers use for the modes above: discovery scans with the RSSI limit,
+   // polling follows the session's device by address, and telemetry scanning looks by service
+   // data with no limit.
+   Discovery = ProximityScanning,
+   MinimumRSSI = ProximityScanning,
+   PollUsingMacAddress = PollScanning,
+   Polling = PollScanning,
+   PollUsingServiceData = TelemetryScanning,
+   Standard = TelemetryScanning
 }

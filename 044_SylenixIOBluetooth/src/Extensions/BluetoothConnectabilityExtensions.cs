@@ -123,7 +123,7 @@ namespace Sylenix.IO.Bluetooth.Extensions
         /// Throws with a localised message for anything other than IsConnectable; any other value
         /// gives an empty message.
         /// </summary>
-        public static void ValidateConnectability(Connectability connectability, string serialNumber)
+        public static void ValidateConnectability(this Connectability connectability, string serialNumber)
         {
             if (connectability != Connectability.IsConnectable)
             {

@@ -1,5 +1,6 @@
 using Bogus;
 using QualaNor.Core.DbModels.Abstract;
+using Endpoint = QualaNor.Core.DbModels.Abstract.Endpoint;
 
 namespace QualaNor.Seeding.SeedProviders.Abstractions;
 

@@ -10,4 +10,4 @@ public sealed record SystemAlertLevelSeedData(
     string Name,
     SystemAlertLevelPriority Priority,
     string Description,
-    SimpleColor Color);
+    SimpleColor NotificationColor);

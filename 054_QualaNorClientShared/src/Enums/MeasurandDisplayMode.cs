@@ -12,5 +12,12 @@ namespace QualaNor.Client.Shared.Enums
         Number,
         [Display(nameof(LocalizedText.MeasurandDisplayMode_Bar), typeof(LocalizedText))]
         Bar,
+        Normal,
+        AlternateMeasurements,
+
+        ValueOnly = Number,
+        ValueAndBar = Bar,
+        Small = Normal,
+        Large = AlternateMeasurements,
     }
 }

@@ -1,6 +1,5 @@
 using Sylenix.CS.Attributes;
 using QualaNor.Client.Shared.Resources;
-using Sylenix.CS.Validation.Interfaces;
 
 namespace QualaNor.Client.Shared.Enums
 {
@@ -25,6 +24,13 @@ namespace QualaNor.Client.Shared.Enums
         /// The client filters duplicate telemetry and will not save duplicate telemetry.
         /// </summary>
         [Display(nameof(LocalizedText.TelemetryFilterMode_StoreFilteredOnly), typeof(LocalizedText))]
-        StoreFilteredOnly
+        StoreFilteredOnly,
+
+        LogAll,
+        PassThroughAll,
+        PassThroughWithAssociatedAssets,
+        Forward,
+
+        None = Disabled
     }
 }

@@ -1,6 +1,5 @@
 using Sylenix.CS.Attributes;
 using QualaNor.Client.Shared.Resources;
-using Sylenix.CS.Validation.Interfaces;
 
 namespace QualaNor.Client.Shared.Enums
 {

@@ -1,8 +1,6 @@
 using QualaNor.Client.Shared.Helpers;
 using QualaNor.Client.Shared.Interfaces;
 using QualaNor.Client.Shared.Models;
-using QualaNor.SensorTypes.Measurands;
-using Sylenix.CS.Validation.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -41,7 +41,7 @@ namespace QualaNor.Client.Shared.Http
 			{
 				JsonSerializer serializer = JsonSerializer.Create(settings);
 				JObject jobject = JObject.FromObject(value, serializer);
-				valuePairs = jobject.ToKeyValue();
+				valuePairs = Extensions.JTokenExtensions.ToKeyValue(jobject);
 
 				if (valuePairs.Any(m => m.Value != null && m.Value.Contains('\0'), out var offendingPair))
 				{

@@ -1,8 +1,6 @@
 using Sylenix.CS.Attributes;
 using QualaNor.Client.Shared.Enums;
 using QualaNor.Client.Shared.Models;
-using QualaNor.SensorTypes.Measurands;
-using Sylenix.CS.Validation.Interfaces;
 using System;
 using System.Collections.Generic;
 

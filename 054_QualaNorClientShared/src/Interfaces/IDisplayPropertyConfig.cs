@@ -1,5 +1,4 @@
 using QualaNor.Client.Shared.Models;
-using QualaNor.SensorTypes.Measurands;
 using System;
 
 namespace QualaNor.Client.Shared.Interfaces

@@ -4,7 +4,6 @@ using Sylenix.ElectronicDosemeter.Dmc.Dmc2000.Extensions;
 using Sylenix.ElectronicDosemeter.Dmc.Dmc2000.Requests;
 using Sylenix.ElectronicDosemeter.Dmc.Dmc2000.Responses.ResponseData;
 using Sylenix.ElectronicDosemeter.Dmc.Dmc2000.Serialization;
-using Sylenix.ElectronicDosemeter.Dmc.Dmc6000;
 using Sylenix.ElectronicDosemeter.Dmc.Interfaces;
 using Sylenix.ElectronicDosemeter.Dmc.Resources;
 using Sylenix.Logging;
@@ -37,9 +36,9 @@ public class Dmc2000Device : DmcDeviceBase
     private static ILogger log => LogHelper.GetLogger<Dmc2000Device>();
 
     public static RetryPolicy WriteRetryPolicy { get; set; } = new RetryPolicy(
-        numberOfTries: 4,
-        delay: TimeSpan.FromMilliseconds(250),
-        applyJitter: true,
+        maxAttempts: 4,
+        retryDelay: TimeSpan.FromMilliseconds(250),
+        allowRetryOnException: true,
         backoffType: BackoffType.Linear
     );
 

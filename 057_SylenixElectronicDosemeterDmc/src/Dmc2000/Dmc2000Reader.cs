@@ -7,7 +7,6 @@ using Sylenix.ElectronicDosemeter.Dmc.Abstractions;
 using Sylenix.ElectronicDosemeter.Dmc.Dmc2000.Serialization;
 using Sylenix.ElectronicDosemeter.Dmc.Enums;
 using QualaNor.SensorTypes;
-using Sylenix.ElectronicDosemeter.Dmc.EventArguments;
 using Sylenix.IO.Ports;
 using Sylenix.IO.Ports.ComPort;
 using Sylenix.IO.Ports.Interfaces;

@@ -15,13 +15,13 @@ internal record DmcFunctionRequest(DmcFunctionRequestId DmcFunctionId) : IDmcSer
     public DmcFunctionRequestData? DmcFunctionRequestData { get; set; }
 
     /// <summary>
-    /// Writes the '@' prefix byte, then the function id as a ushort with isBigEndian set, then the
+    /// Writes the '@' prefix byte, then the function id as a big-endian ushort, then the
     /// request data only when it is present.
     /// </summary>
     public void Serialize(BinaryWriter writer)
     {
         writer.Write(FunctionIdPrefix);
-        writer.Write((ushort)DmcFunctionId, isBigEndian: true);
+        writer.Write((ushort)DmcFunctionId, invertEndian: true);
         DmcFunctionRequestData?.Serialize(writer);
     }
 }

@@ -33,5 +33,32 @@ namespace Sylenix.ElectronicDosemeter.Dmc.DmcRequests
 
 		SetCompatibilityMode = 0x_AC17,
 		ReadDataHistory = 0x_DC02,
+
+		/// <summary>
+		/// No function; what a reply id that matches no request gives.
+		/// </summary>
+		NOT_FOUND = 0,
+
+		// The names the device, reader and response table use for the functions above: power off
+		// (pause) and power on (run) both clear the dose, and the end of a dose report beeps.
+		ClearDosePowerOff = Pause,
+		ClearDosePowerOn = Run,
+		ClearAllDoseAllFaultsPowerOn = RunWithReset,
+		End_of_dose_report = BeepAndVibrate,
+		WriteWearerId = WriteWearerInfo,
+		WriteWearerName = WriteWearerInfo,
+		WriteCalibrationDates = WriteCalDates,
+		READ_WEARER_INFO = ReadWearerInfo,
+		READ_USER_DATA = ReadUserData,
+		READ_LIFE_DOSE = ReadLifeDose,
+		READ_CAL_DOSE = ReadCalDose,
+		READ_DOSE = ReadDose,
+		READ_CLOCK = ReadClock,
+		READ_ALL_DOSES = ReadAllDoses,
+		READ_LIMITS = ReadThresholds,
+		READ_HISTO_INFO = ReadDataHistoryInfo,
+		READ_HISTO_ITEM = ReadDataHistory,
+		READ_HISTO_CONFIG = ReadConfig,
+		SET_CHIRP_CONFIG = ReadChirpConfig,
 	}
 }

@@ -12,4 +12,9 @@ public enum DmcReaderState
     InDiscovery = 2,
     InSession = 4,
     InPolling = 8,
+
+    /// <summary>
+    /// Neither discovering nor in session; the Dmc2000 reader's name for Inactive.
+    /// </summary>
+    Disconnected = Inactive,
 }

@@ -40,7 +40,7 @@ internal class DmcFunctionResponse : IDmcDeserializable
 
         if (DmcFunctionRequestId == 0)
         {
-            log.Error("Invalid or unknown response id {0}", responseId);
+            log.Error(m => m("Invalid or unknown response id {0}", responseId));
             throw new DosemeterException(DosemeterExceptionMessage.InvalidResponse);
         }
 

@@ -59,14 +59,14 @@ internal class DmcDataHistoryProcessor
         TimeSpan timeOffset
     )
     {
-        log.Trace(
+        log.Trace(m => m(
             "Processing Data: {0}, earliestRecordDate: {1}, startDate: {2}, endDate: {3}, timeOffset: {4}",
             data,
             earliestRecordDate,
             startDate,
             endDate,
             timeOffset
-        );
+        ));
 
         try
         {
@@ -117,10 +117,10 @@ internal class DmcDataHistoryProcessor
 
                 if (ct == -1)
                 {
-                    log.Debug(
+                    log.Debug(m => m(
                         "No more records found in the data history page after position {0}. Stopping processing.",
                         position
-                    );
+                    ));
                     break;
                 }
 
@@ -135,12 +135,12 @@ internal class DmcDataHistoryProcessor
 
                 var recordType = (DataHistoryRecordType)data[position];
                 RecordTypes.Add(recordType);
-                log.Debug(
+                log.Debug(m => m(
                     "Processing record of type {0} at position {1} at record index {2}",
                     recordType,
                     position,
                     records.Count
-                );
+                ));
 
                 if (
                     recordType is DataHistoryRecordType.Hp10Measurement
@@ -156,11 +156,11 @@ internal class DmcDataHistoryProcessor
                     // the next search starts from a later stamp.
                     if (position < measurementDataSize + 1)
                     {
-                        log.Error(
+                        log.Error(m => m(
                             "Unable to process record of type {0} at position {1}. The data is incomplete or corrupted. Skipping",
                             recordType,
                             position
-                        );
+                        ));
                         continue;
                     }
 
@@ -199,12 +199,11 @@ internal class DmcDataHistoryProcessor
                     }
                     catch (Exception ex)
                     {
-                        log.Error(
-                            ex,
+                        log.Error(m => m(
                             "Failed to read measurement data at position {0}. Data: {1}. Skipping.",
                             position - measurementDataSize + 1,
                             measurementData
-                        );
+                        ), ex);
                         continue;
                     }
                 }
@@ -220,22 +219,21 @@ internal class DmcDataHistoryProcessor
                                    && latestRecordDate <= endDate; // We may have gotten past date 0
 
             if (expectedFiltered && RecordTypes.Count != expectedCount)
-                log.Warn(
+                log.Warn(m => m(
                     "The number of records ({0}) does not match the expected count ({1}). This can be expected if we are filtering records by date.",
                     RecordTypes.Count,
                     expectedCount
-                );
+                ));
         }
         catch (Exception e)
         {
-            log.Error(
-                e,
+            log.Error(m => m(
                 "Failed processing data history page: earliestRecordDate: {0}, startDate: {1}, endDate: {2}, timeOffset: {3}",
                 earliestRecordDate,
                 startDate,
                 endDate,
                 timeOffset
-            );
+            ), e);
         }
     }
 }

@@ -46,7 +46,7 @@ internal partial class FrameSerializer
         // becomes a single 0xC6 byte under code page 1252.
         var frame = $"01 0023 {frameType} {messageType} {'Æ'} {requestByteString} {crc32}";
 
-        log.Trace("Created DMC3000 Frame: {0}", frame);
+        log.Trace(m => m("Created DMC3000 Frame: {0}", frame));
 
         // Code page 1252 is not available on .NET Core until the provider is registered;
         // registering again has no effect.

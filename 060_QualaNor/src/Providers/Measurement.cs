@@ -2,7 +2,6 @@ using Sylenix.CS.Attributes;
 using Sylenix.Serialization.Converters;
 using Newtonsoft.Json;
 using QualaNor.SensorTypes.Attributes;
-using QualaNor.SensorTypes.Exceptions;
 using QualaNor.SensorTypes.Models;
 using QualaNor.SensorTypes.Resources;
 using QualaNor.SensorTypes.Units;

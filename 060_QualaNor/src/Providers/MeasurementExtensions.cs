@@ -2,7 +2,6 @@ using Sylenix.CS.Universal.Concurrency;
 using Sylenix.Linq;
 using Sylenix.Reflection;
 using QualaNor.SensorTypes.Attributes;
-using QualaNor.SensorTypes.Exceptions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,7 +13,7 @@ namespace QualaNor.Providers
     /// Works out a measurement's alarm state from its boolean properties that carry an
     /// AlarmClassificationAttribute.
     /// </summary>
-    public static class MeasurementExtensions
+    public static partial class MeasurementExtensions
     {
         private class AlarmProperty
         {

@@ -17,6 +17,15 @@ namespace QualaNor.Providers
         Simulated = 1,
 
         [Display("MeasurementKind_Remote", typeof(LocalizedText))]
-        Remote = 2
+        Remote = 2,
+
+        /// <summary>
+        /// Demonstration data made up by a provider in demo mode, not read from a device.
+        /// </summary>
+        [Display("MeasurementKind_Demo", typeof(LocalizedText))]
+        Demo = 4,
+
+        [Display("MeasurementKind_Remote", typeof(LocalizedText))]
+        ReceivedFromDevice = Remote
     }
 }

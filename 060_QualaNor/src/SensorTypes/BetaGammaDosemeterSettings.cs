@@ -1,7 +1,6 @@
 using Sylenix.CS.Attributes;
 using QualaNor.Providers;
 using QualaNor.SensorTypes.Attributes;
-using QualaNor.SensorTypes.Exceptions;
 using QualaNor.SensorTypes.Resources;
 using QualaNor.SensorTypes.Units;
 

@@ -1,5 +1,4 @@
 using Sylenix.CS.Attributes;
-using Sylenix.CS.Exceptions;
 using QualaNor.Providers;
 using QualaNor.SensorTypes.Resources;
 using System.Collections.Generic;

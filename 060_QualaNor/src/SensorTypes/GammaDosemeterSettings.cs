@@ -2,7 +2,6 @@ using Sylenix.CS.Attributes;
 using Newtonsoft.Json;
 using QualaNor.Providers;
 using QualaNor.SensorTypes.Attributes;
-using QualaNor.SensorTypes.Exceptions;
 using QualaNor.SensorTypes.Resources;
 using QualaNor.SensorTypes.Units;
 

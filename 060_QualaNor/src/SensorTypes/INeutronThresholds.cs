@@ -1,9 +1,6 @@
 using Sylenix.CS.Attributes;
 using QualaNor.SensorTypes.Attributes;
-using Sylenix.CS.Universal.Comparing;
-using Sylenix.CS.Universal.Ids;
 using Sylenix.Observable.Validation;
-using QualaNor.SensorTypes.Comparing;
 using QualaNor.SensorTypes.Resources;
 
 namespace QualaNor.SensorTypes

@@ -5,6 +5,7 @@ using Sylenix;
 using Sylenix.CS.Attributes;
 using Sylenix.CS.Universal.Concurrency;
 using Sylenix.Observable.Validation;
+using Sylenix.Reflection;
 using Newtonsoft.Json;
 using QualaNor.SensorTypes.Attributes;
 using QualaNor.SensorTypes.Classes;

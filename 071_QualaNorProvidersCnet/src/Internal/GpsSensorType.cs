@@ -1,5 +1,4 @@
 using System;
-using QualaNor.SensorTypes.SensorTypeUnits;
 using QualaNor.Observable.Models;
 using QualaNor.SensorTypes;
 

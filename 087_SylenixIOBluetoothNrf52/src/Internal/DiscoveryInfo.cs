@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace Sylenix.IO.Bluetooth.Nrf52.Internal
 {
-    [MessagePackObject(AllowPrivate = true)]
+    [MessagePackObject]
     internal class DiscoveryInfo
     {
         /// <summary>

@@ -33,5 +33,10 @@ enum MessageType : byte
     /// <summary>
     /// A command to the EDD
     /// </summary>
-    COMMAND_REQUEST  = 0x5
+    COMMAND_REQUEST  = 0x5,
+
+    /// <summary>
+    /// The name the reader loop uses for LOG_MESSAGE
+    /// </summary>
+    LOG = LOG_MESSAGE
 }

@@ -39,6 +39,12 @@ namespace Sylenix.IO.Bluetooth.Nrf52.Internal
         Dictionary<byte, PendingRequest> pendingRequests = new();
         private readonly CancellationToken ctsToken;
         private ICRC crc8 = CRCFactory.Instance.Create(CRCConfig.CRC8);
+
+        /// <summary>
+        /// The generated formatters for this link's message types first, then the standard ones.
+        /// </summary>
+        private static readonly MessagePackSerializerOptions MESSAGE_PACK_OPTIONS = MessagePackSerializerOptions.Standard
+            .WithResolver(MessagePack.Resolvers.CompositeResolver.Create(GeneratedMessagePackResolver.Instance, MessagePack.Resolvers.StandardResolver.Instance));
         public event EventHandler KeepAliveReceived;
         public event EventHandler<bool> RadioBusyStateChanged;
         internal byte requestId = 1;
@@ -62,7 +68,7 @@ namespace Sylenix.IO.Bluetooth.Nrf52.Internal
         /// <summary>
         /// Keys are string names, so renaming a key changes the wire format the adapter expects.
         /// </summary>
-        [MessagePackObject(keyAsPropertyName: false, AllowPrivate = true)]
+        [MessagePackObject(keyAsPropertyName: false)]
         internal class ScanFilter
         {
             public ScanFilter(ushort manufacturer)
@@ -180,13 +186,13 @@ namespace Sylenix.IO.Bluetooth.Nrf52.Internal
                         {
                             case MessageType.LOG:
                                 {
-                                    var logMessage = MessagePackSerializer.Deserialize<RpcLogMessage>(messageData);
+                                    var logMessage = MessagePackSerializer.Deserialize<RpcLogMessage>(messageData, MESSAGE_PACK_OPTIONS);
                                     log.Info(m => m("Log Message: {0}", logMessage.LogMessage));
                                 }
                                 break;
                             case MessageType.DISCOVERY:
                                 {
-                                    var advertisement = MessagePackSerializer.Deserialize<DiscoveryInfo>(messageData, cancellationToken: cts.Token);
+                                    var advertisement = MessagePackSerializer.Deserialize<DiscoveryInfo>(messageData, MESSAGE_PACK_OPTIONS, cts.Token);
 
                                     // Advertisements with no address or no manufacturer data are
                                     // ignored. They are neither cached nor reported.
@@ -218,7 +224,7 @@ namespace Sylenix.IO.Bluetooth.Nrf52.Internal
                                 break;
                             case MessageType.COMMAND_RESPONSE:
                                 {
-                                    var response = MessagePackSerializer.Deserialize<RpcResponse>(messageData);
+                                    var response = MessagePackSerializer.Deserialize<RpcResponse>(messageData, MESSAGE_PACK_OPTIONS);
 
                                     // Response ids are matched as a single byte, the same width as
                                     // requestId.
@@ -373,7 +379,7 @@ namespace Sylenix.IO.Bluetooth.Nrf52.Internal
                     // before it is looked up.
                     pendingRequests[id] = new PendingRequest(tcs, responseCallback);
                     var requestData = new RpcRequest() { Method = method, Params = parameters.ToList(), Id = id };
-                    var data = MessagePackSerializer.Serialize(requestData);
+                    var data = MessagePackSerializer.Serialize(requestData, MESSAGE_PACK_OPTIONS);
                     // Message type 0x05 is the request type. It is part of the checksummed data
                     // and is written as the first byte of the packet.
                     var crc = crc8.ComputeHash(new byte[] { 0x05 }.Concat(data).ToArray()).Hash.First();
@@ -527,7 +533,7 @@ namespace Sylenix.IO.Bluetooth.Nrf52.Internal
             var result = await CallMethod(nameof(GetDeviceStatus), false, [], cancellationToken);
             if (result.Success)
             {
-                deviceStatus = MessagePackSerializer.Deserialize<Interfaces.DeviceStatus>(result.Data.ToArray());
+                deviceStatus = MessagePackSerializer.Deserialize<Interfaces.DeviceStatus>(result.Data.ToArray(), MESSAGE_PACK_OPTIONS);
             }
             return deviceStatus;
         }

@@ -7,7 +7,7 @@ using Microsoft.Extensions.Logging;
 /// Keys are string names, so each object travels as a map keyed by these names, and renaming a key
 /// breaks the wire format.
 /// </summary>
-[MessagePackObject(false, AllowPrivate = true)]
+[MessagePackObject(false)]
 class RpcLogMessage
 {
     [Key("log")]

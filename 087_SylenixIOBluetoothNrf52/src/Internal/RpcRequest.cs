@@ -6,7 +6,7 @@ using MessagePack;
 /// <summary>
 /// Id is a byte, so only 256 request ids exist and values wrap from 255 back to 0.
 /// </summary>
-[MessagePackObject(false, AllowPrivate = true)]
+[MessagePackObject(false)]
 class RpcRequest
 {
     /// <summary>

@@ -5,7 +5,7 @@ using MessagePack;
 
 //// ReSharper disable InconsistentNaming
 
-[MessagePackObject(false, AllowPrivate = true)]
+[MessagePackObject(false)]
 class RpcResponse
 {
     /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using QualaNor.TableStorage.File.Services;
 using DBreeze;
 using DBreeze.Transactions;
 

@@ -7,6 +7,7 @@ using Newtonsoft.Json.Serialization;
 using Sylenix.Logging;
 using QualaNor.TableStorage.CouchbaseLite.Retention;
 using QualaNor.TableStorage.CouchbaseLite.Retention.Abstractions;
+using QualaNor.TableStorage.Retention;
 
 namespace QualaNor.TableStorage.CouchbaseLite.Extensions;
 

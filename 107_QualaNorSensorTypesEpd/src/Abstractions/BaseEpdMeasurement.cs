@@ -3,7 +3,6 @@ using Sylenix.Observable;
 using Sylenix.CS.Attributes;
 using QualaNor.Providers;
 using QualaNor.SensorTypes.Attributes;
-using QualaNor.SensorTypes.Attributes.VisibilityOptions;
 using QualaNor.SensorTypes.Resources;
 using QualaNor.SensorTypes.Units;
 

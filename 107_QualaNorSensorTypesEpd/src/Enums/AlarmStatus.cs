@@ -25,6 +25,11 @@ namespace QualaNor.SensorTypes.Epd.Enums
         ReturnForRead = 0x00020000U,
         AbuseAlarm = 0x00040000U,
         LowBattery = 0x00080000U,
-        TelemetryAlert = 0x00100000U
+        TelemetryAlert = 0x00100000U,
+
+        /// <summary>
+        /// No device bit reports lost internal memory; this bit is outside the status word.
+        /// </summary>
+        LostInternal = 0x80000000U
     }
 }

@@ -30,6 +30,15 @@ namespace QualaNor.SensorTypes.Epd.Enums
         CovertMode = 0x00100000U,
         PulsedModeEnabled = 0x00200000U,
         PulsedModeActive = 0x00400000U,
-        PulsedModeIndustrial = 0x00800000U
+        PulsedModeIndustrial = 0x00800000U,
+
+        /// <summary>
+        /// Set only from the Mk2 radio-carrier alarm; outside the TruDose status word.
+        /// </summary>
+        TransmittingRadioFrame = 0x40000000U,
+        /// <summary>
+        /// No device bit reports an emulated expiry; this bit is outside the status word.
+        /// </summary>
+        EmulateExpired = 0x80000000U
     }
 }

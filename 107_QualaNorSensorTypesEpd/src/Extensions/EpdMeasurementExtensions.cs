@@ -18,7 +18,7 @@ namespace QualaNor.SensorTypes.Epd.Extensions
 		/// </summary>
 		public static void InjectDemoData(this EpdMeasurement epdMeasurement)
 		{
-			epdMeasurement.Kind |= MeasurementKind.IsDemoData;
+			epdMeasurement.Kind |= MeasurementKind.Demo;
 
 			var timeSinceLastChange = DateTime.UtcNow - lastSpikeTimestamp;
 			// Once two minutes have passed, a new cycle starts and the spike begins again at
@@ -43,7 +43,7 @@ namespace QualaNor.SensorTypes.Epd.Extensions
 		}
 		public static void InjectDemoData(this NeutronEpdMeasurement epdMeasurement)
 		{
-			epdMeasurement.Kind |= MeasurementKind.IsDemoData;
+			epdMeasurement.Kind |= MeasurementKind.Demo;
 
 			var timeSinceLastChange = DateTime.UtcNow - lastSpikeTimestamp;
 			if (timeSinceLastChange > TimeSpan.FromMinutes(2))

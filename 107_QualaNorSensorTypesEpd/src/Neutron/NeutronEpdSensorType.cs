@@ -1,7 +1,5 @@
 using System;
 using QualaNor.SensorTypes.Attributes;
-using QualaNor.SensorTypes.Attributes.VisibilityOptions;
-using QualaNor.SensorTypes.Epd.Gamma;
 using QualaNor.SensorTypes.Epd.Strings;
 using QualaNor.SensorTypes.Resources;
 

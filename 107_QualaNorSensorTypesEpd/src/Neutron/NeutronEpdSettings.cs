@@ -3,7 +3,6 @@ using Sylenix.CS.Attributes;
 using QualaNor.Providers;
 using QualaNor.SensorTypes.Attributes;
 using QualaNor.SensorTypes.Epd.Abstractions;
-using QualaNor.SensorTypes.Epd.Gamma;
 using QualaNor.SensorTypes.Epd.Strings;
 using QualaNor.SensorTypes.Units;
 using AlarmClassification = QualaNor.SensorTypes.Attributes.AlarmClassification;

@@ -91,10 +91,11 @@ public class DataIntegrationTests
         var served = ServeImport(listener);
         await new DbIntegrationProcessor(db, services).Process(CancellationToken.None);
 
-        Assert.Contains("Harbour+Works", await served);
-        Assert.Empty(db.CompanyImports);
         var transaction = Assert.Single(db.TransactionHistory);
+        Assert.Null(transaction.ErrorMessage);
         Assert.Equal(1, transaction.AddedCount);
         Assert.Equal(0, transaction.FailedCount);
+        Assert.Empty(db.CompanyImports);
+        Assert.Contains("Harbour+Works", await served);
     }
 }

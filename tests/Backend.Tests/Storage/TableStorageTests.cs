@@ -23,7 +23,10 @@ public class TableStorageTests
     public async Task File_storage_writes_a_log_message_and_reads_it_back()
     {
         ITableStorage storage = CreateFileStorage();
-        var message = new LogMessage(LogLevel.Warning, "Tests", 7, "disk nearly full", null);
+        var message = new LogMessage(LogLevel.Warning, "Tests", 7, "disk nearly full", null)
+        {
+            Timestamp = new DateTime(2024, 5, 1, 10, 30, 0, 250, DateTimeKind.Utc)
+        };
 
         await storage.Insert(LogMessage.HandlerInfo.CreatePacket(Guid.Empty, message));
         var logs = await storage.GetLogs(message.Timestamp.AddSeconds(-1), message.Timestamp.AddSeconds(1));

@@ -1,7 +1,6 @@
 using System;
 using BinarySerialization;
 using Sylenix.EpdReader.CommandLayer;
-using Sylenix.EpdReader.CommandLayer.Serial;
 
 namespace Sylenix.EpdReader.SessionLayer.Models
 {

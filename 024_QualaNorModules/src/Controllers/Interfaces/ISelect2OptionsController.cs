@@ -13,3 +13,11 @@ public interface ISelect2OptionsController<TEntity, TFilter, TEntityId>
     Task<ApiResponse<Select2QueryResponse>> GetOptions(PagingRequest<TEntity, TFilter> request, System.Threading.CancellationToken cancellationToken);
     ApiResponse GetOption(TEntityId id);
 }
+
+/// <summary>
+/// The options controller of entities keyed by a Guid.
+/// </summary>
+public interface ISelect2OptionsController<TEntity, TFilter> : ISelect2OptionsController<TEntity, TFilter, Guid>
+    where TFilter : IndexFilter<TEntity>, ISearchFilter
+{
+}

@@ -82,9 +82,9 @@ namespace QualaNor.Providers.RadEye.Status.Sx
                 (measurement.BatteryLowAlarm ? (uint)FullStatus.LowBatteryVoltage : 0) |
                 (measurement.WatchdogErrorAlarm ? (uint)FullStatus.WatchdogError : 0) |
                 (measurement.EepromErrorAlarm ? (uint)FullStatus.EepromChecksumError : 0) |
-                (measurement.ActivityAlarm ? (uint)FullStatus.ActivityAlarmThreshold : 0) |
-                (measurement.RateAlarm ? (uint)FullStatus.DoseRateAlarmThreshold : 0) |
-                (measurement.DoseAlarm ? (uint)FullStatus.DoseAlarmThreshold : 0) |
+                (measurement.ActivityAlarm ? (uint)FullStatus.ActitivityOrDoseRateOrDoseAlarm : 0) |
+                (measurement.RateAlarm ? (uint)FullStatus.ActitivityOrDoseRateOrDoseAlarm : 0) |
+                (measurement.DoseAlarm ? (uint)FullStatus.ActitivityOrDoseRateOrDoseAlarm : 0) |
                 (measurement.DoseRateThreshold1Alarm ? (uint)FullStatus.DoseRateThresholdAlarm1 : 0) |
                 (measurement.DoseRateThreshold2Alarm ? (uint)FullStatus.DoseRateThresholdAlarm2 : 0) |
                 (measurement.DoseThreshold1Alarm ? (uint)FullStatus.DoseThresholdAlarm1 : 0) |

@@ -6,7 +6,6 @@ using Sylenix.CS.Universal.Policies;
 using Sylenix.ElectronicDosemeter.Dmc.Dmc2000.Requests;
 using Sylenix.ElectronicDosemeter.Dmc.Dmc2000.Responses.ResponseData;
 using Sylenix.ElectronicDosemeter.Dmc.Dmc2000.Serialization;
-using Sylenix.ElectronicDosemeter.Dmc.Exceptions;
 using Sylenix.ElectronicDosemeter.Dmc.Interfaces;
 
 namespace Sylenix.ElectronicDosemeter.Dmc.Dmc2000.Extensions;

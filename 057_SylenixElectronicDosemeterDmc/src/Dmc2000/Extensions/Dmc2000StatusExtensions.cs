@@ -1,5 +1,4 @@
 using Sylenix.ElectronicDosemeter.Dmc.Dmc2000.Responses.ResponseData;
-using Sylenix.ElectronicDosemeter.Dmc.Exceptions;
 using QualaNor.SensorTypes.Dmc;
 
 namespace Sylenix.ElectronicDosemeter.Dmc.Dmc2000.Extensions;
@@ -57,7 +56,7 @@ internal static class Dmc2000StatusExtensions
     /// <summary>
     /// Converts the Dmc2000 status byte into the more general dosimeter error status.
     /// </summary>
-    public static ErrorStatus ConvertDmc2000ErrorStatus(Dmc2000StatusData statusData)
+    public static ErrorStatus ConvertDmc2000ErrorStatus(this Dmc2000StatusData statusData)
     {
         // The flags are ORed together, so several faults can be reported at the same time.
         var result = ErrorStatus.NoError;
@@ -101,7 +100,7 @@ internal static class Dmc2000StatusExtensions
     /// <summary>
     /// Converts the Dmc2000 status byte into the more general dosimeter alarm status.
     /// </summary>
-    public static AlarmStatus ConvertDmc2000AlarmStatus(Dmc2000StatusData statusData)
+    public static AlarmStatus ConvertDmc2000AlarmStatus(this Dmc2000StatusData statusData)
     {
         // Saturation maps to the plain dose and rate alarms, while the alarm and warning bits map
         // to the primary and secondary levels.

@@ -3,7 +3,7 @@ namespace Sylenix.ElectronicDosemeter.Dmc.Requests.RequestData
 	/// <summary>
 	/// Values run from 0 to 5 with no gaps; TaskId is the default.
 	/// </summary>
-	internal enum DmcWearerInfoType : byte
+	internal enum ParameterIds : byte
 	{
 		TaskId = 0x00,
 		WearerId = 0x01,
@@ -11,5 +11,7 @@ namespace Sylenix.ElectronicDosemeter.Dmc.Requests.RequestData
 		WearerName = 0x03,
 		BadgeNo = 0x04,
 		Rwp = 0x05,
+		BadgeNumber = BadgeNo,
+		RelativeWorkPlug = Rwp,
 	}
 }

@@ -1,4 +1,3 @@
-using Sylenix.ElectronicDosemeter.Dmc.Providers;
 using System;
 using System.IO;
 

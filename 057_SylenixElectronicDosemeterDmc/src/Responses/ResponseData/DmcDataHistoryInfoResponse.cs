@@ -1,6 +1,5 @@
 using Sylenix.ElectronicDosemeter.Dmc.Extensions;
 using Sylenix.ElectronicDosemeter.Dmc.Interfaces;
-using Sylenix.ElectronicDosemeter.Dmc.Providers;
 using System;
 using System.IO;
 

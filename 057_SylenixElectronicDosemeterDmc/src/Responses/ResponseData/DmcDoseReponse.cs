@@ -1,5 +1,4 @@
 using Sylenix.ElectronicDosemeter.Dmc.Interfaces;
-using Sylenix.ElectronicDosemeter.Dmc.Providers;
 using System;
 using System.IO;
 

@@ -1,5 +1,4 @@
 using Sylenix.ElectronicDosemeter.Dmc.Interfaces;
-using Sylenix.ElectronicDosemeter.Dmc.Providers;
 using System.IO;
 
 namespace Sylenix.ElectronicDosemeter.Dmc.Responses.ResponseData;

@@ -9,7 +9,6 @@ using System.Reflection;
 using Sylenix.Reflection;
 using Sylenix.Serialization.Converters;
 using Newtonsoft.Json;
-using QualaNor.SensorTypes.Converters;
 
 namespace QualaNor.SensorTypes.Classes
 {

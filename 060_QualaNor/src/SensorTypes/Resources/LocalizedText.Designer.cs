@@ -1392,6 +1392,15 @@ namespace QualaNor.SensorTypes.Resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Demonstration measurement.
+        /// </summary>
+        public static string MeasurementKind_Demo {
+            get {
+                return ResourceManager.GetString("MeasurementKind_Demo", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Not measurement kind.
         /// </summary>
         public static string MeasurementKind_None {

@@ -2,7 +2,7 @@ using Sylenix.Json;
 
 namespace QualaNor.Providers
 {
-	public static class MeasurementExtensions
+	public static partial class MeasurementExtensions
 	{
 		/// <summary>
 		/// Produces a deep copy through JSON, so the copy shares no references with the original.

@@ -3,7 +3,7 @@ namespace Sylenix.IO.Bluetooth.Nrf52.Internal.Interfaces;
 using MessagePack;
 using Microsoft.Extensions.Logging;
 
-[MessagePackObject(false, AllowPrivate = true)]
+[MessagePackObject(false)]
 public class DeviceStatus
 {
     /// <summary>

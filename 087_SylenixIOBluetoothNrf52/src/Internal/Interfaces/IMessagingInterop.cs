@@ -6,7 +6,6 @@ using System.Collections.Immutable;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
-using MessagingInterop;
 using Sylenix.IO.Bluetooth.Interfaces;
 
 /// <summary>
@@ -56,7 +55,7 @@ interface IMessagingInterop:IDisposable, IBluetoothConnectability
     /// <param name="scanFilters"></param>
     /// <param name="cancellationToken"></param>
     /// <returns></returns>
-    Task                    StartScan(List<byte>        filterAddress,    uint              rssiFilter, List<ScanFilter> scanFilters, CancellationToken cancellationToken);
+    Task                    StartScan(List<byte>        filterAddress,    uint              rssiFilter, List<MessagingInterop.ScanFilter> scanFilters, CancellationToken cancellationToken);
 
     /// <summary>
     /// Stops the device scan mode

@@ -1,7 +1,7 @@
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace QualaNor.TableStorage.CouchbaseLite.Retention.Abstractions;
+namespace QualaNor.TableStorage.Retention;
 
 /// <summary>
 /// Long-running background worker; ExecuteAsync should return only after cancellation.

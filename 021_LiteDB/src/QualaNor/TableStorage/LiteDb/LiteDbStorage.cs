@@ -1,6 +1,5 @@
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
-using QualaNor.TableStorage.RestApi;
 
 namespace QualaNor.TableStorage.LiteDb
 {

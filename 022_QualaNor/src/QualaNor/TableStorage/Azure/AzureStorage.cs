@@ -155,6 +155,16 @@ namespace QualaNor.TableStorage.Azure
             return returnVal;
         }
 
+        public override Task Delete(MeasurementPacket measurementPacket)
+        {
+            return GetTableStorageContext(measurementPacket.HandlerInfo).Delete(measurementPacket);
+        }
+
+        public override Task DeleteRange(HandlerInfo handlerInfo, Guid sensorId, DateTime from, DateTime? to, bool includeStartKey = true, bool includeStopKey = true)
+        {
+            return GetTableStorageContext(handlerInfo).DeleteRange(handlerInfo, sensorId, from, to, includeStartKey, includeStopKey);
+        }
+
         /// <summary>
         /// A new typed storage object is built by reflection on every call, closed over
         /// handlerInfo.StorageType; a null handlerInfo throws here and is wrapped by the callers.

@@ -413,8 +413,7 @@ namespace QualaNor.TableStorage.Azure
         private async Task InsertBatch(IStorageEntity[] measurements, string tableName)
         {
             // Sacrifice a little red wine: https://github.com/azure/azure-storage-net/issues/475
-            var groups = measurements
-                .DistinctBy(m => m.Timestamp.Ticks)
+            var groups = Enumerable.DistinctBy(measurements, m => m.Timestamp.Ticks)
                 .GroupBy(m => AzureStorage.DateTimeToPartitionKey(m.Timestamp));
 
             // https://docs.microsoft.com/en-us/rest/api/storageservices/performing-entity-group-transactions

@@ -3,8 +3,7 @@ using System;
 namespace Sylenix.ElectronicDosemeter.Dmc.Dmc2000.Responses.ResponseData
 {
 	/// <summary>
-	/// These are bits of one byte. Bit 2 and bit 7 have no name, so ToString shows a number when
-	/// they are set.
+	/// These are bits of one byte.
 	/// </summary>
 	[Flags]
 	public enum Dmc2000AssignmentAndOperatingMode : byte
@@ -12,9 +11,11 @@ namespace Sylenix.ElectronicDosemeter.Dmc.Dmc2000.Responses.ResponseData
 		None = 0b00000000,
 		DosimeterInRun = 0b00000001,
 		MeasuredRatesInstantaneous = 0b00000010,
+		ChangePending = 0b00000100,
 		EntryKeepMeasurementsAlarms = 0b00001000,
 		DosimeterAssigned = 0b00010000,
 		WarningsAcknowledged = 0b00100000,
-		AlwaysSet = 0b01000000
+		AlwaysSet = 0b01000000,
+		AssignmentComplete = 0b10000000
 	}
 }

@@ -1,0 +1,9 @@
+namespace QualaNor.Providers.RadEye.Framing
+{
+    /// <summary>
+    /// The body of an announce packet; the packet's frame type picks the concrete layout.
+    /// </summary>
+    public abstract class RadEyeFrame
+    {
+    }
+}

@@ -1,0 +1,67 @@
+using System.IO.Ports;
+using System.Text;
+using Sylenix.IO.Ports.ComPort;
+using Sylenix.IO.Ports.ComPort.CombinedReader;
+using Sylenix.IO.Ports.ComPort.Extensions;
+using Sylenix.IO.Ports.Interfaces;
+using Xunit;
+using CombinedReaderClass = Sylenix.IO.Ports.ComPort.CombinedReader.CombinedReader;
+
+namespace Backend.Tests.Devices;
+
+public class PortTests
+{
+    [Fact]
+    public void A_combined_reader_is_a_certain_primary_reader_and_a_likely_telemetry_port()
+    {
+        var port = new Port { Name = "Combined", Descriptor = "COM7", VendorId = 0x2886, ProductId = 0x8044 };
+
+        Assert.Equal(1, port.GetConfidence(DeviceType.Primary));
+        Assert.Equal(0.94, port.GetConfidence(DeviceType.Telemetry));
+    }
+
+    [Fact]
+    public async Task A_combined_reader_answers_V_with_its_reader_info()
+    {
+        var serialPort = new AnsweringPort("{\"Type\":\"DEVICE_INFO\",\"Data\":{\"ReaderType\":\"IRDA\",\"Version\":\"1.2.3\"}}\n");
+
+        var info = await CombinedReaderClass.GetReaderInfo(new Port { Descriptor = "COM7" }, serialPort, CancellationToken.None);
+
+        Assert.Equal(CombinedReaderType.EpdReader, info.ReaderType);
+        Assert.Equal(new Version(1, 2, 3), info.Version);
+        Assert.Equal("V", serialPort.Written);
+    }
+
+    /// <summary>
+    /// Answers whatever is written with one line.
+    /// </summary>
+    private sealed class AnsweringPort(string answer) : ISerialPort
+    {
+        private string pending = "";
+
+        public string Written { get; private set; }
+        public string PortName => "COM7";
+        public int BaudRate { get; set; }
+        public bool IsOpen { get; private set; }
+        public bool DtrEnable { get; set; }
+        public bool RtsEnable { get; set; }
+        public string NewLine { get; set; } = "\n";
+        public int ReadTimeout { get; set; }
+        public int BytesToRead => pending.Length;
+        public event SerialDataReceivedEventHandler DataReceived;
+        public void Open() => IsOpen = true;
+        public void Close() => IsOpen = false;
+        public void Dispose() { }
+        public int Read(byte[] buffer, int offset, int count) => throw new NotSupportedException();
+        public string ReadLine() { var line = pending.TrimEnd('\n'); pending = ""; return line; }
+        public void DiscardInBuffer() => pending = "";
+        public void DiscardOutBuffer() { }
+
+        public void Write(byte[] buffer, int offset, int count)
+        {
+            Written = Encoding.ASCII.GetString(buffer, offset, count);
+            pending = answer;
+            DataReceived?.Invoke(this, null);
+        }
+    }
+}
