@@ -147,16 +147,16 @@ public class SyncChangeTracker
     }
 
     /// <summary>
-    /// Any state other than Deleted or Added maps to Modified; TrackChanges passes only Added,
+    /// Any state other than Deleted or Added maps to Update; TrackChanges passes only Added,
     /// Modified and Deleted.
     /// </summary>
     private static ChangeType MapEntityStateToChangeType(EntityState state)
     {
         return state switch
         {
-            EntityState.Deleted => ChangeType.Deleted,
-            EntityState.Added => ChangeType.Added,
-            _ => ChangeType.Modified
+            EntityState.Deleted => ChangeType.Delete,
+            EntityState.Added => ChangeType.Insert,
+            _ => ChangeType.Update
         };
     }
 

@@ -1,11 +1,9 @@
 using Sylenix.Observable;
 using Sylenix.Observable.Interfaces;
-using Sylenix.SignalR.MvcServer.Extensions;
 using Sylenix.SignalR.MvcServer.Hubs;
 using MR.EntityFrameworkCore.KeysetPagination;
 using Microsoft.Extensions.Hosting;
 using QualaNor.Core.Database;
-using QualaNor.Modules.SyncQueueing.Database;
 using QualaNor.Modules.SyncQueueing.EntityKeyBuilding;
 using QualaNor.Modules.SyncQueueing.EntityKeyBuilding.KeyBuilders;
 using QualaNor.Modules.SyncQueueing.EntityKeyBuilding.KeyBuilders.Interfaces;
@@ -13,24 +11,17 @@ using QualaNor.Modules.SyncQueueing.Extensions;
 using QualaNor.Modules.SyncQueueing.FullSync;
 using QualaNor.Modules.SyncQueueing.Host;
 using QualaNor.Modules.SyncQueueing.Interfaces;
-using QualaNor.Modules.SyncQueueing.Queueing;
 using Microsoft.AspNetCore.SignalR;
 using Microsoft.Extensions.DependencyInjection;
-using QualaNor.Core.Authentication.Extensions;
 using System;
 using System.Linq;
 using System.Reflection;
 using QualaNor.Core.DbModels;
-using QualaNor.Core.Enums;
-using QualaNor.Modules.IssueReturn.DbModels;
 using QualaNor.Modules.SyncQueueing.Resources;
-using QualaNor.Core.Resources;
 using QualaNor.Modules.Sync.Host;
 using QualaNor.Core.Authentication;
 using QualaNor.Modules.SyncQueueing.ConflictResolution.Abstractions;
 using QualaNor.Modules.SyncQueueing.ConflictResolution;
-using QualaNor.Core.DbModels.Database.DbInjection;
-using QualaNor.Core.DbModels.Extensions;
 using QualaNor.Modules.IssueReturn;
 using QualaNor.Modules.Enterprise;
 using Microsoft.EntityFrameworkCore;
@@ -117,6 +108,12 @@ public class SyncQueueingModule : IModuleRegistration
         // Scoped because it is resolved per scope rather than from the root provider.
         services.AddScoped<QueuePreparationService>();
         services.AddHostedService<SyncQueueUpgradePreparationService>();
+
+        // Client side: one connection manager per domain in queued sync mode, kept by the monitor.
+        services.AddSingleton<ISyncStatePersistenceService, SyncStatePersistenceService>();
+        services.AddSingleton<SyncConnectionManagerFactory>(serviceProvider => syncConfig =>
+            ActivatorUtilities.CreateInstance<SyncConnectionManager>(serviceProvider, syncConfig));
+        services.AddSingleton<SyncConfigMonitor>();
     }
 
     public void UpdateMainMenu(MenuGroupBuilder mainMenu)
@@ -129,6 +126,11 @@ public class SyncQueueingModule : IModuleRegistration
     /// </summary>
     public void OnStartup(IServiceProvider serviceProvider)
     {
+        // These start listening for saves when they are created.
+        serviceProvider.GetRequiredService<HostToClientChangeNotifier>();
+        serviceProvider.GetRequiredService<HostToClientDisconnectNotifier>();
+        serviceProvider.GetRequiredService<SyncConfigMonitor>();
+
         var coordinator = serviceProvider.GetRequiredService<QueueBuildCoordinator>();
         var scopeFactory = serviceProvider.GetRequiredService<IServiceScopeFactory>();
         // DomainDbContext is resolved from a created scope because the root provider is not used
@@ -138,8 +140,8 @@ public class SyncQueueingModule : IModuleRegistration
         // ToArray reads every matching domain before any build is resumed, so the query is done
         // before the loop starts.
         foreach (var domain in domainDbContext.Domains.Where(d =>
-                     d.FullSyncQueueStatus == DomainFullSyncQueueStatus.PendingResumption
-                     || d.FullSyncQueueStatus == DomainFullSyncQueueStatus.PrepopulationInProgress).ToArray())
+                     d.FullSyncQueueStatus == FullSyncQueueStatus.Pending
+                     || d.FullSyncQueueStatus == FullSyncQueueStatus.QueueBuilding).ToArray())
         {
             coordinator.ResumeFullSyncQueueBuild(domain.ID);
         }

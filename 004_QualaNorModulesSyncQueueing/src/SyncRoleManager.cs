@@ -7,6 +7,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using System;
 using System.Linq;
+using SavedChangesEventArgs = Sylenix.Observable.EventArguments.SavedChangesEventArgs;
 
 namespace QualaNor.Modules.SyncQueueing
 {

@@ -8,27 +8,8 @@ namespace BraviTra.Reader.Bluetooth.BleuIo;
 /// <summary>
 /// Advertisement fields gathered from BleuIO scan output.
 /// </summary>
-public class AdvertisementData(ulong bluetoothAddress) : IAdvertisementData
+public class AdvertisementData(ulong bluetoothAddress) : Sylenix.IO.Bluetooth.BleuIo.BluetoothAdvertisementData(bluetoothAddress), IAdvertisementData
 {
-    public ulong BluetoothAddress { get; set; } = bluetoothAddress;
-
-    public string? LocalName { get; set; }
-
-    /// <inheritdoc />
-    public IList<Guid> ServiceUuids { get; } = [];
-
-    /// <inheritdoc />
-    public List<byte[]> ServiceData { get; } = [];
-
-    /// <inheritdoc />
-    public byte[]? ManufacturerData { get; set; }
-
-    /// <inheritdoc />
-    public bool IsConnectable { get; set; }
-
-    /// <inheritdoc />
-    public int TxPower { get; set; }
-
     IReadOnlyList<byte[]> IAdvertisementData.ServiceData => ServiceData;
 
     /// <summary>

@@ -22,10 +22,13 @@ using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
 using Plugin.BluetoothLE;
 using BraviTra.Reader.Bluetooth.BleuIo.Constants;
-using BraviTra.Reader.Bluetooth.BleuIo.Exceptions;
 using BraviTra.Reader.Bluetooth.BleuIo.Internal;
 using BraviTra.Reader.Bluetooth.BleuIo.Reponses;
 using BraviTra.Reader.Extensions;
+using ResponseType = Sylenix.IO.Bluetooth.BleuIo.Internal.ResponseType;
+using AdvertisementType = Sylenix.IO.Bluetooth.BleuIo.Reponses.AdvertisementType;
+using BleuIoEvent = Sylenix.IO.Bluetooth.BleuIo.Constants.BleuIoEvent;
+using InternalScanRecord = Sylenix.IO.Bluetooth.BleuIo.Internal.InternalScanRecord;
 
 namespace BraviTra.Reader.Bluetooth.BleuIo
 {
@@ -63,8 +66,8 @@ namespace BraviTra.Reader.Bluetooth.BleuIo
 
         private readonly string[] SETUP_COMMANDS = new[] { "ATE0", "ATV1", "AT+CENTRAL", "AT+SECLVL=1", "AT+GAPIOCAP=2", "AT+SHOWRSSI=1", "ATA0", "ATDS0" };
 
-        private readonly AsyncLock sendCommandLock = new AsyncLock();
-        private readonly AsyncLock statusLock = new AsyncLock();
+        private readonly Sylenix.CS.Universal.Classes.Async.AsyncLock sendCommandLock = new();
+        private readonly Sylenix.CS.Universal.Classes.Async.AsyncLock statusLock = new();
 
         public BleuIoAdapter(Port port, IBluetoothSettings bluetoothSettings)
         {
@@ -745,7 +748,7 @@ namespace BraviTra.Reader.Bluetooth.BleuIo
                                     // In JSON mode the dongle first confirms the command it
                                     // received and gives it an index. That index is kept so the
                                     // replies that follow can be matched to this command.
-                                    if (response.IsJsonResponse && response.ResponseType == ResponseType.Confirmation && response.Properties["cmd"] == command)
+                                    if (response.IsJsonResponse && response.ResponseType == ResponseType.Command && response.Properties["cmd"] == command)
                                     {
                                         log.Debug(m => m("Got ack of command received. Command: {0}", command));
                                         commandIndex = response.CommandIndex;
@@ -755,7 +758,7 @@ namespace BraviTra.Reader.Bluetooth.BleuIo
 
                                     // Skip replies and confirmations that do not belong to this command.
                                     if (response.IsJsonResponse && !(ackFound && response.CommandIndex == commandIndex) &&
-                                        (response.ResponseType == ResponseType.Reply || response.ResponseType == ResponseType.Confirmation))
+                                        (response.ResponseType == ResponseType.Reply || response.ResponseType == ResponseType.Command))
                                     {
                                         continue;
                                     }

@@ -7,6 +7,7 @@ using Sylenix.CS.Universal.Converters;
 using Sylenix.Logging;
 using Microsoft.Extensions.Logging;
 using BraviTra.Reader.Bluetooth.BleuIo.Internal;
+using ResponseType = Sylenix.IO.Bluetooth.BleuIo.Internal.ResponseType;
 
 namespace BraviTra.Reader.Bluetooth.BleuIo;
 

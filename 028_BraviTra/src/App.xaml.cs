@@ -15,6 +15,7 @@ using Plugin.DeviceInfo.Abstractions;
 using BraviTra.Core;
 using BraviTra.Core.Extensions;
 using BraviTra.Core.Json;
+using BraviTra.Core.Models;
 using BraviTra.Core.Models.Settings;
 using BraviTra.Core.Net;
 using BraviTra.Core.Ports;
@@ -42,7 +43,7 @@ namespace BraviTra
 {
     public partial class App : Application
     {
-        private static IContainer container;
+        private static Autofac.IContainer container;
 
         public App(bool isKioskModeEnabled = false)
         {
@@ -64,7 +65,7 @@ namespace BraviTra
         /// Display names of all dose, dose rate, exposure rate and radioactivity units, in that
         /// order.
         /// </summary>
-        public static readonly string[] UNIT_DISPLAY_NAMES = Dose.Units.Concat(DoseRate.Units).Concat(ExposureRate.Units).Concat(Radioactivity.Units).Select(m => m.DisplayName).ToArray();
+        public static readonly string[] UNIT_DISPLAY_NAMES = Dose.Units.Concat<Unit>(DoseRate.Units).Concat(ExposureRate.Units).Concat(Radioactivity.Units).Select(m => m.DisplayName).ToArray();
 
         public bool IsKioskModeEnabled { get; }
 
@@ -240,11 +241,11 @@ namespace BraviTra
 
             if (e == null || e.PropertyName == nameof(Settings.IsTransferTerminal))
             {
-                // Turning on a transfer terminal forces Mapping mode; turning it off leaves
+                // Turning on a transfer terminal forces Transfer mode; turning it off leaves
                 // TerminalMode as it is.
                 if (Settings.Instance.IsTransferTerminal)
                 {
-                    Settings.Instance.TerminalMode = TerminalMode.Mapping;
+                    Settings.Instance.TerminalMode = TerminalMode.Transfer;
                 }
             }
         }
@@ -257,8 +258,8 @@ namespace BraviTra
             // is called twice before it runs, the later value wins.
             DeviceHelper.TryInvokeOnMainThread(() =>
             {
-                // Any theme other than Light gets the second palette.
-                if (Theme == Theme.Light)
+                // Any theme other than Default gets the second palette.
+                if (Theme == Theme.Default)
                 {
                     Current.Resources["PrimaryBrandColor"] = Color.FromHex("CC071E");
                     Current.Resources["SecondaryBrandColor"] = Color.FromHex("D6394B");
@@ -525,7 +526,7 @@ namespace BraviTra
                             {
                                 if (await lightController.GetIsSupported().ConfigureAwait(false))
                                 {
-                                    await lightController.SetAlarmState(AlarmState.Normal, cts.Token);
+                                    await lightController.SetAlarmState(AlarmState.Unknown, cts.Token);
                                 }
                             }
                             catch (Exception ex)

@@ -71,7 +71,7 @@ public class CustomAssetTypeSeedProvider(
 			CategoryId = categoryIds[assetType.CategoryName],
 			IsCalibrationDependant = false,
 			IsProbe = false,
-			ProbeRequirement = ProbeRequirement.None,
+			ProbeRequirement = ProbeRequirement.Never,
 			SupportsGroupedIssue = false
 		});
 

@@ -17,7 +17,7 @@ public class HttpEndpointSeedProvider : EndpointSeedProvider<HttpEndpoint>
         new()
         {
             Template = "SensorInterface",
-            AuthenticationType = AuthenticationType.ApiKey,
+            AuthenticationType = AuthenticationType.Token,
             IsAutoCreateSensorsEnabled = true,
         },
     ];

@@ -53,7 +53,7 @@ public class PassbookRecordSeedProvider(IDbEntitySeedProvider<User> userSeedProv
       // UserNumber must be at least 5 characters long, or the range throws. The book number reuses
       // everything from the sixth character on.
       passbookRecord.BookNo = $"PB-{user.UserNumber[5..]}";
-      passbookRecord.Type = PassbookRecordType.Dose;
+      passbookRecord.Type = PassbookRecordType.Passbook;
       passbookRecord.UserId = user.ID;
       passbookRecord.ReceivedTime = receivedTime;
       // The dose rises by 0.15 with each index. Index 4 gives 0.25 + 0.60 = 0.85, and if that

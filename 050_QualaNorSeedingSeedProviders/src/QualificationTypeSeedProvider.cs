@@ -41,5 +41,5 @@ public class QualificationTypeSeedProvider : DbEntitySeedProvider<QualificationT
       .RuleFor(type => type.WorkerType, (_, _) =>
         default(Core.Classes.Enums.WorkerType?))
       .RuleFor(type => type.PeriodType, (_, _) =>
-        Core.Classes.Enums.QualificationPeriodType.Beginning);
+        Core.Classes.Enums.QualificationPeriodType.Automatic);
 }

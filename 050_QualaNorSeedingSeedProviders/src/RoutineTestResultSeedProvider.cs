@@ -125,7 +125,7 @@ public class RoutineTestResultSeedProvider : DbEntitySeedProvider<RoutineTestRes
         result.Timestamp = timestamp;
         // All results are marked expired whatever their expiry date, since they sit in the past
         // relative to the reference date.
-        result.State = RoutineTestResultState.Expired;
+        result.State = RoutineTestResultState.Passed;
         result.RoutineTestDefinitionId = definition.ID;
         result.AssetId = asset.ID;
         // Definitions without an interval produce results that never expire.

@@ -97,7 +97,7 @@ public class SamplePointSeedProvider : DbEntitySeedProvider<SamplePoint>
                 Timestamp = SampleReferenceDate.AddDays(sampleIndex++),
                 ReferencePointId = referencePoint.ID,
                 SensorId = vehicle.ID,
-                Status = sampleIndex % 3 == 0 ? SamplePointStatus.Rejected : SamplePointStatus.Accepted,
+                Status = sampleIndex % 3 == 0 ? SamplePointStatus.Faulted : SamplePointStatus.Completed,
                 Location = OffsetLocation(referencePoint.Location, sampleIndex)
             };
         }
@@ -114,7 +114,7 @@ public class SamplePointSeedProvider : DbEntitySeedProvider<SamplePoint>
                 Timestamp = SampleReferenceDate.AddDays(sampleIndex++),
                 ReferencePointId = referencePoint.ID,
                 SensorId = vehicle.ID,
-                Status = sampleIndex % 3 == 0 ? SamplePointStatus.Rejected : SamplePointStatus.Accepted,
+                Status = sampleIndex % 3 == 0 ? SamplePointStatus.Faulted : SamplePointStatus.Completed,
                 X = referencePoint.X + sampleIndex * 0.25,
                 Y = referencePoint.Y - sampleIndex * 0.15,
                 Z = referencePoint.Z + 0.1

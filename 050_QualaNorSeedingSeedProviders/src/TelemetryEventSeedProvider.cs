@@ -60,8 +60,8 @@ public class TelemetryEventSeedProvider : DbEntitySeedProvider<TelemetryEvent>
             Description = description,
             IsOpen = isOpen,
             DateClosed = isOpen ? null : timestamp.AddMinutes(GetCloseDelayMinutes(trigger, occurrenceIndex)),
-            EventStatus = isOpen ? EventStatus.New : EventStatus.Closed,
-            IsBlocking = trigger.Priority != global::QualaNor.Core.Classes.Enums.EventPriority.Info,
+            EventStatus = isOpen ? EventStatus.Active : EventStatus.Acknowledged,
+            IsBlocking = trigger.Priority != global::QualaNor.Core.Classes.Enums.EventPriority.Low,
             Location = sensor.IsStatic && sensor.StaticLocation is not null
                ? sensor.StaticLocation
                : GetDynamicLocation(globalSequence),

@@ -51,7 +51,7 @@ public class UserMedicalSeedProvider : DbEntitySeedProvider<UserMedical>
 
             medical.UserId = user.ID;
             // Indices 0, 3, 6, … are periodic exams and the rest are pre-employment.
-            medical.ExamType = i % 3 == 0 ? MedicalExamType.Periodic : MedicalExamType.PreEmployment;
+            medical.ExamType = i % 3 == 0 ? MedicalExamType.Annual : MedicalExamType.PreEmployment;
             medical.Comment = $"Radiation worker occupational medical review {i + 1:D2}";
             medical.ExaminationDate = examinationDate;
             // Deemed date equals the examination date, and expiry is exactly one year later.

@@ -2,13 +2,11 @@ using System.Diagnostics;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using BraviTra.Core.Classes;
-using BraviTra.Core.Interfaces;
 using BraviTra.Core.Json.Attributes;
 using BraviTra.Core.Models.Settings;
 using BraviTra.Core.Net;
 using BraviTra.Core.Resources;
 using BraviTra.Core.Services;
-using BraviTra.Core.Utility;
 using BraviTra.Reader;
 using QualaNor.Client.Shared.Interfaces;
 using QualaNor.SensorTypes;
@@ -19,16 +17,12 @@ using QualaNor.SensorTypes.Wam500;
 using Sylenix.CS.Universal.Extensions;
 using Sylenix.Logging;
 using BraviTra.Telemetry.Interfaces;
-using BraviTra.Core.Net.Request;
 using BraviTra.Core.Abstract;
 using System.Runtime.CompilerServices;
-using BraviTra.Core.Net.Response;
 using Newtonsoft.Json;
-using QualaNor.Client.Shared.Classes;
-using QualaNor.Client.Shared.Utility;
 using QualaNor.SensorTypes.Adr1500;
 using BraviTra.Core;
-using Sylenix.Primitives.Extensions;
+using BraviTra.Core.Models;
 
 namespace BraviTra.Core;
 
@@ -229,7 +223,7 @@ public class AppState : StoredSettings, ITelemetryAppState, ISyncClientStatus
         {
             // The fallback to the localized default applies when there is no licence or when the
             // host system name is null or empty.
-            if (!Instance.LicenceInfo?.HostSystemName.IsNullOrEmpty() ?? false)
+            if (!string.IsNullOrEmpty(Instance.LicenceInfo?.HostSystemName))
             {
                 return Instance.LicenceInfo!.HostSystemName!;
             }

@@ -1,5 +1,4 @@
 using Sylenix.CS.Attributes;
-using Sylenix.CS.Extensions;
 using BraviTra.Core.Resources;
 using QualaNor.SensorTypes;
 
@@ -49,6 +48,18 @@ public enum IssueReturnMode
 
     [Display(nameof(LocalizedText.IssueReturnMode_TaskTransfer), typeof(LocalizedText))]
     TaskTransfer,
+
+    RapidCheckin,
+
+    IssueReturnOnIssue,
+
+    Forget,
+
+    ReturnWithCompleteState,
+
+    ReturnWithPreservedState,
+
+    ReturnWithPreservedStateAndOnlyAcceptAssetCodeWhenCollectingFromWarehouse,
 }
 
 /// <summary>

@@ -143,9 +143,9 @@ namespace BraviTra.Core
             EpdReaderSelection = GetJsonValueOrDefault<DeviceSelection>(nameof(EpdReaderSelection), new DeviceSelection());
             // The stored key is "DataForwardSelection", not the property name. Renaming it would
             // orphan values already saved on existing terminals. When nothing is stored, the
-            // receiver selection is null, whereas the EPD reader above gets a new empty
+            // receiver selection is the default value (no port list), whereas the EPD reader above gets a new empty
             // DeviceSelection.
-            TelemetryReceiverSelection = GetJsonValueOrDefault<DeviceSelection>("DataForwardSelection", null);
+            TelemetryReceiverSelection = GetJsonValueOrDefault<DeviceSelection>("DataForwardSelection", default);
             
             // A null TelemetryTimeout means no timeout is configured. The same null default
             // applies to the collections below, so callers must handle null, as

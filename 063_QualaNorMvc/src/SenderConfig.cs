@@ -27,7 +27,7 @@ public static class SenderConfig
 
             return emailOptions.CurrentValue.EmailSender switch
             {
-                EmailSender.Smtp => provider.GetRequiredService<SmtpEmailSender>(),
+                EmailSender.SMTP => provider.GetRequiredService<SmtpEmailSender>(),
                 EmailSender.SendGrid => provider.GetRequiredService<SendGridEmailSender>(),
                 _ => null,
             };

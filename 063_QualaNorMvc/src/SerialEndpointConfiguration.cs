@@ -2,7 +2,6 @@ using Sylenix.CS.Universal.Concurrency;
 using Sylenix.Logging;
 using Sylenix.Observable;
 using Sylenix.Observable.EventArguments;
-using Sylenix.Observable.Extensions;
 using Sylenix.Observable.Models;
 using Microsoft.Extensions.Logging;
 using QualaNor.Authentication;
@@ -135,7 +134,7 @@ public static class SerialEndpointConfiguration
         catch (Exception ex)
         {
             log.Error( m => m("Unable to stop listening to serial endpoint '{0}' on port {1}. (endpointId: {2})", serialEndpoint.Name, serialEndpoint.ComPort, serialEndpoint.ID ), ex );
-            serialEndpoint.State = EndpointState.Error;
+            serialEndpoint.State = EndpointState.Faulted;
         }
     }
 }

@@ -3,7 +3,7 @@ using Microsoft.AspNetCore.Mvc.ApplicationModels;
 using Microsoft.AspNetCore.Mvc.Authorization;
 using QualaNor.Core;
 using QualaNor.Mvc.Controllers;
-using QualaNor.Mvc.Controllers.Base;
+using Sylenix.Mvc.Controllers;
 using System;
 
 namespace QualaNor.Mvc;

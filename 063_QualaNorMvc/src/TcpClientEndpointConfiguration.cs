@@ -2,7 +2,6 @@ using Sylenix.CS.Universal.Concurrency;
 using Sylenix.Logging;
 using Sylenix.Observable;
 using Sylenix.Observable.EventArguments;
-using Sylenix.Observable.Extensions;
 using Sylenix.Observable.Models;
 using Microsoft.Extensions.Logging;
 using QualaNor.Authentication;
@@ -109,7 +108,7 @@ public static class TcpClientEndpointConfiguration
             {
                 log.Error( m => m("Unable to start TCP client endpoint '{0}:{1}'. (endpointId: {2})", endpoint.Host, endpoint.Port, endpoint.ID ), ex );
                 // A failed start marks the entity as Error.
-                endpoint.State = EndpointState.Error;
+                endpoint.State = EndpointState.Faulted;
             }
         }
     }
@@ -130,7 +129,7 @@ public static class TcpClientEndpointConfiguration
         catch (Exception ex)
         {
             log.Error( m => m("Unable to stop TCP client endpoint '{0}:{1}'. (endpointId: {2})", endpoint.Host, endpoint.Port, endpoint.ID ), ex );
-            endpoint.State = EndpointState.Error;
+            endpoint.State = EndpointState.Faulted;
         }
     }
 }

@@ -1,5 +1,4 @@
 using Sylenix.CS.Universal.Concurrency;
-using Sylenix.CS.Universal.Helpers;
 using Sylenix.Logging;
 using Sylenix.Observable.EventArguments;
 using Microsoft.Extensions.DependencyInjection;
@@ -120,15 +119,15 @@ public static class TcpEndpointConfiguration
                 // The listener is cached only after StartListening succeeds, so a failed start
                 // leaves nothing to dispose later.
                 tcpEndpointListener.StartListening(tcpEndpoint.Port);
-                tcpEndpoint.State = EndpointState.Running;
-                // Add on an ID already cached goes to the catch and marks the endpoint Error;
+                tcpEndpoint.State = EndpointState.Started;
+                // Add on an ID already cached goes to the catch and marks the endpoint Faulted;
                 // UpdateEndpoint stops first to avoid this.
                 TCP_ENDPOINT_LISTENER_CACHE.Add(tcpEndpoint.ID, tcpEndpointListener);
             }
             catch (Exception ex)
             {
                 log.Error(m => m("Unable to start TCP endpoint {0} on port {1}.", tcpEndpoint.ID, tcpEndpoint.Port), ex);
-                tcpEndpoint.State = EndpointState.Error;
+                tcpEndpoint.State = EndpointState.Faulted;
             }
         }
     }
@@ -156,7 +155,7 @@ public static class TcpEndpointConfiguration
         catch (Exception ex)
         {
             log.Error(m => m("Unable to stop TCP endpoint {0}.", tcpEndpoint.Port), ex);
-            tcpEndpoint.State = EndpointState.Error;
+            tcpEndpoint.State = EndpointState.Faulted;
         }
     }
 

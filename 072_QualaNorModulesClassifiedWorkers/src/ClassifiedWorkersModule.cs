@@ -1,14 +1,8 @@
-using Sylenix.CS.ComponentModel;
-using Sylenix.CS.Extensions;
-using Sylenix.CS.Linq.Expressions;
 using Sylenix.Mvc;
 using QualaNor.Core;
-using QualaNor.Core.Authentication.Extensions;
 using QualaNor.Core.Database;
 using QualaNor.Core.DbModels.EventTriggers;
 using QualaNor.Core.Extensions;
-using QualaNor.Core.TagHelpers;
-using QualaNor.Core.Web;
 using QualaNor.Modules;
 using QualaNor.Modules.ClassifiedWorkers;
 using QualaNor.Modules.IssueReturn.Services;
@@ -34,6 +28,7 @@ namespace QualaNor.Modules.ClassifiedWorkers
             // Adds the passbook check to the issue pipeline so every issue request runs it while
             // this module is present.
             services.AddIssueCheck<Modules.ClassifiedWorkers.Validation.IssueChecks.PassbookOutCheck>();
+            services.AddEntityValidator<Modules.ClassifiedWorkers.Validation.EntityValidator.PassbookRecordValidator>();
         }
 
         /// <inheritdoc/>

@@ -16,7 +16,6 @@ using BraviTra.ComPort.Bluetooth;
 using Plugin.BluetoothLE;
 using QualaNor.Providers.Abstractions;
 using BraviTra.Reader.Bluetooth.Extensions;
-using BraviTra.ComPort.Extensions;
 using BraviTra.Telemetry.Bluetooth.Models;
 
 namespace BraviTra.Telemetry.Bluetooth
@@ -62,7 +61,7 @@ namespace BraviTra.Telemetry.Bluetooth
 
             // Every status change runs OnSerialConnectionStatusChanged, which starts scanning and
             // the provider readers on Open and cancels any pending scan retry otherwise.
-            this.AttachPropertyChanged(m => m.SerialConnectionStatus, this.OnSerialConnectionStatusChanged);
+            this.AttachPropertyChanged<BluetoothReceiver>(m => m.SerialConnectionStatus, this.OnSerialConnectionStatusChanged);
 
             duplicateDataCache = new InMemoryCacheClient<string, string>();
         }
@@ -73,7 +72,7 @@ namespace BraviTra.Telemetry.Bluetooth
 
             base.Dispose();
 
-            this.DetachPropertyChanged(m => m.SerialConnectionStatus, this.OnSerialConnectionStatusChanged);
+            this.DetachPropertyChanged<BluetoothReceiver>(m => m.SerialConnectionStatus, this.OnSerialConnectionStatusChanged);
 
             truDoseAnnounceProvider.BytesReceived -= MonitoringStream_BytesReceived;
             radEyeAnnounceProvider.BytesReceived -= MonitoringStream_BytesReceived;
@@ -92,11 +91,11 @@ namespace BraviTra.Telemetry.Bluetooth
         {
             try
             {
-                if (SerialConnectionStatus != ConnectionStatus.Open)
+                if (SerialConnectionStatus != ConnectionStatus.Connected)
                 {
                     log.Debug(m => m("Opening connection to BLE on port {0}...", DisplayName));
 
-                    SerialConnectionStatus = ConnectionStatus.Opening;
+                    SerialConnectionStatus = ConnectionStatus.Connecting;
 
                     // Without adapter power notifications the adapter is treated as powered, so
                     // the status goes straight to Open.
@@ -106,17 +105,17 @@ namespace BraviTra.Telemetry.Bluetooth
                         {
                             if (e == AdapterStatus.PoweredOn)
                             {
-                                SerialConnectionStatus = ConnectionStatus.Open;
+                                SerialConnectionStatus = ConnectionStatus.Connected;
                             }
                             else if (e == AdapterStatus.PoweredOff)
                             {
-                                SerialConnectionStatus = ConnectionStatus.Closed;
+                                SerialConnectionStatus = ConnectionStatus.Disconnected;
                             }
                         });
                     }
                     else
                     {
-                        SerialConnectionStatus = ConnectionStatus.Open;
+                        SerialConnectionStatus = ConnectionStatus.Connected;
                     }
 
                     log.Debug(m => m("Opened connection to BLE on port {0}.", DisplayName));
@@ -125,7 +124,7 @@ namespace BraviTra.Telemetry.Bluetooth
             catch (Exception ex)
             {
                 log.Error(m => m("Could not open connection to BLE on {0}.", DisplayName), ex);
-                SerialConnectionStatus = ConnectionStatus.Closed;
+                SerialConnectionStatus = ConnectionStatus.Disconnected;
             }
 
             return Task.CompletedTask; ;
@@ -133,16 +132,16 @@ namespace BraviTra.Telemetry.Bluetooth
 
         public override Task StopReceiving(CancellationToken cancellationToken)
         {
-            if (SerialConnectionStatus == ConnectionStatus.Open)
+            if (SerialConnectionStatus == ConnectionStatus.Connected)
             {
                 log.Debug(m => m("Stopping receiving data from {0}...", DisplayName));
 
-                SerialConnectionStatus = ConnectionStatus.Closing;
+                SerialConnectionStatus = ConnectionStatus.Disconnecting;
 
                 statusChangedSubscription?.Dispose();
                 scanningObservable?.Dispose();
 
-                SerialConnectionStatus = ConnectionStatus.Closed;
+                SerialConnectionStatus = ConnectionStatus.Disconnected;
 
                 log.Debug(m => m("Stopped receiving data from port {0}.", DisplayName));
             }
@@ -167,7 +166,7 @@ namespace BraviTra.Telemetry.Bluetooth
                 connectedCts?.Dispose();
                 connectedCts = null;
 
-                if (SerialConnectionStatus == ConnectionStatus.Open)
+                if (SerialConnectionStatus == ConnectionStatus.Connected)
                 {
                     try
                     {
@@ -179,7 +178,7 @@ namespace BraviTra.Telemetry.Bluetooth
                         radEyeAnnounceProvider.Clear();
                         radFlashAnnounceProvider.Clear();
 
-                        TelemetryReceiverStatus = TelemetryReceiverStatus.Receiving;
+                        TelemetryReceiverStatus = TelemetryReceiverStatus.Waiting;
 
                         scanningObservable = BluetoothPort.Scan(
                             OnScanNext,
@@ -248,7 +247,7 @@ namespace BraviTra.Telemetry.Bluetooth
         {
             log.Debug(m => m("Scanning for advertisements on {0} has completed.", DisplayName));
 
-            TelemetryReceiverStatus = TelemetryReceiverStatus.Idle;
+            TelemetryReceiverStatus = TelemetryReceiverStatus.None;
         }
 
         private void OnScanNext(IScanResult scanResult)
@@ -328,7 +327,7 @@ namespace BraviTra.Telemetry.Bluetooth
 
                         // The loop ends only when the status leaves Open and a read returns.
                         // ReadAsync is not cancellable here.
-                        while (SerialConnectionStatus == ConnectionStatus.Open)
+                        while (SerialConnectionStatus == ConnectionStatus.Connected)
                         {
                             if (await announceProvider.ReadAsync(CancellationToken.None).ConfigureAwait(false) is MeasurementReceivedEventArgs args)
                             {
@@ -340,7 +339,7 @@ namespace BraviTra.Telemetry.Bluetooth
                     {
                         log.Debug(m => m("{0} provider has stopped processing data stream from port {1}.", announceProvider.DisplayName, DisplayName));
                         // Whichever provider loop exits first marks the receiver Idle.
-                        TelemetryReceiverStatus = TelemetryReceiverStatus.Idle;
+                        TelemetryReceiverStatus = TelemetryReceiverStatus.None;
                     }
                 }
                 catch (Exception ex)

@@ -1,4 +1,7 @@
+using System.Reflection;
+using QualaNor.Core.Extensions;
 using QualaNor.Modules.IssueReturn.Helpers;
+using QualaNor.Modules.IssueReturn.RcaAccess;
 using QualaNor.Modules.IssueReturn.Resources;
 using QualaNor.Modules.IssueReturn.Services;
 using QualaNor.Modules.IssueReturn.Validation.EntityValidators;
@@ -31,6 +34,11 @@ public class IssueReturnModule : IModuleRegistration
     // Transient: a new DoseManager is created each time one is resolved.
     services.AddTransient<IDoseManager, DoseManager>();
     services.AddEntityValidator<IssueReturnRecordValidator>();
+
+    // Scoped, so the issue/return helpers share the request's database context.
+    services.AddScoped<IssueCheckResolver>();
+    services.AddScoped<IssueReturnManager>();
+    services.AddScoped<RcaAccessCalculator>();
   }
 
   public void UpdateMainMenu(MenuGroupBuilder mainMenu)

@@ -1,17 +1,14 @@
 namespace QualaNor.Modules.Survey
 {
     using QualaNor.Core.Extensions;
-    using QualaNor.Core.Authentication.AuthSchemes;
     using QualaNor.Core.Authentication;
     using QualaNor.Core.Database;
-    using QualaNor.Core.Extensions.ViewModels;
     using QualaNor.Core.SamplePoints;
     using QualaNor.Modules.Survey.Resources;
     using QualaNor.Modules.Survey.Validation.EntityValidators;
     using Microsoft.Extensions.DependencyInjection;
     using System;
     using System.Reflection;
-    using Sylenix.CS.Extensions;
 
     public class SurveyModule : IModuleRegistration
     {
@@ -19,7 +16,7 @@ namespace QualaNor.Modules.Survey
         /// The ID identifies the module and should stay fixed; Version follows the assembly
         /// version, so it changes with each build that bumps it.
         /// </summary>
-        private static readonly Module moduleInfo = new Module
+        private static readonly QualaNor.Modules.Module moduleInfo = new QualaNor.Modules.Module
         {
             ID = new Guid("edc9c406-ce8a-4abd-ad49-945f7e6b99e0"),
             Name = "Survey",
@@ -28,7 +25,7 @@ namespace QualaNor.Modules.Survey
             Version = typeof(SurveyModule).GetTypeInfo().Assembly.GetName().Version
         };
 
-        public Module ModuleInfo => moduleInfo;
+        public QualaNor.Modules.Module ModuleInfo => moduleInfo;
 
         public void ConfigureServices(IServiceCollection services)
         {

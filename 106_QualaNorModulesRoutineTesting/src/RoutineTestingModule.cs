@@ -1,8 +1,8 @@
 using System.Reflection;
-using Sylenix.Mvc.Client;
 using Microsoft.Extensions.DependencyInjection;
 using QualaNor.Modules;
 using QualaNor.Modules.Resources;
+using QualaNor.Modules.RoutineTesting.Monitoring;
 using QualaNor.Modules.RoutineTesting.Utils;
 using Guid = System.Guid;
 using TypeInfo = System.Reflection.TypeInfo;
@@ -40,6 +40,19 @@ namespace QualaNor.Modules.RoutineTesting
             // Singleton, so one instance serves the whole application lifetime and is shared
             // across requests.
             services.AddSingleton<CalibrationDueDateMonitor>();
+            services.AddSingleton<AssetStateMonitor>();
+            services.AddSingleton<RadioactiveSourceMonitor>();
+        }
+
+        /// <summary>
+        /// The monitors act on database changes from the moment they exist, so they are created
+        /// here; the asset state monitor also runs its schedule loop.
+        /// </summary>
+        public void OnStartup(System.IServiceProvider serviceProvider)
+        {
+            serviceProvider.GetRequiredService<CalibrationDueDateMonitor>();
+            serviceProvider.GetRequiredService<RadioactiveSourceMonitor>();
+            serviceProvider.GetRequiredService<AssetStateMonitor>().Start();
         }
         
         public void UpdateMainMenu(MenuGroupBuilder mainMenu)

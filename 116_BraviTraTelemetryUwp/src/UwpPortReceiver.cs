@@ -94,7 +94,7 @@ namespace BraviTra.Telemetry.Uwp
             {
                 // Repeated calls while already open do nothing, so only one port and one decode
                 // loop exist at a time.
-                if (SerialConnectionStatus == ConnectionStatus.Open)
+                if (SerialConnectionStatus == ConnectionStatus.Connected)
                     return;
 
                 log.Debug(m => m("Opening connection to CNET on port {0}...", DisplayName));
@@ -118,7 +118,7 @@ namespace BraviTra.Telemetry.Uwp
 
                 }).ConfigureAwait(false);
 
-                SerialConnectionStatus = ConnectionStatus.Open;
+                SerialConnectionStatus = ConnectionStatus.Connected;
                 log.Debug(m => m("Opened connection to CNET on port {0}.", DisplayName));
             }
             catch (Exception e)
@@ -126,7 +126,7 @@ namespace BraviTra.Telemetry.Uwp
                 log.Error(m => m("An error occurred when opening a connection to port {0}.", DisplayName), e);
                 // A failed open resets the status to Closed; the error is logged and not rethrown
                 // to the caller.
-                SerialConnectionStatus = ConnectionStatus.Closed;
+                SerialConnectionStatus = ConnectionStatus.Disconnected;
             }
         }
 
@@ -179,7 +179,7 @@ namespace BraviTra.Telemetry.Uwp
             try
             {
                 log.Debug(m => m("Stopping receiving data from port {0}...", DisplayName));
-                SerialConnectionStatus = ConnectionStatus.Closing;
+                SerialConnectionStatus = ConnectionStatus.Disconnecting;
 
                 await threadEnforcer.Run(() =>
                 {
@@ -195,7 +195,7 @@ namespace BraviTra.Telemetry.Uwp
                     }
                 }).ConfigureAwait(false);
 
-                SerialConnectionStatus = ConnectionStatus.Closed;
+                SerialConnectionStatus = ConnectionStatus.Disconnected;
 
                 log.Debug(m => m("Stopped receiving data from port {0}.", DisplayName));
             }
@@ -220,9 +220,9 @@ namespace BraviTra.Telemetry.Uwp
                 log.Debug(m => m("Serial connection status on serial port {0} has changed to {1}.",
                     DisplayName, SerialConnectionStatus));
 
-                if (SerialConnectionStatus == ConnectionStatus.Open)
+                if (SerialConnectionStatus == ConnectionStatus.Connected)
                 {
-                    TelemetryReceiverStatus = TelemetryReceiverStatus.ConnectedNotReceiving;
+                    TelemetryReceiverStatus = TelemetryReceiverStatus.Waiting;
 
                     // Decoding runs on a pool thread so the status setter that raised this event
                     // is not blocked; the task is not awaited, so its failures surface only
@@ -239,7 +239,7 @@ namespace BraviTra.Telemetry.Uwp
                                 // Closing or Closed from StopReceiving or a failed open ends it
                                 // after the current Deserialize call returns, and the finally then
                                 // marks the receiver Disconnected.
-                                while (SerialConnectionStatus == ConnectionStatus.Open)
+                                while (SerialConnectionStatus == ConnectionStatus.Connected)
                                 {
                                     await this.Deserialize(provider, channelStream).ConfigureAwait(false);
                                 }
@@ -247,7 +247,7 @@ namespace BraviTra.Telemetry.Uwp
                             finally
                             {
                                 log.Debug(m => m("CNET provider has stopped processing data stream from port {0}.", DisplayName));
-                                TelemetryReceiverStatus = TelemetryReceiverStatus.Disconnected;
+                                TelemetryReceiverStatus = TelemetryReceiverStatus.None;
                             }
                         }
                         catch (Exception e)

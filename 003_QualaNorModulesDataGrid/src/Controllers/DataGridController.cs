@@ -129,7 +129,7 @@ public class DataGridController : Select2OptionsApiController<DataGridConfigurat
 			var hasSharedAccess = capabilityAuthorizationHandler.HasCapability("CanViewSharedDataGridConfigurationsCapability") || capabilityAuthorizationHandler.HasCapability("CanEditSharedDataGridConfigurationsCapability");
 			var hasPersonalAccess = capabilityAuthorizationHandler.HasCapability("CanEditPersonalDataGridConfigurationsCapability");
 
-			return getter.GetResponseAndSubscribe(db, property, x => (hasSharedAccess && x.UserId == null) || (hasPersonalAccess && x.UserId == userId));
+			return getter.GetResponseAndSubscribe<CoreDbContext, DataGridConfiguration>(db, property, x => (hasSharedAccess && x.UserId == null) || (hasPersonalAccess && x.UserId == userId));
 		});
 	}
 

@@ -29,7 +29,7 @@ public class QueuePreparationService
         // succeeded, FirstOrDefault yields the default timestamp, nothing is older than that, and
         // the loop ends after one empty fetch.
         var lastSyncOccurrenceTimeStamp = dbContext.SyncOccurrences
-            .Where(m => m.SyncState == SyncState.Successful && m.SyncClientId == null)
+            .Where(m => m.SyncState == SyncState.RanToCompletion && m.SyncClientId == null)
             .OrderByDescending(m => m.ClientTimestamp)
             .Select(m => m.ClientTimestamp)
             .FirstOrDefault();
@@ -71,7 +71,7 @@ public class QueuePreparationService
             {
                 Client = client,
                 LastSuccessfulSync = dbContext.SyncOccurrences
-                    .Where(o => o.SyncClientId == client.ID && o.SyncState == SyncState.Successful)
+                    .Where(o => o.SyncClientId == client.ID && o.SyncState == SyncState.RanToCompletion)
                     .Max(o => (DateTimeOffset?)o.ClientTimestamp),
             })
             .Select(m => new

@@ -72,7 +72,7 @@ public class SyncQueueUpgradePreparationService : BackgroundService
     {
         // This fires for every save made through any tracked context. Saves that do not include a
         // successful sync are ignored.
-        if (e.AllChangedEntities.OfType<SyncOccurrence>().Any(m => m.SyncState == SyncState.Successful))
+        if (e.AllChangedEntities.OfType<SyncOccurrence>().Any(m => m.SyncState == SyncState.RanToCompletion))
         {
             syncCompletedSignal.Set();
         }

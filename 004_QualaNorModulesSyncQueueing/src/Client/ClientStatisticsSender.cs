@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using Sylenix.DbContext.Configuration;
 using Sylenix.Logging;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Primitives;
@@ -50,7 +49,7 @@ using var dbContext = new CoreDbContext(AuthContext.GetFullDomainAccess(syncConf
 var clientStatistics = new ClientStatistics()
 {
 PendingChangeCount = dbContext.SyncClientOutboundQueue.Count(),
-UnresolvedFailureCount = dbContext.SyncEntryFailures.Count(m => m.State != SyncEntryFailure.FailureState.Resolved),
+UnresolvedFailureCount = dbContext.SyncEntryFailures.Count(m => m.State != SyncEntryFailureState.Resolved),
 };
 
 await clientService.SendClientStatistics(clientStatistics, cancellationToken).ConfigureAwait(false);

@@ -4,7 +4,6 @@ using Microsoft.EntityFrameworkCore.Metadata;
 using Microsoft.Extensions.DependencyInjection;
 using QualaNor.Core.Database;
 using QualaNor.Core.DbModels;
-using QualaNor.Core.Observable.Models;
 using QualaNor.Modules.SyncQueueing.ConflictResolution;
 using QualaNor.Modules.SyncQueueing.Extensions;
 using QualaNor.Modules.SyncQueueing.Messages;
@@ -47,7 +46,7 @@ if (changeOccurred)
 {
 var conflictEntry = new SyncConflict()
 {
-Status = SyncConflictStatus.Active,
+Status = SyncConflictStatus.Unresolved,
 HostEntityId = hostChangePayload.ChangeEntry.EntityId,
 ClientEntityId = clientChangePayload.ChangeEntry.EntityId,
 HostChangeType = hostChangePayload.ChangeEntry.ChangeType,

@@ -56,16 +56,16 @@ namespace QualaNor.Modules.SyncQueueing.Client
 
                             try
                             {
-                                // State moves InProgress, then Ready or Failed, so a persisted
-                                // InProgress means a build was started and never reached an end
+                                // State moves QueueBuilding, then QueueBuildCompleted or QueueBuildFailed, so a persisted
+                                // QueueBuilding means a build was started and never reached an end
                                 // state.
-                                syncStateTracker.PersistFullSyncState(domainId, FullSyncQueueStatus.InProgress);
+                                syncStateTracker.PersistFullSyncState(domainId, FullSyncQueueStatus.QueueBuilding);
 
                                 await this.fullSyncApplicator
                                     .RebuildClientOutboundQueue(domainId, CancellationToken.None)
                                     .ConfigureAwait(false);
 
-                                syncStateTracker.PersistFullSyncState(domainId, FullSyncQueueStatus.Ready);
+                                syncStateTracker.PersistFullSyncState(domainId, FullSyncQueueStatus.QueueBuildCompleted);
                             }
                             catch (Exception e)
                             {
@@ -73,7 +73,7 @@ namespace QualaNor.Modules.SyncQueueing.Client
                                     m => m("An error occurred when building the full sync queue on the client."),
                                     e);
 
-                                syncStateTracker.PersistFullSyncState(domainId, FullSyncQueueStatus.Failed);
+                                syncStateTracker.PersistFullSyncState(domainId, FullSyncQueueStatus.QueueBuildFailed);
                             }
                         });
 

@@ -34,7 +34,7 @@ public class SyncConfigMonitor : IDisposable
             var domainDbContext = scope.ServiceProvider.GetRequiredService<DomainDbContext>();
 
             // Only domains with sync enabled get a manager at startup.
-            var syncEnabledDomains = domainDbContext.Domains.Where(d => d.SyncMode == SyncMode.Enabled);
+            var syncEnabledDomains = domainDbContext.Domains.Where(d => d.SyncMode == SyncMode.Queued);
 
             foreach (var syncEnabledDomain in syncEnabledDomains)
             {
@@ -116,7 +116,7 @@ public class SyncConfigMonitor : IDisposable
     {
         // Disabled domains get no cache entry, so disabling sync on a modified domain just removes
         // its manager.
-        if (syncConfig.SyncMode != SyncMode.Enabled)
+        if (syncConfig.SyncMode != SyncMode.Queued)
         {
             return;
         }

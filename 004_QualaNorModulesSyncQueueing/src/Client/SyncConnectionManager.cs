@@ -1,7 +1,6 @@
 using Sylenix.CS.Universal.Classes;
 using Sylenix.Logging;
 using Sylenix.Mvc;
-using Sylenix.Observable.EntityFramework.Observables.Services;
 using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.Extensions.Logging;
 using Nito.AsyncEx;
@@ -14,6 +13,7 @@ using QualaNor.Core.Sync.Helpers;
 using QualaNor.Core.Sync.Interfaces;
 using Sylenix.Json;
 using QualaNor.Modules.SyncQueueing.Messages;
+using QualaNor.Modules.SyncQueueing.Client.SyncFailure;
 using System;
 using System.Net.Http;
 using System.Net.Sockets;
@@ -33,7 +33,7 @@ public class SyncConnectionManager : IDisposable
     /// The logger is built on each access, so every message carries the instance number and domain
     /// id.
     /// </summary>
-    private ILogger log => this.GetLogger().WithFormat($"[Instance {instanceId}] | {{0}} (domainId: {syncConfig.DomainId})");
+    private ILogger log => LogHelper.GetLogger<SyncConnectionManager>().WithFormat($"[Instance {instanceId}] | {{0}} (domainId: {syncConfig.DomainId})");
     private readonly CancellationTokenSource cts = new();
     private readonly long instanceId = InstanceCounter.Default.Increment<SyncConnectionManager>();
 
@@ -82,7 +82,7 @@ public class SyncConnectionManager : IDisposable
             try
             {
                 // Log the connection in to the DNA host.
-                var loginResponse = await qualaNorClient.LoginAsync(syncConfig.ApiKey).ConfigureAwait(false);
+                var loginResponse = await qualaNorClient.Login(syncConfig.ApiKey, cancellationToken).ConfigureAwait(false);
                 if (!loginResponse.Success)
                 {
                     log.Error(m => m("Failed to authenticate sync host at '{0}'. {1}", syncConfig.SyncHostUrl, loginResponse.Message));
@@ -95,18 +95,19 @@ public class SyncConnectionManager : IDisposable
 
                 // The connection is disposed when this pass of the loop ends, whether it ends
                 // normally or by an exception.
-                await using var connectionManager = await qualaNorClient.CreateSyncQueueingConnection();
+                await using var connectionManager = new SyncQueueHubConnectionManager(syncConfig, syncConfig.SyncHostUri, syncConfig.SyncHostCertificateThumbprint, qualaNorClient.AuthState);
+                await connectionManager.EnsureConnection(cancellationToken).ConfigureAwait(false);
 
                 // Every state change is persisted, including the final one before the connection
                 // is disposed.
-                connectionManager.Connection.StateChanged += (o, e) =>
+                connectionManager.ConnectionStateChanged += (o, e) =>
                 {
                     syncStateTracker.PersistSyncConnectionState(syncConfig, connectionManager.Connection.State);
                 };
 
                 log.Debug(m => m("Sending client statistics to '{0}'...", syncConfig.SyncHostUrl));
 
-                await connectionManager.Connection.SendClientConnected(await ClientStatistics.CreateAsync(syncConfig.DomainId))
+                await new SignalRSyncClientService(connectionManager.Connection).SendClientStatistics(await ClientStatistics.CreateAsync(syncConfig.DomainId), cancellationToken)
                     .ConfigureAwait(false);
 
                 log.Debug(m => m("Sent client statistics to '{0}'.", syncConfig.SyncHostUrl));
@@ -119,7 +120,7 @@ public class SyncConnectionManager : IDisposable
                 var processEndedTcs = new TaskCompletionSource<bool>();
                 // Any state other than Connected ends this session, including Reconnecting and
                 // Disconnected. The outer loop then logs in again and builds a new connection.
-                connectionManager.Connection.StateChanged += (o, e) =>
+                connectionManager.ConnectionStateChanged += (o, e) =>
                 {
                     if (connectionManager.Connection.State != HubConnectionState.Connected)
                     {
@@ -137,12 +138,18 @@ public class SyncConnectionManager : IDisposable
                 });
 
 
-                using var hostChangeReader = new HostChangeReader(connectionManager, cancellationToken);
-                var processManager = new SyncProcessManager(syncConfig.DomainId, hostChangeReader, cancellationToken);
+                var signalRSyncClient = new SignalRSyncClientService(connectionManager.Connection);
+                using var hostChangeReader = new HostChangeReader(signalRSyncClient);
+                var processManager = new SyncProcessManager(signalRSyncClient,
+                    new SyncClientOutboundQueueReader(syncConfig),
+                    new SyncClientOutboundQueueWriter(syncConfig),
+                    new ClientSyncConflictResolver(),
+                    new SyncFailureQueueReader(syncConfig),
+                    hostChangeReader);
 
-                await using var clientStatisticsSender = new ClientStatisticsSender(connectionManager, cancellationToken);
+                using var clientStatisticsSender = new ClientStatisticsSender(signalRSyncClient, syncConfig);
 
-                processManager.PropertyChanged += (o, e) =>
+                processManager.StateChanged += (o, e) =>
                 {
                     if (processManager.State == SyncProcessManagerState.Completed || processManager.State == SyncProcessManagerState.Faulted)
                     {
@@ -152,11 +159,11 @@ public class SyncConnectionManager : IDisposable
 
                 // Processing does not start here. It starts only when the first update passes
                 // through updateProcessState.
-                var processState = SyncProcessState.Starting;
+                var processState = SyncProcessState.Running;
                 var processStateLock = new object();
                 // Every state change goes through this lock, so the transform and the matching
                 // start or stop run together. Processing runs only while the state is exactly
-                // Starting, with no flags set. For example, if PausedByHost is removed while
+                // Running, with no flags set. For example, if PausedByHost is removed while
                 // WaitingForFullSyncHostQueueToBeBuilt is still set, processing stays stopped.
                 Action<Func<SyncProcessState, SyncProcessState>> updateProcessState = transform =>
                 {
@@ -164,11 +171,11 @@ public class SyncConnectionManager : IDisposable
                     {
                         processState = transform(processState);
 
-                        if (processState == SyncProcessState.Starting && !processManager.IsRunning)
+                        if (processState == SyncProcessState.Running && !processManager.IsRunning)
                         {
                             processManager.StartProcessing();
                         }
-                        else if (processState != SyncProcessState.Starting && processManager.IsRunning)
+                        else if (processState != SyncProcessState.Running && processManager.IsRunning)
                         {
                             processManager.StopProcessing();
                         }
@@ -200,7 +207,7 @@ public class SyncConnectionManager : IDisposable
                     }, cancellationToken);
                 };
 
-                qualaNorClient.BeginListeningForHostNotifications(
+                connectionManager.BeginListeningForHostNotifications(
                     onHostFullSyncRebuilt: () =>
                     {
                         // Both wait flags are set before the rebuild is resumed, so processing
@@ -227,7 +234,7 @@ public class SyncConnectionManager : IDisposable
                     {
                         // Pending and Building both mean the host queue is not ready yet. Any
                         // other status clears the wait.
-                        if (hostStatistics.FullSyncQueueStatus == FullSyncQueueStatus.Pending || hostStatistics.FullSyncQueueStatus == FullSyncQueueStatus.Building)
+                        if (hostStatistics.FullSyncQueueStatus == FullSyncQueueStatus.Pending || hostStatistics.FullSyncQueueStatus == FullSyncQueueStatus.QueueBuilding)
                         {
                             updateProcessState(s => s.AddFlag(SyncProcessState.WaitingForFullSyncHostQueueToBeBuilt));
                         }

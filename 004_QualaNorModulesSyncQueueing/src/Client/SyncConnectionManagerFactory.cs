@@ -1,5 +1,3 @@
-using Sylenix.Observable.Db.Helpers;
-using Sylenix.Observable.Db.Helpers.Attributes;
 using QualaNor.Core.Sync.Interfaces;
 
 namespace QualaNor.Modules.SyncQueueing.Client;

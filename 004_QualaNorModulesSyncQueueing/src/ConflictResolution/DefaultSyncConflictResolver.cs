@@ -28,9 +28,9 @@ public class DefaultSyncConflictResolver<TEntity> : SyncConflictResolver where T
         }
 
         switch ((clientChangePayload.ChangeEntry.ChangeType, hostChangePayload.ChangeEntry.ChangeType)) {
-            case (ChangeType.Create, ChangeType.Create):
-            case (ChangeType.Create, ChangeType.Update):
-            case (ChangeType.Update, ChangeType.Create):
+            case (ChangeType.Insert, ChangeType.Insert):
+            case (ChangeType.Insert, ChangeType.Update):
+            case (ChangeType.Update, ChangeType.Insert):
                 if (clientEntity != null && hostEntity != null) {
                     // With the same ID the client row is overwritten in place with host values.
                     // With different IDs the client row is replaced by the host row.
@@ -54,13 +54,13 @@ public class DefaultSyncConflictResolver<TEntity> : SyncConflictResolver where T
                 }
                 break;
             // The host version is restored because the client deleted a record the host still has.
-            case (ChangeType.Delete, ChangeType.Create):
+            case (ChangeType.Delete, ChangeType.Insert):
             case (ChangeType.Delete, ChangeType.Update):
                 if (hostEntity != null) {
                     dbContext.Add (hostEntity);
                 }
                 break;
-            case (ChangeType.Create, ChangeType.Delete):
+            case (ChangeType.Insert, ChangeType.Delete):
             // Nothing is done, because the host deleted the record and no host entity needs to be
             // kept.
             case (ChangeType.Delete, ChangeType.Delete):

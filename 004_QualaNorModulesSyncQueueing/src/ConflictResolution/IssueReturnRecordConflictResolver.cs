@@ -51,9 +51,9 @@ public class IssueReturnRecordConflictResolver : SyncConflictResolver {
         var syncChangeTracker = new SyncChangeTracker (dbContext, changeTrackingMiddleware.Options);
 
         switch ((clientChangePayload.ChangeEntry.ChangeType, hostChangePayload.ChangeEntry.ChangeType)) {
-            case (ChangeType.Create, ChangeType.Create):
-            case (ChangeType.Create, ChangeType.Update):
-            case (ChangeType.Update, ChangeType.Create):
+            case (ChangeType.Insert, ChangeType.Insert):
+            case (ChangeType.Insert, ChangeType.Update):
+            case (ChangeType.Update, ChangeType.Insert):
                 // we can try to find host entity with the same values, so we do not create a new record since
                 // otherwise it might result in duplicate dose for the user.
                 if (clientEntity!.ID == hostEntity!.ID || clientState == IssueReturnState.IssuedOnly && hostState == IssueReturnState.ReturnedOnly || clientState == IssueReturnState.ReturnedOnly && hostState == IssueReturnState.IssuedOnly) {
@@ -67,7 +67,7 @@ public class IssueReturnRecordConflictResolver : SyncConflictResolver {
                     var clientEntry = dbContext.Entry (clientEntity);
                     // The client record is queued as a Create so the server receives it as a
                     // record of its own, next to the host record just added.
-                    syncChangeTracker.AddClientOutboundChange (clientEntry, ChangeType.Create);
+                    syncChangeTracker.AddClientOutboundChange (clientEntry, ChangeType.Insert);
                 }
 
                 break;
@@ -77,11 +77,11 @@ public class IssueReturnRecordConflictResolver : SyncConflictResolver {
             case (ChangeType.Update, ChangeType.Delete):
                 dbContext.Remove (clientChangePayload.Entity!);
                 break;
-            case (ChangeType.Delete, ChangeType.Create):
+            case (ChangeType.Delete, ChangeType.Insert):
             case (ChangeType.Delete, ChangeType.Update):
                 dbContext.Add (hostChangePayload.Entity!);
                 break;
-            case (ChangeType.Create, ChangeType.Delete):
+            case (ChangeType.Insert, ChangeType.Delete):
             case (ChangeType.Delete, ChangeType.Delete):
                 break;
             default:
@@ -228,7 +228,7 @@ public class IssueReturnRecordConflictResolver : SyncConflictResolver {
 
         var issueReturnAmendmentEntry = dbContext.Entry (amendmentRecord);
         // The amendment is created on the client, so it is queued as a Create for the server.
-        syncChangeTracker.AddClientOutboundChange (issueReturnAmendmentEntry, ChangeType.Create);
+        syncChangeTracker.AddClientOutboundChange (issueReturnAmendmentEntry, ChangeType.Insert);
     }
 
     /// <summary>

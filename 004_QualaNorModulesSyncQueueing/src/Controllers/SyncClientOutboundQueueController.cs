@@ -53,9 +53,9 @@ public class SyncClientOutboundQueueController : ApiController<CoreDbContext, Ou
                              .Select(group => new OutboundClientChangeEntryGroupViewModel
                               {
                                   EntityClrTypeFullName = group.Key,
-                                  AddedCount = group.Count(m => m.ChangeType == SyncChangeType.Added),
-                                  ModifiedCount = group.Count(m => m.ChangeType == SyncChangeType.Modified),
-                                  DeletedCount = group.Count(m => m.ChangeType == SyncChangeType.Deleted)
+                                  AddedCount = group.Count(m => m.ChangeType == ChangeType.Insert),
+                                  ModifiedCount = group.Count(m => m.ChangeType == ChangeType.Update),
+                                  DeletedCount = group.Count(m => m.ChangeType == ChangeType.Delete)
                               }).Page(groupPagingRequest))
                          .Subscribe<OutboundClientChangeEntry>()
                          .Execute(cancellationToken).ConfigureAwait(false);

@@ -8,7 +8,6 @@ using Sylenix.SignalR.MvcServer.Controllers;
 using Microsoft.AspNetCore.Mvc;
 using QualaNor.Core.Database;
 using QualaNor.Core.DbModels;
-using QualaNor.Core.DbQuerying.Extensions;
 using QualaNor.Core.Extensions;
 using QualaNor.Modules.Paging;
 using QualaNor.Modules.Responses;
@@ -89,10 +88,10 @@ namespace QualaNor.Modules.SyncQueueing.Controllers
 		public Task<ApiResponse> RetryMany()
 		{
 			return ApiResponseBuilder.Create(async () => {
-				// Only entries in the FailedToSync state are reset. All of them are loaded into
+				// Only entries in the Unresolved state are reset. All of them are loaded into
 				// memory before the update.
 				var failures = db.SyncEntryFailures
-				                 .Where(m => m.State == SyncEntryFailureState.FailedToSync)
+				                 .Where(m => m.State == SyncEntryFailureState.Unresolved)
 				                 .ToArray();
 
 				// An empty result returns early, so no save is made.

@@ -21,7 +21,7 @@ public class AssetStateRelationshipSyncDirectionResolver
 		var state = db.AssetStates.Find(assetStateRelationship.StateId)!;
 		
 		// Relationships to managed states only flow from the server; all others sync both ways.
-		var syncDirection = state.IsManaged ? SyncDirection.ServerPush : SyncDirection.TwoWay;
+		var syncDirection = state.IsManaged ? SyncDirection.OneWayToClient : SyncDirection.TwoWay;
 		return syncDirection;
 	}
 

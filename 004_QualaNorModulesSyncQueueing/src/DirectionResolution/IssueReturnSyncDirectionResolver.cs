@@ -26,7 +26,7 @@ public class IssueReturnSyncDirectionResolver
 			_ => throw new NotSupportedException($"Entity state {entityEntry.State} is not supported for custom sync direction logic.")
 		};
 		// Closed records only flow from the client.
-		var syncDirection = isOpen ? SyncDirection.TwoWay : SyncDirection.ClientPush;
+		var syncDirection = isOpen ? SyncDirection.TwoWay : SyncDirection.OneWayToHost;
 		return syncDirection;
 	}
 
@@ -37,7 +37,7 @@ public class IssueReturnSyncDirectionResolver
 			.Include(m => m.IssueResult)
 			.Include(m => m.ReturnResult);
 
-		if (syncOperationDirection != SyncOperationDirection.ServerToClient)
+		if (syncOperationDirection != SyncOperationDirection.HostToClient)
 		{
 			return query;
 		}

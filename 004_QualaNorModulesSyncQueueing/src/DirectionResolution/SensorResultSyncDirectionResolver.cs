@@ -35,14 +35,14 @@ public class SensorResultSyncDirectionResolver
 				.Any(m => !trackedIds.Contains(m.ID) && (m.IssueResultId == sensorResult.ID || m.ReturnResultId == sensorResult.ID));
 		}
 		// A result is TwoWay if any open record references it as issue or return result.
-		var syncDirection = hasOpenRecord ? SyncDirection.TwoWay : SyncDirection.ClientPush;
+		var syncDirection = hasOpenRecord ? SyncDirection.TwoWay : SyncDirection.OneWayToHost;
 		return syncDirection;
 	}
 
 	public IQueryable<SensorResult> ApplyFullSyncFilter(IQueryable<SensorResult> query, CoreDbContext dbContext, SyncOperationDirection syncOperationDirection)
 	{
 		// Clients push all results; only the server-to-client side is narrowed.
-		if (syncOperationDirection == SyncOperationDirection.ClientToServer)
+		if (syncOperationDirection == SyncOperationDirection.ClientToHost)
 		{
 			return query;
 		}

@@ -124,6 +124,17 @@ public static partial class DbContextExtensions
         return entityType;
     }
 
+    /// <summary> Finds the <see cref="IEntityType"/> of the entity that the specified <see cref="SyncChangeEntryBase"/> records a change of, by its full CLR type name. </summary>
+    /// <exception cref="NullReferenceException">Thrown if the entity type is not in the model.</exception>
+    public static IEntityType FindEntityType(this IModel databaseModel,
+        SyncChangeEntryBase changeEntry)
+    {
+        var entityType = databaseModel.FindEntityType(changeEntry.EntityClrTypeFullName)
+            ?? throw new NullReferenceException($"Unable to find an entity type for '{changeEntry.EntityClrTypeFullName}' sync change entry.");
+
+        return entityType;
+    }
+
     /// <summary>
     /// Applies a change (add, update, or delete) to the database context based on the information in the provided change payload.
     /// </summary>

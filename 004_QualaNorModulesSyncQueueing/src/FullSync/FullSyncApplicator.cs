@@ -113,7 +113,7 @@ public class FullSyncApplicator(
                 var fetchedChunk = await reader.ReadNextChunk(
                     domainId,
                     entityType,
-                    SyncOperationDirection.OutboundToHost,
+                    SyncOperationDirection.ClientToHost,
                     reference,
                     ChunkSize,
                     cancellationToken
@@ -250,7 +250,7 @@ public class FullSyncApplicator(
                 var fetchedChunk = await reader.ReadNextChunk(
                     domainId,
                     entityType,
-                    SyncOperationDirection.OutboundToClient,
+                    SyncOperationDirection.HostToClient,
                     reference,
                     ChunkSize,
                     cancellationToken

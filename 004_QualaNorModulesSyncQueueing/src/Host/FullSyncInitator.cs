@@ -142,7 +142,7 @@ public class FullSyncInitator
 
                         // Note: At this point, we are pausing the sync, knowing that the client will follow since it was
                         // notified of a pending full-sync and that occurs (in the client) before a pause.
-                        syncClient.FullSyncQueueStatus = FullSyncQueueStatus.Busy;
+                        syncClient.FullSyncQueueStatus = FullSyncQueueStatus.QueueBuilding;
                         dbContext.SaveChanges();
 
                         // The builder is resolved from the context's service provider, so it
@@ -154,7 +154,7 @@ public class FullSyncInitator
                         // Note: At this point, we are done with creating the queue and are letting the client continue.
                         // We are doing this knowing that we won't be able to stop it again, so far as we know, until some
                         // time _after_ the full-sync queue has been built.
-                        syncClient.FullSyncQueueStatus = FullSyncQueueStatus.Completed;
+                        syncClient.FullSyncQueueStatus = FullSyncQueueStatus.QueueBuildCompleted;
                         dbContext.SaveChanges();
                         await this.messenger.SendHostFullSyncQueueBuiltNotification(syncClient, cancellationToken)
                                   .ConfigureAwait(continueOnCapturedContext: false);
@@ -162,7 +162,7 @@ public class FullSyncInitator
                     catch (Exception ex)
                     {
                         log.Error(m => m("An error occurred when building the full sync queue on the host for {0}. (clientId: {1})", syncClient, this.SyncClientId), ex);
-                        syncClient.FullSyncQueueStatus = FullSyncQueueStatus.HadError;
+                        syncClient.FullSyncQueueStatus = FullSyncQueueStatus.QueueBuildFailed;
                         dbContext.SaveChanges();
                     }
                 }

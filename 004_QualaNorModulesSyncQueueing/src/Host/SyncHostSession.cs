@@ -1,5 +1,6 @@
 using Sylenix.Logging;
 using Sylenix.Observable.Interfaces;
+using QualaNor.Observable.Models;
 using Microsoft.AspNetCore.SignalR;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;
@@ -139,9 +140,9 @@ namespace QualaNor.Modules.SyncQueueing.Host
                         group => group.Key,
                         group => group.ToDictionary(
                             changeEntry => changeEntry.EntityId,
-                            changeEntry => dbContext.Model.FindEntityType(changeEntry).ClrType.GetAll<ISyncableEntity>(dbContext)
+                            changeEntry => dbContext.Model.FindEntityType(changeEntry).ClrType.GetAll<DbEntity>(dbContext)
                                 .Where(entity => entity.ID == changeEntry.EntityId)
-                                .FirstOrDefault(m => m.IsDeleted == (changeEntry is DeleteEntry))));
+                                .FirstOrDefault(m => m.IsDeleted == (changeEntry.ChangeType == ChangeType.Delete))));
 
                 // The loop follows the reader's order rather than the grouping, so payloads keep
                 // the queue order.

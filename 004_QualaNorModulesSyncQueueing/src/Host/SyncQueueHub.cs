@@ -8,7 +8,6 @@ using QualaNor.Core.SignalR.Hubs.Abstractions;
 using QualaNor.Core.Sync;
 using QualaNor.DataIntegration;
 using QualaNor.Modules.SyncQueueing.FullSync;
-using QualaNor.Modules.SyncQueueing.Host.Messages;
 using QualaNor.Modules.SyncQueueing.Messages;
 using QualaNor.Modules.SyncQueueing.Messages.Abstractions;
 using QualaNor.Modules.SyncQueueing.Resources;

@@ -22,6 +22,7 @@ using QualaNor.Core.NewSyncConcept;
 using QualaNor.Modules;
 using QualaNor.SensorTypes;
 using QualaNor.SensorTypes.CustomFields.Abstractions;
+using Endpoint = QualaNor.Core.DbModels.Abstract.Endpoint;
 
 namespace QualaNor.Modules.SyncQueueing.Options;
 

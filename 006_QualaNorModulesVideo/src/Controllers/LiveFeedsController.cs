@@ -15,6 +15,7 @@ using QualaNor.Modules.Video.Models;
 using QualaNor.Modules.Video.Models.Filters;
 using QualaNor.Modules.Video.Models.PTZ;
 using QualaNor.Modules.Video.Services;
+using Microsoft.EntityFrameworkCore;
 
 namespace QualaNor.Modules.Video.Controllers
 {

@@ -8,7 +8,6 @@ using QualaNor.Core.DbQuerying;
 using QualaNor.Core.Extensions;
 using QualaNor.Modules.Paging;
 using QualaNor.Modules.Responses;
-using QualaNor.Modules.Video.Controllers.Values;
 using QualaNor.Modules.Video.Models.Filters;
 using System.Threading;
 

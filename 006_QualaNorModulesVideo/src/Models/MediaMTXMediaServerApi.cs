@@ -63,7 +63,7 @@ public sealed class MediaMTXMediaServerApi : IMediaServerApi, IDisposable
         // is set once here, so it goes with every API request.
         httpClient = new HttpClient();
 
-        if (mediaServer.AuthenticationType == MediaServerAuthenticationType.Basic)
+        if (mediaServer.AuthenticationType == MediaServerAuthenticationType.Password)
         {
             // The user name and password are joined with a colon and Base64-encoded, as HTTP Basic
             // authentication expects.
@@ -98,7 +98,7 @@ public sealed class MediaMTXMediaServerApi : IMediaServerApi, IDisposable
             // decides the status that is reported.
             if (pathInfo == null)
             {
-                return PathStatus.NoPath;
+                return PathStatus.Missing;
             }
 
             // Get source status
@@ -109,7 +109,7 @@ public sealed class MediaMTXMediaServerApi : IMediaServerApi, IDisposable
 
             if (!pathInfo.Ready)
             {
-                return PathStatus.NotConnected;
+                return PathStatus.NotReady;
             }
 
             // Get track status
@@ -121,31 +121,31 @@ public sealed class MediaMTXMediaServerApi : IMediaServerApi, IDisposable
             // Get WebRTC sessions
             var webRtcSessions = await apiClient.WebrtcSessionsListAsync(cancellationToken: cancellationToken).ConfigureAwait(false);
             // Only the first WebRTC session on this path is examined. A path that has no session
-            // counts as Ready, because no viewer means nothing has failed to connect.
+            // counts as OK, because no viewer means nothing has failed to connect.
             var webRtcSession = webRtcSessions.Items.Where(i => i.Path == liveFeed.PathName).FirstOrDefault();
             if (webRtcSession != null)
             {
                 // Get WebRTC session
                 if (!webRtcSession.PeerConnectionEstablished)
                 {
-                    return PathStatus.NoWebRtcConnection;
+                    return PathStatus.PeerConnectionFailure;
                 }
                 else
                 {
-                    return PathStatus.Ready;
+                    return PathStatus.OK;
                 }
             }
             else
             {
-                return PathStatus.Ready;
+                return PathStatus.OK;
             }
         }
         catch (Exception ex)
         {
             log.Error(m => m("An unhandled exception occurred when attempting to get the live feed status."), ex);
 
-            // Any failure, including cancellation, is reported as NoPath rather than thrown.
-            return PathStatus.NoPath;
+            // Any failure, including cancellation, is reported as Missing rather than thrown.
+            return PathStatus.Missing;
         }
     }
 
@@ -185,7 +185,7 @@ public sealed class MediaMTXMediaServerApi : IMediaServerApi, IDisposable
                 {
                     200 /* OK */ => MediaServerStatus.InvalidResponse,
                     401 /* Unauthorized */ => MediaServerStatus.Unauthorized,
-                    _ => MediaServerStatus.UnknownError
+                    _ => MediaServerStatus.UnknownApiError
                 };
 
             if (ShouldLogStatus(status))

@@ -89,9 +89,9 @@ namespace QualaNor.Modules.Video.Services
             await UpdateStatusAsync(serverApi, db, mediaServer).ConfigureAwait(false);
 
             // Feed statuses are synced before paths. As a result, feeds registered in this pass
-            // are first reported as Unregistered, and their real status is reported on the next
+            // are first reported as Missing, and their real status is reported on the next
             // pass, 10 seconds later.
-            if (mediaServer.Status == MediaServerStatus.Online)
+            if (mediaServer.Status == MediaServerStatus.OK)
             {
               await SyncLiveFeedStatusesAsync(serverApi, db).ConfigureAwait(false);
               await SyncLiveFeedPathsAsync(serverApi, db).ConfigureAwait(false);
@@ -136,14 +136,14 @@ namespace QualaNor.Modules.Video.Services
     }
 
     /// <summary>
-    /// When the server is not online, every feed that is not already Deleted is marked Deleted.
+    /// When the server is not online, every feed that is not already ServerOffline is marked ServerOffline.
     /// Feeds already in that state are skipped, so nothing is saved when there is nothing to
     /// change.
     /// </summary>
     private async Task ResetLiveFeedStatuses(IMediaServerApi serverApi, CoreDbContext db)
     {
       var liveFeeds = await db.LiveFeeds
-        .Where(x => x.MediaServerId == mediaServerId && x.Status.PathStatus != PathStatus.Deleted)
+        .Where(x => x.MediaServerId == mediaServerId && x.Status.PathStatus != PathStatus.ServerOffline)
         .Include(x => x.Status)
         .ToListAsync(cts.Token)
         .ConfigureAwait(false);
@@ -152,7 +152,7 @@ namespace QualaNor.Modules.Video.Services
       {
         foreach (var liveFeed in liveFeeds)
         {
-          liveFeed.Status!.PathStatus = PathStatus.Deleted;
+          liveFeed.Status!.PathStatus = PathStatus.ServerOffline;
         }
 
         db.SaveChanges();
@@ -172,7 +172,7 @@ namespace QualaNor.Modules.Video.Services
         .ConfigureAwait(false);
 
       // Every feed for this server is updated, including disabled ones. A feed whose path is not
-      // registered on the server is marked Unregistered.
+      // registered on the server is marked Missing.
       foreach (var liveFeed in liveFeeds)
       {
         if (serverPaths.Contains(liveFeed.PathName))
@@ -184,7 +184,7 @@ namespace QualaNor.Modules.Video.Services
         }
         else
         {
-          liveFeed.Status!.PathStatus = PathStatus.Unregistered;
+          liveFeed.Status!.PathStatus = PathStatus.Missing;
         }
       }
 

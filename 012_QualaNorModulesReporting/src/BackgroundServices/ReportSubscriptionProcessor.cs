@@ -75,7 +75,7 @@ public class ReportSubscriptionProcessor
 
             // Reset the status in case it has been in error previously.
             //
-            reportSubscription.State = ReportSubscriptionState.Pending;
+            reportSubscription.State = ReportSubscriptionState.None;
             // Clearing the attempts here means a success after earlier failures gives a fresh
             // retry budget.
             reportSubscription.Attempts = 0;
@@ -83,7 +83,7 @@ public class ReportSubscriptionProcessor
         }
         catch (Exception ex)
         {
-            reportSubscription.State = ReportSubscriptionState.Error;
+            reportSubscription.State = ReportSubscriptionState.Failed;
             reportSubscription.ExceptionInfo = ExceptionInfo.FromException(ex);
             // Attempts counts consecutive failures since the last success or abandoned run.
             reportSubscription.Attempts++;

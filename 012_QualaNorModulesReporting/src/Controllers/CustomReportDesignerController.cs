@@ -10,7 +10,7 @@ namespace QualaNor.Modules.Reporting.Controllers;
 /// controller.
 /// </summary>
 [Authorize]
-public class CustomReportDesignerController : ReportDesignerController
+public class CustomReportDesignerController : DevExpress.AspNetCore.Reporting.ReportDesigner.ReportDesignerController
 {
     public CustomReportDesignerController(IReportDesignerMvcControllerService controllerService)
         : base(controllerService)

@@ -48,5 +48,10 @@ namespace QualaNor.Modules.Reporting.Controllers
 
             return Content(model, "application/json");
         }
+
+        /// <summary>
+        /// Requests of the report designer's client; no report engine runs on this server.
+        /// </summary>
+        public ActionResult Invoke() => StatusCode(StatusCodes.Status501NotImplemented, "No report engine is available on this server.");
     }
 }

@@ -40,7 +40,7 @@ namespace QualaNor.Modules.Reporting.Controllers
         {
             return await ApiResponseBuilder.Create(async () =>
             {
-                return await BuildDbQuery(dbContext =>
+                return await this.BuildDbQuery(dbContext =>
                 {
                     IQueryable<ReportSubscription> subscriptions = dbContext.ReportSubscriptions;
 

@@ -10,7 +10,6 @@ using QualaNor.Modules.Reporting.DataSources.Abstractions;
 using QualaNor.Mvc.Models.Filters;
 using System;
 using System.Linq;
-using QualaNor.Core.Extensions.Translations;
 
 namespace QualaNor.Modules.Reporting.DataSources
 {

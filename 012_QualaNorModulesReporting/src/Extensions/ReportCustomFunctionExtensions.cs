@@ -83,12 +83,12 @@ public static class ReportCustomFunctionExtensions
         // up to that long to show.
         var unit = DISPLAY_UNIT_CACHE.GetOrCreate(
             key: cacheKey,
-            acquire: (cacheentry) =>
+            factory: (cacheentry) =>
             {
                 var unit = DisplaySettings.GetDisplayUnit(propertyInfo, authContext);
                 return unit;
             },
-            at: DateTime.UtcNow.Add(DISPLAY_UNIT_CACHE_MAX_AGE));
+            expiresAt: DateTime.UtcNow.Add(DISPLAY_UNIT_CACHE_MAX_AGE));
 
         return unit;
     }

@@ -1,5 +1,4 @@
 using System;
-using System.Data.Entity.Infrastructure;
 using DevExpress.DataAccess.ConnectionParameters;
 using DevExpress.XtraReports.Web.ReportDesigner.Native.Services;
 using DevExpress.XtraReports.Native.ReportDesigner.DataSourceWizard;
@@ -13,7 +12,6 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using static DevExpress.XtraReports.Native.Services.PersistentReportingServiceKeys;
 using QualaNor.Core.Classes.Interfaces;
-using QualaNor.Core.Classes.Options;
 using QualaNor.Core;
 using Microsoft.Extensions.Logging;
 using DevExpress.Data.Entity;

@@ -3,9 +3,7 @@ using System.Linq;
 using System.Linq.Dynamic.Core;
 using System.Reflection;
 using System.Web.Http;
-using Sylenix.Async.Preview;
 using Sylenix.CS.Attributes;
-using Sylenix.Extensions.Reports;
 using DevExpress.Data.Entity;
 using DevExpress.DataAccess.EntityFramework;
 using DevExpress.DataAccess.ObjectBinding;
@@ -22,13 +20,10 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Localization;
 using QualaNor.Authentication;
 using QualaNor.Core.Classes.Interfaces;
-using QualaNor.Core.DairyReporting;
 using QualaNor.Core.DbModels;
-using QualaNor.Core.DbModels.DbModels;
-using QualaNor.Modules.Reporting.Classes.Builders;
-using QualaNor.Modules.Reporting.Controllers.APIControllers;
 using QualaNor.Modules.Reporting.Models.MeasurementSources;
 using QualaNor.Modules.Reporting.Resources;
+using RSDataContext = QualaNor.Core.Database.CoreDbContext;
 
 namespace QualaNor.Modules.Reporting.Services
 {

@@ -52,7 +52,7 @@ namespace QualaNor.Modules.Reporting.Services
 
                 var xtraReport = new XtraReport();
 
-                xtraReport.LoadLayoutFromXml(masterReportXml, showErrorMessage: false);
+                xtraReport.LoadLayoutFromXml(masterReportXml, throwOnError: false);
                 xtraReport.DisplayName = reportRequest.ReportTitle;
 
                 var detailBand = xtraReport.Bands.GetBandByType(typeof(DetailBand));
@@ -65,7 +65,7 @@ namespace QualaNor.Modules.Reporting.Services
                 xtraReport.SaveLayoutToXml(memoryStream);
                 memoryStream.Position = 0;
 
-                data = memoryStream.GetBuffer();
+                data = memoryStream.ToArray();
             }
             else if (reportRequest.ID != null)
             {

@@ -10,7 +10,6 @@ using Microsoft.Extensions.DependencyInjection;
 using QualaNor.Core.Classes.Extensions;
 using QualaNor.Core.DbModels.Resources;
 using QualaNor.Core.Extensions;
-using QualaNor.SensorTypes.Attributes.EnumDisplayAttributes;
 
 namespace QualaNor.Modules.Reporting.Services
 {

@@ -1,6 +1,4 @@
-using Sylenix.CS.Extensions;
 using DevExpress.XtraReports.UI;
-using QualaNor.Authentication.Extenstions;
 using System;
 using System.Collections.Generic;
 using System.Security.Claims;

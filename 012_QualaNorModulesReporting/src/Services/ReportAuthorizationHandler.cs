@@ -3,7 +3,6 @@ using System.Linq;
 using Sylenix.Mvc.Authorization;
 using QualaNor.Core.Database;
 using QualaNor.Core.DbModels.Reporting;
-using QualaNor.Modules.IssueReturn.Modules;
 using QualaNor.Modules.IssueReturn.Helpers;
 using QualaNor.Modules.Reporting.Extensions;
 using QualaNor.Modules.Reporting.Models;

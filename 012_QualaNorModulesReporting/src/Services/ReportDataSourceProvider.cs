@@ -11,11 +11,9 @@ using QualaNor.Core.Database;
 using QualaNor.Core.Models;
 using QualaNor.Modules.DoseLink;
 using QualaNor.Modules.DoseLink.Models;
-using QualaNor.Modules.IssueReturn.Modules;
 using QualaNor.Modules.Reporting.DataSources.Abstractions;
 using QualaNor.Modules.Reporting.Models.MeasurementSources;
 using QualaNor.SensorTypes;
-using QualaNor.SensorTypes.Extensions;
 using Expression = DevExpress.DataAccess.Expression;
 
 namespace QualaNor.Modules.Reporting.Services

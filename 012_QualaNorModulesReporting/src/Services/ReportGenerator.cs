@@ -18,6 +18,7 @@ using QualaNor.Core.Classes.Extensions;
 using System.Web;
 using System.Text;
 using System.ComponentModel;
+using Parameter = DevExpress.XtraReports.Parameters.Parameter;
 
 namespace QualaNor.Modules.Reporting.Services
 {

@@ -1,5 +1,7 @@
 using BraviTra.Reader.Bluetooth.BleuIo.Constants;
 using System.Collections.Generic;
+using ResponseType = Sylenix.IO.Bluetooth.BleuIo.Internal.ResponseType;
+using BleuIoEvent = Sylenix.IO.Bluetooth.BleuIo.Constants.BleuIoEvent;
 
 namespace BraviTra.Reader.Bluetooth.BleuIo.Internal;
 

@@ -1,6 +1,8 @@
 using BraviTra.Reader.Bluetooth.BleuIo.Constants;
 using System.Linq;
 using System.Text.RegularExpressions;
+using ResponseType = Sylenix.IO.Bluetooth.BleuIo.Internal.ResponseType;
+using BleuIoEvent = Sylenix.IO.Bluetooth.BleuIo.Constants.BleuIoEvent;
 
 namespace BraviTra.Reader.Bluetooth.BleuIo.Internal;
 
@@ -92,7 +94,7 @@ static class ResponseParser
             var responseCode = values.TryGetValue("err", out var errorCode)
                                && System.Enum.TryParse(errorCode, out BleuIoErrorCode code)
                 ? code 
-                : BleuIoErrorCode.Ok;
+                : BleuIoErrorCode.Success;
             result = new CommandResponse {
                 ResponseType = responseType,
                 CommandIndex = commandIndex,
@@ -108,7 +110,7 @@ static class ResponseParser
             // is already done or already in progress. Every other type succeeds whatever its error
             // code.
             if (result.ResponseType == ResponseType.Acknowledgement
-                && result.ResponseCode != BleuIoErrorCode.Ok)
+                && result.ResponseCode != BleuIoErrorCode.Success)
             {
                 if (result.ResponseCode == BleuIoErrorCode.GenericFailure && result.ErrorMessage == "already done")
                 {

@@ -1,6 +1,7 @@
 using Sylenix.CS.Universal.Converters;
 using System;
 using System.Linq;
+using AdvertisementType = Sylenix.IO.Bluetooth.BleuIo.Reponses.AdvertisementType;
 
 namespace BraviTra.Reader.Bluetooth.BleuIo.Reponses;
 

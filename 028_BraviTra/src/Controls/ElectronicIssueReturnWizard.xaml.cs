@@ -112,7 +112,7 @@ namespace BraviTra.Controls
 				var newState = safeViewModel?.State;
 
 				// check if we're closing before the interaction has finished
-				if (newState == IssueReturnWizardState.Closed && frame != null && safeViewModel != null && safeViewModel.HasInteractionStarted && !frame.CurrentPage.IsEndPage)
+				if (newState == IssueReturnWizardState.EpdNotInserted && frame != null && safeViewModel != null && safeViewModel.HasInteractionStarted && !frame.CurrentPage.IsEndPage)
 				{
 					// Cleared before navigating so a repeated Closed notification does not show
 					// the failure page again.
@@ -165,7 +165,7 @@ namespace BraviTra.Controls
 				WizardFrame = null;
 
 				// check if we're starting
-				if (newState == IssueReturnWizardState.PerformingAction && WizardFrame == null)
+				if (newState == IssueReturnWizardState.EpdInserted && WizardFrame == null)
 				{
 					// create a wizard frame
 					frame = new IssueReturnWizardFrame(

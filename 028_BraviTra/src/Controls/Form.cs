@@ -122,6 +122,14 @@ namespace BraviTra.Controls
         /// </summary>
         public bool IsValid => entryValidity.All(m => m.Value);
 
+        /// <summary>Tracks the entry, which counts as valid while its text parses as a number.</summary>
+        public void AddEntry(Entry entry)
+        {
+            entryValidity[entry] = double.TryParse(entry.Text, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.CurrentUICulture, out _);
+            entry.TextChanged += Entry_TextChanged;
+            SendPropertyChanged(nameof(IsValid));
+        }
+
         public void ClearEntries()
         {
             foreach (var v in entryValidity.Keys)

@@ -1,6 +1,4 @@
 using QualaNor.Client.Shared.Enums;
-using QualaNor.Shared.Extensions;
-using Syncfusion.SfProgressBar.XForms;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration.WindowsSpecific;
 using Xamarin.Forms.Xaml;

@@ -15,7 +15,7 @@ namespace BraviTra.Controls
             // Creates the label set below, so it must run first.
             InitializeComponent();
 
-            var mPackageInformationService = ServiceLocator.ServiceProvider.GetService<IPackageInformationService>();
+            var mPackageInformationService = ServiceProviderServiceExtensions.GetService<IPackageInformationService>(ServiceLocator.ServiceProvider);
             // The XAML leaves this label's text empty; it is filled here because it embeds the
             // package display name.
             MaximumConcurrencyDescriptionLabel.Text = string.Format(LocalizedText.IssueReturnPage_MaximumConcurrency_Description,

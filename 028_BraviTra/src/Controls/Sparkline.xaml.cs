@@ -44,7 +44,7 @@ public partial class Sparkline : ContentView
 
     private void Sparkline_OnLoaded(object sender, EventArgs e)
     {
-        Settings.Instance.AttachPropertyChanged(m => m.IsLogScaleEnabled, RedrawSparkline, true);
+        Settings.Instance.AttachPropertyChanged<Settings>(m => m.IsLogScaleEnabled, RedrawSparkline, true);
 
         ViewModel.MeasurementHistory.MeasurementAdded += OnMeasurementHistoryCollectionChanged;
 
@@ -53,7 +53,7 @@ public partial class Sparkline : ContentView
 
     private void Sparkline_OnUnloaded(object sender, EventArgs e)
     {
-        Settings.Instance.DetachPropertyChanged(m => m.IsLogScaleEnabled, RedrawSparkline);
+        Settings.Instance.DetachPropertyChanged<Settings>(m => m.IsLogScaleEnabled, RedrawSparkline);
 
         ViewModel.MeasurementHistory.MeasurementAdded -= OnMeasurementHistoryCollectionChanged;
     }

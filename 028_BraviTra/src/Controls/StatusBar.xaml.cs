@@ -62,7 +62,7 @@ namespace BraviTra.Controls {
                         button.IsGood = false;
 
                         // Capture and save screenshot to device
-                        MediaService mediaService = Core.ServiceLocator.ServiceProvider.GetService<MediaService>();
+                        MediaService mediaService = ServiceProviderServiceExtensions.GetService<MediaService>(Core.ServiceLocator.ServiceProvider);
                         // Resume on the captured context, since the fade that follows animates the
                         // page.
                         await mediaService.CaptureAndSaveScreenshot().ConfigureAwait(true);
@@ -71,9 +71,9 @@ namespace BraviTra.Controls {
                         await page.FadeTo(0, 20).ConfigureAwait(true);
                         await page.FadeTo(1, 180).ConfigureAwait(true);
                     } catch (Exception e) {
-                        await page.DisplayAlert(Resources.LocalizedText.Screenshot_Error_Dialog_Title,
-                            Resources.LocalizedText.Screenshot_Error_Dialog_Message,
-                            Resources.LocalizedText.OkButtonContent, e).ConfigureAwait(false);
+                        await page.DisplayAlert(BraviTra.Resources.LocalizedText.Screenshot_Error_Dialog_Title,
+                            BraviTra.Resources.LocalizedText.Screenshot_Error_Dialog_Message,
+                            BraviTra.Resources.LocalizedText.OkButtonContent, e).ConfigureAwait(false);
                         // Rethrow so the outer handler logs the failure after the alert has been
                         // shown.
                         throw;

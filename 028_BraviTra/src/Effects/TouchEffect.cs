@@ -35,6 +35,8 @@ namespace BraviTra.Effects
         public Element OriginalSource { get; }
     }
 
+    public delegate void TouchActionEventHandler(object sender, TouchActionEventArgs args);
+
     public class TouchEffect : RoutingEffect
     {
         public event TouchActionEventHandler TouchAction;

@@ -1,5 +1,4 @@
 using Sylenix.CS.Universal.Models;
-using BraviTra.Converters.Custom;
 using QualaNor.Client.Shared.Helpers;
 using QualaNor.SensorTypes.Units;
 using System;

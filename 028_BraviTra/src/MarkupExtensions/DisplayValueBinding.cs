@@ -2,7 +2,6 @@ using Sylenix.CS.Universal.Models;
 using Sylenix.Linq;
 using Sylenix.Reflection;
 using Sylenix.Serialization.Extensions;
-using BraviTra.Interfaces;
 using QualaNor.Client.Shared.Interfaces;
 using QualaNor.SensorTypes.Units;
 using System;

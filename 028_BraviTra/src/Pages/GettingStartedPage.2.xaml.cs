@@ -1,6 +1,5 @@
 using BraviTra.Controls;
 using BraviTra.Core;
-using BraviTra.Core.ViewCommands;
 using BraviTra.Core.ViewModels.Configuration;
 using BraviTra.Resources;
 using Xamarin.Essentials;
@@ -9,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace BraviTra.Pages;
 
-[XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class GettingStartedPage : ContentPage
 {
     private GettingStartedPage Self;

@@ -32,6 +32,9 @@ namespace BraviTra.Pages
 
         public SetupViewModel ViewModel => BindingContext as SetupViewModel;
 
+        public static readonly BindableProperty CanContinueProperty =
+            BindableProperty.Create(nameof(CanContinue), typeof(bool), typeof(GettingStartedPage), false);
+
         public bool CanContinue
         {
             get => (bool)GetValue(CanContinueProperty);
@@ -71,14 +74,14 @@ namespace BraviTra.Pages
             // Modes not listed below leave Continue disabled.
             switch (ViewModel.SelectedConnectionMode.Key)
             {
-                case ConnectionMode.Server:
+                case ConnectionMode.Direct:
                     canContinue = !string.IsNullOrEmpty(ViewModel.ServerUrl);
                     break;
                 // Local mode needs no address.
-                case ConnectionMode.Local:
+                case ConnectionMode.SelfHost:
                     canContinue = true;
                     break;
-                case ConnectionMode.Host:
+                case ConnectionMode.OfflineSync:
                     canContinue = !string.IsNullOrEmpty(ViewModel.HostServerUrl);
                     break;
             }
@@ -96,7 +99,7 @@ namespace BraviTra.Pages
                 ViewModel.IsSelfHostEnabled = useLocalByDefault || AppState.Instance.IsSelfHostEnabled;
                 // FirstOrDefault yields null when the saved mode is not among
                 // CONNECTION_MODE_OPTIONS.
-                ViewModel.SelectedConnectionMode = useLocalByDefault ? SetupViewModel.CONNECTION_MODE_OPTIONS.FirstOrDefault(m => m.Key == ConnectionMode.Local) : SetupViewModel.CONNECTION_MODE_OPTIONS.FirstOrDefault(m => m.Key == AppState.Instance.ConnectionMode);
+                ViewModel.SelectedConnectionMode = useLocalByDefault ? SetupViewModel.CONNECTION_MODE_OPTIONS.FirstOrDefault(m => m.Key == ConnectionMode.SelfHost) : SetupViewModel.CONNECTION_MODE_OPTIONS.FirstOrDefault(m => m.Key == AppState.Instance.ConnectionMode);
             }
         }
 
@@ -131,7 +134,7 @@ namespace BraviTra.Pages
             }
             catch (Exception ex)
             {
-                log.Error(ex, "");
+                log.Error("An error occurred when setting up the server connection.", ex);
             }
         }
 
@@ -139,7 +142,7 @@ namespace BraviTra.Pages
         {
             // Local and Host both run the on-device server, so they enable self-hosting. Any other
             // mode disables it. The change also reruns SetCanContinue.
-            if (ViewModel.SelectedConnectionMode.Key == ConnectionMode.Local || ViewModel.SelectedConnectionMode.Key == ConnectionMode.Host)
+            if (ViewModel.SelectedConnectionMode.Key == ConnectionMode.SelfHost || ViewModel.SelectedConnectionMode.Key == ConnectionMode.OfflineSync)
             {
                 ViewModel.IsSelfHostEnabled = true;
             }

@@ -11,7 +11,6 @@ using MenuItem = BraviTra.Controls.MenuItem;
 
 namespace BraviTra.Pages
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MasterPage : ContentPage
     {
         /// <summary>
@@ -25,11 +24,6 @@ namespace BraviTra.Pages
         private ContentView Container;
         private ContentView PageInput;
         private CustomScrollView Menu;
-
-        /// <summary>
-        /// Constructor
-        /// </summary>
-        public MasterPage() => InitializeComponent();
 
         /// <summary>
         /// Builds the page in code. The page-local resources must be assigned before StaticResource
@@ -205,164 +199,5 @@ namespace BraviTra.Pages
         private Binding DetailPageBinding(string pageName) =>
             new Binding("Detail.Name", BindingMode.OneWay, (IValueConverter)StaticResource("IsEqualTo"), pageName, source: this);
 
-        private void ElectronicIssueReturnButton_Tapped(object sender, EventArgs e)
-        {
-            // Taps are ignored while the busy indicator shows, so navigation cannot start over a
-            // running operation.
-            if (AppState.Instance.IsBusyIndicatorVisible) return;
-            // A null user is let through; only a user whose IsExpired is true is blocked and shown
-            // the licence snackbar.
-            if (AppState.Instance.CurrentUser?.IsExpired == true)
-            {
-                AppState.Instance.PushAlert(AlertHelpers.Snackbar(BraviTra.Resources.LocalizedText.ExportSync_Snackbar_LicenseExpired, AlertHelpers.AlertType.Failure));
-                return;
-            }
-            // Hides the menu and shows the overlay before navigating. The overlay is
-            // input-transparent whenever IsMenuOpen is false, through the inverted binding.
-            Menu.IsVisible = false;
-            PageInput.IsVisible = true;
-            // Goes to SettingsPage first, then the target page, so the target is entered from
-            // SettingsPage rather than from whatever page was current.
-            AppState.Instance.Navigate("SettingsPage");
-            AppState.Instance.Navigate("ElectronicIssueReturnPage");
-        }
-
-        private void ManualIssueReturnButton_Tapped(object sender, EventArgs e)
-        {
-            if (AppState.Instance.IsBusyIndicatorVisible) return;
-            if (AppState.Instance.CurrentUser?.IsExpired == true)
-            {
-                AppState.Instance.PushAlert(AlertHelpers.Snackbar(BraviTra.Resources.LocalizedText.ExportSync_Snackbar_LicenseExpired, AlertHelpers.AlertType.Failure));
-                return;
-            }
-            Menu.IsVisible = false;
-            PageInput.IsVisible = true;
-            AppState.Instance.Navigate("SettingsPage");
-            AppState.Instance.Navigate("ManualIssueReturnPage");
-        }
-
-        private void TeamButton_Tapped(object sender, EventArgs e)
-        {
-            if (AppState.Instance.IsBusyIndicatorVisible) return;
-            if (AppState.Instance.CurrentUser?.IsExpired == true)
-            {
-                AppState.Instance.PushAlert(AlertHelpers.Snackbar(BraviTra.Resources.LocalizedText.ExportSync_Snackbar_LicenseExpired, AlertHelpers.AlertType.Failure));
-                return;
-            }
-            // Unlike the issue/return and proximity handlers, this goes straight to the target
-            // page without passing through SettingsPage first.
-            Menu.IsVisible = false;
-            PageInput.IsVisible = true;
-            AppState.Instance.Navigate("TeamPage");
-        }
-
-        private void ProximityButton_Tapped(object sender, EventArgs e)
-        {
-            if (AppState.Instance.IsBusyIndicatorVisible) return;
-            if (AppState.Instance.CurrentUser?.IsExpired == true)
-            {
-                AppState.Instance.PushAlert(AlertHelpers.Snackbar(BraviTra.Resources.LocalizedText.ExportSync_Snackbar_LicenseExpired, AlertHelpers.AlertType.Failure));
-                return;
-            }
-            Menu.IsVisible = false;
-            PageInput.IsVisible = true;
-            AppState.Instance.Navigate("SettingsPage");
-            AppState.Instance.Navigate("ProximityPage");
-        }
-
-        private void ExportButton_Tapped(object sender, EventArgs e)
-        {
-            if (AppState.Instance.IsBusyIndicatorVisible) return;
-            if (AppState.Instance.CurrentUser?.IsExpired == true)
-            {
-                AppState.Instance.PushAlert(AlertHelpers.Snackbar(BraviTra.Resources.LocalizedText.ExportSync_Snackbar_LicenseExpired, AlertHelpers.AlertType.Failure));
-                return;
-            }
-            Menu.IsVisible = false;
-            PageInput.IsVisible = true;
-            AppState.Instance.Navigate("ExportPage");
-        }
-
-        private void AdminButton_Tapped(object sender, EventArgs e)
-        {
-            if (AppState.Instance.IsBusyIndicatorVisible) return;
-            if (AppState.Instance.CurrentUser?.IsExpired == true)
-            {
-                AppState.Instance.PushAlert(AlertHelpers.Snackbar(BraviTra.Resources.LocalizedText.ExportSync_Snackbar_LicenseExpired, AlertHelpers.AlertType.Failure));
-                return;
-            }
-            Menu.IsVisible = false;
-            PageInput.IsVisible = true;
-            AppState.Instance.Navigate("AdminPage");
-        }
-
-        private void SettingsButton_Tapped(object sender, EventArgs e)
-        {
-            if (AppState.Instance.IsBusyIndicatorVisible) return;
-            if (AppState.Instance.CurrentUser?.IsExpired == true)
-            {
-                AppState.Instance.PushAlert(AlertHelpers.Snackbar(BraviTra.Resources.LocalizedText.ExportSync_Snackbar_LicenseExpired, AlertHelpers.AlertType.Failure));
-                return;
-            }
-            Menu.IsVisible = false;
-            PageInput.IsVisible = true;
-            AppState.Instance.Navigate("SettingsPage");
-        }
-
-        private void HelpButtonTap()
-        {
-            Menu.IsVisible = false;
-            PageInput.IsVisible = true;
-        }
-
-        private void HideMenuButton_Tapped(object sender, EventArgs e) => HelpButtonTap();
-
-        /// <summary>
-        /// Runs whenever the view is attached. The null guard covers a load that fires before
-        /// InitializeComponent has built the fields; in that case the InputEnabledChanged handler
-        /// is not attached.
-        /// </summary>
-        private void MasterPage_OnLoaded(object sender, EventArgs e)
-        {
-            Host = this;
-            if (PageInput == null || Menu == null) return;
-            PageInput.IsVisible = false;
-            PageInput.IsVisible = false;
-            Menu.IsVisible = false;
-
-            AppState.Instance.InputEnabledChanged += AppState_InputEnabledChanged;
-        }
-
-        /// <summary>
-        /// Unhooks the handler added in OnLoaded, so repeated load/unload cycles do not stack
-        /// subscriptions on the AppState instance.
-        /// </summary>
-        private void MasterPage_OnUnloaded(object sender, EventArgs e)
-        {
-            Host = null;
-            AppState.Instance.InputEnabledChanged -= AppState_InputEnabledChanged;
-        }
-
-        /// <summary>
-        /// The sender carries the new enabled state. When it is not a bool, it counts as enabled
-        /// (true), so the overlay is hidden.
-        /// </summary>
-        private void AppState_InputEnabledChanged(object sender, EventArgs e) => PageInput.IsVisible = !(sender as bool? ?? true);
-
-        /// <summary>
-        /// Starting and stopping are sent as scanned-barcode events built from the configured
-        /// session codes, so they go through the same path as a physical scan.
-        /// </summary>
-        private void StartSessionButton_Tapped(object sender, EventArgs e) => AppState.Instance.PushEvent<BarcodeEvent>("CapturedBarcode",
-            new BarcodeEvent($"Scan:{AppState.Instance.Sessions.StartSessionCode}", "StartSession"));
-
-        private void StopSessionButton_Tapped(object sender, EventArgs e) => AppState.Instance.PushEvent<BarcodeEvent>("CapturedBarcode",
-            new BarcodeEvent($"Scan:{AppState.Instance.Sessions.StopSessionCode}", "StopSession"));
-
-        /// <summary>
-        /// Reset passes both the configured auto-stop duration as a TimeSpan and its raw setting.
-        /// </summary>
-        private void ResetSessionButton_Tapped(object sender, EventArgs e) => AppState.Instance.DetailProximitySessionLimited(
-            AppState.Instance.Sessions.AutoSessionStopDurationTimeSpan, AppState.Instance.Sessions.AutoSessionStopDuration);
     }
 }

@@ -36,7 +36,7 @@ namespace BraviTra.Pages
 
 			this.detailPagesCache = new ThreadSafeDictionary<Type, DetailPage>();
 
-			this.brightnessService = ServiceLocator.ServiceProvider.GetService<DisplayBrightnessService>();
+			this.brightnessService = ServiceProviderServiceExtensions.GetService<DisplayBrightnessService>(ServiceLocator.ServiceProvider);
 
 			this.On<iOS>().SetPrefersStatusBarHidden(StatusBarHiddenMode.True);
 		}
@@ -94,14 +94,14 @@ namespace BraviTra.Pages
 			}
 
 			// Notifying immediately handles a session that already exists when the page loads.
-			this.ViewModel.IssueReturnViewModel.AttachPropertyChanged(
-				vm => vm.Session, this.OnIssueReturnSessionChanged, notifyImmediately: true);
+			this.ViewModel.IssueReturnViewModel.AttachPropertyChanged<IssueReturnViewModel>(
+				vm => vm.Session, this.OnIssueReturnSessionChanged, invokeOnAttach: true);
 		}
 
 		private void MasterPage_OnUnloaded(object sender, EventArgs e)
 		{
-			this.ViewModel.IssueReturnViewModel.DetachPropertyChanged(
-				vm => vm.Session, this.OnIssueReturnSessionChanged, notifyImmediately: true);
+			this.ViewModel.IssueReturnViewModel.DetachPropertyChanged<IssueReturnViewModel>(
+				vm => vm.Session, this.OnIssueReturnSessionChanged, invokeOnDetach: true);
 		}
 
 		private void ElectronicIssueReturnButton_Tapped(object sender, EventArgs e)
@@ -215,7 +215,7 @@ namespace BraviTra.Pages
 						};
 
 						// Open the PIN screen.
-						navigateTo = new PinEntryPage(onSuccess: () => // On PIN entered correctly,
+						navigateTo = new PinEntryPage(onOk: () => // On PIN entered correctly,
 						{
 							// Bypass is required here, otherwise the protected page would be
 							// wrapped in a new PIN screen again.
@@ -226,7 +226,7 @@ namespace BraviTra.Pages
 						};
 					}
 
-					log.Debug("Navigating to {0}...", detailPage.GetType().Name);
+					log.Debug(m => m("Navigating to {0}...", detailPage.GetType().Name));
 
 					// This may be the PIN screen rather than the requested page; Navigated is
 					// raised in both cases.
@@ -235,7 +235,7 @@ namespace BraviTra.Pages
 					// Notify navigated event.
 					this.Navigated?.Invoke(this, EventArgs.Empty);
 
-					log.Debug("Navigated to {0}.", detailPage.GetType().Name);
+					log.Debug(m => m("Navigated to {0}.", detailPage.GetType().Name));
 				}
 			});
 		}
@@ -261,14 +261,14 @@ namespace BraviTra.Pages
 				{
 					this.Container.Opacity = .0;
 
-					oldValue.OnDisappearing(sender: this);
+					oldValue.OnDisappearing(master: this);
 				}
 
 				this.Container.Content = newValue;
 
 				if (newValue != null)
 				{
-					newValue.OnAppearing(sender: this);
+					newValue.OnAppearing(master: this);
 
 					await this.Container.FadeTo(1, MENU_ANIMATION_LENGTH);
 				}
@@ -281,7 +281,7 @@ namespace BraviTra.Pages
 			}
 			catch (Exception ex)
 			{
-				log.Error(ex, "An error occurred when navigating to a detail page. (oldValue: {0}, newValue: {1})", oldValue?.GetType().Name, newValue?.GetType().Name);
+				log.Error(m => m("An error occurred when navigating to a detail page. (oldValue: {0}, newValue: {1})", oldValue?.GetType().Name, newValue?.GetType().Name), ex);
 			}
 		}
 
@@ -312,7 +312,7 @@ namespace BraviTra.Pages
 			}
 			catch (Exception ex)
 			{
-				log.Error(ex, "An error occurred when handling the IsMenuOpen changed event. (oldValue: {0}, newValue: {1})", oldValue, newValue);
+				log.Error(m => m("An error occurred when handling the IsMenuOpen changed event. (oldValue: {0}, newValue: {1})", oldValue, newValue), ex);
 			}
 		}
 
@@ -399,7 +399,7 @@ namespace BraviTra.Pages
 			}
 			catch (Exception ex)
 			{
-				log.Error(ex, "An error occurred when auto-navigating on EPD insert or removal.");
+				log.Error("An error occurred when auto-navigating on EPD insert or removal.", ex);
 			}
 		}
 	}

@@ -3,7 +3,6 @@ using Sylenix.Logging;
 using Microsoft.Extensions.Logging;
 using BraviTra.Controls;
 using BraviTra.Core;
-using BraviTra.Core.Controllers;
 using BraviTra.Core.ViewModels.Configuration;
 using System;
 using System.Collections.Generic;

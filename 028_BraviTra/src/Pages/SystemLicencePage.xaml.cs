@@ -87,7 +87,7 @@ namespace BraviTra.Pages
                 };
 
                 // A registered picker takes precedence over the plugin's default.
-                IFilePicker picker = ServiceLocator.ServiceProvider.GetService<IFilePicker>()
+                IFilePicker picker = ServiceProviderServiceExtensions.GetService<IFilePicker>(ServiceLocator.ServiceProvider)
                     ?? CrossFilePicker.Current;
                 FileData fileData = await picker.PickFile(allowedTypes);
                 if (fileData is not null)

@@ -4,8 +4,6 @@ using Autofac;
 using Sylenix.Logging;
 using Sylenix.Logging.Serilog.Enrichers;
 using Microsoft.Extensions.Logging;
-using BraviTra.Core.UI.Models;
-using BraviTra.Core.UI;
 using BraviTra.Core.Extensions;
 using BraviTra.ViewModels;
 using QualaNor.Client.Shared;

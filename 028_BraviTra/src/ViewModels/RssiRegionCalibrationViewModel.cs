@@ -65,7 +65,7 @@ public class RssiRegionCalibrationViewModel : NotifyPropertyChanged
     try
     {
       IsCalibrating = true;
-      record.AttachPropertyChanged(r => r.CurrentMeasurement!, onCurrentMeasurementChanged, false);
+      record.AttachPropertyChanged<TelemetryDiagnosticsRecord>(r => r.CurrentMeasurement!, onCurrentMeasurementChanged, false);
       // There is no timeout, so this waits until ten changes have arrived.
       _ = await tcs.Task.ConfigureAwait(false);
       measurements = m;
@@ -73,7 +73,7 @@ public class RssiRegionCalibrationViewModel : NotifyPropertyChanged
     finally
     {
       // Detaches on every exit, including failure, so the record stops feeding this list.
-      record.DetachPropertyChanged(r => r.CurrentMeasurement!, onCurrentMeasurementChanged, false);
+      record.DetachPropertyChanged<TelemetryDiagnosticsRecord>(r => r.CurrentMeasurement!, onCurrentMeasurementChanged, false);
       IsCalibrating = false;
     }
   }

@@ -1,7 +1,6 @@
 using Sylenix;
 using Sylenix.Collections.Specialized;
 using Sylenix.CS.Universal.Classes;
-using Sylenix.Extensions.Collections.Generic;
 using Sylenix.IO.Ports.ComPort;
 using Sylenix.Linq;
 using Sylenix.Logging;
@@ -173,7 +172,7 @@ namespace BraviTra.ViewModels
                 if (value.Key != Settings.Instance.EpdReaderSelection.Mode)
                 {
                     var selectedPortNos = new List<string>();
-                    if (value.Key == DeviceSelectionMode.Manually)
+                    if (value.Key == DeviceSelectionMode.Manual)
                     {
                         // A bool sorts false before true. The port already used by the telemetry
                         // receiver, if it cannot be shared, therefore goes last, and the default
@@ -209,7 +208,7 @@ namespace BraviTra.ViewModels
                 // The list is sorted so that the comparison below ignores the order in which the
                 // UI returns the selection.
                 var portNos
-                    = Settings.Instance.EpdReaderSelection.Mode == DeviceSelectionMode.Manually
+                    = Settings.Instance.EpdReaderSelection.Mode == DeviceSelectionMode.Manual
                         ? (value?.Cast<PortInfo>().Select(m => m.Port)?.Select(m => m.Descriptor).OrderBy(m => m).ToList() ?? new List<string>())
                         : new List<string>();
 
@@ -230,7 +229,7 @@ namespace BraviTra.ViewModels
                 if (value.Key != Settings.Instance.TelemetryReceiverSelection.Mode)
                 {
                     string portNo = null;
-                    if (value.Key == DeviceSelectionMode.Manually)
+                    if (value.Key == DeviceSelectionMode.Manual)
                     {
                         // Mirrors the reader default. A non-shareable port already chosen for the
                         // EPD reader sorts last, so the receiver gets a different port when one
@@ -259,7 +258,7 @@ namespace BraviTra.ViewModels
                 Settings.Instance.TelemetryReceiverSelection = new DeviceSelection
                 {
                     Mode = Settings.Instance.TelemetryReceiverSelection.Mode,
-                    PortNo = (Settings.Instance.TelemetryReceiverSelection.Mode == DeviceSelectionMode.Manually) ? value?.Descriptor : null,
+                    PortNo = (Settings.Instance.TelemetryReceiverSelection.Mode == DeviceSelectionMode.Manual) ? value?.Descriptor : null,
                 };
                 SendPropertyChanged(nameof(SelectedTelemetryReceiverPort));
             }

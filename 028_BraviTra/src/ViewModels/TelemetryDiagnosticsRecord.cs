@@ -1,7 +1,6 @@
 using System;
 using Sylenix.CS.Models;
 using Sylenix.IO.Bluetooth;
-using Sylenix.Telemetry.Extensions;
 using QualaNor.SensorTypes;
 using QualaNor.Providers;
 using QualaNor.Client.Shared.Enums;
@@ -36,12 +35,12 @@ public class TelemetryDiagnosticsRecord : NotifyPropertyChanged, IDisposable
         regionSmoother = new RegionSmoother();
         // Mirrors the smoother's region into SmoothedRegion; Dispose detaches this handler before
         // disposing the smoother.
-        regionSmoother.AttachPropertyChanged(m => m.CurrentRegion, OnRegionSmootherCurrentRegionChanged);
+        regionSmoother.AttachPropertyChanged<RegionSmoother>(m => m.CurrentRegion, OnRegionSmootherCurrentRegionChanged);
     }
 
     public void Dispose()
     {
-        regionSmoother.DetachPropertyChanged(m => m.CurrentRegion, OnRegionSmootherCurrentRegionChanged);
+        regionSmoother.DetachPropertyChanged<RegionSmoother>(m => m.CurrentRegion, OnRegionSmootherCurrentRegionChanged);
         regionSmoother.Dispose();
     }
 

@@ -12,14 +12,12 @@ namespace AspNetCoreGeneratedDocument
     using QualaNor.Core.DbModels.OwnedTypes;
 #nullable restore
 #line 2 "/IssueReturn.Enterprise/Views/_ViewImports.cshtml"
-using Sylenix.Mvc.Enums;
 
 #line default
 #line hidden
 #nullable disable
 #nullable restore
 #line 3 "/IssueReturn.Enterprise/Views/_ViewImports.cshtml"
-using QualaNor.Core.Enums;
 
 #line default
 #line hidden
@@ -40,7 +38,6 @@ using Sylenix;
 #nullable disable
 #nullable restore
 #line 2 "/IssueReturn.Enterprise/Views/_ViewImports.cshtml"
-using Sylenix.Enums;
 
 #line default
 #line hidden

@@ -44,7 +44,7 @@ public class AuthContext:IAuthContext, IEquatable<IAuthContext>
         ObservableDbTracker.SavedChanges += ObservableDbTracker_SavedChanges;
     }
 
-    private static void ObservableDbTracker_SavedChanges(object sender, SavedChangesEventArgs e)
+    private static void ObservableDbTracker_SavedChanges(object sender, Sylenix.Observable.EventArguments.SavedChangesEventArgs e)
     {
         // Only a change to RoleId triggers eviction; other edits to a user keep the cached context
         // until it expires.

@@ -1,4 +1,3 @@
-using Sylenix.CS.Extensions;
 using Sylenix.CS.Universal.Concurrency;
 using Sylenix.CS.Universal.Licensing;
 using Sylenix.Licensing.Portable.Validation;

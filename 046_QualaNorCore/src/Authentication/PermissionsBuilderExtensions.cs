@@ -26,8 +26,8 @@ namespace QualaNor.Core.Authentication
             if (ApiControllerIsParent)
             {
                 builder
-                    .AddActionPermission<TController>(nameof(ApiController<int, object>.GetMany))
-                    .AddActionPermission<TController>(nameof(ApiController<int, object>.GetOne));
+                    .AddActionPermission<TController>(nameof(ApiController<,>.GetMany))
+                    .AddActionPermission<TController>(nameof(ApiController<,>.GetOne));
             }
             return builder;
         }

@@ -8,10 +8,6 @@ using Sylenix.Json;
 using Sylenix.Linq;
 using Sylenix.Logging;
 using Sylenix.Observable;
-using Sylenix.Observable.Adapters;
-using Sylenix.Observable.Constants;
-using Sylenix.Observable.Data;
-using Sylenix.Observable.EntityFramework.Caching;
 using Sylenix.Observable.EntityFramework.Extensions;
 using Sylenix.Observable.EntityFramework.Interceptors;
 using Sylenix.Observable.Interfaces;
@@ -28,11 +24,8 @@ using QualaNor.Authentication;
 using QualaNor.Core.Authentication;
 using QualaNor.Core.Authentication.Capabilities.Abstractions;
 using QualaNor.Core.Classes.Extensions;
-using QualaNor.Core.Database.Configuration;
 using QualaNor.Core.Database.Configuration.Abstractions;
 using QualaNor.Core.Database.Data;
-using QualaNor.Core.Database.Queries.Abstractions;
-using QualaNor.Core.Database.Queries.Behaviours;
 using QualaNor.Core.Database.Sanitization.EntitySanitizers.Interfaces;
 using QualaNor.Core.Database.SavePipeline;
 using QualaNor.Core.Database.Validation.Abstractions;
@@ -128,6 +121,14 @@ namespace QualaNor.Core.Database
         /// </summary>
         public static bool IsGeneralAccessPrevented { get; set; }
         public SaveChangesOptions SaveChangesOptions { get; } = new SaveChangesOptions();
+
+        /// <summary>
+        /// The shared change subscription for one of this context's sets, e.g.
+        /// <c>db.Resolve(m => m.Events).ToObservableResponse(db)</c>.
+        /// </summary>
+        public ObservableDbSet<CoreDbContext, TEntity> Resolve<TEntity>(System.Linq.Expressions.Expression<Func<CoreDbContext, IQueryable<TEntity>>> dbSet, System.Linq.Expressions.Expression<Func<TEntity, bool>> predicate = null)
+            where TEntity : class
+            => ObservableDbTracker.Resolve(this, dbSet, predicate);
 
         #region .ctor
         public CoreDbContext(IAuthContext auth,
@@ -343,13 +344,13 @@ namespace QualaNor.Core.Database
                  AssetTypeRoutineTestDefinitionRelationship = assetTypeRoutineTestDefinitionRelationship,
                  RoutineTestResult =
                         (from m in asset.RoutineTestResults
-                         where m.RoutineTestDefinitionId == assetTypeRoutineTestDefinitionRelationship.RoutineTestDefinitionId && m.State != RoutineTestResultState.None && m.State != RoutineTestResultState.Incomplete
+                         where m.RoutineTestDefinitionId == assetTypeRoutineTestDefinitionRelationship.RoutineTestDefinitionId && m.State != RoutineTestResultState.InProgress && m.State != RoutineTestResultState.Voided
                          orderby m.Timestamp descending
                          select m).FirstOrDefault()
              } into m
              select new ScheduledRoutineTestResult
              {
-                 // For example, with a Pass at t1 with an expiry, a Fail at t2 and an Incomplete
+                 // For example, with a Pass at t1 with an expiry, a Fail at t2 and an InProgress
                  // at t3, the Fail is latest: ScheduledDate is null and IsFailed is true. With no
                  // result, both are unset. Assets is scoped, so the schedule follows the context's
                  // scope, and disabled definitions are filtered out below.
@@ -357,8 +358,8 @@ namespace QualaNor.Core.Database
                  AssetId = m.Asset.ID,
                  RoutineTestDefinition = m.AssetTypeRoutineTestDefinitionRelationship.RoutineTestDefinition,
                  RoutineTestDefinitionId = m.AssetTypeRoutineTestDefinitionRelationship.RoutineTestDefinitionId,
-                 ScheduledDate = (m.RoutineTestResult == null) || (m.RoutineTestResult.State == RoutineTestResultState.Fail) ? null : m.RoutineTestResult.ExpiryDate,
-                 IsFailed = m.RoutineTestResult != null && m.RoutineTestResult.State == RoutineTestResultState.Fail,
+                 ScheduledDate = (m.RoutineTestResult == null) || (m.RoutineTestResult.State == RoutineTestResultState.Failed) ? null : m.RoutineTestResult.ExpiryDate,
+                 IsFailed = m.RoutineTestResult != null && m.RoutineTestResult.State == RoutineTestResultState.Failed,
                  Timestamp = m.RoutineTestResult == null ? null : m.RoutineTestResult.Timestamp
              } into m
              where m.RoutineTestDefinition.IsEnabled
@@ -377,13 +378,13 @@ namespace QualaNor.Core.Database
         public IQueryable<CustomAssetType> CustomAssetTypes => AssetTypes.OfType<CustomAssetType>();
         public IQueryable<RadioactiveSourceType> RadioactiveSourceTypes => AssetTypes.OfType<RadioactiveSourceType>();
 
-        public DbSet<Module> Modules { get; set; } = null!;
+        public DbSet<Modules.Module> Modules { get; set; } = null!;
 
         public DbSet<ScopedModule> ScopedModules => new ScopedDbSet<CoreDbContext, ScopedModule>(this).LazyLoad(m => m.Module);
 
         #region Endpoints
 
-        public DbSet<Endpoint> Endpoints => new ScopedDbSet<CoreDbContext, Endpoint>(this);
+        public DbSet<DbModels.Abstract.Endpoint> Endpoints => new ScopedDbSet<CoreDbContext, DbModels.Abstract.Endpoint>(this);
 
         /// <summary>
         /// Query and save SimulationSets
@@ -841,7 +842,7 @@ namespace QualaNor.Core.Database
                 .ToTable("BatchMoveCriteria")
                 .AddTphMapping(typeof(SingleSensorTypeBatchMoveCriterion));
 
-            modelBuilder.Entity<Endpoint>()
+            modelBuilder.Entity<DbModels.Abstract.Endpoint>()
                 .ToTable("Endpoints")
                 .AddTphMapping(typeof(HttpEndpoint),
                 typeof(TcpEndpoint),
@@ -872,7 +873,7 @@ namespace QualaNor.Core.Database
             // One-to-one: the foreign key sits on ReturnEventTrigger.CheckId, so a check can
             // belong to at most one trigger.
             modelBuilder.Entity<ReturnCheck>()
-                .HasOne<ReturnEventTrigger>(null)
+                .HasOne<ReturnEventTrigger>((string)null)
                 .WithOne(m => m.Check)
                 .HasForeignKey<ReturnEventTrigger>(m => m.CheckId)
                 .OnDelete(DeleteBehavior.Restrict);
@@ -1498,7 +1499,7 @@ namespace QualaNor.Core.Database
                     var dbEntityType = entry.Entity.GetType();
                     var changeHistoryEntry = new ChangeHistoryEntry()
                     {
-                        ChangeType = ChangeType.Deleted,
+                        ChangeType = ChangeType.Delete,
                         EntityClrType = dbEntityType,
                         EntityId = dbEntityID,
                         Timestamp = validationRequest.Timestamp,
@@ -1523,7 +1524,7 @@ namespace QualaNor.Core.Database
                         // Any Asset property whose name matches a property of ISyncableEntity or
                         // CustomFieldValue is never recorded on modification. A save that touched
                         // only those columns still writes an entry, with an empty change list.
-                        var args = entry.CreateModifiedArgs();
+                        var args = System.Data.Entity.ChangeTrackerExtensions.CreateModifiedArgs(entry);
                         propertyChanges = args.ModifiedProperties
                             .Where(m => !CHANGEHISTORY_IGNORE_PROPERTIES.Contains(m.PropertyName)).ToArray();
                     }
@@ -1535,7 +1536,7 @@ namespace QualaNor.Core.Database
                         propertyChanges = dict.Where(m => m.Value != null).Select(m => new PropertyChangingEventArgs(m.Key) { NewValue = m.Value }).ToArray();
                     }
                     var dbEntityType = entry.Entity.GetType();
-                    var changeType = entry.State == EntityState.Added ? ChangeType.Added : ChangeType.Modified;
+                    var changeType = entry.State == EntityState.Added ? ChangeType.Insert : ChangeType.Update;
 
                     // UserId is kept only for user access. System, token and other access types
                     // leave it null.

@@ -22,7 +22,6 @@ using QualaNor.Core.Database.SavePipeline;
 using QualaNor.Core.Database.Validation;
 using QualaNor.Core.Database.Validation.Abstractions;
 using QualaNor.Core.DbModels;
-using QualaNor.Core.DbModels.Models;
 using QualaNor.Core.Extensions;
 using QualaNor.Core.SignalR.Hubs;
 using QualaNor.Observable.Models;

@@ -7,6 +7,7 @@ using System.Security;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
+using Sylenix.Observable;
 using Sylenix.Observable.Interfaces;
 using Sylenix.Linq.Expressions;
 using Microsoft.EntityFrameworkCore;

@@ -9,20 +9,16 @@ using QualaNor.SensorTypes;
 using QualaNor.Core.DbModels.Abstract;
 using QualaNor.Core.DbModels.Interfaces;
 using System.Collections.Concurrent;
-using QualaNor.Observable.Database;
 using QualaNor.Core.Database;
 using QualaNor.Core.Resources;
 using QualaNor.Core.NewSyncConcept;
 using QualaNor.Core.Sync;
-using QualaNor.Core.DbModels.Work;
-using QualaNor.Core.DbModels.Stream;
 using QualaNor.Client.Shared;
-using QualaNor.Core.Classes.Sync;
 using System.Security.Cryptography;
 
 namespace QualaNor.Core.Database
 {
-    public static class CoreDbContextExtensions
+    public static partial class CoreDbContextExtensions
     {
         /// <summary>
         /// Compiled once per app domain so every token lookup reuses the same translated query
@@ -64,7 +60,7 @@ namespace QualaNor.Core.Database
         /// Loads every module row into memory before filtering, so IsLoaded and the licence check
         /// run client side. If the licence lists no modules, the result is empty rather than null.
         /// </summary>
-        public static IEnumerable<Module> GetLicencedModules(this CoreDbContext db, Core.Authentication.ILicenseHelper licenseHelper)
+        public static IEnumerable<Modules.Module> GetLicencedModules(this CoreDbContext db, Core.Authentication.ILicenseHelper licenseHelper)
         {
             var modules = db.Modules.ToList().Where(m => m.IsLoaded);
 

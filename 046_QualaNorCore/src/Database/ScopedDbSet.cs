@@ -1,6 +1,7 @@
 using System;
 using System.Linq.Expressions;
 using Sylenix.Observable;
+using QualaNor.Core.Database.Configuration.Abstractions;
 using Microsoft.EntityFrameworkCore;
 using QualaNor.Core.DbModels;
 using QualaNor.Core.DbModels.Interfaces;

@@ -3,44 +3,43 @@ using Sylenix.CS.Attributes;
 using Sylenix.Observable.Validation;
 using Newtonsoft.Json;
 using QualaNor.Core.DbModels.Abstract;
-using QualaNor.Core.Data;
 using QualaNor.Core.Resources;
 
 namespace QualaNor.Core.DbModels
 {
     [JSViewModel]
-    [Display(LocalizedText.AccessToken, typeof(LocalizedText))]
-    [CollectionDisplay(LocalizedText.AccessTokens, typeof(LocalizedText))]
+    [Display(nameof(LocalizedText.AccessToken), typeof(LocalizedText))]
+    [CollectionDisplay(nameof(LocalizedText.AccessTokens), typeof(LocalizedText))]
     public class AccessToken : ScopeManagedEntity, IValidatableEntity
     {
         /// <summary>
         /// The access token that is used by incoming requests.
         /// </summary>
-        [Display(LocalizedText.AccessToken_Token, typeof(LocalizedText))]
+        [Display(nameof(LocalizedText.AccessToken_Token), typeof(LocalizedText))]
         public string Token { get; set; }
 
         /// <summary>
         /// A friendly name for the access token.
         /// </summary>
-        [Display(LocalizedText.AccessToken_Name, typeof(LocalizedText))]
+        [Display(nameof(LocalizedText.AccessToken_Name), typeof(LocalizedText))]
         public string Name { get; set; }
 
         /// <summary>
         /// The target URL to send notifications to.
         /// </summary>
-        [Display(LocalizedText.AccessToken_URL, typeof(LocalizedText))]
+        [Display(nameof(LocalizedText.AccessToken_URL), typeof(LocalizedText))]
         public string URL { get; set; }
 
         /// <summary>
         /// The UTC expiry date for the access token.
         /// </summary>
-        [Display(LocalizedText.AccessToken_DateExpires, typeof(LocalizedText))]
+        [Display(nameof(LocalizedText.AccessToken_DateExpires), typeof(LocalizedText))]
         public DateTimeOffset? DateExpires { get; set; }
 
         /// <summary>
         /// The last date the access token was used.
         /// </summary>
-        [Display(LocalizedText.AccessToken_LastUsed, typeof(LocalizedText))]
+        [Display(nameof(LocalizedText.AccessToken_LastUsed), typeof(LocalizedText))]
         public DateTimeOffset? LastUsed { get; set; }
 
         /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations.Schema;
-using Sylenix.Observable.Services;
 using Sylenix.Observable.Validation;
 using Microsoft.Linq.Translations;
 using Newtonsoft.Json;
@@ -17,8 +16,8 @@ namespace QualaNor.Core.DbModels
 {
     [JSViewModel]
     [TableDisplay("Task")]
-    [Display(LocalizedText.Activity, typeof(LocalizedText))]
-    [CollectionDisplay(LocalizedText.Activities, typeof(LocalizedText))]
+    [Display(nameof(LocalizedText.Activity), typeof(LocalizedText))]
+    [CollectionDisplay(nameof(LocalizedText.Activities), typeof(LocalizedText))]
     public class Activity : ScopeManagedEntity, IValidatableEntity
     {
         /// <summary>
@@ -48,65 +47,65 @@ namespace QualaNor.Core.DbModels
 			IsEnabled = true;
 		}
 
-        [Display(LocalizedText.Activity_ActivityName, typeof(LocalizedText))]
+        [Display(nameof(LocalizedText.Activity_ActivityName), typeof(LocalizedText))]
         public string Name { get; set; }
 
-        [Display(LocalizedText.Activity_ActivityCode, typeof(LocalizedText))]
+        [Display(nameof(LocalizedText.Activity_ActivityCode), typeof(LocalizedText))]
         public string ActivityCode { get; set; }
 
-        [Display(LocalizedText.Activity_IsEnabled, typeof(LocalizedText))]
+        [Display(nameof(LocalizedText.Activity_IsEnabled), typeof(LocalizedText))]
         public bool IsEnabled { get; set; }
 
         public Guid AssetTypeId { get; set; }
 
         [JsonIgnore]
-        [Display(LocalizedText.Activity_AssetType, typeof(LocalizedText))]
+        [Display(nameof(LocalizedText.Activity_AssetType), typeof(LocalizedText))]
         public virtual AssetType AssetType { get; set; }
 
         /// <summary>
         /// Computed on each read, so it has no column of its own and always follows AssetType.
         /// </summary>
         [JsonIgnore]
-        [Display(LocalizedText.Activity_SensorType, typeof(LocalizedText))]
+        [Display(nameof(LocalizedText.Activity_SensorType), typeof(LocalizedText))]
         public SensorType SensorType => sensorTypeExpression.Evaluate(this);
 
         [JsonIgnore]
-        [Display(LocalizedText.Activity_Zone, typeof(LocalizedText))]
+        [Display(nameof(LocalizedText.Activity_Zone), typeof(LocalizedText))]
         public virtual Zone Zone { get; set; }
 
         public Guid? ZoneId { get; set; }
 
-        [Display(LocalizedText.Activity_StartDate, typeof(LocalizedText))]
+        [Display(nameof(LocalizedText.Activity_StartDate), typeof(LocalizedText))]
         public DateTimeOffset? StartDate { get; set; }
 
-        [Display(LocalizedText.Activity_EndDate, typeof(LocalizedText))]
+        [Display(nameof(LocalizedText.Activity_EndDate), typeof(LocalizedText))]
         public DateTimeOffset? EndDate { get; set; }
 
-        [Display(LocalizedText.Activity_DoseProfileConfiguration, typeof(LocalizedText))]
+        [Display(nameof(LocalizedText.Activity_DoseProfileConfiguration), typeof(LocalizedText))]
         public DoseProfileConfiguration DoseProfileConfiguration { get; set; }
 
         [JsonIgnore]
-        [Display(LocalizedText.Activity_ActivityIssueReturnPrompts, typeof(LocalizedText))]
+        [Display(nameof(LocalizedText.Activity_ActivityIssueReturnPrompts), typeof(LocalizedText))]
         public virtual ICollection<ActivityIssueReturnPrompt> ActivityIssueReturnPrompts { get; set; }
 
         [JsonIgnore]
-        [Display(LocalizedText.Activity_SensorSettings, typeof(LocalizedText))]
+        [Display(nameof(LocalizedText.Activity_SensorSettings), typeof(LocalizedText))]
         public virtual SensorSettings SensorSettings { get; set; }
 
         public Guid? SensorSettingsId { get; set; }
 
         [JsonIgnore]
-        [Display(LocalizedText.Activity_Records, typeof(LocalizedText))]
+        [Display(nameof(LocalizedText.Activity_Records), typeof(LocalizedText))]
         public virtual ICollection<IssueReturnRecord> Records { get; set; }
 
         [JsonIgnore]
-        [Display(LocalizedText.Activity_RequiredQualificationTypes, typeof(LocalizedText))]
+        [Display(nameof(LocalizedText.Activity_RequiredQualificationTypes), typeof(LocalizedText))]
         public virtual ICollection<QualificationType> RequiredQualificationTypes { get; set; }
 
-        [Display(LocalizedText.Activity_Hp10DoseLimit, typeof(LocalizedText))]
+        [Display(nameof(LocalizedText.Activity_Hp10DoseLimit), typeof(LocalizedText))]
         public double? Hp10DoseLimit { get; set; }
 
-        [Display(LocalizedText.Activity_Hp07DoseLimit, typeof(LocalizedText))]
+        [Display(nameof(LocalizedText.Activity_Hp07DoseLimit), typeof(LocalizedText))]
         public double? Hp07DoseLimit { get; set; }
 
         /// <summary>
@@ -114,10 +113,10 @@ namespace QualaNor.Core.DbModels
         /// sent.
         /// </summary>
         [JsonIgnore]
-        [Display(LocalizedText.Activity_RwpFileContents, typeof(LocalizedText))]
+        [Display(nameof(LocalizedText.Activity_RwpFileContents), typeof(LocalizedText))]
         public byte[] RwpFileContents { get; set; }
 
-        [Display(LocalizedText.Activity_RwpFileName, typeof(LocalizedText))]
+        [Display(nameof(LocalizedText.Activity_RwpFileName), typeof(LocalizedText))]
         public string RwpFileName { get; set; }
 
         public override string ToString()

@@ -8,8 +8,8 @@ using QualaNor.Core.Resources;
 namespace QualaNor.Core.DbModels
 {
 	[JSViewModel]
-	[Display(LocalizedText.ActivityIssueReturnPrompt, typeof(LocalizedText))]
-	[CollectionDisplay(LocalizedText.ActivityIssueReturnPrompts, typeof(LocalizedText))]
+	[Display(nameof(LocalizedText.ActivityIssueReturnPrompt), typeof(LocalizedText))]
+	[CollectionDisplay(nameof(LocalizedText.ActivityIssueReturnPrompts), typeof(LocalizedText))]
 	[Discriminator("IssueReturnPrompt")]
 	public class ActivityIssueReturnPrompt : IssueReturnPrompt
 	{
@@ -25,14 +25,14 @@ namespace QualaNor.Core.DbModels
 		/// These two flags are per-prompt settings, held alongside the many-to-many link to
 		/// activities.
 		/// </summary>
-		[Display(LocalizedText.ActivityIssueReturnPrompt_IsShownToAllElectronicIssue, typeof(LocalizedText))]
+		[Display(nameof(LocalizedText.ActivityIssueReturnPrompt_IsShownToAllElectronicIssue), typeof(LocalizedText))]
 		public bool IsShownToAllElectronicIssue { get; set; }
 
-		[Display(LocalizedText.ActivityIssueReturnPrompt_IsRwpFileShown, typeof(LocalizedText))]
+		[Display(nameof(LocalizedText.ActivityIssueReturnPrompt_IsRwpFileShown), typeof(LocalizedText))]
 		public bool IsRwpFileShown { get; set; }
 
 		[JsonIgnore]
-		[Display(LocalizedText.ActivityIssueReturnPrompt_Activities, typeof(LocalizedText))]
+		[Display(nameof(LocalizedText.ActivityIssueReturnPrompt_Activities), typeof(LocalizedText))]
 		public virtual ICollection<Activity> Activities { get; set; }
 	}
 }

@@ -13,7 +13,6 @@ using Sylenix.Observable.Attributes;
 using Sylenix.Observable.Validation;
 
 using QualaNor.Core.Classes;
-using QualaNor.Core.DbModels.Converters;
 using QualaNor.Core.Resources;
 using QualaNor.Observable.Models;
 

@@ -6,7 +6,6 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Metadata;
 
 using Sylenix.CS.Attributes;
-using Sylenix.Observable.AsyncProperties;
 using Sylenix.Observable.Validation;
 
 using QualaNor.Core.DbModels.Abstract;

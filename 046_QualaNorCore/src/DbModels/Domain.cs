@@ -7,6 +7,7 @@ using Newtonsoft.Json;
 using QualaNor.Core.Resources;
 using QualaNor.Core.Sync.Interfaces;
 using QualaNor.Observable.Models;
+using static QualaNor.Core.Resources.LocalizedText;
 
 namespace QualaNor.Core.DbModels;
 
@@ -50,6 +51,8 @@ public class Domain: DbEntity, IValidatableEntity, ISyncConfig, ISyncClientConne
     public Guid? ClientSyncId { get; set; }
     public bool IsClientOffline { get; set; }
     Guid ISyncConfig.DomainId => ID; // Domain ID for sync
+    Uri ISyncConfig.SyncHostUri => string.IsNullOrEmpty(SyncHostUrl) ? null : new Uri(SyncHostUrl);
+    string ISyncConfig.ApiKey => SyncHostAccessToken; // the token the client logs in to the host with
 
     [Display(nameof(Domain_SyncMode), typeof(LocalizedText))]
     public SyncMode SyncMode { get; set; }
@@ -65,12 +68,12 @@ public class Domain: DbEntity, IValidatableEntity, ISyncConfig, ISyncClientConne
         if (string.IsNullOrWhiteSpace(Name))
             throw new ValidationException(LocalizedText.Domain_ValidationException_NameRequired);
 
-        // Custom mode needs a subject name. Automatic mode must leave it null, although an empty
+        // Custom mode needs a subject name. Self-signed mode must leave it null, although an empty
         // string still passes that check.
         if (CertificateMode == TlsCertificateMode.Custom && string.IsNullOrEmpty(CertificateSubjectName))
             throw new ValidationException(LocalizedText.Domain_ValidationException_CertificateSubjectNameRequired);
         
-        if (CertificateMode == TlsCertificateMode.Automatic && CertificateSubjectName != null)
+        if (CertificateMode == TlsCertificateMode.SelfSigned && CertificateSubjectName != null)
             throw new ValidationException(LocalizedText.Domain_ValidationException_InvalidCertificateSubjectName);
 
 

@@ -1,5 +1,4 @@
 using Sylenix.CS.Attributes;
-using Sylenix.CS.Exceptions;
 using QualaNor.Observable.Models;
 using QualaNor.SensorTypes;
 

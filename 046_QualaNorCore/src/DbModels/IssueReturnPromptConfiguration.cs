@@ -11,9 +11,13 @@ namespace QualaNor.Core.DbModels;
 [System.Flags]
 public enum IssueReturnPromptConfiguration
 {
+    None = 0,
+
     [Display("IssueReturnPromptConfiguration_Issue", typeof(LocalizedText))]
     Issue = 1,
 
     [Display("IssueReturnPromptConfiguration_Return", typeof(LocalizedText))]
-    Return = 2
+    Return = 2,
+
+    Both = Issue | Return
 }

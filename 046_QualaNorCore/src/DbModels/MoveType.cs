@@ -1,5 +1,6 @@
 using Sylenix.CS.Attributes;
 using QualaNor.Core.Resources;
+using static QualaNor.Core.Resources.LocalizedText;
 
 namespace QualaNor.Core.DbModels;
 
@@ -19,5 +20,23 @@ public enum MoveType
     Return,
 
     [Display(nameof(MoveType_Transfer), typeof(LocalizedText))]
-    Transfer
+    Transfer,
+
+    // The values below come after the first four so that stored values keep their meaning.
+
+    /// <summary>A move for repair; it accompanies an issue and does not count as the asset's last issue or return.</summary>
+    [Display(nameof(MoveType_Repair), typeof(LocalizedText))]
+    Repair,
+
+    /// <summary>A move of unirradiated dosemeters; it takes the records of its source batch along.</summary>
+    [Display(nameof(MoveType_Unirradiated), typeof(LocalizedText))]
+    Unirradiated,
+
+    /// <summary>An internal move between zones, e.g. an asset returned into another zone than its current one.</summary>
+    [Display(nameof(MoveType_Internal), typeof(LocalizedText))]
+    Internal,
+
+    /// <summary>An internal move made when new assets are saved with a zone, placing them there.</summary>
+    [Display(nameof(MoveType_InternallyMissing), typeof(LocalizedText))]
+    InternallyMissing
 }

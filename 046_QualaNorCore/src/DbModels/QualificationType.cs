@@ -5,8 +5,6 @@ using Microsoft.EntityFrameworkCore.Metadata.Builders;
 using Newtonsoft.Json;
 using QualaNor.Core.Classes.Enums;
 using QualaNor.Core.Classes.Extensions;
-using QualaNor.Core.Classes.Helpers;
-using QualaNor.Core.Classes.Options;
 using QualaNor.Core.DbModels.OwnedTypes;
 using QualaNor.Core.Resources;
 using QualaNor.Observable.Models;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using QualaNor.Core.DbModels.Abstract;
-using QualaNor.Core.DbModels.Common;
 using Sylenix.CS.Attributes;
 using Sylenix.Observable.Attributes;
 using Sylenix.Observable.Validation;

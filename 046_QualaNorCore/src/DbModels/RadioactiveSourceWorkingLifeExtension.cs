@@ -9,7 +9,6 @@ using QualaNor.Core.DbModels.OwnedTypes;
 using QualaNor.Core.DbModels.RoutineTesting.Abstractions;
 using QualaNor.Core.Resources;
 using QualaNor.Observable.Models;
-using Display = Sylenix.CS.Attributes.DisplayAttribute;
 using Sylenix.Observable.Interfaces;
 
 namespace QualaNor.Core.DbModels;

@@ -5,8 +5,6 @@ using Microsoft.EntityFrameworkCore;
 using Newtonsoft.Json;
 using QualaNor.Core.DbModels.Abstract;
 using QualaNor.Core.Resources;
-using Display = Sylenix.CS.Attributes.DisplayAttribute;
-using CollectionDisplay = Sylenix.CS.Attributes.CollectionDisplayAttribute;
 using Sylenix.Observable.Interfaces;
 
 namespace QualaNor.Core.DbModels;

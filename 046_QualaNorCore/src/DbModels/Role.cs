@@ -7,8 +7,6 @@ using QualaNor.Core.Authentication.Capabilities.Abstractions;
 using QualaNor.Core.Resources;
 using QualaNor.Observable.Models;
 using Val = Sylenix.Observable.Validation;
-using Display = Sylenix.CS.Attributes.DisplayAttribute;
-using CollectionDisplay = Sylenix.CS.Attributes.CollectionDisplayAttribute;
 using QualaNor.Core.Extensions;
 using Sylenix.Observable.Interfaces;
 using Sylenix.Observable.Validation;

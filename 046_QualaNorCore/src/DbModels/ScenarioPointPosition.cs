@@ -8,7 +8,6 @@ using Newtonsoft.Json;
 using QualaNor.Core.Resources;
 using QualaNor.Observable.Models;
 using QualaNor.SensorTypes.Models;
-using Display = Sylenix.CS.Attributes.DisplayAttribute;
 using Sylenix.Observable.Interfaces;
 
 namespace QualaNor.Core.DbModels;

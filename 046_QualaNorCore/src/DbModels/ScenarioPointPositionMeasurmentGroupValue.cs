@@ -7,7 +7,6 @@ using QualaNor.Core.Resources;
 using QualaNor.Observable.Models;
 using QualaNor.SensorTypes;
 using QualaNor.SensorTypes.Models;
-using Display = Sylenix.CS.Attributes.DisplayAttribute;
 using Sylenix.Observable.Interfaces;
 
 namespace QualaNor.Core.DbModels;

@@ -34,7 +34,7 @@ public class ScopedModule : ScopeManagedEntity
     /// Gets or sets the module associated with this instance.
     /// </summary>
     [JsonIgnore]
-    public virtual Module Module { get; set; }
+    public virtual Modules.Module Module { get; set; }
 
     /// <summary>
     /// Gets or sets the unique identifier for the module.

@@ -8,6 +8,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Metadata.Builders;
 using Microsoft.Linq.Translations;
 using Newtonsoft.Json;
+using QualaNor.Core.Extensions;
 using QualaNor.Core.Classes;
 using QualaNor.Core.DbModels.Abstract;
 using QualaNor.Core.Resources;

@@ -4,6 +4,7 @@ using Sylenix.CS.Attributes;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Metadata.Builders;
 using Newtonsoft.Json;
+using QualaNor.Core.Extensions;
 using QualaNor.Core.Resources;
 using QualaNor.Observable.Models;
 using System;

@@ -4,6 +4,7 @@ using Sylenix.CS.Attributes;
 using Sylenix.Observable.Validation;
 using Microsoft.Linq.Translations;
 using Newtonsoft.Json;
+using QualaNor.Core.Classes.Enums;
 using QualaNor.Core.DbModels.OwnedTypes;
 using QualaNor.Core.Resources;
 using QualaNor.Observable.Models;
@@ -98,11 +99,11 @@ public class UserQualification : DbEntity, IValidatableEntity
     private static readonly CompiledExpression<UserQualification, DateTimeOffset?> expiryDateExpression
         = DefaultTranslationOf<UserQualification>.Property(m => m.ExpiryDate).Is(userQualification =>
             userQualification.Type != null &&
-            userQualification.Type.PeriodType == DateTimePeriodType.None &&
+            userQualification.Type.PeriodType == QualificationPeriodType.Manual &&
             userQualification.ManualExpiryDate.HasValue
             ? userQualification.ManualExpiryDate
             : userQualification.Type != null &&
-            userQualification.Type.PeriodType == DateTimePeriodType.None &&
+            userQualification.Type.PeriodType == QualificationPeriodType.Automatic &&
             userQualification.Type.ExpirationPeriod != null
             ? userQualification.DateQualified.Add((TimeSpan)userQualification.Type.ExpirationPeriod.ToTimeSpan())
             : null);

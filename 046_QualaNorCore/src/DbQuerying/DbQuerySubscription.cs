@@ -103,11 +103,11 @@ namespace QualaNor.Core.DbQuerying
             return result;
         }
 
-        public Task OnDbSavedChanges(Type entityType)
+        public Task OnDbSavedChanges(Sylenix.Observable.EventArguments.SavedChangesEventArgs args)
         {
-            // IsAssignableFrom lets a subscription to a base type also react to saves of derived
+            // IsInstanceOfType lets a subscription to a base type also react to saves of derived
             // types.
-            bool isSubscribed = subscribedTypes.Any(m => m.IsAssignableFrom(entityType));
+            bool isSubscribed = args.AllChangedEntities.Any(e => subscribedTypes.Any(m => m.IsInstanceOfType(e)));
             Task task = isSubscribed ? Refresh(cancellationToken: CancellationToken.None) : Task.CompletedTask;
             return task;
         }

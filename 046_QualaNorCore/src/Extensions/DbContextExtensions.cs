@@ -236,10 +236,10 @@ public static class DbContextExtensions
         var dbSet = dbContext.Set<TEntity>();
 
         // Find the foreign key of the relationship
-        var entityType = dbContext.Model.FindEntityType(typeof(TEntity), throwOnError: true)!;
+        var entityType = dbContext.Model.FindEntityType(typeof(TEntity), throwIfNotFound: true)!;
         // Only foreign keys that point at TEntity are returned, so every dependent row referencing
         // the old entity is found.
-        var foreignKeys = entityType.GetAllReferencingForeignKeys();
+        var foreignKeys = entityType.GetReferencingForeignKeys();
 
         // Soft delete the old entity
         if (oldEntity is DbEntity oldDbEntity)

@@ -1,11 +1,9 @@
 using QualaNor.Providers;
 using QualaNor.Providers.Ams4;
-using QualaNor.Providers.Arm1000;
 using QualaNor.Providers.Auto;
 using QualaNor.Providers.Bson;
 using QualaNor.Providers.Cnet;
 using QualaNor.Providers.Dmc;
-using QualaNor.Providers.Epd;
 using QualaNor.Providers.Json;
 using QualaNor.Providers.Nmea;
 using QualaNor.Providers.PackEye;
@@ -22,26 +20,21 @@ namespace QualaNor.Core.Extensions
     public static class ProviderServiceCollectionExtensions
     {
         /// <summary>
-        /// Registers every built-in data-format reader. A reader missing from this list cannot be
-        /// resolved through Provider or its own type.
+        /// Registers every built-in data-format reader in the tree (the ARM-1000, CNET hub, DNT, EPD and
+        /// RadHalo readers are not). A reader missing from this list cannot be resolved through
+        /// Provider or its own type.
         /// </summary>
         public static TServiceCollection AddProviders<TServiceCollection>(this TServiceCollection services)
             where TServiceCollection : IServiceCollection
         {
             services.AddProvider<Ams4Provider>();
-            services.AddProvider<Arm1000Provider>();
             services.AddProvider<AutoProvider>();
             services.AddProvider<BsonProvider>();
-            services.AddProvider<CnetProvider>();
-            services.AddProvider<DntProvider>();
             services.AddProvider<DmcProvider>();
-            services.AddProvider<EpdLongProvider>();
-            services.AddProvider<EpdProvider>();
             services.AddProvider<JsonProvider>();
             services.AddProvider<NmeaProvider>();
             services.AddProvider<PackEyeProvider>();
             services.AddProvider<RadEyeProvider>();
-            services.AddProvider<RadHaloProvider>();
             services.AddProvider<Rpc1000Provider>();
             services.AddProvider<SensorPortalProvider>();
             services.AddProvider<Wam500Provider>();

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 
 namespace QualaNor.Core.Extensions
 {
@@ -9,6 +10,13 @@ namespace QualaNor.Core.Extensions
 		public static string RemoveNonDigits(this string input) => RemoveAllExcept(input, char.IsDigit);
 
 		public static string RemoveWhiteSpace(this string input) => RemoveAllExcept(input, (c) => !char.IsWhiteSpace(c));
+
+		/// <summary>
+		/// "latitude" gives "Latitude", "sensor_type id" gives "SensorTypeId".
+		/// </summary>
+		public static string ToPascalCase(this string input)
+			=> string.Concat(input.Split(new[] { '_', ' ', '-' }, StringSplitOptions.RemoveEmptyEntries)
+				.Select(m => char.ToUpperInvariant(m[0]) + m.Substring(1)));
 
 		public static string RemoveNonLettersAndNonDigits(this string input) => RemoveAllExcept(input, (m) => char.IsLetter(m) || char.IsDigit(m));
 

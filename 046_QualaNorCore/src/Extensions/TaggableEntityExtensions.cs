@@ -89,7 +89,7 @@ namespace QualaNor.Core.Extensions
 		/// <summary>
 		/// Used when the entity is new, so every tag takes the entity's ID as its foreign key.
 		/// </summary>
-		public static void SetTagForeignKeys<T>(T entity, Action<DbEntityTag, Guid> setForeignKey)
+		public static void SetTagForeignKeys<T>(this T entity, Action<DbEntityTag, Guid> setForeignKey)
 			where T : DbEntity, ITaggableEntity
 		{
 			// set correct foreign keys on added tags

@@ -9,5 +9,6 @@ namespace QualaNor.Core.Filters;
 public enum FilterMode
 {
     Normal,
-    ExactMatch
+    ExactMatch,
+    StartsWith
 }

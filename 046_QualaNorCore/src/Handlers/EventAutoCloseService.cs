@@ -124,7 +124,7 @@ namespace QualaNor.Core.Handlers
 			return delay;
 		}
 
-		private void OnSavedChanges(object? sender, SavedChangesEventArgs changes)
+		private void OnSavedChanges(object? sender, Sylenix.Observable.EventArguments.SavedChangesEventArgs changes)
 		{
 			// Only new events with a token, or edits to token or deadline, wake the loop.
 			bool relevant = changes.NewItems.OfType<TelemetryEvent>().Any(evt => evt.AutoCloseToken.HasValue) ||

@@ -10,7 +10,6 @@ using QualaNor.Authentication;
 using QualaNor.Core.Authentication;
 using QualaNor.Core.Database;
 using QualaNor.Core.DbModels;
-using QualaNor.Core.SensorEvaluator;
 using QualaNor.TableStorage;
 using QualaNor.Observable;
 using Sylenix.Logging;

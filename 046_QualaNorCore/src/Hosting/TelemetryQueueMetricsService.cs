@@ -28,7 +28,7 @@ namespace QualaNor.Core.Hosting
 
 			// Gauge values are read on each collection, so they show the depth at that moment, not
 			// a running total.
-			meter.CreateObservableGauge(
+			meter.CreateObservableGauge<long>(
 			name: "qualanor.telemetry.queue.depth",
 			observeValues: () =>
 			[
@@ -41,7 +41,7 @@ namespace QualaNor.Core.Hosting
 
 			// The counter reports each queue's running dequeue total; collectors derive rates from
 			// the differences.
-			meter.CreateObservableCounter(
+			meter.CreateObservableCounter<long>(
 				name: "qualanor.telemetry.queue.processed",
 				observeValues: () =>
 				[

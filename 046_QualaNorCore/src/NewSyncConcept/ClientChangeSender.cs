@@ -1,4 +1,3 @@
-using Sylenix.CS.NetCore.Extensions;
 using Sylenix.Logging;
 using Microsoft.Extensions.Logging;
 using QualaNor.Core.Sync;

@@ -2,7 +2,6 @@ using System.IO.Compression;
 using Sylenix;
 using Sylenix.Logging;
 using Sylenix.Mvc.Antipattern;
-using Sylenix.Sql;
 using Microsoft.Data.Sqlite;
 using QualaNor.Authentication;
 using QualaNor.Core.Authentication;

@@ -126,8 +126,8 @@ namespace QualaNor.Core.NewSyncConcept
                             DbSetSyncResponse response;
                             using (var eachDb = new CoreDbContext(session.AuthContext))
                             {
-                                IEnumerable<ISyncEntry> clientChanges = new[] {queuedPair.ClientQueueItem.SyncEntry};
-                                IEnumerable<ISyncEntry> hostChanges = queuedPair.HostQueueItem != null
+                                IReadOnlyCollection<ISyncEntry> clientChanges = new[] {queuedPair.ClientQueueItem.SyncEntry};
+                                IReadOnlyCollection<ISyncEntry> hostChanges = queuedPair.HostQueueItem != null
                                     ? new[] {queuedPair.HostQueueItem.SyncEntry}
                                     : Array.Empty<ISyncEntry>();
 

@@ -1,5 +1,4 @@
 using Sylenix.CS.EventArguments;
-using Sylenix.CS.Extensions;
 using Sylenix.CS.Universal.Extensions;
 using Sylenix.Mvc.Antipattern;
 using Microsoft.AspNetCore.SignalR.Client;
@@ -14,6 +13,7 @@ using QualaNor.Core.Extensions;
 using QualaNor.Core.Sync;
 using QualaNor.Core.Sync.Extensions;
 using QualaNor.Core.Sync.Helpers;
+using QualaNor.Core.Dtos.SyncShared;
 using QualaNor.Core.Sync.Interfaces;
 using QualaNor.Core.Sync.Processors.Abstractions;
 using System;

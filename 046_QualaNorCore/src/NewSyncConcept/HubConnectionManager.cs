@@ -6,7 +6,6 @@ using QualaNor.Core.Database;
 using QualaNor.Core.Extensions;
 using QualaNor.Core.Json;
 using Sylenix.CS.Universal.Classes.Async;
-using Sylenix.CS.Universal.Helpers;
 using Microsoft.AspNetCore.Http.Connections;
 using Microsoft.AspNetCore.Http.Connections.Client;
 using Microsoft.AspNetCore.SignalR.Client;
@@ -29,7 +28,7 @@ namespace QualaNor.Core.NewSyncConcept;
 /// Wraps one SignalR hub connection for THub; the hub path is the type name appended to the server
 /// URI, so ServerUri must end with a slash.
 /// </summary>
-public class HubConnectionManager<THub> : IAsyncDisposable where THub : Microsoft.AspNetCore.SignalR.Hub
+public class HubConnectionManager<THub> : System.IAsyncDisposable where THub : Microsoft.AspNetCore.SignalR.Hub
 {
     private static ILogger log => LogHelper.GetLogger<HubConnectionManager<THub>>();
 

@@ -139,7 +139,7 @@ namespace QualaNor.Core.Notifications
             log.Info( "Database-backed notification queue processing stopped." );
         }
 
-        private void ObservableDbTracker_SavedChanges( object? sender, SavedChangesEventArgs e )
+        private void ObservableDbTracker_SavedChanges( object? sender, Sylenix.Observable.EventArguments.SavedChangesEventArgs e )
         {
             if( e == null )
                 return;

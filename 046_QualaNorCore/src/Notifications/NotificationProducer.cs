@@ -1,10 +1,7 @@
-using Sylenix.CS.NetCore.Extensions;
-using Sylenix.CS.NetCore.TypeExtensions;
 using Sylenix.Logging;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
-using QualaNor.Client.Shared.IInterface.Utilities;
 using QualaNor.Core.Classes.Extensions;
 using QualaNor.Core.Database;
 using QualaNor.Core.DbModels;
@@ -75,12 +72,11 @@ namespace QualaNor.Core.Notifications
         /// </summary>
         async Task QueueNotifications<TEvent>(params Guid[] eventIds) where TEvent : QualaNor.Core.DbModels.Abstract.Event
         {
-            // Services come from the root provider rather than from the created scope, so both
-            // contexts are resolved outside the scope.
-            var serviceProvider = TelemetryServerStartup.Instance.ServiceProvider;
+            // Both contexts come from a scope of the root provider and end with it.
+            var serviceProvider = Sylenix.Mvc.Antipattern.CallContextServiceLocator.Locator.ServiceProvider;
             using var scope = serviceProvider.CreateScope();
-            var domainContext = serviceProvider.GetRequiredService<DomainDbContext>();
-            var dbContext = serviceProvider.GetRequiredService<CoreDbContext>();
+            var domainContext = scope.ServiceProvider.GetRequiredService<DomainDbContext>();
+            var dbContext = scope.ServiceProvider.GetRequiredService<CoreDbContext>();
 
             // With an empty id list this matches nothing and no notifications are added.
             var evts = dbContext.Set<TEvent>()

@@ -1,4 +1,3 @@
-using Sylenix.CS.NetCore.Extensions;
 using QualaNor.Core.DbModels.Abstract;
 using QualaNor.Core.DbModels.Notifications;
 using System.Threading.Tasks;

@@ -251,5 +251,40 @@ namespace QualaNor.Core.Resources
                 return ResourceManager.GetString("ZoneValidator_Exception_CannotEditZoneAssociatedMoveRecords", resourceCulture);
             }
         }
+        /// <summary>
+        /// Looks up a localized string similar to Repair.
+        /// </summary>
+        public static string MoveType_Repair {
+            get {
+                return ResourceManager.GetString("MoveType_Repair", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        /// Looks up a localized string similar to Unirradiated.
+        /// </summary>
+        public static string MoveType_Unirradiated {
+            get {
+                return ResourceManager.GetString("MoveType_Unirradiated", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        /// Looks up a localized string similar to Internal.
+        /// </summary>
+        public static string MoveType_Internal {
+            get {
+                return ResourceManager.GetString("MoveType_Internal", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        /// Looks up a localized string similar to Internally Missing.
+        /// </summary>
+        public static string MoveType_InternallyMissing {
+            get {
+                return ResourceManager.GetString("MoveType_InternallyMissing", resourceCulture);
+            }
+        }
     }
 }

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Sylenix.CS.Universal.Helper;
-using QualaNor.Core.DbModels.Abstractions;
 using QualaNor.DataIntegration.Converters;
 
 namespace QualaNor.Core.Sync;

@@ -1,16 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Sylenix.CS.Extensions;
 using Sylenix.Reflection;
 using QualaNor.Core.DbModels;
-using QualaNor.Core.Interfaces;
 using QualaNor.Core.Sync.Abstractions;
 using QualaNor.Core.Sync.Processors.Abstractions;
 using QualaNor.Core.Sync.Extensions;
 using Microsoft.EntityFrameworkCore;
 using QualaNor.Core.Database;
-using QualaNor.Core.ExtensionMethods;
 using Sylenix.CS.Universal.Extensions;
 using MailKit;
 using Microsoft.Extensions.Logging;

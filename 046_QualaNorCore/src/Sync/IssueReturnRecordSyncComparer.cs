@@ -52,11 +52,11 @@ namespace QualaNor.Core.Sync
 
             if (issueResult is BaseEpdResult issue)
             {
-                hashCode = GetAggregateHashCode(issue.IssueCount + 1, issue.SerialNo);
+                hashCode = GetAggregateHashCode(new object[] { issue.IssueCount + 1, issue.SerialNo });
             }
             else if (returnResult is BaseEpdResult @return)
             {
-                hashCode = GetAggregateHashCode(@return.IssueCount, @return.SerialNo);
+                hashCode = GetAggregateHashCode(new object[] { @return.IssueCount, @return.SerialNo });
             }
             else
             {

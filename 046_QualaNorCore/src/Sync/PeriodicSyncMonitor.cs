@@ -43,7 +43,7 @@ namespace QualaNor.Core.Sync
             ObservableDbTracker.SavedChanges -= ObservableDbTracker_SavedChanges;
         }
 
-        public IReadOnlyCollection<PeriodicSyncManager> SyncManagers => this.periodicSyncManagerCache.Values;
+        public IReadOnlyCollection<PeriodicSyncManager> SyncManagers => this.periodicSyncManagerCache.Values.ToArray();
 
         private PeriodicSyncManager? CreatePeriodicSyncManagerForDomain(ISyncConfig syncConfig)
         {

@@ -1,4 +1,3 @@
-using Sylenix.CS.Extensions;
 using Sylenix.Mvc.Antipattern;
 using Sylenix.Observable;
 using Sylenix.Observable.EventArguments;
@@ -7,8 +6,6 @@ using Microsoft.Extensions.DependencyInjection;
 using QualaNor.Client.Shared.Interfaces;
 using QualaNor.Core.DbModels;
 using QualaNor.Core.Database;
-using QualaNor.Core.Interfaces;
-using QualaNor.Core.Sync.Models;
 using System.Collections.Generic;
 using System.Linq;
 using Sylenix.Logging;

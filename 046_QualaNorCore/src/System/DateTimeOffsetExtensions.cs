@@ -3,7 +3,7 @@ using QualaNor.Core.DbModels.OwnedTypes;
 
 namespace System;
 
-public static class DateTimeOffsetExtensions
+public static partial class DateTimeOffsetExtensions
 {
     public static DateTimeOffset AddInterval(this DateTimeOffset dto, DateTimeInterval? interval)
     {

@@ -78,9 +78,9 @@ namespace QualaNor.Modules.Simulation.Scenario.Controllers
                     dbEntity.Name = viewModel.Name;
                     dbEntity.UnitTypeName = viewModel.UnitTypeName;
 
-                    // Sensor links are dropped only on a change from averaged to individual mode;
+                    // Sensor links are dropped only on a change from limited to unlimited mode;
                     // other transitions keep the existing links.
-                    if (dbEntity.SensorMode == ScenarioMeasurementGroupSensorMode.SelectedSensorsAverage && viewModel.SensorMode == ScenarioMeasurementGroupSensorMode.SelectedSensorsIndividual)
+                    if (dbEntity.SensorMode == ScenarioMeasurementGroupSensorMode.Limited && viewModel.SensorMode == ScenarioMeasurementGroupSensorMode.Unlimited)
                     {
                         // The removal runs in the same SaveChanges as the mode change, so the
                         // links and the new mode are stored together.

@@ -55,9 +55,9 @@ namespace QualaNor.Modules.Simulation.Scenario.Controllers
                 viewModel.ID = Guid.NewGuid();
                 db.SimulationSets.Add(viewModel);
 
-                viewModel.TimelinePoints.AddRange(
+                viewModel.TimelinePoints.AddRange([
                     new ScenarioTimelinePoint { Timestamp = TimeSpan.Zero },
-                    new ScenarioTimelinePoint { Timestamp = viewModel.Duration });
+                    new ScenarioTimelinePoint { Timestamp = viewModel.Duration }]);
             }
 
             else
@@ -81,15 +81,15 @@ namespace QualaNor.Modules.Simulation.Scenario.Controllers
 
         [HttpPost]
         public ApiResponse<ObservableResponse<ScenarioPoint>> GetScenarioPoints(ApiObservableGetter getter)
-            => ApiResponseBuilder.Create(() => getter.GetResponseAndSubscribe(db, typeof(CoreDbContext).GetProperty(nameof(CoreDbContext.ScenarioPoints)), x => x.ScenarioSimulationSetId == getter.EntityId));
+            => ApiResponseBuilder.Create(() => getter.GetResponseAndSubscribe<CoreDbContext, ScenarioPoint>(db, typeof(CoreDbContext).GetProperty(nameof(CoreDbContext.ScenarioPoints)), x => x.ScenarioSimulationSetId == getter.EntityId));
 
         [HttpPost]
         public ApiResponse<ObservableResponse<ScenarioSimulationSetMeasurementGroup>> GetScenarioSimulationSetMeasurementGroups(ApiObservableGetter getter)
-            => ApiResponseBuilder.Create(() => getter.GetResponseAndSubscribe(db, typeof(CoreDbContext).GetProperty(nameof(CoreDbContext.ScenarioSimulationSetMeasurementGroups)), x => x.ScenarioSimulationSetId == getter.EntityId));
+            => ApiResponseBuilder.Create(() => getter.GetResponseAndSubscribe<CoreDbContext, ScenarioSimulationSetMeasurementGroup>(db, typeof(CoreDbContext).GetProperty(nameof(CoreDbContext.ScenarioSimulationSetMeasurementGroups)), x => x.ScenarioSimulationSetId == getter.EntityId));
 
         [HttpPost]
         public ApiResponse<ObservableResponse<ScenarioTimelinePoint>> GetTimelinePoints(ApiObservableGetter getter)
-            => ApiResponseBuilder.Create(() => getter.GetResponseAndSubscribe(db, typeof(CoreDbContext).GetProperty(nameof(CoreDbContext.ScenarioTimelinePoints)), x => x.ScenarioSimulationSetId == getter.EntityId));
+            => ApiResponseBuilder.Create(() => getter.GetResponseAndSubscribe<CoreDbContext, ScenarioTimelinePoint>(db, typeof(CoreDbContext).GetProperty(nameof(CoreDbContext.ScenarioTimelinePoints)), x => x.ScenarioSimulationSetId == getter.EntityId));
 
         [HttpPost]
         public ApiResponse TogglePause(ScenarioSimulationSet viewModel)

@@ -56,6 +56,24 @@ namespace QualaNor.Modules.Simulation.Scenario.Resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Allows the user to create and edit scenario simulation sets, their timeline and points..
+        /// </summary>
+        public static string CanEditScenarioSimulationSet_Description {
+            get {
+                return ResourceManager.GetString("CanEditScenarioSimulationSet_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Edit scenario simulation sets.
+        /// </summary>
+        public static string CanEditScenarioSimulationSet_DisplayName {
+            get {
+                return ResourceManager.GetString("CanEditScenarioSimulationSet_DisplayName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Give direct access to a simulation set and its related simulation to a person  via a shared url..
         /// </summary>
         public static string CanViewScenarioSimulationSet_Description {

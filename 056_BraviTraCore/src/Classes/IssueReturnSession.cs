@@ -115,7 +115,7 @@ namespace BraviTra.Core.Classes
 
         /// <summary>
         /// Never throws for a failed read: a null result becomes a timeout result and any exception
-        /// becomes an error result, both with state Unknown.
+        /// becomes an error result, both with state ReadNotCompleted.
         /// </summary>
         private async Task<EpdReadResult> Read(IElectronicDosemeter epd, CancellationToken cancellationToken)
         {
@@ -136,7 +136,7 @@ namespace BraviTra.Core.Classes
                     {
                         Success = true,
                         Result = epdResult,
-                        State = epdResult.IsIssued ? EpdState.Issued : EpdState.Returned,
+                        State = epdResult.IsIssued ? EpdState.Issued : EpdState.NotIssued,
                     };
                 }
                 else
@@ -146,7 +146,7 @@ namespace BraviTra.Core.Classes
                     {
                         Success = false,
                         Error = new Exception(message),
-                        State = EpdState.Unknown,
+                        State = EpdState.ReadNotCompleted,
                     };
                     log.Warn(m => m("Unable to read EPD. {0} was slow to respond or has been removed.", epd.DisplayName));
                     return timeoutResult;
@@ -159,7 +159,7 @@ namespace BraviTra.Core.Classes
                 {
                     Success = false,
                     Error = new Exception(m + "\r\n" + error.Message, error),
-                    State = EpdState.Unknown,
+                    State = EpdState.ReadNotCompleted,
                 };
                 log.Error(m, error);
                 return readErrorResult;

@@ -159,7 +159,7 @@ namespace BraviTra.Core.Extensions
 
             settings.IsTelemetryEnabled = isTelemetryEnabled;
 
-            return epd.Transfer( settings, token, isPartialTransfer: false );
+            return epd.Transfer( settings, token, setThresholds: false );
         }
 
         /// <summary>
@@ -174,7 +174,7 @@ namespace BraviTra.Core.Extensions
                 // ClearDose option.
                 var bareSettings = (SensorSettings)Activator.CreateInstance(epd.ConnectionInfo.SensorType.SettingsType);
                 var options = ConfigureOptions.ClearDose;
-                var response = await epd.Configure( options, settings: bareSettings, cancellationToken: token )
+                var response = await epd.Configure( options, clock: null, settings: bareSettings, token: token )
                     .ConfigureAwait( false );
                 result = response.Successful;
             }
@@ -207,7 +207,7 @@ namespace BraviTra.Core.Extensions
 
             var options = ConfigureOptions.UpdateDoseAlarms;
 
-            var response = await epd.Configure( options, settings: settings, cancellationToken: cancellationToken )
+            var response = await epd.Configure( options, clock: null, settings: settings, token: cancellationToken )
                 .ConfigureAwait( false );
             return response;
         }

@@ -6,7 +6,7 @@ namespace BraviTra.Core.Json;
 
 public class DeviceSelectionConverter : JsonConverter<DeviceSelection>
 {
-    public override DeviceSelection? ReadJson(JsonReader reader, Type objectType, DeviceSelection? existingValue,
+    public override DeviceSelection ReadJson(JsonReader reader, Type objectType, DeviceSelection existingValue,
         bool hasExistingValue, JsonSerializer serializer)
     {
         // Loading the object first lets the old and new key layouts be checked side by side.
@@ -45,7 +45,7 @@ public class DeviceSelectionConverter : JsonConverter<DeviceSelection>
         return selection;
     }
 
-    public override void WriteJson(JsonWriter writer, DeviceSelection? value, JsonSerializer serializer)
+    public override void WriteJson(JsonWriter writer, DeviceSelection value, JsonSerializer serializer)
     {
         throw new NotSupportedException("Writing the json using the DeviceSelectionConverter is not supported.");
     }

@@ -5,6 +5,7 @@ using BraviTra.Core.Models.Settings;
 using BraviTra.Core.ViewModels.Server;
 using BraviTra.Core.ViewModels.Server.Responses;
 using QualaNor.SensorTypes;
+using BraviTra.Core.Models;
 
 namespace BraviTra.Core.Net;
 
@@ -41,7 +42,7 @@ public interface IQualaNorClient : IDisposable
     /// <summary>
     /// issueCount may be null when no count is to be supplied.
     /// </summary>
-    Task<IssueReturnInfo> GetIssueReturnInfo(AssetType assetType, string serialNo, int? issueCount);
+    Task<IssueReturnInfo> GetIssueReturnInfo(AssetType assetType, string serialNo, int? issueCount = null);
 
     Task<LicenceInfo> GetServerLicense();
 

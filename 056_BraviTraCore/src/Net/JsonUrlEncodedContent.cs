@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Net.Http;
+using Sylenix.Linq;
 
 namespace BraviTra.Core.Net;
 

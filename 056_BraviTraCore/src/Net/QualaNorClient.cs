@@ -4,7 +4,6 @@ using Newtonsoft.Json;
 using BraviTra.Core.Net.Filters;
 using BraviTra.Core.Paginators.Paging;
 using BraviTra.Core.ViewModels.Server;
-using BraviTra.Core.ViewModels.Server.Activities;
 using BraviTra.Core.ViewModels.Server.Responses;
 using BraviTra.Core.ViewModels.Server.RoutineTesting;
 using QualaNor.Client.Shared;
@@ -37,6 +36,7 @@ using System.Net.Security;
 using Sylenix.CS.Universal.Models;
 using BraviTra.Core.ViewModels.Server.RoutineTesting.Abstractions;
 using Sylenix.CS.Models;
+using BraviTra.Core.Models;
 
 namespace BraviTra.Core.Net;
 
@@ -320,7 +320,7 @@ public class QualaNorClient : NotifyPropertyChanged, IQualaNorClient
 
             var relativeUri = "Account/ValidateToken";
             var aUri = new Uri(ServerUri, relativeUri);
-            using (var content = new JsonContent(accessToken))
+            using (var content = new QualaNor.Client.Shared.Http.JsonContent(accessToken))
             {
                 // The result is discarded; GetResult is used only so an unsuccessful response
                 // fails here before the user details are requested.
@@ -422,7 +422,7 @@ public class QualaNorClient : NotifyPropertyChanged, IQualaNorClient
         return result;
     }
 
-    public async Task<IssueReturnInfo> GetIssueReturnInfo(AssetType assetType, string serialNo, int? issueCount)
+    public async Task<IssueReturnInfo> GetIssueReturnInfo(AssetType assetType, string serialNo, int? issueCount = null)
     {
         var sensorTypeId = assetType.ID;
         var relativeUri = "IssueReturnRecords/GetIssueReturnInfo";
@@ -493,7 +493,7 @@ public class QualaNorClient : NotifyPropertyChanged, IQualaNorClient
         return JsonConvert.DeserializeObject<ApiResponse>(response, HttpClientExtensions.JSON_DESERIALIZE_SETTINGS);
     }
 
-    public async Task<IssueReturnInfo> GetIssueReturnInfoById(Guid assetId, int? issueCount)
+    public async Task<IssueReturnInfo> GetIssueReturnInfoById(Guid assetId, int? issueCount = null)
     {
         var relativeUri = "IssueReturnRecords/GetIssueReturnInfoById";
         var aUri = new Uri(ServerUri, relativeUri);

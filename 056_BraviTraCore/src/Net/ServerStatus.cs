@@ -1,5 +1,4 @@
 using Sylenix.CS.Attributes;
-using Sylenix.CS.Extensions;
 using BraviTra.Core.Resources;
 
 namespace BraviTra.Core.Net;

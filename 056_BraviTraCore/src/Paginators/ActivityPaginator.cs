@@ -30,11 +30,11 @@ namespace BraviTra.Core.Paginators
             {
                 new OrderSelector
                 {
-                    PropertyName = nameof(ActivityIndexRowViewModel.Name)
+                    PropertyName = nameof(ViewModels.Server.Activity.Name)
                 },
                 new OrderSelector
                 {
-                    PropertyName = nameof(ActivityIndexRowViewModel.ActivityCode)
+                    PropertyName = nameof(ViewModels.Server.Activity.ActivityCode)
                 },
             };
         }

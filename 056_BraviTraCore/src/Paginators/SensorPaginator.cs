@@ -30,7 +30,7 @@ namespace BraviTra.Core.Paginators
             {
                 new OrderSelector
                 {
-                    PropertyName = nameof(SensorIndexRowViewModel.FullName)
+                    PropertyName = nameof(ViewModels.Server.Sensor.FullName)
                 },
             };
         }

@@ -30,7 +30,7 @@ namespace BraviTra.Core.Paginators
             {
                 new OrderSelector
                 {
-                    PropertyName = nameof(UserIndexRowViewModel.FullName)
+                    PropertyName = nameof(ViewModels.Server.User.FullName)
                 },
             };
         }

@@ -43,10 +43,7 @@ public class ComPortDeviceSelector : NotifyPropertyChanged, IDisposable
     /// Retries immediately at first, then with jitter, up to 10 times, while the two port snapshots
     /// disagree in length.
     /// </summary>
-    private static readonly RetryPolicy AVAILABLE_PORTS_RETRY_POLICY = new RetryPolicy(
-        maxNoOfRetries: 10,
-        firstRetryTimespan: TimeSpan.Zero,
-        enableJitter: true);
+    private static readonly RetryPolicy AVAILABLE_PORTS_RETRY_POLICY = new RetryPolicy(10, TimeSpan.Zero, true, BackoffType.DecorrelatedJitter);
 
     private IReadOnlyCollection<IComPortDevice> comPortDevices;
     /// <summary>
@@ -56,7 +53,7 @@ public class ComPortDeviceSelector : NotifyPropertyChanged, IDisposable
     private readonly ICollection<IComPortDevice> activeComPortDevices;
     private TelemetryWrapper telemetryWrapper;
     private IElectronicDosemeterReader epdReader;
-    private ConnectionStatus? epdReaderConnectionStatus;
+    private BraviTra.Reader.ConnectionStatus? epdReaderConnectionStatus;
     private bool isLoading;
     private bool isEpdReaderConfigurationFailed;
 
@@ -105,7 +102,7 @@ public class ComPortDeviceSelector : NotifyPropertyChanged, IDisposable
         }
     }
 
-    public ConnectionStatus? EpdReaderConnectionStatus
+    public BraviTra.Reader.ConnectionStatus? EpdReaderConnectionStatus
     {
         get
         {
@@ -269,7 +266,7 @@ public class ComPortDeviceSelector : NotifyPropertyChanged, IDisposable
                     }
 
                     return Task.CompletedTask;
-                }).ConfigureAwait(false);
+                }, CancellationToken.None).ConfigureAwait(false);
 
                 IReadOnlyCollection<IComPortDevice> oldComPortDevices = this.ComPortDevices;
 
@@ -477,7 +474,7 @@ public class ComPortDeviceSelector : NotifyPropertyChanged, IDisposable
     {
         if (this.isEpdReaderConfigurationFailed)
         {
-            this.EpdReaderConnectionStatus = ConnectionStatus.Error;
+            this.EpdReaderConnectionStatus = BraviTra.Reader.ConnectionStatus.ConnectionFailed;
             return;
         }
 
@@ -487,6 +484,6 @@ public class ComPortDeviceSelector : NotifyPropertyChanged, IDisposable
             return;
         }
 
-        this.EpdReaderConnectionStatus = ConnectionStatus.Disconnected;
+        this.EpdReaderConnectionStatus = BraviTra.Reader.ConnectionStatus.Disconnected;
     }
 }

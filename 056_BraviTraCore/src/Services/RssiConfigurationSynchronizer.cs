@@ -22,14 +22,14 @@ public class RssiConfigurationSynchronizer : IDisposable
 
         // runHandlers applies the current configuration at once, so readers already connected are
         // set up without waiting for a change.
-        settings.AttachPropertyChanged(m => m.RssiConfigurations, SetRssiConfigurations, runHandlers: true);
-        comPortDeviceSelector.AttachPropertyChanged(m => m.ComPortDevices, SetRssiConfigurations, runHandlers: true);
+        settings.AttachPropertyChanged<Settings>(m => m.RssiConfigurations, SetRssiConfigurations, invokeOnAttach: true);
+        comPortDeviceSelector.AttachPropertyChanged<ComPortDeviceSelector>(m => m.ComPortDevices, SetRssiConfigurations, invokeOnAttach: true);
     }
 
     public void Dispose()
     {
-        comPortDeviceSelector.DetachPropertyChanged(m => m.ComPortDevices, SetRssiConfigurations, true);
-        settings.DetachPropertyChanged(m => m.RssiConfigurations, SetRssiConfigurations, true);
+        comPortDeviceSelector.DetachPropertyChanged<ComPortDeviceSelector>(m => m.ComPortDevices, SetRssiConfigurations, true);
+        settings.DetachPropertyChanged<Settings>(m => m.RssiConfigurations, SetRssiConfigurations, true);
     }
 
     private void SetRssiConfigurations() 

@@ -5,6 +5,7 @@ using Sylenix.CS.Universal.Classes;
 using BraviTra.Core.Models.Settings;
 using BraviTra.Core.ViewModels.Server.Responses;
 using PropertyChangingEventArgs = Sylenix.CS.EventArguments.PropertyChangingEventArgs;
+using BraviTra.Core.Models;
 
 namespace BraviTra.Core.SignalR;
 
@@ -12,11 +13,11 @@ public class DomainObservable : NotifyPropertyChanged, IDisposable {
     private Domain? domain;
 
     private DomainObservable() {
-        AttachPropertyChanging(m => m.Domain, OnDomainChanging);
+        AttachPropertyChanging<DomainObservable>(m => m.Domain, OnDomainChanging);
     }
 
     public void Dispose() {
-        DetachPropertyChanging(m => m.Domain, OnDomainChanging);
+        DetachPropertyChanging<DomainObservable>(m => m.Domain, OnDomainChanging);
     }
 
     public Domain? Domain {

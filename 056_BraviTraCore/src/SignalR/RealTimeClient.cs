@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
 using Sylenix.CS.Universal.Concurrency;
-using Sylenix.CS.Universal.Serialization;
 using Sylenix.Linq;
 using Microsoft.AspNetCore.Http.Connections;
 using Microsoft.AspNetCore.SignalR.Client;

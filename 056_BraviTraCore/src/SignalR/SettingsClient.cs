@@ -65,7 +65,7 @@ public class SettingsClient : SignalRClient
     async Task Subscribe()
     {
         var settings = await Invoke<ApiResponse<Settings>>("Subscribe").GetResult<Settings>();
-        var props = typeof(IBraviTraSettings<Settings.DisplayPropertyConfig>).GetInterfaceProperties();
+        var props = typeof(IBraviTraSettings<Models.Settings.DisplayPropertyConfig>).GetInterfaceProperties();
         foreach (var p in props)
         {
             var value = p.GetValue(settings);

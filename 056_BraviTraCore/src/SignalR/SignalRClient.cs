@@ -201,7 +201,7 @@ namespace BraviTra.Core.SignalR
             if (await EnsureConnection().ConfigureAwait(false))
             {
                 var stopwatch = Stopwatch.StartNew();
-                var logLevel = method == "KeepAlive" ? LogLevel.Trace : LogLevel.Debug; // Do not log as debug to avoid keepalive spam on server with this log setting enabled
+                var logLevel = method == "KeepAlive" ? Microsoft.Extensions.Logging.LogLevel.Trace : Microsoft.Extensions.Logging.LogLevel.Debug; // Do not log as debug to avoid keepalive spam on server with this log setting enabled
                 log.Log(logLevel, m => m("{0}: Invoking '{1}' SignalR method... (arguments: {2})", HubName, method, JsonConvert.SerializeObject(args)));
                 try
                 {

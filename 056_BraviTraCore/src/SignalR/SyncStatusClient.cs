@@ -66,7 +66,7 @@ namespace BraviTra.Core.SignalR
 
             // Once the sync client is configured the terminal can no longer be a transfer
             // terminal; the true argument appears to run the check for the current value too.
-            AppState.Instance.AttachPropertyChanged(m => m.IsSyncClientConfigured, e =>
+            AppState.Instance.AttachPropertyChanged<AppState>(m => m.IsSyncClientConfigured, e =>
             {
                 if (e.IsSyncClientConfigured && Settings.Instance.IsTransferTerminal)
                     Settings.Instance.IsTransferTerminal = false;

@@ -7,6 +7,7 @@ using System;
 using System.ComponentModel;
 using System.Threading.Tasks;
 using PropertyChangingEventArgs = Sylenix.CS.EventArguments.PropertyChangingEventArgs;
+using BraviTra.Core.Models;
 
 namespace BraviTra.Core.SignalR
 {
@@ -23,12 +24,12 @@ namespace BraviTra.Core.SignalR
         {
             // Moves the PropertyChanged handler from the old Zone to the new one whenever the
             // property is replaced.
-            AttachPropertyChanging(m => m.Zone, OnZoneChanging);
+            AttachPropertyChanging<ZoneObservable>(m => m.Zone, OnZoneChanging);
         }
 
         public void Dispose()
         {
-            DetachPropertyChanging(m => m.Zone, OnZoneChanging);
+            DetachPropertyChanging<ZoneObservable>(m => m.Zone, OnZoneChanging);
         }
 
         public Zone Zone

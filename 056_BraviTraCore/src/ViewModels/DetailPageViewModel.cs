@@ -40,7 +40,7 @@ public abstract class DetailPageViewModel : NotifyPropertyChanged, IDisposable
     /// </summary>
     protected virtual void Init()
     {
-        master.AttachPropertyChanging(m => m.ServerStatus, Master_OnServerStatusChanging);
+        master.AttachPropertyChanging<MasterPageViewModel>(m => m.ServerStatus, Master_OnServerStatusChanging);
 
         if (master.ServerStatus == ServerStatus.Connected)
         {
@@ -50,7 +50,7 @@ public abstract class DetailPageViewModel : NotifyPropertyChanged, IDisposable
 
     public virtual void Dispose()
     {
-        master.DetachPropertyChanging(m => m.ServerStatus, Master_OnServerStatusChanging);
+        master.DetachPropertyChanging<MasterPageViewModel>(m => m.ServerStatus, Master_OnServerStatusChanging);
 
         // Balances the OnServerConnected sent while connected, so each connect is paired with one
         // disconnect.

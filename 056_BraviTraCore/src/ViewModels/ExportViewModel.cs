@@ -1,6 +1,5 @@
 using System.Runtime.CompilerServices;
 using Sylenix;
-using Sylenix.Helpers;
 using Sylenix.Logging;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
@@ -11,14 +10,6 @@ using BraviTra.Core.Services.Storage;
 using BraviTra.Core.ViewModels.Server.Filters;
 
 namespace BraviTra.Core.ViewModels;
-
-public enum ExportPeriod
-{
-    Today,
-    LastWeek,
-    LastMonth,
-    AllTime
-}
 
 public class ExportViewModel : DetailPageViewModel
 {

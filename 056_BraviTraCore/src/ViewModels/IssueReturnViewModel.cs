@@ -18,9 +18,7 @@ using BraviTra.Reader;
 using QualaNor.SensorTypes.Rpc1000;
 using BraviTra.Core.Resources;
 using QualaNor.SensorTypes.Epd.Abstractions;
-using QualaNor.SensorTypes.RadEye.Rpc1002;
 using QualaNor.SensorTypes.RadFlash;
-using QualaNor.SensorTypes.RadFlash.Rf1900;
 using static Sylenix.Logging.LogHelper;
 
 namespace BraviTra.Core.ViewModels
@@ -37,13 +35,13 @@ namespace BraviTra.Core.ViewModels
 
         public IssueReturnViewModel(MasterPageViewModel masterPageViewModel) : base(masterPageViewModel)
         {
-            DeviceSelector.AttachPropertyChanging(m => m.EpdReader, OnReaderChanging, true);
+            DeviceSelector.AttachPropertyChanging<ComPortDeviceSelector>(m => m.EpdReader, OnReaderChanging, true);
             Init();
         }
 
         public override void Dispose()
         {
-            DeviceSelector.DetachPropertyChanging(m => m.EpdReader, OnReaderChanging, true);
+            DeviceSelector.DetachPropertyChanging<ComPortDeviceSelector>(m => m.EpdReader, OnReaderChanging, true);
             DisposeSession();
             base.Dispose();
         }
@@ -65,7 +63,7 @@ namespace BraviTra.Core.ViewModels
             if (Session != null)
             {
                 Session.EpdRemoved -= OnEpdRemoved;
-                Session.DetachPropertyChanged(m => m.EpdReadResult, OnEpdChanged, false);
+                Session.DetachPropertyChanged<IssueReturnSession>(m => m.EpdReadResult, OnEpdChanged, false);
                 Session.Dispose();
                 Session = null;
             }
@@ -121,7 +119,7 @@ namespace BraviTra.Core.ViewModels
                 newSession.EpdRemoved            += OnEpdRemoved;
                 // The final argument true is passed when attaching, unlike the false used in
                 // DisposeSession when detaching.
-                newSession.AttachPropertyChanged(m => m.EpdReadResult, OnEpdChanged, true);
+                newSession.AttachPropertyChanged<IssueReturnSession>(m => m.EpdReadResult, OnEpdChanged, true);
 
                 // The session is started in the background and not awaited, so the discovery
                 // handler returns at once. Errors are logged and shown on the wizard.

@@ -9,10 +9,9 @@ using QualaNor.SensorTypes.Epd.Abstractions;
 using QualaNor.SensorTypes;
 using Sylenix.ElectronicDosemeter;
 using QualaNor.Providers;
-using Sylenix.ElectronicDosemeter.Interfaces;
 using BraviTra.Reader;
-using BraviTra.Core.Ports.ComPort;
 using System.Diagnostics;
+using Activity = BraviTra.Core.ViewModels.Server.Activity;
 using Sylenix.Logging;
 using Microsoft.Extensions.Logging;
 using BraviTra.Core.Extensions;
@@ -23,26 +22,18 @@ using BraviTra.Core.Classes;
 using BraviTra.Core.Models;
 using Sylenix.CS.Models;
 using BraviTra.Core.ViewModels.Server.Abstract;
-using QualaNor.Client.Shared.EventArguments;
 using BraviTra.Core.Net.Filters;
 using BraviTra.Core.Net;
 using BraviTra.Core.ViewModels.Server.RoutineTesting;
 using QualaNor.SensorTypes.Epd;
-using Sylenix.ElectronicDosemeter.Epd;
 using Sylenix.CS.Universal.Classes;
-using BraviTra.Core.Extensions.IssueReturnWizard;
 using Microsoft.Extensions.DependencyInjection;
-using BraviTra.Core.Modules;
 using System.Collections.Concurrent;
 using Sylenix.CS.Universal;
 using Sylenix.CS.Universal.Concurrency;
 using BraviTra.Core.Services.EpdCaching;
-using BraviTra.Core.Extensions.EpdDiscovery;
-using Sylenix.TelemetryExtensions;
-using Sylenix.CS.Phone.Navigation;
 using Sylenix.Linq;
 using BraviTra.Core.Resources;
-using BraviTra.Core.ViewModels.Server.Extensions;
 using Sylenix.EpdReader.CommandLayer.TruDose;
 using QualaNor.SensorTypes.Dmc;
 using QualaNor.SensorTypes.RadEye;
@@ -82,8 +73,8 @@ namespace BraviTra.Core.ViewModels
             cts = new CancellationTokenSource();
             if(this.deviceSelector != null)
             {
-                this.deviceSelector.AttachPropertyChanged(d => d.EpdReader, UpdateState);
-                AttachPropertyChanged(m => m.Session, UpdateState);
+                this.deviceSelector.AttachPropertyChanged<ComPortDeviceSelector>(d => d.EpdReader, UpdateState);
+                AttachPropertyChanged<IssueReturnWizardViewModel>(m => m.Session, UpdateState);
             }
         }
 
@@ -92,8 +83,8 @@ namespace BraviTra.Core.ViewModels
             log.Debug("Disposing the wizard view model.");
             if (this.deviceSelector != null)
             {
-                this.deviceSelector.DetachPropertyChanged(d => d.EpdReader, UpdateState);
-                DetachPropertyChanged(m => m.Session, UpdateState);
+                this.deviceSelector.DetachPropertyChanged<ComPortDeviceSelector>(d => d.EpdReader, UpdateState);
+                DetachPropertyChanged<IssueReturnWizardViewModel>(m => m.Session, UpdateState);
             }
             this.disposeMutex.InvokeOnce(() =>
             {
@@ -323,7 +314,7 @@ namespace BraviTra.Core.ViewModels
                 Asset = this.IssueViewModel.Asset,
                 UserId = this.IssueViewModel.User?.ID,
                 IssueResult = issueResult,
-                Type = this.IsManual ? IssueReturnRecordType.Manual : IssueReturnRecordType.Normal,
+                Type = this.IsManual ? IssueReturnRecordType.Manual : IssueReturnRecordType.Electronic,
                 IsTransfer = Settings.Instance.TerminalMode == TerminalMode.Transfer,
                 IsManual = this.isManual,
             };
@@ -459,7 +450,7 @@ namespace BraviTra.Core.ViewModels
                 Asset = this.IssueViewModel.Asset,
                 UserId = this.IssueViewModel.User?.ID,
                 IssueResult = issueResult,
-                Type = this.IsManual ? IssueReturnRecordType.Manual : IssueReturnRecordType.Normal,
+                Type = this.IsManual ? IssueReturnRecordType.Manual : IssueReturnRecordType.Electronic,
                 IsTransfer = false,
                 IsTaskTransfer = true,
                 IsManual = this.isManual,
@@ -562,7 +553,7 @@ namespace BraviTra.Core.ViewModels
             if (!results.Any())
             {
                 record.UserId = safeReturnViewModel.User?.ID;
-                record.Type = this.IsManual ? IssueReturnRecordType.Manual : IssueReturnRecordType.Normal;
+                record.Type = this.IsManual ? IssueReturnRecordType.Manual : IssueReturnRecordType.Electronic;
             }
 
             if (Settings.Instance.TerminalMode == TerminalMode.Transfer)
@@ -571,10 +562,10 @@ namespace BraviTra.Core.ViewModels
                 epdData.Hp07Dose = epdData.Hp07Dose.HasValue && this.Info?.IssueResult?.Hp07Dose.HasValue == true
                     ? Math.Max(0, epdData.Hp07Dose.Value - this.Info.IssueResult.Hp07Dose.Value)
                     : (double?)null;
-                epdData.Hp10Dose = Math.Max(0, (epdData.Hp10Dose.Value - this.Info?.IssueResult?.Hp10Dose) ?? 0);
+                epdData.Hp10Dose = Math.Max(0, (epdData.Hp10Dose - this.Info?.IssueResult?.Hp10Dose) ?? 0);
             }
 
-            if (Settings.Instance.TerminalMode == TerminalMode.Standard && Settings.Instance.IssueReturnMode == IssueReturnMode.TaskTransfer)
+            if (Settings.Instance.TerminalMode == TerminalMode.IssueReturn && Settings.Instance.IssueReturnMode == IssueReturnMode.TaskTransfer)
             {
                 results.ForEach(m => m.IsTaskTransfer = true);
                 record.IsTaskTransfer = true;
@@ -613,9 +604,8 @@ namespace BraviTra.Core.ViewModels
             // The MessageForwarder will consume any HTTP responses if appState  is not
             // specified.
             using var batchMessageForwarder = new BatchMeasurementForwarder(
-                serverUri: client.ServerUri.ToString(),
-                appState: AppState.Instance,
-                timeout: TimeSpan.FromSeconds(5));
+                serverHostUrl: client.ServerUri.ToString(),
+                telemetryAppState: AppState.Instance);
 
             var stopwatch = Stopwatch.StartNew();
 

@@ -77,12 +77,12 @@ namespace BraviTra.Core.ViewModels
             ProximityViewModel = new ProximityViewModel(this);
             ExportViewModel = new ExportViewModel(this);
 
-            DeviceSelector.AttachPropertyChanging(m => m.TelemetryWrapper, OnTelemetryReceiverChanging);
+            DeviceSelector.AttachPropertyChanging<Ports.ComPortDeviceSelector>(m => m.TelemetryWrapper, OnTelemetryReceiverChanging);
             // Treats the receiver present at construction as a change from null, so it gets the
             // same start logic as later changes.
             OnTelemetryReceiverChanging(DeviceSelector, new Sylenix.CS.EventArguments.PropertyChangingEventArgs(nameof(DeviceSelector.TelemetryWrapper)) { NewValue = DeviceSelector.TelemetryWrapper });
 
-            AttachPropertyChanging(m => m.ServerStatus, OnServerStatusChanging);
+            AttachPropertyChanging<MasterPageViewModel>(m => m.ServerStatus, OnServerStatusChanging);
 
             // Fire-and-forget. The loop runs until cts is cancelled in Dispose, and catches its
             // own exceptions.
@@ -407,10 +407,10 @@ namespace BraviTra.Core.ViewModels
             Settings.Instance.PropertyChanged -= Settings_PropertyChanged;
             AppState.Instance.PropertyChanged -= AppState_PropertyChanged;
 
-            DeviceSelector.DetachPropertyChanging(m => m.TelemetryWrapper, OnTelemetryReceiverChanging);
+            DeviceSelector.DetachPropertyChanging<Ports.ComPortDeviceSelector>(m => m.TelemetryWrapper, OnTelemetryReceiverChanging);
             // The server-status handler is detached before the clients and the token are torn
             // down, so no late status change uses disposed objects.
-            DetachPropertyChanging(m => m.ServerStatus, OnServerStatusChanging, true);
+            DetachPropertyChanging<MasterPageViewModel>(m => m.ServerStatus, OnServerStatusChanging, true);
 
             IssueReturnViewModel.Dispose();
             TeamViewModel.Dispose();

@@ -1,11 +1,11 @@
 using System;
+using Sylenix.CS.Models;
 using BraviTra.Core.SignalR.Subscriptions;
 using System.Collections.Concurrent;
 using System.Threading.Tasks;
 using Sylenix.CS;
 using Xamarin.Forms.Internals;
 using BraviTra.Core.ViewModels.Abstractions;
-using BraviTra.Core.Json.Converters;
 using BraviTra.Core.ViewModels.Server;
 using BraviTra.Core.SignalR;
 using QualaNor.SensorTypes;
@@ -29,10 +29,10 @@ namespace BraviTra.Core.ViewModels
         /// </summary>
         public override void Dispose()
         {
-            Record.DetachPropertyChanged(m => m.Activity, OnRecordActivityChanged, true);
-            Record.DetachPropertyChanged(m => m.Sensor, OnRecordSensorChanged, true);
-            Record.DetachPropertyChanged(m => m.User, OnRecordUserChanged, true);
-            Record.DetachPropertyChanged(m => m.IssueResult, OnRecordIssueResultChanged, true);
+            Record.DetachPropertyChanged<IssueReturnRecord>(m => m.Activity, OnRecordActivityChanged, true);
+            Record.DetachPropertyChanged<IssueReturnRecord>(m => m.Sensor, OnRecordSensorChanged, true);
+            Record.DetachPropertyChanged<IssueReturnRecord>(m => m.User, OnRecordUserChanged, true);
+            Record.DetachPropertyChanged<IssueReturnRecord>(m => m.IssueResult, OnRecordIssueResultChanged, true);
             base.Dispose();
         }
 

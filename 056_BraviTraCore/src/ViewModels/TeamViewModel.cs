@@ -1,6 +1,5 @@
 using BraviTra.Core.ViewModels.Abstractions;
 using BraviTra.Core.ViewModels.Configuration;
-using BraviTra.Core.ViewModels.QueryModel;
 using BraviTra.Core.ViewModels.Server;
 using BraviTra.Core.SignalR;
 using System;
@@ -12,11 +11,9 @@ using System.Collections.Concurrent;
 using Sylenix.CS;
 using System.ComponentModel;
 using System.Linq;
-using NotificationRecord = BraviTra.Core.ViewModels.Server.NotificationRecord;
 using Sylenix.Collections.Specialized;
 using System.Collections.Specialized;
 using Sylenix.Linq;
-using BraviTra.Core.SignalR.Interfaces;
 
 namespace BraviTra.Core.ViewModels
 {
@@ -30,7 +27,7 @@ namespace BraviTra.Core.ViewModels
         {
             // Watching Records being replaced lets the collection-changed handler move from the
             // old collection to the new one.
-            AttachPropertyChanging(m => m.Records,
+            AttachPropertyChanging<TeamViewModel>(m => m.Records,
                 OnRecordsChanging);
         }
 
@@ -38,7 +35,7 @@ namespace BraviTra.Core.ViewModels
 
         public override void Dispose()
         {
-            DetachPropertyChanging(m => m.Records,
+            DetachPropertyChanging<TeamViewModel>(m => m.Records,
                 OnRecordsChanging);
             base.Dispose();
             // Clearing Records after base disposal runs OnRecordsChanging, which detaches from the

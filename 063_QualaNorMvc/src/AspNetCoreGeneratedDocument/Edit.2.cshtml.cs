@@ -162,49 +162,42 @@ using  QualaNor.Mvc.Security;
 #nullable disable
 #nullable restore
 #line (22,2)-(22,59) "/Views/User/Edit.cshtml"
-using  QualaNor.Mvc.Texts.Html;
 
 #line default
 #line hidden
 #nullable disable
 #nullable restore
 #line (23,2)-(23,58) "/Views/User/Edit.cshtml"
-using Sylenix.Mvc.Texts.Html.ControlFactory;
 
 #line default
 #line hidden
 #nullable disable
 #nullable restore
 #line (24,2)-(24,68) "/Views/User/Edit.cshtml"
-using QualaNor.Mvc.Texts.Html.ControlFactory;
 
 #line default
 #line hidden
 #nullable disable
 #nullable restore
 #line (25,2)-(25,63) "/Views/User/Edit.cshtml"
-using QualaNor.Mvc.Texts.Html.TemplateHelper;
 
 #line default
 #line hidden
 #nullable disable
 #nullable restore
 #line (26,2)-(26,60) "/Views/User/Edit.cshtml"
-using QualaNor.Mvc.Texts.Javascript;
 
 #line default
 #line hidden
 #nullable disable
 #nullable restore
 #line (27,2)-(27,60) "/Views/User/Edit.cshtml"
-using QualaNor.Mvc.ViewModels;
 
 #line default
 #line hidden
 #nullable disable
 #nullable restore
 #line (28,2)-(28,47) "/Views/User/Edit.cshtml"
-using QualaNor.ViewModels;
 
 #line default
 #line hidden
@@ -1321,7 +1314,7 @@ Write(System.Security.SecurityElement.Escape(QualaNor.Mvc.Resources.LocalizedTex
                                      // This check runs on the server against the configured
                                      // SecurityOptions. In any authentication mode other than
                                      // Default, the unset-password note is not sent at all.
-                                     if (SecurityOptions.Value.AuthenticationMode == AuthenticationMode.Default)
+                                     if (SecurityOptions.Value.AuthenticationMode == SecurityAuthenticationMode.Default)
                                     {
 
 #line default

@@ -17,7 +17,6 @@ using Sylenix.Linq;
 using Sylenix.Mvc.Builders;
 
 using QualaNor.Core;
-using QualaNor.Mvc.Attributes;
 using QualaNor.Core.Authentication;
 using QualaNor.Core.Database;
 using QualaNor.Core.DbModels;
@@ -28,16 +27,14 @@ using Microsoft.AspNetCore.Authorization;
 using QualaNor.Authentication;
 using Microsoft.AspNetCore.Http.Extensions;
 using System.Security.Claims;
-using QualaNor.Observable.Core;
 using QualaNor.Observable.Models;
 using Microsoft.EntityFrameworkCore;
 using Sylenix.Observable.Validation;
-using QualaNor.Core.DbModels.Mapping;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Options;
-using Sylenix.Observable.Extensions;
 using QualaNor.Mvc.Services;
 using QualaNor.Mvc.Security;
+using QualaNor.Modules.Sync.Controllers;
 
 namespace QualaNor.Mvc.Controllers
 {

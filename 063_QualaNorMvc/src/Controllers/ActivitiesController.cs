@@ -1,5 +1,4 @@
 using Sylenix.CS.Attributes;
-using Sylenix.CS.Extensions;
 using Sylenix.CS.Universal.Classes;
 using Sylenix.CS.Universal.Models;
 using Sylenix.Mvc.Builders;

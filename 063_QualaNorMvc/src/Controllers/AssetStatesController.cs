@@ -1,5 +1,6 @@
 using Sylenix.CS.Universal.Classes;
 using Sylenix.Mvc.Builders;
+using Sylenix.Observable.Models;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;
 using QualaNor.Core.Controllers.Abstractions;

@@ -59,7 +59,6 @@ namespace QualaNor.Mvc.Controllers
 
                 // The response carries no data, so callers learn of failures only through an
                 // exception raised inside the builder.
-                return null;
             });
         }
     }

@@ -83,7 +83,7 @@ public class CompaniesController : Select2OptionsApiController<Company, CompanyI
                 }
                 else
                 {
-                    var uriParser = new UriParser();
+                    var uriParser = new QualaNor.Client.Shared.Http.UriParser();
                     var uri = uriParser.ParseUri(viewModel.Url);
 
                     currentModel.Url = uri.AbsoluteUri;
@@ -128,7 +128,7 @@ public class CompaniesController : Select2OptionsApiController<Company, CompanyI
             // The paged query is subscribed before it runs, so callers can receive later updates
             // to the page.
             var response = await this.BuildDbQuery(dbContext => dbContext.Companies.Page(request))
-                .Subscribe()
+                .Subscribe<Company>()
                 .Execute(cancellationToken)
                 .ConfigureAwait(false);
 

@@ -52,7 +52,7 @@ public class CustomProviderDefinitionsController(CoreDbContext dbContext) : Sele
     
     [HttpPost]
     public Task<ApiResponse<PagingResponse<CustomProviderDefinition>>> GetFilteredCustomProviderDefinitions(PagingRequest<CustomProviderDefinition, CustomProviderDefinitionIndexFilter> request, CancellationToken cancellationToken) => ApiResponseBuilder.Create(async () =>
-        await BuildDbQuery(dbContext => dbContext.CustomProviderDefinitions.Page(request))
+        await this.BuildDbQuery(dbContext => dbContext.CustomProviderDefinitions.Page(request))
             .Subscribe<CustomProviderDefinition>([])
             .Execute(cancellationToken));
 

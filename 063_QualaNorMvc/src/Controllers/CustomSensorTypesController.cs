@@ -12,7 +12,6 @@ using System.Security.Cryptography;
 using System.Buffers;
 using QualaNor.Core.Resources;
 using Sylenix.Mvc.Extensions;
-using QualaNor.Mvc.Extensions;
 using Sylenix.Observable.Validation;
 
 

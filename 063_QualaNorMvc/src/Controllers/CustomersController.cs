@@ -53,7 +53,7 @@ public class CustomersController : Select2OptionsApiController<Customer, Custome
 
 	[HttpPost]
 	public Task<ApiResponse<PagingResponse<Customer>>> GetFilteredCustomers(PagingRequest<Customer, CustomerIndexFilter> request, CancellationToken cancellationToken) => ApiResponseBuilder.Create(async () =>
-		await BuildDbQuery(dbContext => dbContext.Customers.Page(request))
+		await this.BuildDbQuery(dbContext => dbContext.Customers.Page(request))
 			.Subscribe<Customer>([])
 			.Execute(cancellationToken));
 

@@ -7,10 +7,8 @@ using Microsoft.EntityFrameworkCore;
 using QualaNor.Core.Controllers.Abstractions;
 using QualaNor.Core.Database;
 using QualaNor.Core.DbModels;
-using QualaNor.Core.DbStreaming;
 using QualaNor.Core.Extensions;
 using QualaNor.Modules.Paging;
-using QualaNor.Mvc.Extensions;
 using QualaNor.Mvc.Models.Filters;
 
 namespace QualaNor.Mvc.Controllers;
@@ -101,7 +99,7 @@ public class DbEntityCommentsController(CoreDbContext dbContext)
     [HttpPost]
     public Task<ApiResponse<PagingResponse<DbEntityCommentIndexRowViewModel>>> GetFilteredDbEntityComments(PagingRequest<DbEntityComment, DbEntityCommentIndexFilter> request, CancellationToken cancellationToken)
     {
-        return ApiResponseBuilder.Create(async () => await BuildDbQuery(db => db
+        return ApiResponseBuilder.Create(async () => await this.BuildDbQuery(db => db
             .Comments
             .Page(request)
             .Select(m => new DbEntityCommentIndexRowViewModel

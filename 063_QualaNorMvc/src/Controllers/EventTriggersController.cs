@@ -59,7 +59,7 @@ namespace QualaNor.Mvc.Controllers
                     m => m.Sensors)
                 .ToObservableResponse(item);
 
-            CollectionChangedHub.Subscribe(getter.ConnectionId, response.ID);
+            CollectionChangedHub.Subscribe(getter.ConnectionId, response.ID, CancellationToken.None);
 
             return response;
         });
@@ -67,8 +67,8 @@ namespace QualaNor.Mvc.Controllers
         [HttpPost]
         public ApiResponse Save(EventTrigger viewModel) => ApiResponseBuilder.Create(() =>
         {
-            if (viewModel is ReturnEventTrigger returnEventTrigger &&
-                returnEventTrigger.Check is SensorResultCheck sensorResultCheck &&
+            if (viewModel is ReturnEventTrigger postedReturnEventTrigger &&
+                postedReturnEventTrigger.Check is SensorResultCheck sensorResultCheck &&
                 !sensorResultCheck.ReturnCheckCriteria.Any())
             {
                 throw new Sylenix.Observable.Validation.ValidationException(LocalizedText.SensorResultCheck_Exception_ReturnCheckCriteriaRequired);

@@ -1,6 +1,5 @@
 using Sylenix.CS.Universal;
 using Sylenix.CS.Universal.Classes;
-using Sylenix.CS.Universal.Helpers;
 using Sylenix.Mvc.Builders;
 using Sylenix.Observable;
 using Sylenix.Observable.Models;
@@ -126,12 +125,12 @@ namespace QualaNor.Mvc.Controllers
                 Event evt = db.Events.First(m => m.ID == id);
                 // Acknowledging an already resolved event changes nothing, so the first
                 // acknowledger and date are kept.
-                if (evt.EventStatus == EventStatus.Resolved)
+                if (evt.EventStatus == EventStatus.Acknowledged)
                 {
                     return;
                 }
 
-                evt.EventStatus = EventStatus.Resolved;
+                evt.EventStatus = EventStatus.Acknowledged;
                 evt.IsBlocking = false;
                 evt.DateAcknowledged = DateTimeOffsetProvider.Current.UtcNow;
                 // Only Normal access records the acknowledging user; any other access type leaves

@@ -15,7 +15,6 @@ using System.Linq.Expressions;
 using Microsoft.AspNetCore.Mvc;
 using QualaNor.Core.Database;
 using QualaNor.Mvc.Models.Filters;
-using QualaNor.Modules.Searching;
 using System.Threading;
 using System.Threading.Tasks;
 using Sylenix.CS.Universal.Models;
@@ -43,7 +42,7 @@ namespace QualaNor.Mvc.Controllers
         {
             return ApiResponseBuilder.Create(async () =>
                 await this.BuildDbQuery(dbContext => dbContext.Facilities.Page(request))
-                    .Subscribe()
+                    .Subscribe<Facility>()
                     .Execute(cancellationToken).ConfigureAwait(false)
             );
         }

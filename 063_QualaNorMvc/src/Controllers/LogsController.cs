@@ -9,7 +9,6 @@ using QualaNor.Mvc.Models;
 using QualaNor.TableStorage;
 using QualaNor.Mvc.Resources;
 using Microsoft.AspNetCore.Authorization;
-using QualaNor.Mvc.Extensions;
 
 namespace QualaNor.Mvc.Controllers
 {

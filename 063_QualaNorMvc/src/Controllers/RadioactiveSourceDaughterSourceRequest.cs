@@ -2,7 +2,6 @@ using System;
 
 using Sylenix.CS.Attributes;
 
-using QualaNor.Modules.AzureBlobsHelpers;
 using QualaNor.Core.DbModels;
 using QualaNor.Mvc.Controllers.Abstractions;
 

@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Http;
 using Sylenix.CS.Attributes;
 
 using QualaNor.Core.DbModels;
-using QualaNor.Modules.AzureBlobsHelpers;
 using QualaNor.Mvc.Controllers.Abstractions;
 
 namespace QualaNor.Mvc.Controllers

@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Http;
 
 using Sylenix.CS.Attributes;
 
-using QualaNor.Modules.AzureBlobsHelpers;
 using QualaNor.Core.DbModels;
 using QualaNor.Mvc.Controllers.Abstractions;
 

@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Http;
 
 using Sylenix.CS.Attributes;
 
-using QualaNor.Modules.AzureBlobsHelpers;
 using QualaNor.Core.DbModels;
 using QualaNor.Mvc.Controllers.Abstractions;
 

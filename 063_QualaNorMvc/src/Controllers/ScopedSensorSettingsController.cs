@@ -6,7 +6,6 @@ using Sylenix.Observable.Validation;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;
 using QualaNor.Core.Controllers.Abstractions;
-using QualaNor.Core.Controllers.Abstractions.Sensors;
 using QualaNor.Core.Database;
 using QualaNor.Core.DbModels;
 using QualaNor.Core.Extensions;

@@ -53,7 +53,7 @@ public class SensorInterfaceMiddleware
 					{
 						IsSessionEnabled = false
 					};
-					if (httpEndpoint.AuthenticationType == AuthenticationType.DatabaseToken)
+					if (httpEndpoint.AuthenticationType == AuthenticationType.Token)
 					{
 						string token = context.Request.Headers.GetToken();
 						using CoreDbContext db = new CoreDbContext(AuthContext.GetFullDomainAccess(domainID));

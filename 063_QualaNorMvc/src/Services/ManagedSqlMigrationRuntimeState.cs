@@ -137,7 +137,7 @@ namespace QualaNor.Mvc.Services
             var optionsBuilder = new DbContextOptionsBuilder<IdentityDbContext>();
             optionsBuilder.ConfigureDatabaseConnection(configuration);
 
-            using var identityDbContext = new IdentityDbContext(optionsBuilder.Options);
+            using var identityDbContext = new IdentityDbContext(optionsBuilder.Options, interceptors: null);
             return EvaluateContext("Identity", identityDbContext);
         }
 
@@ -155,7 +155,7 @@ namespace QualaNor.Mvc.Services
             var optionsBuilder = new DbContextOptionsBuilder<CoreDbContext>();
             optionsBuilder.ConfigureDatabaseConnection(configuration);
 
-            using var coreDbContext = new CoreDbContext(AuthContext.FullSystemAccess, options: optionsBuilder.Options, readOnly: true);
+            using var coreDbContext = new CoreDbContext(AuthContext.FullSystemAccess, serviceProvider: null, options: optionsBuilder.Options, licenseHelper: null, overrideAccessPrevention: false, pipeline: null);
             return EvaluateContext("Core", coreDbContext);
         }
 
@@ -164,7 +164,7 @@ namespace QualaNor.Mvc.Services
             var optionsBuilder = new DbContextOptionsBuilder<IdentityDbContext>();
             optionsBuilder.ConfigureDatabaseConnection(configuration);
 
-            using var identityDbContext = new IdentityDbContext(optionsBuilder.Options);
+            using var identityDbContext = new IdentityDbContext(optionsBuilder.Options, interceptors: null);
             return EvaluateContextBaseline("Identity", identityDbContext);
         }
 
@@ -182,7 +182,7 @@ namespace QualaNor.Mvc.Services
             var optionsBuilder = new DbContextOptionsBuilder<CoreDbContext>();
             optionsBuilder.ConfigureDatabaseConnection(configuration);
 
-            using var coreDbContext = new CoreDbContext(AuthContext.FullSystemAccess, options: optionsBuilder.Options, readOnly: true);
+            using var coreDbContext = new CoreDbContext(AuthContext.FullSystemAccess, serviceProvider: null, options: optionsBuilder.Options, licenseHelper: null, overrideAccessPrevention: false, pipeline: null);
             return EvaluateContextBaseline("Core", coreDbContext);
         }
 

@@ -4,27 +4,27 @@ using QualaNor.TableStorage.Retention;
 namespace QualaNor.Mvc.Services;
 
 /// <summary>
-/// Runs retention once for the host's lifetime.
+/// Runs every registered retention service once for the host's lifetime, side by side.
 /// </summary>
 public class TableStorageRetentionBackgroundService : BackgroundService
 {
-    private readonly ITableStorageRetentionService retentionService;
+    private readonly IEnumerable<ITableStorageRetentionService> retentionServices;
 
     /// <summary>
     /// Resolved on each access rather than stored.
     /// </summary>
     private static ILogger log => LogHelper.GetLogger<TableStorageRetentionBackgroundService>();
 
-    public TableStorageRetentionBackgroundService(ITableStorageRetentionService retentionService)
+    public TableStorageRetentionBackgroundService(IEnumerable<ITableStorageRetentionService> retentionServices)
     {
-        this.retentionService = retentionService;
+        this.retentionServices = retentionServices;
     }
 
     protected override async Task ExecuteAsync(CancellationToken stoppingToken)
     {
         log.Info("Starting table storage retention service.");
         // The stop message is only logged if retention returns without throwing.
-        await retentionService.ExecuteAsync(stoppingToken).ConfigureAwait(false);
+        await Task.WhenAll(retentionServices.Select(m => m.ExecuteAsync(stoppingToken))).ConfigureAwait(false);
         log.Info("Table storage retention service stopped.");
     }
 }

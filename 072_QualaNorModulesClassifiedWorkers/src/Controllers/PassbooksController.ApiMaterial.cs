@@ -1,6 +1,5 @@
 using Sylenix.CS.Attributes;
 using Sylenix.Mvc.Builders;
-using Sylenix.SignalR.Server;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using QualaNor.Authentication;

@@ -264,7 +264,7 @@ namespace QualaNor.Modules.IssueReturn.Helpers
 
                 (CheckResult checkResult, IReturnCheck check)[] checkResults = checks
                     .Where(m => !omittedCheckNames.Contains(m.GetType().FullName))
-                    .Select((check) => (check.CheckCanReturn(db, returnCheckParameters), check))
+                    .Select((check) => (checkResult: check.CheckCanReturn(db, returnCheckParameters), check))
                     .Where(m => m.checkResult.Result == PassOrFail.Fail)
                     .ToArray();
 
@@ -336,7 +336,7 @@ namespace QualaNor.Modules.IssueReturn.Helpers
 
             // Evaluate issue checks
             (CheckResult checkResult, IIssueCheck check)[] checkResults = enabledIssueChecks
-                .Select((check) => (check.CheckCanIssue(db, issueCheckParameters), check))
+                .Select((check) => (checkResult: check.CheckCanIssue(db, issueCheckParameters), check))
                 .Where(m => m.checkResult.Result == PassOrFail.Fail)
                 .ToArray();
 
@@ -374,7 +374,7 @@ namespace QualaNor.Modules.IssueReturn.Helpers
                                 UserId = issueCheckParameters.User?.ID,
                                 ZoneId = issueCheckParameters.Zone?.ID,
                                 SensorId = issueCheckParameters.Asset?.ID,
-                                EventStatus = EventStatus.Open,
+                                EventStatus = EventStatus.Active,
                                 IsBlocking = trigger.IsBlocking
                             };
 
@@ -663,7 +663,7 @@ namespace QualaNor.Modules.IssueReturn.Helpers
                             UserId = record.UserId,
                             ZoneId = record.ZoneId,
                             SensorId = record.Asset.ID,
-                            EventStatus = EventStatus.Open,
+                            EventStatus = EventStatus.Active,
                             IsBlocking = Trigger.IsBlocking,
                             IssueReturnRecordId = record.ID
                         };

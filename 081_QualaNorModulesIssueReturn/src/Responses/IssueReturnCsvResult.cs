@@ -58,15 +58,16 @@ namespace QualaNor.Modules.IssueReturn.Responses
             var columns = sensorTypes.SelectMany(kvp => kvp.Value).ToArray();
 
             // Output the CSV file.
-            Response.ContentType = Sylenix.Core.Constants.CsvContentTypeCharsetUtf8;
+            var response = context.HttpContext.Response;
+            response.ContentType = Sylenix.Core.Constants.CsvContentTypeCharsetUtf8;
 
             // Without a file name, the download is called report.csv.
-            if (FileName == null)
-                Response.Headers.ContentDisposition = @"attachment; filename=""report.csv""";
+            if (fileName == null)
+                response.Headers.ContentDisposition = @"attachment; filename=""report.csv""";
             else
-                Response.Headers.ContentDisposition = @"attachment; filename=""" + FileName + "\"";
+                response.Headers.ContentDisposition = @"attachment; filename=""" + fileName + "\"";
 
-            using var streamWriter = new StreamWriter(Response.Body, System.Text.Encoding.UTF8);
+            using var streamWriter = new StreamWriter(response.Body, System.Text.Encoding.UTF8);
 
             // Display values are formatted in the local culture when a provider is registered.
             // Otherwise the current thread's culture is used.
@@ -75,28 +76,23 @@ namespace QualaNor.Modules.IssueReturn.Responses
             try
             {
                 // Write out the headers.
-                await streamWriter.WriteLineAsync(string.Join(",", columns.Select(m => m.Header).Concat(new[] { nameof(Alarms.Unread) }).Select(m => string.Format("\"{0}\"", m)))).ConfigureAwait(false);
+                await streamWriter.WriteLineAsync(string.Join(",", columns.Select(m => m.Header).Select(m => string.Format("\"{0}\"", m)))).ConfigureAwait(false);
                 foreach (var record in records)
                 {
                     var sensor = record.Asset as Sensor;
                     if (sensor == null)
                         continue;
 
-                    // Only measurements inside the issue/return window are read, and at most
-                    // Pagable.MaxCount of them.
-                    var measurements = await tableStorage.Query(sensor, null, record.DateIssued.Value.UtcDateTime, record.DateReturned.Value.UtcDateTime, top: Pagable.MaxCount).ConfigureAwait(false);
+                    // Only measurements inside the issue/return window are read.
+                    var measurements = await tableStorage.Select(sensor, record.DateIssued.Value.UtcDateTime, record.DateReturned.Value.UtcDateTime).ConfigureAwait(false);
                     foreach (var measurement in measurements)
                     {
-                        // A measurement that is not a TldMeasurement, or has no alarms, leaves the
-                        // Unread cell empty.
-                        string alarmUnread = (measurement as TldMeasurement)?.Alarms?.Unread.ToString() ?? string.Empty;
-
                         // Each row covers every type's columns, but only this sensor's type is
                         // filled. For example, with type A (2 columns) and type B (3 columns), a B
-                        // reading gives "","",b1,b2,b3,unread.
+                        // reading gives "","",b1,b2,b3.
                         List<string> rowData = sensorTypes.SelectMany(kvp => kvp.Value.Select(column =>
                             sensor.SensorType == kvp.Key ? column.GetDisplayValue(measurement, culture) : string.Empty))
-                            .Concat(new string[1] { alarmUnread }).ToList();
+                            .ToList();
                         var csvRowStr = string.Join(",", rowData.Select(m => string.Format("\"{0}\"", m)));
 
                         if (!string.IsNullOrWhiteSpace(csvRowStr))
@@ -106,7 +102,7 @@ namespace QualaNor.Modules.IssueReturn.Responses
             }
             catch (Exception)
             {
-                log.LogError(m => m("An error occurred when writing the issue/return CSV result."));
+                log.Error(m => m("An error occurred when writing the issue/return CSV result."));
             }
         }
     }

@@ -6,7 +6,6 @@ using Microsoft.AspNetCore.Mvc;
 using QualaNor.Core.Database;
 using QualaNor.Core.DbModels;
 using QualaNor.Core.DbModels.Abstract;
-using QualaNor.Modules.Interfaces.Geolocation;
 using QualaNor.Modules.Survey.Controllers.Abstractions;
 
 namespace QualaNor.Modules.Survey.Controllers;
@@ -29,7 +28,7 @@ public class GpsSamplePointRequestsController : SamplePointRequestsController<Gp
 	{
 		SamplePointRequest dbEntity = db.SamplePointRequests.Single(x => x.ID == request.ID);
 
-		dbEntity.State = SamplePointRequestState.DEFERRED;
+		dbEntity.State = SamplePointRequestState.Ignored;
 
 		db.SaveChanges();
 	});

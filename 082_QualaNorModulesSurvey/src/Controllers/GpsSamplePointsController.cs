@@ -1,3 +1,4 @@
+using Universal = Sylenix.CS.Universal;
 using Sylenix.Mvc.Builders;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;
@@ -10,6 +11,7 @@ using QualaNor.Core.DbModels.SamplePoints.Abstractions;
 using QualaNor.Core.Handlers;
 using QualaNor.Core.Resources;
 using QualaNor.Modules.Survey.Controllers.Abstractions;
+using QualaNor.Modules.Survey.Models;
 using QualaNor.Providers;
 using QualaNor.SensorTypes.AirSampler;
 using System;

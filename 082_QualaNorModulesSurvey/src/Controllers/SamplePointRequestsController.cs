@@ -1,3 +1,4 @@
+using Universal = Sylenix.CS.Universal;
 using Sylenix.CS.Attributes;
 using Sylenix.Mvc.Builders;
 using Microsoft.AspNetCore.Mvc;

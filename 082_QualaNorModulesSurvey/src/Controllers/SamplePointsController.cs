@@ -64,7 +64,7 @@ namespace QualaNor.Modules.Survey.Controllers
             {
                 var samplePoint = db.SamplePoints.Single(x => x.ID == samplePointId);
 
-                samplePoint.Status = SamplePointStatus.Complete;
+                samplePoint.Status = SamplePointStatus.Completed;
 
                 db.SaveChanges();
             });

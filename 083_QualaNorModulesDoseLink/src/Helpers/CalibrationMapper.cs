@@ -1,5 +1,6 @@
 using Gemini.DoseLink.Shared.Models;
 using QualaNor.Core.DbModels.RoutineTesting;
+using QualaNor.Core.DbModels.RoutineTesting.Abstractions;
 
 namespace QualaNor.Modules.DoseLink.Helpers;
 
@@ -14,7 +15,7 @@ public class CalibrationMapper
 			{
 				DateStarted = c.Timestamp,
 				DateCompleted = c.Timestamp,
-				PassOrFail = c.State == CalibrationState.NotStarted ? null : c.State == CalibrationState.Passed,
+				PassOrFail = c.State == RoutineTestResultState.InProgress ? null : c.State == RoutineTestResultState.Passed,
 				SensorDbEntity = new SensorDbEntity() { SerialNo = c.Asset.SerialNo, DosimeterType = c.Asset.AssetType.Name }
 			});
 	}

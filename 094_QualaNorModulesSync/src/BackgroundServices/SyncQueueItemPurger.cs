@@ -12,7 +12,7 @@ using QualaNor.Core.Extensions;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 /// <summary>
-/// Deletes queue items whose sync occurrence is no longer Pending, in batches.
+/// Deletes queue items whose sync occurrence is no longer Running, in batches.
 /// </summary>
 public class SyncQueueItemPurger
 {
@@ -38,7 +38,7 @@ public class SyncQueueItemPurger
             // No ordering is needed, because every matching item is removed; removed rows drop out
             // of the next query.
             var syncQueueItems = db.SyncQueue
-                .Where(m => m.SyncOccurrence.SyncState != SyncState.Pending)
+                .Where(m => m.SyncOccurrence.SyncState != SyncState.Running)
                 .Take(options.BatchSize)
                 .ToArray();
 

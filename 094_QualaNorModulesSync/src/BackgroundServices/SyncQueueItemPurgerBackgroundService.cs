@@ -24,7 +24,7 @@ public class SyncQueueItemPurgerBackgroundService : BackgroundService
     private static ILogger log => LogHelper.GetLogger<SyncQueueItemPurgerBackgroundService>();
 
     /// <summary>
-    /// Set when a sync occurrence is saved with a state other than Pending, and auto-reset so that
+    /// Set when a sync occurrence is saved with a state other than Running, and auto-reset so that
     /// bursts of saves cause one run.
     /// </summary>
     private readonly AsyncAutoResetEvent syncNotRunningSignal = new AsyncAutoResetEvent();
@@ -78,11 +78,11 @@ public class SyncQueueItemPurgerBackgroundService : BackgroundService
 
     private void EfObservableDbTracker_SavedChanges(object sender, SavedChangesEventArgs e)
     {
-        // A run is triggered by new occurrences saved as not Pending, or by modified occurrences
-        // whose SyncState changed. A change between two non-Pending states also triggers one, and
+        // A run is triggered by new occurrences saved as not Running, or by modified occurrences
+        // whose SyncState changed. A change between two non-Running states also triggers one, and
         // that run then finds nothing.
         if (
-            e.NewItems.OfType<SyncOccurrence>().Any(m => m.SyncState != SyncState.Pending) ||
+            e.NewItems.OfType<SyncOccurrence>().Any(m => m.SyncState != SyncState.Running) ||
             e.ModifiedItems.Any(m =>
                 m.Entity is SyncOccurrence &&
                 (((SyncOccurrence)m.Entity).SyncState != ((SyncOccurrence)m.OriginalEntity).SyncState)

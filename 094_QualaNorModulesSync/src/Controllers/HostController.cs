@@ -54,7 +54,7 @@ namespace QualaNor.Modules.Sync.Controllers
                             RequestNewCount = request.Entries.Count(m => m.ChangeType == SyncChangeType.New),
                             RequestDeleteCount = request.Entries.Count(m => m.ChangeType == SyncChangeType.Delete),
                         };
-                        acl.SyncState = SyncState.Processing;
+                        acl.SyncState = SyncState.Running;
                         c.SyncOccurrences.Add(acl);
                         c.SaveChanges();
 
@@ -75,7 +75,7 @@ namespace QualaNor.Modules.Sync.Controllers
                                 }
                                 response.SyncOccurrence = acl;
 
-                                acl.SyncState = response.Failures.Count > 0 ? SyncState.CompletedWithErrors : SyncState.Complete;
+                                acl.SyncState = response.Failures.Count > 0 ? SyncState.Partial : SyncState.RanToCompletion;
                                 acl.ResponseModifyCount = response.Entries.Count(m => m.ChangeType == SyncChangeType.Modify);
                                 acl.ResponseNewCount = response.Entries.Count(m => m.ChangeType == SyncChangeType.New);
                                 acl.ResponseDeleteCount = response.Entries.Count(m => m.ChangeType == SyncChangeType.Delete);
@@ -88,7 +88,7 @@ namespace QualaNor.Modules.Sync.Controllers
                         catch (Exception ex)
                         {
                             acl.ErrorMessage = ex.GetDisplayMessage();
-                            acl.SyncState = SyncState.Error;
+                            acl.SyncState = SyncState.Faulted;
                             c.SaveChanges();
                             throw;
                         }

@@ -7,7 +7,6 @@ using Sylenix.CS.Universal.Classes;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;
-using QualaNor.Authentication.Attributes;
 using QualaNor.Client.Shared.Helpers;
 using QualaNor.Client.Shared.Http;
 using QualaNor.Client.Shared.Interfaces;
@@ -16,20 +15,15 @@ using QualaNor.Core.Controllers.Abstractions;
 using QualaNor.Core.Database;
 using QualaNor.Core.DbModels;
 using QualaNor.Core.Extensions;
-using QualaNor.Core.Interfaces;
 using QualaNor.Core.Sync;
 using QualaNor.Core.Sync.Helpers;
-using QualaNor.Modules.Attributes;
 using QualaNor.Modules.Paging;
 using QualaNor.Modules.Responses;
-using QualaNor.Modules.Sync.Attributes;
 using QualaNor.Modules.Sync.Extensions;
-using QualaNor.Modules.Sync.Helpers;
 using QualaNor.Modules.Sync.Host;
 using QualaNor.Modules.Sync.Models;
 using QualaNor.Modules.Sync.Models.Filters;
 using QualaNor.Modules.Sync.Resources;
-using QualaNor.Modules.ViewModels;
 using System;
 using System.Linq;
 using System.Threading;
@@ -64,7 +58,7 @@ namespace QualaNor.Modules.Sync.Controllers
 			{
 				// If this client is already configured, then mark it as available for a full sync
 				var syncClient = db.SyncClients.Single(x => x.ID == syncClientId);
-				syncClient.FullSyncQueueStatus = FullSyncQueueStatus.Required;
+				syncClient.FullSyncQueueStatus = FullSyncQueueStatus.Pending;
 				db.SaveChanges();
 			});
 		}
@@ -358,7 +352,7 @@ namespace QualaNor.Modules.Sync.Controllers
 						domain.SyncHostAccessToken = accessToken;
 						domain.SyncInterval = request.SyncInterval;
 						domain.SyncHostCertificateThumbprint = lastServerThumbprint;
-						domain.SyncMode = Core.Sync.Interfaces.SyncMode.Client;
+						domain.SyncMode = Core.Sync.Interfaces.SyncMode.Periodic;
 
 						//Generate a new client sync id
 						domain.ClientSyncId = Guid.NewGuid();

@@ -40,14 +40,12 @@ using QualaNor.Core;
 #nullable disable
 #nullable restore
 #line (20, 30)-(21, 20) "X:\Elrotor\Simulation\Views\Shared\_Imports.cshtml"
-using QualaNor.Core.Api;
 
 #line default
 #line hidden
 #nullable disable
 #nullable restore
 #line (22, 30)-(23, 20) "X:\Elrotor\Simulation\Views\Shared\_Imports.cshtml"
-using QualaNor.Core.Utils;
 
 #line default
 #line hidden
@@ -75,7 +73,6 @@ using QualaNor.Modules;
 #nullable disable
 #nullable restore
 #line (30, 30)-(31, 20) "X:\Elrotor\Simulation\Views\Shared\_Imports.cshtml"
-using QualaNor.Modules.Web;
 
 #line default
 #line hidden

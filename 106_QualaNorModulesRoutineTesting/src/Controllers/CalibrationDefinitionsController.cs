@@ -1,6 +1,5 @@
 using Sylenix.CS.Universal.Classes;
 using Sylenix.Mvc.Builders;
-using Sylenix.SignalR.MvcServer.Attributes;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;

@@ -1,5 +1,4 @@
 using Sylenix.CS.Universal.Classes;
-using Sylenix.SignalR.MvcServer.Attributes;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;
 using QualaNor.Authentication;
@@ -50,7 +49,7 @@ public class CalibrationResultsController : RoutineTestResultsController<Calibra
         var asset = this.db.Assets.Include(m => m.AssetType).First(m => m.ID == viewModel.AssetId);
         
         // An asset whose type requires a probe cannot be calibrated while no probe is attached.
-        if (asset.AssetType.ProbeRequirement == ProbeRequirement.IsRequired && asset.ProbeId == null)
+        if (asset.AssetType.ProbeRequirement == ProbeRequirement.Always && asset.ProbeId == null)
         {
             throw new InvalidOperationException(LocalizedText.CalibrationResultsController_Save_ProbeRequired);
         }

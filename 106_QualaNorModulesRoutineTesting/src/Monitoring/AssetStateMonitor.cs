@@ -7,6 +7,7 @@ using Sylenix.CS.EventArguments;
 using Sylenix.Logging;
 using Sylenix.Observable.EntityFramework;
 using Sylenix.Observable.EventArguments;
+using SavedChangesEventArgs = Sylenix.Observable.EventArguments.SavedChangesEventArgs;
 using QualaNor.Core.DbModels;
 using QualaNor.Core.DbModels.Abstract;
 using QualaNor.Core.Database;
@@ -375,8 +376,8 @@ public class AssetStateMonitor : IDisposable {
         // Subquery: results that have completed, used to find results superseded by a newer one.
         var completedResults = db.RoutineTestResults
             .AsNoTracking()
-            .Where(result => result.State != TestResultState.Pending
-                && result.State != TestResultState.TimedOut);
+            .Where(result => result.State != RoutineTestResultState.InProgress
+                && result.State != RoutineTestResultState.Voided);
 
 
         // Find the results that are currently scheduled:
@@ -386,8 +387,8 @@ public class AssetStateMonitor : IDisposable {
         // - It has NOT been superseded by a newer completed result for the same asset and test.
         return db.RoutineTestResults
             .AsNoTracking()
-            .Where(result => result.State != TestResultState.Pending)
-            .Where(result => result.State != TestResultState.TimedOut)
+            .Where(result => result.State != RoutineTestResultState.InProgress)
+            .Where(result => result.State != RoutineTestResultState.Voided)
             .Where(result => result.ExpiryDate.HasValue && result.RoutineTestDefinition != null && result.RoutineTestDefinition.IsEnabled && result.RoutineTestDefinition.Interval != null)
             .Where(result => db.AssetTypeRoutineTestDefinitionRelationships
                 .AsNoTracking()

@@ -26,7 +26,7 @@ namespace QualaNor.Modules.RoutineTesting.Monitoring
 
         public void Dispose()
         {
-            ObservableDbTracker.SavedChanges -= ObservableDbTracker_SavedChanges;
+            EfObservableDbTracker.SavedChanges -= ObservableDbTracker_SavedChanges;
         }
 
         private void ObservableDbTracker_SavedChanges(object sender, SavedChangesEventArgs e)

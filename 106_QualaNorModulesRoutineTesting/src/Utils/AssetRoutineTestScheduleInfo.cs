@@ -1,6 +1,4 @@
-using Assets = QualaNor.Assets;
 using Microsoft.EntityFrameworkCore;
-using QualaNor.DatabaseContext;
 using QualaNor.SensorTypes;
 using DateTimeOffset = System.DateTimeOffset;
 using Guid = System.Guid;

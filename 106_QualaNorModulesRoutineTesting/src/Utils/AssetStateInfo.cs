@@ -1,8 +1,6 @@
 using Microsoft.EntityFrameworkCore;
 using QualaNor.Core.DbModels;
-using QualaNor.DatabaseContext;
 using QualaNor.SensorTypes;
-using Assets = QualaNor.Assets;
 using Guid = System.Guid;
 using DateTimeOffset = System.DateTimeOffset;
 using DateTime = System.DateTime;

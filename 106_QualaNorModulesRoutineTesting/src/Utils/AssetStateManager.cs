@@ -1,15 +1,12 @@
 using Microsoft.EntityFrameworkCore;
-using QualaNor.Common.Ole;
 using QualaNor.Core.Database;
 using QualaNor.Core.DbModels;
 using QualaNor.Core.DbModels.Abstract;
-using QualaNor.Core.DbModels.Enums;
 using QualaNor.Core.DbModels.RoutineTesting;
 using QualaNor.Core.DbModels.RoutineTesting.Abstractions;
 using QualaNor.SensorTypes;
 using QualaNor.SensorTypes.CustomFields;
 using QualaNor.SensorTypes.CustomFields.Abstractions;
-using QualaNor.Shared.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,14 +23,14 @@ namespace QualaNor.Modules.RoutineTesting.Utils
         }
 
         /// <summary>
-        /// A pending result stays pending. Otherwise it fails when any non-deleted field of its
-        /// definition holds a value equal to one of that field's failure conditions; fields with no
-        /// value never fail it.
+        /// An in-progress result stays in progress. Otherwise it fails when any non-deleted field
+        /// of its definition holds a value equal to one of that field's failure conditions; fields
+        /// with no value never fail it.
         /// </summary>
         public RoutineTestResultState GetState(RoutineTestResult routineTestResult)
         {
-            var state = RoutineTestResultState.Pending;
-            if (routineTestResult.State != RoutineTestResultState.Pending)
+            var state = RoutineTestResultState.InProgress;
+            if (routineTestResult.State != RoutineTestResultState.InProgress)
             {
                 // First throws when the definition no longer exists.
                 var definition = db.RoutineTestDefinitions

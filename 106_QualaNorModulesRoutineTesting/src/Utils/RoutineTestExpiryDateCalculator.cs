@@ -35,7 +35,7 @@ public class RoutineTestExpiryDateCalculator
                 .Any(m => m.RadioactiveSourceId == source.ID, out var currentWorkingLifeExtension))
         {
             var results = this.db.RoutineTestResults
-                .Where(m => m.AssetId == source.ID && m.State == RoutineTestResultState.Completed && m.RoutineTestDefinitionId == currentWorkingLifeExtension.RoutineTestDefinitionId)
+                .Where(m => m.AssetId == source.ID && m.State == RoutineTestResultState.Passed && m.RoutineTestDefinitionId == currentWorkingLifeExtension.RoutineTestDefinitionId)
                 .OrderBy(m => m.Timestamp)
                 .ToList();
 
@@ -50,7 +50,7 @@ public class RoutineTestExpiryDateCalculator
     public DateTimeOffset? GetExpiryDate(RoutineTestResult routineTestResult)
     {
         // No expiry date for inconclusive, failed, or scheduled results
-        if (routineTestResult.State != RoutineTestResultState.Completed)
+        if (routineTestResult.State != RoutineTestResultState.Passed)
         {
             return null;
         }

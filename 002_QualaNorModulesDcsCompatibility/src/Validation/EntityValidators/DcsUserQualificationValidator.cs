@@ -17,7 +17,7 @@ using System.Linq;
 namespace QualaNor.Modules.DcsCompatibility.Validation.EntityValidators
 {
     /// <summary>
-    /// Allows a manual expiry date only on qualifications whose type is NonExpiring, and then
+    /// Allows a manual expiry date only on qualifications whose type is Manual, and then
     /// requires it to fall after the qualification date.
     /// </summary>
     public class DcsUserQualificationValidator : DcsEntityValidator<UserQualification>
@@ -33,13 +33,13 @@ namespace QualaNor.Modules.DcsCompatibility.Validation.EntityValidators
             foreach (var userQualification in validationRequest.Entries.Where(m => m.IsModified() || m.State == EntityState.Added).Select(m => m.Entity).OfType<UserQualification>())
             {
                 // Queries the database, so a qualification type added in this same save and not
-                // yet stored is not found and counts as not NonExpiring.
+                // yet stored is not found and counts as not Manual.
                 var qualificationType = dbContext.QualificationTypes.FirstOrDefault(m => m.ID == userQualification.TypeId);
                 // A missing type takes the else branch, so any manual expiry date is then
                 // rejected.
-                if (qualificationType != null && qualificationType.PeriodType == QualificationPeriodType.NonExpiring)
+                if (qualificationType != null && qualificationType.PeriodType == QualificationPeriodType.Manual)
                 {
-                    // A NonExpiring qualification with no manual date needs no further check.
+                    // A Manual qualification with no manual date needs no further check.
                     if (userQualification.ManualExpiryDate.HasValue)
                     {
                         // The user has manually set an expiry date

@@ -40,7 +40,7 @@ namespace QualaNor.Modules.DcsCompatibility.Validation.EntityValidators
 
                 if (string.IsNullOrWhiteSpace(user.Initials)) throw new ValidationException(LocalizedText.DcsUserValidator_Exception_InitialsRequired);
 
-                if (user.Title == UserTitle.NotSet) throw new ValidationException(LocalizedText.DcsUserValidator_Exception_TitleRequired);
+                if (user.Title == UserTitle.None) throw new ValidationException(LocalizedText.DcsUserValidator_Exception_TitleRequired);
                 
                 if (!user.Gender.HasValue) throw new ValidationException(LocalizedText.DcsUserValidator_Exception_GenderRequired);
                 

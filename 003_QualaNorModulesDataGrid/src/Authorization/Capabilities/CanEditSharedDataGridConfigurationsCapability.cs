@@ -3,7 +3,6 @@ using Sylenix.CS.Attributes;
 using QualaNor.Core.Authentication;
 using QualaNor.Core.Authentication.Capabilities;
 using QualaNor.Core.Authentication.Capabilities.Abstractions;
-using QualaNor.Modules.DataGrid.Authorization.Roles;
 using QualaNor.Modules.DataGrid.Controllers;
 using QualaNor.Modules.DataGrid.Resources;
 

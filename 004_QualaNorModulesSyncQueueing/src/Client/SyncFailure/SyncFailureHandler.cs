@@ -65,7 +65,7 @@ public class SyncFailureHandler : ISyncFailureHandler
         var entry = new SyncEntryFailure
         {
             OperationDirection = syncOperationDirection,
-            State = SyncEntryFailureState.Parked, 
+            State = SyncEntryFailureState.Unresolved, 
             EntityClrTypeFullName = failingEntry.EntityClrTypeFullName,
             EntityTypeName = failingEntry.EntityTypeName,
             ClientEntityInfo = clientEntityInfo,
@@ -94,7 +94,7 @@ public class SyncFailureHandler : ISyncFailureHandler
         
         foreach (var entry in entries)
         {
-            entry.State = SyncEntryFailureState.RecoveredWithRetry;
+            entry.State = SyncEntryFailureState.Resolved;
         }
     }
 }

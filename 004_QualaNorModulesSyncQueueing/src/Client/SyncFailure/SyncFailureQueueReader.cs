@@ -33,7 +33,7 @@ public class SyncFailureQueueReader : DatabaseQueueReader<SyncEntryFailure, Sync
             items = db.SyncEntryFailures
                 .AsNoTracking()
                 .Where(
-                    m => m.State == SyncEntryFailureState.Parked && m.RetryCount < 3
+                    m => m.State == SyncEntryFailureState.Unresolved && m.RetryCount < 3
                 )
                 .OrderBy(m => m.DateCreated)
                 .Take(take)
@@ -52,7 +52,7 @@ public class SyncFailureQueueReader : DatabaseQueueReader<SyncEntryFailure, Sync
         using (var db = new CoreDbContext(AuthContext.GetFullDomainAccess(this.syncConfig.DomainId)))
         {
             syncEntryFailure = db.SyncEntryFailures.AsNoTracking()
-                .Where(m => m.State == SyncEntryFailureState.Parked)
+                .Where(m => m.State == SyncEntryFailureState.Unresolved)
                 .Where(m => m.ClientEntityInfo!.EntityId == entityId || m.HostEntityInfo!.EntityId == entityId)
                 .FirstOrDefault();
 

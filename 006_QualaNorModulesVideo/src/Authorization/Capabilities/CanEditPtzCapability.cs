@@ -1,4 +1,3 @@
-using SYLENIX.LIBRARY.AUTHENTICATION.Capabilities;
 using QualaNor.Core.Authentication;
 using QualaNor.Core.Authentication.Capabilities.Abstractions;
 using QualaNor.Modules.Video.Authorization.Capabilities.LiveFeed;

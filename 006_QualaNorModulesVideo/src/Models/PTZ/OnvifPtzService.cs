@@ -7,7 +7,6 @@ using Onvif.Core.Client;
 using Onvif.Core.Client.Camera;
 using Onvif.Core.Client.Common;
 using Sylenix.Logging;
-using QualaNor.Core.Constructs.Video;
 using QualaNor.Core.DbModels;
 using QualaNor.Core.DbModels.Video;
 
@@ -43,10 +42,10 @@ namespace QualaNor.Modules.Video.Models.PTZ {
             // leaves Status unchanged.
             camera = await Camera.CreateAsync(account, ex => {
                 if (ex is System.ServiceModel.ProtocolException) {
-                    Status = PtzStatus.Unauthenticated;
+                    Status = PtzStatus.AuthenticationFailure;
                 } else {
                     if (ex is AggregateException) {
-                        Status = PtzStatus.ConnectionFailed;
+                        Status = PtzStatus.ConnectionFailure;
                     }
                 }
 
@@ -76,7 +75,7 @@ namespace QualaNor.Modules.Video.Models.PTZ {
             profileToken = profile.token;
 
             // Yeah, we're ready to go baby
-            Status = PtzStatus.Ready;
+            Status = PtzStatus.OK;
 
             // Pull the capabilities from the camera
             await LoadPtzCapabilitiesAsync().ConfigureAwait(false);

@@ -9,7 +9,7 @@ namespace QualaNor.Modules.Video.Models.PTZ {
         /// </summary>
         public static IPtzService Create(LiveFeed liveFeed) {
             switch (liveFeed.PtzProtocol) {
-                case global::QualaNor.Core.DbModels.PtzProtocol.Onvif:
+                case global::QualaNor.Core.DbModels.PtzProtocol.ONVIF:
                     return new OnvifPtzService(liveFeed);
                 default:
                     throw new NotSupportedException($"Unsupported PtzProtocol: {liveFeed.PtzProtocol}");

@@ -10,7 +10,6 @@ using QualaNor.Core.DbModels;
 using QualaNor.Core.Database;
 using QualaNor.Core.Database.Validation;
 using QualaNor.Core.Database.Validation.EntityValidators.Abstractions;
-using QualaNor.Core.Repositories;
 using QualaNor.Modules.Video.Resources;
 
 namespace QualaNor.Modules.Video.Validation.EntityValidators;

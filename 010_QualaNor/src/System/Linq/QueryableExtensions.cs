@@ -12,7 +12,7 @@ namespace System.Linq
             this IQueryable<BatchMoveRecord> source,
             string batchNo)
         {
-            return source.FirstOrDefault(m => m.MoveType == BatchMoveType.Issue && m.BatchNo == batchNo);
+            return source.FirstOrDefault(m => m.MoveType == MoveType.Issue && m.BatchNo == batchNo);
         }
 
         /// <summary>
@@ -22,8 +22,8 @@ namespace System.Linq
         public static IQueryable<InstrumentMoveRecord> GetIssuedNotReturned(
             this IQueryable<InstrumentMoveRecord> source)
         {
-            var issueRecords = source.Where(m => m.BatchMoveRecord.MoveType == BatchMoveType.Issue);
-            var returnRecords = source.Where(m => m.BatchMoveRecord.MoveType == BatchMoveType.Return);
+            var issueRecords = source.Where(m => m.BatchMoveRecord.MoveType == MoveType.Issue);
+            var returnRecords = source.Where(m => m.BatchMoveRecord.MoveType == MoveType.Return);
 
             return issueRecords.Where(issueRecord => !returnRecords.Any(returnRecord => returnRecord.AssetId == issueRecord.AssetId && returnRecord.BatchMoveRecord.BatchNo == issueRecord.BatchMoveRecord.BatchNo));
         }

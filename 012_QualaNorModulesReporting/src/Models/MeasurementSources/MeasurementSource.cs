@@ -52,14 +52,12 @@ public abstract class MeasurementSource<TMeasurement> : IMeasurementSource
         // https://devblogs.microsoft.com/azure-sdk/asynchronous-programming-in-dotnet-understanding-concurrency-asynchrony-and-parallelism/#attempting-to-make-async-code-synchronous
         var data = tableStorage.Select(
                 handlerInfo: handlerInfo,
-                assetId: sensorId,
+                sensorId: sensorId,
                 from: from,
-                to: to,
-                reverse: true,
-                disableAutoRunProviderStorages: true)
+                to: to)
             .GetAwaiter().GetResult();
 
-        // Cast throws at enumeration if a stored item is not a TMeasurement.
-        return data.Cast<TMeasurement>();
+        // Newest first. Cast throws at enumeration if a stored item is not a TMeasurement.
+        return data.Reverse().Cast<TMeasurement>();
     }
 }

@@ -182,13 +182,13 @@ namespace BraviTra.UWP.Services
                 // light off.
                 switch (newValue)
                 {
-                    case AlarmState.Green:
+                    case AlarmState.NonAlarm:
                         ledString = "green";
                         break;
-                    case AlarmState.Yellow:
+                    case AlarmState.Warning:
                         ledString = "yellow";
                         break;
-                    case AlarmState.RedWarning:
+                    case AlarmState.Alarm:
                         ledString = "red";
                         break;
                     default:

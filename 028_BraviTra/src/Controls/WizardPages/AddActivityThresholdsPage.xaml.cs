@@ -5,9 +5,6 @@ using QualaNor.SensorTypes.RadFlash;
 using Microsoft.Extensions.Logging;
 using BraviTra.Controls.WizardPages;
 using BraviTra.Core;
-using BraviTra.Core.Dependencies;
-using BraviTra.Core.Localization;
-using BraviTra.Core.Navigation;
 using BraviTra.Core.ViewModels.Server;
 using BraviTra.Core.ViewModels.Server.Requests;
 using QualaNor.SensorTypes;
@@ -15,7 +12,6 @@ using Sylenix;
 using Sylenix.ElectronicDosemeter.Dmc;
 using Sylenix.ElectronicDosemeter.Dmc.Dmc2000;
 using Sylenix.Linq;
-using Sylenix.Localization;
 using Sylenix.Serialization;
 using QualaNor.SensorTypes.Dmc;
 using System;
@@ -166,7 +162,7 @@ namespace BraviTra.Controls.WizardPages
                     // The activity is only handed to the issue flow after it has been saved.
                     ViewModel.IssueViewModel.Activity = activity;
 
-                    if (Settings.Instance.TerminalMode == TerminalMode.Server)
+                    if (Settings.Instance.TerminalMode == TerminalMode.IssueReturn)
                     {
                         switch (Settings.Instance.IssueReturnMode)
                         {
@@ -179,7 +175,7 @@ namespace BraviTra.Controls.WizardPages
                                 break;
                         }
                     }
-                    else if (Settings.Instance.TerminalMode == TerminalMode.Epd)
+                    else if (Settings.Instance.TerminalMode == TerminalMode.AlarmUpdate)
                     {
                         Navigate(() => new AlarmUpdateInProgressPage());
                     }
@@ -244,7 +240,7 @@ namespace BraviTra.Controls.WizardPages
                         valid = radFlashSettings.Hp10DoseAlarmThreshold > 0 &&
                             radFlashSettings.Hp10DoseRateWarningThreshold > 0 &&
                             radFlashSettings.Hp10DoseRateAlarmThreshold > 0 &&
-                            (FormViewModel.Activity.DoseProfileConfiguration == DoseProfileConfiguration.None ||
+                            (FormViewModel.Activity.DoseProfileConfiguration == DoseProfileConfiguration.Never ||
                              radFlashSettings.DoseProfileIntervalSeconds > 0);
 
                         return valid;

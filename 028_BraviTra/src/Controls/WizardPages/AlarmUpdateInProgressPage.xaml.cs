@@ -14,7 +14,7 @@ namespace BraviTra.Controls.WizardPages
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AlarmUpdateInProgressPage : IssueReturnWizardPage
     {
-        private static ILogger log => LogHelper.GetLogger<IssueInProgressPage>();
+        private static ILogger log => LogHelper.GetLogger<AlarmUpdateInProgressPage>();
 
         public AlarmUpdateInProgressPage()
         {
@@ -27,8 +27,8 @@ namespace BraviTra.Controls.WizardPages
             {
                 // Unhook from the outgoing view model before the binding context changes, so a
                 // later read on it can no longer drive navigation from this page.
-                ViewModel.DetachPropertyChanged(m => m.Error, OnIssueReturnErrorChanged, false);
-                ViewModel.DetachPropertyChanged(m => m.Info, OnIssueReturnInfoChanged, false);
+                ViewModel.DetachPropertyChanged<IssueReturnWizardViewModel>(m => m.Error, OnIssueReturnErrorChanged, false);
+                ViewModel.DetachPropertyChanged<IssueReturnWizardViewModel>(m => m.Info, OnIssueReturnInfoChanged, false);
             }
 
             base.OnBindingContextChanged();
@@ -37,8 +37,8 @@ namespace BraviTra.Controls.WizardPages
             {
                 // Hook the new view model so that a change to Error or Info triggers the next
                 // step.
-                ViewModel.AttachPropertyChanged(m => m.Error, OnIssueReturnErrorChanged, false);
-                ViewModel.AttachPropertyChanged(m => m.Info, OnIssueReturnInfoChanged, false);
+                ViewModel.AttachPropertyChanged<IssueReturnWizardViewModel>(m => m.Error, OnIssueReturnErrorChanged, false);
+                ViewModel.AttachPropertyChanged<IssueReturnWizardViewModel>(m => m.Info, OnIssueReturnInfoChanged, false);
             }
         }
 

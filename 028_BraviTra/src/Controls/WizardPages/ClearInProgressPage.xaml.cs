@@ -20,15 +20,15 @@ namespace BraviTra.Controls.WizardPages {
         /// </summary>
         protected override void OnBindingContextChanged() {
             if (ViewModel != null) {
-                ViewModel.DetachPropertyChanged(m => m.Error, OnIssueReturnErrorChanged);
-                ViewModel.DetachPropertyChanged(m => m.Info, OnIssueReturnInfoChanged);
+                ViewModel.DetachPropertyChanged<IssueReturnWizardViewModel>(m => m.Error, OnIssueReturnErrorChanged);
+                ViewModel.DetachPropertyChanged<IssueReturnWizardViewModel>(m => m.Info, OnIssueReturnInfoChanged);
             }
 
             base.OnBindingContextChanged();
 
             if (ViewModel != null) {
-                ViewModel.AttachPropertyChanged(m => m.Error, OnIssueReturnErrorChanged);
-                ViewModel.AttachPropertyChanged(m => m.Info, OnIssueReturnInfoChanged);
+                ViewModel.AttachPropertyChanged<IssueReturnWizardViewModel>(m => m.Error, OnIssueReturnErrorChanged);
+                ViewModel.AttachPropertyChanged<IssueReturnWizardViewModel>(m => m.Info, OnIssueReturnInfoChanged);
             }
         }
         

@@ -1,6 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
 
-using BraviTra.ViewModels.Pages;
 
 using Xamarin.Forms.Xaml;
 

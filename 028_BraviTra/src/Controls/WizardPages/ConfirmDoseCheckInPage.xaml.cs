@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 namespace BraviTra.Controls.WizardPages
 {
 	[XamlCompilation(XamlCompilationOptions.Compile)]
-	[XamlFilePath("Controls\\WizardPages\\ConfirmDoseCheckInPage.xaml")]
     public partial class ConfirmDoseCheckInPage : IssueReturnWizardPage
     {
         static ILogger log { get { return LogHelper.GetLogger<ConfirmDoseCheckInPage>(); } }

@@ -29,14 +29,14 @@ namespace BraviTra.Controls.WizardPages
             {
                 // Detach from the old view model before the base class swaps the binding context,
                 // so it stops driving this page and handlers are not attached twice.
-                ViewModel.DetachPropertyChanged(m => m.Error, OnIssueReturnErrorChanged);
-                ViewModel.DetachPropertyChanged(m => m.Info, OnIssueReturnInfoChanged);
+                ViewModel.DetachPropertyChanged<IssueReturnWizardViewModel>(m => m.Error, OnIssueReturnErrorChanged);
+                ViewModel.DetachPropertyChanged<IssueReturnWizardViewModel>(m => m.Info, OnIssueReturnInfoChanged);
             }
             base.OnBindingContextChanged();
             if (ViewModel != null)
             {
-                ViewModel.AttachPropertyChanged(m => m.Error, OnIssueReturnErrorChanged);
-                ViewModel.AttachPropertyChanged(m => m.Info, OnIssueReturnInfoChanged);
+                ViewModel.AttachPropertyChanged<IssueReturnWizardViewModel>(m => m.Error, OnIssueReturnErrorChanged);
+                ViewModel.AttachPropertyChanged<IssueReturnWizardViewModel>(m => m.Info, OnIssueReturnInfoChanged);
             }
         }
 

@@ -29,14 +29,14 @@ namespace BraviTra.Controls.WizardPages
 			{
 				// Detach before the base call, while ViewModel still refers to the old binding
 				// context, so handlers never stay on a previous view model or get attached twice.
-				ViewModel.DetachPropertyChanged(m => m.Error, OnIssueReturnErrorChanged);
-				ViewModel.DetachPropertyChanged(m => m.Info, OnIssueReturnInfoChanged);
+				ViewModel.DetachPropertyChanged<IssueReturnWizardViewModel>(m => m.Error, OnIssueReturnErrorChanged);
+				ViewModel.DetachPropertyChanged<IssueReturnWizardViewModel>(m => m.Info, OnIssueReturnInfoChanged);
 			}
 			base.OnBindingContextChanged();
 			if (ViewModel != null)
 			{
-				ViewModel.AttachPropertyChanged(m => m.Error, OnIssueReturnErrorChanged);
-				ViewModel.AttachPropertyChanged(m => m.Info, OnIssueReturnInfoChanged);
+				ViewModel.AttachPropertyChanged<IssueReturnWizardViewModel>(m => m.Error, OnIssueReturnErrorChanged);
+				ViewModel.AttachPropertyChanged<IssueReturnWizardViewModel>(m => m.Info, OnIssueReturnInfoChanged);
 			}
 		}
 

@@ -1,9 +1,6 @@
 using Autofac;
 using Sylenix;
-using Sylenix.CS.Extensions;
-using Sylenix.CS.Helpers;
 using Sylenix.Linq;
-using BraviTra.Characteristics;
 using BraviTra.Controls.WizardPages.Abstractions;
 using BraviTra.Core;
 using BraviTra.Core.Models;
@@ -13,14 +10,13 @@ using BraviTra.Extensions;
 using QualaNor.Client.Shared.Helpers;
 using QualaNor.Client.Shared.Resources.BraviTra;
 using QualaNor.SensorTypes;
-using QualaNor.SensorTypes.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using BraviTra.Core.Net.Filters.Abstractions;
 using BraviTra.Helpers;
-using Unit = QualaNor.SensorTypes.Unit;
+using Unit = QualaNor.SensorTypes.Units.Unit;
 using Microsoft.Extensions.Logging;
 using Sylenix.Logging;
 using Xamarin.Forms;
@@ -174,7 +170,7 @@ public partial class EnterActivityPage : ActivityWizardPage
             Date = DateTime.UtcNow,
             CustomerId = scope.CustomerId,
             FacilityId = scope.FacilityId,
-            FilterMode = exactMatch ? FilterMode.StartsWith : FilterMode.Contains
+            FilterMode = exactMatch ? FilterMode.Normal : FilterMode.Normal
         };
 
         // With a current zone, that zone is sent along with IncludeAllZones.

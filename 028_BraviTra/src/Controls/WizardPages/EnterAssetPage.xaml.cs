@@ -4,9 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Autofac;
 using Sylenix;
-using Sylenix.CS.Extensions;
 using Sylenix.Linq;
-using BraviTra.Core.Commands.QRScan;
 using BraviTra.Core.Models;
 using BraviTra.Core.Net.Filters;
 using BraviTra.Core.ViewModels;
@@ -87,7 +85,7 @@ public partial class EnterAssetPage : AssetSelectionPage
 
             AssetIndexFilter filter = new()
             {
-                ScopeFilterMode = ScopeFilterMode.GroupInheritance,
+                ScopeFilterMode = ScopeFilterMode.Access,
                 IsEnabled = true,
                 DomainId = scope.DomainId,
                 CustomerId = scope.CustomerId,

@@ -9,16 +9,12 @@ using Humanizer;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using BraviTra.Core;
-using BraviTra.Core.Constants;
 using BraviTra.Core.Net;
 using BraviTra.Core.Net.Filters;
 using BraviTra.Core.Net.Filters.Abstractions;
-using BraviTra.Core.Net.Sort;
-using BraviTra.Core.Net.Sort.Constants;
 using BraviTra.Core.Services;
 using BraviTra.Core.ViewModels;
 using BraviTra.Core.ViewModels.Server;
-using BraviTra.Logging;
 using Sylenix.Logging.Serilog;
 using QualaNor.Client.Shared.Helpers;
 using QualaNor.SensorTypes.Dmc;
@@ -128,13 +124,13 @@ namespace BraviTra.Controls.WizardPages
                 // Search is exact or substring depending on the exact match setting.
                 var filter = new UserIndexFilter()
                 {
-                    ScopeFilterMode = ScopeFilterMode.UserGlobal,
+                    ScopeFilterMode = ScopeFilterMode.Default,
                     IsEnabled = true,
                     DomainId = scope.DomainId,
                     CustomerId = scope.CustomerId,
                     FacilityId = scope.FacilityId,
                     SearchTerm = userNo,
-                    FilterMode = Settings.Instance.IsExactMatchSearchingEnabled ? FilterMode.Equals : FilterMode.Contains
+                    FilterMode = Settings.Instance.IsExactMatchSearchingEnabled ? FilterMode.ExactMatch : FilterMode.Normal
                 };
 
                 var users = default(IReadOnlyCollection<User>);

@@ -71,7 +71,7 @@ namespace BraviTra.Controls.WizardPages
                     {
                         FilterMode = Settings.Instance.IsExactMatchSearchingEnabled
                             ? FilterMode.ExactMatch
-                            : FilterMode.PartialMatch,
+                            : FilterMode.Normal,
                         IsIssueSupported = true,
                         CustomerId = scope.CustomerId,
                         FacilityId = scope.FacilityId,

@@ -1,5 +1,4 @@
 using System;
-using BraviTra.Views;
 using Xamarin.Forms.Xaml;
 
 namespace BraviTra.Controls.WizardPages;

@@ -2,7 +2,6 @@ using System;
 using System.Reflection;
 using BraviTra.MarkupExtensions;
 using QualaNor.Client.Shared.Helpers;
-using QualaNor.Client.Shared.Models.BraviTra;
 using QualaNor.Client.Shared.Resources.BraviTra;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;

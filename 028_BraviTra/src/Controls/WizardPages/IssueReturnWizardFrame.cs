@@ -30,7 +30,7 @@ public class IssueReturnWizardFrame : WizardFrame<IssueReturnWizardPage>
         this.viewModel = viewModel;
         // Listening to PropertyChanging, not PropertyChanged, gives access to the old session so
         // its reader can be unsubscribed before it is replaced.
-        this.viewModel.AttachPropertyChanging( m => m.Session, OnSessionChanging );
+        this.viewModel.AttachPropertyChanging<IssueReturnWizardViewModel>( m => m.Session, OnSessionChanging );
     }
 
     public override void Dispose()
@@ -38,7 +38,7 @@ public class IssueReturnWizardFrame : WizardFrame<IssueReturnWizardPage>
         // Lets the current page drop its key handler before the frame goes away.
         CurrentPage?.OnNavigatedFrom();
 
-        viewModel.DetachPropertyChanging( m => m.Session, OnSessionChanging );
+        viewModel.DetachPropertyChanging<IssueReturnWizardViewModel>( m => m.Session, OnSessionChanging );
 
         base.Dispose();
 

@@ -46,7 +46,14 @@ public abstract class IssueReturnWizardPage : ContentView
         // Paired with the removal in OnNavigatedFrom; an override that skips the base call leaves
         // the handler attached.
         inputService.PreviewKeyDown += InputService_PreviewKeyDown;
+
+        Loaded?.Invoke( this, EventArgs.Empty );
     }
+
+    /// <summary>
+    /// Raised once the page is shown in its frame.
+    /// </summary>
+    public event EventHandler Loaded;
 
     public virtual void OnNavigatedFrom()
     {

@@ -27,7 +27,7 @@ namespace BraviTra.Controls.WizardPages
 			}
 
 			// Ends the session and shows its confirmation message.
-			ViewModel?.EndSession(suppressMessage:false);
+			ViewModel?.EndSession(processFailed: false);
 		}
 	}
 }

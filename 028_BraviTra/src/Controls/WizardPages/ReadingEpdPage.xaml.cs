@@ -35,16 +35,16 @@ namespace BraviTra.Controls.WizardPages
             {
                 // Handlers are held strongly (weakListener false), so they are detached before
                 // being attached again, keeping one registration per view model.
-                ViewModel.DetachPropertyChanged(m => m.Error, OnIssueReturnErrorChanged, weakListener: false);
-                ViewModel.DetachPropertyChanged(m => m.Info, OnIssueReturnInfoChanged, weakListener: false);
+                ViewModel.DetachPropertyChanged<IssueReturnWizardViewModel>(m => m.Error, OnIssueReturnErrorChanged, false);
+                ViewModel.DetachPropertyChanged<IssueReturnWizardViewModel>(m => m.Info, OnIssueReturnInfoChanged, false);
             }
 
             base.OnBindingContextChanged();
 
             if (ViewModel != null)
             {
-                ViewModel.AttachPropertyChanged(m => m.Error, OnIssueReturnErrorChanged, weakListener: false);
-                ViewModel.AttachPropertyChanged(m => m.Info, OnIssueReturnInfoChanged, weakListener: false);
+                ViewModel.AttachPropertyChanged<IssueReturnWizardViewModel>(m => m.Error, OnIssueReturnErrorChanged, false);
+                ViewModel.AttachPropertyChanged<IssueReturnWizardViewModel>(m => m.Info, OnIssueReturnInfoChanged, false);
             }
         }
 
@@ -102,7 +102,7 @@ namespace BraviTra.Controls.WizardPages
                             // and return branches below are skipped even if it does not navigate.
                             // In DoseCheckIn and DoseActivity, a missing sensor result leaves the
                             // spinner showing.
-                            if (Settings.Instance.TerminalMode == TerminalMode.Dose)
+                            if (Settings.Instance.TerminalMode == TerminalMode.ClearDose)
                             {
                                 Navigate(() => new ConfirmDoseClearPage());
                                 return;
@@ -115,7 +115,7 @@ namespace BraviTra.Controls.WizardPages
                                     return;
                                 }
                             }
-                            else if (Settings.Instance.TerminalMode == TerminalMode.DoseActivity)
+                            else if (Settings.Instance.TerminalMode == TerminalMode.DoseCheckIn)
                             {
                                 if (viewModel.Info.SensorResult != null)
                                 {
@@ -155,21 +155,21 @@ namespace BraviTra.Controls.WizardPages
                                 });
                                 return;
                             }
-                            else if ((viewModel.Info.IsReadyToIssue || (!viewModel.Info.IsIssued && Settings.Instance.TerminalMode == TerminalMode.Standard && viewModel.Info.SensorResult != null)))
+                            else if ((viewModel.Info.IsReadyToIssue || (!viewModel.Info.IsIssued && Settings.Instance.TerminalMode == TerminalMode.IssueReturn && viewModel.Info.SensorResult != null)))
                             {
                                 // Reached when the device is ready to issue but is issued or holds
                                 // a result, or when a Standard terminal holds an unissued device
                                 // with a result. Issuing is refused unless the mode allows it.
-                                if (mode == IssueReturnMode.Both || mode == IssueReturnMode.IssueOnly)
+                                if (mode == IssueReturnMode.Auto || mode == IssueReturnMode.IssueOnly)
                                 {
                                     Navigate(async () =>
                                     {
                                         IssueReturnWizardPage page;
                                         // An unissued device on a Standard terminal skips user
                                         // entry.
-                                        if (Settings.Instance.TerminalMode == TerminalMode.Standard && !viewModel.Info.IsIssued)
+                                        if (Settings.Instance.TerminalMode == TerminalMode.IssueReturn && !viewModel.Info.IsIssued)
                                         {
-                                            page = new IssueInProgressPage();
+                                            page = new IssueConfirmationPage();
                                         }
                                         else
                                         {
@@ -186,7 +186,7 @@ namespace BraviTra.Controls.WizardPages
                                     // ReturnOnly gets its own message. Every other refusing mode,
                                     // including IssueReturnOnIssue, gets the task-transfer
                                     // message.
-                                    var errorMessage = mode == IssueReturnMode.ReturnOnly ? CustomResourceManager.GetCustomResourceOrDefault("IssueReturnWizard_ReadingEpdPage_IssueOnReturnOnlyError", typeof(LocalizedText)) : CustomResourceManager.GetCustomResourceOrDefault("IssueReturnWizard_ReadingEpdPage_IssueOnTaskTransferError", typeof(LocalizedText));
+                                    var errorMessage = mode == IssueReturnMode.ReturnOnly ? CustomResourceManager.GetCustomResourceOrDefault("IssueReturnWizard_ReadingEpdPage_IssueOnReturnOnlyError", typeof(QualaNor.Client.Shared.Resources.BraviTra.LocalizedText)) : CustomResourceManager.GetCustomResourceOrDefault("IssueReturnWizard_ReadingEpdPage_IssueOnTaskTransferError", typeof(QualaNor.Client.Shared.Resources.BraviTra.LocalizedText));
                                     Navigate(() => new IssueFailurePage(errorMessage));
                                 }
 
@@ -196,7 +196,7 @@ namespace BraviTra.Controls.WizardPages
                             {
                                 // Reached when the device holds a result and none of the issue
                                 // branches matched, so it is handled as a return.
-                                if (mode == IssueReturnMode.Both || mode == IssueReturnMode.ReturnOnly)
+                                if (mode == IssueReturnMode.Auto || mode == IssueReturnMode.ReturnOnly)
                                 {
                                     // Must run before ReturnViewModel.User is read below.
                                     await viewModel.StartReturnProcess().ConfigureAwait(true);
@@ -229,7 +229,7 @@ namespace BraviTra.Controls.WizardPages
                                 }
                                 else
                                 {
-                                    var errorMessage =  CustomResourceManager.GetCustomResourceOrDefault("IssueReturnWizard_ReadingEpdPage_ReturnOnIssueOnlyError", typeof(LocalizedText));
+                                    var errorMessage =  CustomResourceManager.GetCustomResourceOrDefault("IssueReturnWizard_ReadingEpdPage_ReturnOnIssueOnlyError", typeof(QualaNor.Client.Shared.Resources.BraviTra.LocalizedText));
                                     Navigate(() => new ReturnFailurePage(errorMessage));
                                 }
                             }

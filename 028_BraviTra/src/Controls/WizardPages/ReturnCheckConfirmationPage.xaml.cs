@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 using BraviTra.Core.Net;
 
 using Sylenix.Logging;
-using BraviTra.View;
 using SkiaSharp;
 using BraviTra.Core;
 using Plugin.DeviceInfo;

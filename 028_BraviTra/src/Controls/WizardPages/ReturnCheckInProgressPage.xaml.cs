@@ -62,7 +62,7 @@ namespace BraviTra.Controls.WizardPages
                             pages.AddRange(confirmationsPages);
 
                             // Append the next page
-                            if(Settings.Instance.IssueReturnMode == IssueReturnMode.Task)
+                            if(Settings.Instance.IssueReturnMode == IssueReturnMode.TaskTransfer)
                             {
                                 pages.Add(new TaskTransferInProgressPage(results, request));
                             } else
@@ -73,7 +73,7 @@ namespace BraviTra.Controls.WizardPages
                         } else
                         {
                             // No confirmations? Carry on with the return flow
-                            if(Settings.Instance.IssueReturnMode == IssueReturnMode.Task)
+                            if(Settings.Instance.IssueReturnMode == IssueReturnMode.TaskTransfer)
                             {
                                 pages.Add(new TaskTransferInProgressPage(Array.Empty<ReturnCheckResult>(), request));
                             } else

@@ -5,26 +5,18 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Sylenix.CS.Universal.Classes;
-using Sylenix.CS.Universal.Enumerations;
 using Sylenix.CS.Universal.Extensions;
-using Sylenix.CS.Universal.Interfaces.CsMobile;
-using Sylenix.CS.Universal.Interfaces.Output;
 using Sylenix.Logging;
 using Microsoft.Extensions.Logging;
-using Plugin.DeviceInfo.Interfaces;
 using BraviTra.Core;
-using BraviTra.Core.Alarms;
-using BraviTra.Core.Alarms.Abstractions;
 using BraviTra.Core.Net;
 using BraviTra.Core.Net.Filters;
 using BraviTra.Core.Net.Filters.Abstractions;
 using BraviTra.Core.ViewModels;
 using BraviTra.Core.ViewModels.Server;
 using BraviTra.Core.ViewModels.Server.Responses;
-using BraviTra.Core.Wizards;
 using QualaNor.SensorTypes;
 using QualaNor.Client.Shared;
-using QualaNor.Client.Shared.Enumerations;
 using QualaNor.Client.Shared.Resources.BraviTra;
 using Xamarin.Forms.Xaml;
 
@@ -63,11 +55,11 @@ namespace BraviTra.Controls.WizardPages
 		{
 			// Detach from the old view model before the context changes, then attach to the new
 			// one, so a handler never stays on a stale model.
-			if (this.ViewModel != null) this.ViewModel.DetachPropertyChanged(m => m.Error, OnIssueReturnErrorChanged);
+			if (this.ViewModel != null) this.ViewModel.DetachPropertyChanged<IssueReturnWizardViewModel>(m => m.Error, OnIssueReturnErrorChanged);
 
 			base.OnBindingContextChanged();
 
-			if (this.ViewModel != null) this.ViewModel.AttachPropertyChanged(m => m.Error, OnIssueReturnErrorChanged);
+			if (this.ViewModel != null) this.ViewModel.AttachPropertyChanged<IssueReturnWizardViewModel>(m => m.Error, OnIssueReturnErrorChanged);
 		}
 
 		private void OnIssueReturnErrorChanged(IssueReturnWizardViewModel arg1, PropertyChangedEventArgs arg2)
@@ -132,8 +124,8 @@ namespace BraviTra.Controls.WizardPages
 									// Incident configuration always reads the profile. Alarm-only
 									// configuration reads it only when the return result is
 									// alarmed. Without an issue date no profile is read.
-									if (doseProfileConfiguration == DoseProfileConfiguration.IncidentDoseProfile ||
-										(doseProfileConfiguration == DoseProfileConfiguration.AlarmOnlyDoseProfile && isAlarmed))
+									if (doseProfileConfiguration == DoseProfileConfiguration.Always ||
+										(doseProfileConfiguration == DoseProfileConfiguration.OnDoseAlarm && isAlarmed))
 									{
 										try
 										{

@@ -6,12 +6,12 @@ using Xamarin.Forms.Xaml.Internals;
 
 namespace BraviTra.Controls.WizardPages;
 
-[global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-[global::Xamarin.Forms.Xaml.XamlFilePathAttribute("Controls\\WizardPages\\ReturnSuccessPage.xaml")]
 public partial class ReturnSuccessPage : HoldablePage
 {
     private sealed partial class mq
     {
+        internal object[] parentValues;
+
         /// <summary>
         /// Builds one complete row for the template and returns its root Grid. Each call creates
         /// fresh controls, a fresh name scope and fresh bindings, so rows never share instances.

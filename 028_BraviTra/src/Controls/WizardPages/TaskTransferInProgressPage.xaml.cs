@@ -5,7 +5,6 @@ using Microsoft.Extensions.Logging;
 using BraviTra.Core.Net;
 using BraviTra.Core.ViewModels;
 using BraviTra.Reader;
-using Syncfusion.SfProgressBar.XForms;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -38,16 +37,16 @@ public partial class TaskTransferInProgressPage : IssueReturnWizardPage
         {
             // Handlers are detached from the old context before the base call replaces it, so a
             // previous view model stops driving navigation from this page.
-            ViewModel.DetachPropertyChanged(m => m.Error, OnIssueReturnErrorChanged);
-            ViewModel.DetachPropertyChanged(m => m.Info, OnIssueReturnInfoChanged);
+            ViewModel.DetachPropertyChanged<IssueReturnWizardViewModel>(m => m.Error, OnIssueReturnErrorChanged);
+            ViewModel.DetachPropertyChanged<IssueReturnWizardViewModel>(m => m.Info, OnIssueReturnInfoChanged);
         }
 
         base.OnBindingContextChanged();
 
         if (ViewModel != null)
         {
-            ViewModel.AttachPropertyChanged(m => m.Error, OnIssueReturnErrorChanged);
-            ViewModel.AttachPropertyChanged(m => m.Info, OnIssueReturnInfoChanged);
+            ViewModel.AttachPropertyChanged<IssueReturnWizardViewModel>(m => m.Error, OnIssueReturnErrorChanged);
+            ViewModel.AttachPropertyChanged<IssueReturnWizardViewModel>(m => m.Info, OnIssueReturnInfoChanged);
         }
     }
 

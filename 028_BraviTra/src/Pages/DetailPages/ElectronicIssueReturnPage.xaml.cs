@@ -44,6 +44,6 @@ public partial class ElectronicIssueReturnPage : DetailPage
     /// unlimited, but an empty limit list turns issue/return off.
     /// </summary>
     public static bool IsIssueReturnSupported =>
-        ServiceLocator.ServiceProvider.GetService<EpdReaderFactory>() != null &&
+        ServiceProviderServiceExtensions.GetService<EpdReaderFactory>(ServiceLocator.ServiceProvider) != null &&
         (AppState.Instance.LicenceInfo?.LimitToSensorTypes?.Any() ?? true);
 }

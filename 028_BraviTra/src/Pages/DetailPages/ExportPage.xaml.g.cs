@@ -13,6 +13,10 @@ namespace BraviTra.Pages.DetailPages {
     
     public partial class ExportPage : global::BraviTra.Pages.DetailPages.Abstractions.DetailPage {
         
+        private ExportPage Self;
+        
+        private global::BraviTra.Controls.ServerStateView ServerStateView;
+        
         private void InitializeComponent() {
             var rootGrid = new Grid();
             var serverStateView = new ServerStateView();
@@ -35,7 +39,7 @@ namespace BraviTra.Pages.DetailPages {
 
             serverStateView.SetBinding(VisualElement.IsVisibleProperty, new Binding("ServerStatus",
                 converter: GetConverter("IsNotEqualTo"),
-                converterParameter: ServerStatus.Offline));
+                converterParameter: ServerStatus.NotConnected));
             rootGrid.Children.Add(serverStateView);
 
             var contentGrid = new Grid {

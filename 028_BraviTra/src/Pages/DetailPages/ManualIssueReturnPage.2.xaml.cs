@@ -1,5 +1,4 @@
 using BraviTra.Controls.WizardPages;
-using BraviTra.Core.Wizard;
 using BraviTra.Core.ViewModels;
 using BraviTra.Pages.DetailPages.Abstractions;
 using Xamarin.Forms;

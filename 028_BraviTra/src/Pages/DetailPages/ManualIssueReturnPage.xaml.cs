@@ -28,7 +28,7 @@ namespace BraviTra.Pages.DetailPages
 		public ManualIssueReturnPage ()
 		{
 			InitializeComponent();
-			userActivityService = ServiceLocator.ServiceProvider.GetService<UserActivityService>();
+			userActivityService = ServiceProviderServiceExtensions.GetService<UserActivityService>(ServiceLocator.ServiceProvider);
 			userActivityService.UserActivity += (sender, e) => ResetIdleTimer();
 
 			Device.StartTimer(TimeSpan.FromSeconds(1), TimerTick);

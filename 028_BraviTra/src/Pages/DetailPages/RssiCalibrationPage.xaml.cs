@@ -73,7 +73,7 @@ namespace BraviTra.Pages.DetailPages
             BindingContext = new RssiCalibrationViewModel(bluetoothReader);
             base.OnAppearing(master);
 
-            Frame.Navigate(new GettingStartedPage());
+            Frame.Navigate(new RssiCalibrationPages.GettingStartedPage());
         }
 
         public override void OnDisappearing(MasterPage master)

@@ -1,5 +1,4 @@
 using System;
-using BraviTra.Commands.UI;
 using BraviTra.Controls;
 using BraviTra.Core;
 using BraviTra.Core.Models.Settings;
@@ -7,7 +6,6 @@ using BraviTra.Pages.DetailPages.Abstractions;
 using BraviTra.Pages.DetailPages.SettingsPages;
 using BraviTra.Resources;
 using BraviTra.Telemetry;
-using BraviTra.Telemetry.Security;
 using BraviTra.ViewModels;
 using Xamarin.Forms;
 using MenuItem = BraviTra.Controls.MenuItem;
@@ -16,6 +14,10 @@ namespace BraviTra.Pages.DetailPages
 {
     public partial class SettingsPage : DetailPage
     {
+        private SettingsPage Self;
+        private Label VersionLabel;
+        private CustomScrollView Menu;
+
         /// <summary>
         /// Resources are loaded first because every FindStaticResource call below reads them.
         /// </summary>

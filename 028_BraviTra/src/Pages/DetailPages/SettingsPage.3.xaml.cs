@@ -12,7 +12,6 @@ using BraviTra.Core.ViewModels;
 
 
 namespace BraviTra.Pages.DetailPages;
-    [XamlCompilation (XamlCompilationOptions.Compile)]
 
 
     public partial class SettingsPage : DetailPage

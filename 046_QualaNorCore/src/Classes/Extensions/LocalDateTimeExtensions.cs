@@ -20,7 +20,7 @@ namespace QualaNor.Core.Classes.Extensions
         /// An unknown ID falls back to UTC with a warning instead of throwing, so a bad setting
         /// shows up as times shifted to UTC. A null ID is not caught here.
         /// </summary>
-        public static TimeZoneInfo GetTimeZoneInfoOrDefault(string timeZoneId)
+        public static TimeZoneInfo GetTimeZoneInfoOrDefault(this string timeZoneId)
         {
             TimeZoneInfo? timeZoneInfo = null;
             try

@@ -14,7 +14,7 @@ namespace QualaNor.Core.Classes.Extensions
 		/// sensor lookup.
 		/// </summary>
 		private static readonly Func<CoreDbContext, Guid, string, Sensor> findSensorCompiledQuery = EF.CompileQuery(
-			(CoreDbContext db, Guid sensorTypeId, string serialNo) => db.Sensors.FirstOrDefault(x => x.SensorTypeID == sensorTypeId && x.SerialNumber == serialNo));
+			(CoreDbContext db, Guid sensorTypeId, string serialNo) => db.Sensors.FirstOrDefault(x => x.AssetTypeId == sensorTypeId && x.SerialNo == serialNo));
 
 		/// <summary>
 		/// Returns null when no sensor matches both the sensor type and the serial number.

@@ -1,6 +1,5 @@
 using Sylenix.CS.Attributes;
 using QualaNor.Core.Resources;
-using QualaNor.Integration.Models;
 
 
 namespace QualaNor.Core.DbModels.Abstract

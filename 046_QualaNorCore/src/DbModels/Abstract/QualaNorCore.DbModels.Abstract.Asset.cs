@@ -343,8 +343,8 @@ public abstract class Asset : ScopeManagedEntity, IValidatableEntity, ITaggableE
 		}
 
 		// Passes when AssetType is not loaded, since the null-conditional yields null rather than
-		// None; the rule only bites with the type present.
-		if (this.ProbeId.HasValue && this.AssetType?.ProbeRequirement == ProbeRequirement.None)
+		// Never; the rule only bites with the type present.
+		if (this.ProbeId.HasValue && this.AssetType?.ProbeRequirement == ProbeRequirement.Never)
 		{
 			throw new ValidationException(LocalizedText.Asset_Exception_NullProbeRequired);
 		}

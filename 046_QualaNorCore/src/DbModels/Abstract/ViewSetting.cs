@@ -1,4 +1,5 @@
 using Sylenix;
+using Sylenix.Reflection;
 using Sylenix.CS.Attributes;
 using QualaNor.Core.Classes.Attributes;
 using QualaNor.Core.Database;

@@ -4,7 +4,6 @@ using QualaNor.Core.Classes;
 using QualaNor.Core.Database;
 using QualaNor.Core.Import.CsvParsing;
 using QualaNor.Observable.Models;
-using QualaNor.SensorTypes.Abstractions;
 using QualaNor.SensorTypes.CustomFields.Abstractions;
 
 namespace QualaNor.Core.DbModels.CustomFields

@@ -1,7 +1,6 @@
 using Sylenix.CS.Attributes;
 using QualaNor.Core.Import.CsvParsing;
 using QualaNor.Observable.Models;
-using QualaNor.SensorTypes.Abstractions;
 using QualaNor.SensorTypes.CustomFields.Abstractions;
 using System;
 

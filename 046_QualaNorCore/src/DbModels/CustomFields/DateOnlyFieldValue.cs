@@ -7,7 +7,6 @@ using QualaNor.Core.Database;
 using QualaNor.Core.Import.CsvParsing;
 using QualaNor.Core.Resources;
 using QualaNor.Observable.Models;
-using QualaNor.SensorTypes.Abstractions;
 using QualaNor.SensorTypes.CustomFields.Abstractions;
 using System;
 using System.Collections.Generic;

@@ -12,14 +12,14 @@ namespace QualaNor.Core.DbModels.Endpoints
         // Singleton instance
         public static EndpointStateManager Instance { get; } = new EndpointStateManager();
 
-        public EndpointState GetState(Endpoint endpoint)
+        public EndpointState GetState(Abstract.Endpoint endpoint)
         {
             var result = stateCache[endpoint.ID];
             // An endpoint with no recorded state reads as Stopped.
             return result?.Item2 ?? EndpointState.Stopped;
         }
 
-        public void SetState(Endpoint endpoint, EndpointState newState)
+        public void SetState(Abstract.Endpoint endpoint, EndpointState newState)
         {
             var newValue = Tuple.Create(endpoint.DateModified, newState);
             stateCache

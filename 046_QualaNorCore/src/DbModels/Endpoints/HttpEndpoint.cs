@@ -5,8 +5,6 @@ using QualaNor.Core.Classes;
 using QualaNor.Core.Database;
 using QualaNor.Core.DbModels.Abstract;
 using QualaNor.Core.Resources;
-using QualaNor.Observable.Attributes;
-using QualaNor.Observable.Interfaces;
 using QualaNor.Observable.Models;
 using Sylenix.Observable.Validation;
 using System.Collections.Generic;

@@ -4,7 +4,6 @@ using QualaNor.Core.Classes.Exceptions;
 using QualaNor.Core.Database;
 using QualaNor.Core.DbModels.Abstract;
 using QualaNor.Core.Resources;
-using QualaNor.Observable.Attributes;
 using Sylenix.Observable.Interfaces;
 using QualaNor.Observable.Models;
 using System.ComponentModel.DataAnnotations.Schema;

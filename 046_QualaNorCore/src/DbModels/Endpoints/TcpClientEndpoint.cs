@@ -1,6 +1,5 @@
 using Sylenix.CS.Attributes;
 using QualaNor.Core.Resources;
-using QualaNor.Observable.Attributes;
 using Sylenix.Observable.Interfaces;
 using QualaNor.Observable.Models;
 using System;

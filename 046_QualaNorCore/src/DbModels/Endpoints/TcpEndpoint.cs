@@ -6,7 +6,6 @@ using QualaNor.Core.Classes;
 using QualaNor.Core.Database;
 using QualaNor.Core.DbModels.Abstract;
 using QualaNor.Core.Resources;
-using QualaNor.Observable.Attributes;
 using Sylenix.Observable.Interfaces;
 using QualaNor.Observable.Models;
 using System.ComponentModel.DataAnnotations.Schema;

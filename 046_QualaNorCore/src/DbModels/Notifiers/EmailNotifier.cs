@@ -8,7 +8,6 @@ using QualaNor.Core.DbModels.NotificationTargets;
 using QualaNor.Core.Senders;
 using QualaNor.Core.Senders.Email;
 using System;
-using Sylenix.CS.Exceptions;
 using Sylenix.Logging;
 using Sylenix.Mvc.Antipattern;
 

@@ -1,5 +1,4 @@
 using Sylenix;
-using Sylenix.CS.Exceptions;
 using Sylenix.Logging;
 using Microsoft.Extensions.Caching.Memory;
 using Microsoft.Extensions.Logging;

@@ -1,4 +1,3 @@
-using Sylenix.CS.Exceptions;
 using Sylenix.Logging;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
@@ -7,7 +6,6 @@ using QualaNor.Core.DbModels.Notifiers.Abstractions;
 using QualaNor.Core.DbModels.NotificationTargets;
 using QualaNor.Core.Senders;
 using QualaNor.Core.Senders.Web;
-using QualaNor.Authentication.Shared.Abstractions;
 using System;
 using Sylenix.Mvc.Antipattern;
 

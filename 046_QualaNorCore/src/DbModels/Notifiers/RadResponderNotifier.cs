@@ -16,7 +16,6 @@ using Sylenix.Mvc.Antipattern;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
-using QualaNor.Authentication.Options;
 using QualaNor.Core.Classes;
 using QualaNor.Core.Classes.Models.RadResponder.Abstractions;
 using QualaNor.Core.DbModels.SamplePoints;
@@ -336,7 +335,7 @@ namespace QualaNor.Core.DbModels.Notifiers
         /// Always returns exactly one air sample. Volume and unit are both set or both null,
         /// depending on whether a sample volume exists.
         /// </summary>
-        private List<Classes.Models.RadResponder.FieldSample> GetFieldSample(DbModels.Sensors.Sensor airSampler, AirSamplerMeasurement airSamplerMeasurement,
+        private List<Classes.Models.RadResponder.FieldSample> GetFieldSample(DbModels.Sensor airSampler, AirSamplerMeasurement airSamplerMeasurement,
             RadResponderNotification radResponderNotification)
         {
             var gpsSamplePoint = (GpsSamplePoint)radResponderNotification.SamplePoint;
@@ -390,8 +389,9 @@ namespace QualaNor.Core.DbModels.Notifiers
         }
 
         /// <summary>
-        /// Unlike GetAirSampleType, this throws for any type outside the three handled, so a new
-        /// enum value stops the whole send whenever a concentration is present.
+        /// Unlike GetAirSampleType, this throws for any type outside the two handled (I131 and
+        /// Particulate; 048's enum has no ParticulateWithLid), so Tritium or a new enum value stops
+        /// the whole send whenever a concentration is present.
         /// </summary>
         private string GetAirSampleRadiationType(AirSampleType type)
         {
@@ -399,15 +399,11 @@ namespace QualaNor.Core.DbModels.Notifiers
             switch (type)
             {
                 // For our cartridge and filters that can be alpha we send beta-gamma.
-                case AirSampleType.Iodine:
+                case AirSampleType.I131:
                     returnString = "beta-gamma";
                     break;
                 case AirSampleType.Particulate:
-                    // Particulate uses ParticulateWithLid as it's back to back measurement.
                     returnString = "beta-gamma";
-                    break;
-                case AirSampleType.ParticulateWithLid:
-                    returnString = "beta";
                     break;
                 default:
                     throw new InvalidOperationException($"Cannot get the radiation type for air sample type of '{Enum.GetName(typeof(AirSampleType), type)}'");
@@ -423,15 +419,11 @@ namespace QualaNor.Core.DbModels.Notifiers
             string returnString = string.Empty;
             switch (type)
             {
-                case AirSampleType.Iodine:
+                case AirSampleType.I131:
                     returnString = "Cartridge";
                     break;
                 case AirSampleType.Particulate:
-                    // Particulate uses ParticulateWithLid as it's back to back measurement.
                     returnString = "Filter";
-                    break;
-                case AirSampleType.ParticulateWithLid:
-                    returnString = "Cartridge";
                     break;
                 default:
                     returnString = "Cartridge";

@@ -9,15 +9,11 @@ using Sylenix.Logging;
 using QualaNor.Core.DbModels.SamplePoints;
 using QualaNor.Core.Extensions;
 using Sylenix.CS.Universal.Classes;
-using QualaNor.Core.Classes.SampleCalculations;
-using QualaNor.Core.Classes.Ranges;
 using Sylenix.Mvc.Antipattern;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using QualaNor.Core.DbModels;
-using QualaNor.Core.DbModels.Configurations;
 using QualaNor.Core.DbModels.Notifications;
-using QualaNor.Core.DbModels.Sensors;
 using QualaNor.Core.Senders.Sms;
 using QualaNor.SensorTypes;
 

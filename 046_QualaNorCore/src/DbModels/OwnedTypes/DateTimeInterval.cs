@@ -1,6 +1,5 @@
 using System;
 using Sylenix.CS.Attributes;
-using Sylenix.CS.Exceptions;
 using Sylenix.CS.Universal;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Linq.Translations;
@@ -9,7 +8,7 @@ using QualaNor.Observable.Models;
 namespace QualaNor.Core.DbModels.OwnedTypes
 {
 	[Owned]
-	[JSViewModel(typeof(DateTimeIntervalViewModel))]
+	[JSViewModel]
 	public class DateTimeInterval
 	{
 		public DateTimeInterval()

@@ -1,6 +1,5 @@
 using System.Linq.Expressions;
 using Sylenix.CS.Attributes;
-using Sylenix.CS.Exceptions;
 using Sylenix.CS.Universal;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Linq.Translations;
@@ -9,7 +8,7 @@ using QualaNor.Observable.Models;
 namespace QualaNor.Core.DbModels.OwnedTypes
 {
     [Owned]
-    [JSViewModel(typeof(HalfLifeIntervalViewModel))]
+    [JSViewModel]
     public class HalfLifeInterval
     {
         public HalfLifeInterval()

@@ -1,7 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using Newtonsoft.Json;
 using Sylenix.CS.Attributes;
-using Sylenix.CS.Exceptions;
 using Microsoft.EntityFrameworkCore;
 using QualaNor.Core.DbModels.Abstract;
 using QualaNor.Core.DbModels.OwnedTypes;
@@ -16,7 +15,7 @@ namespace QualaNor.Core.DbModels.OwnedTypes
 	/// Stored inside its owner's row. Asset is optional because AssetId is nullable.
 	/// </summary>
 	[Owned]
-	[JSViewModel(typeof(TldAssignmentViewModel))]
+	[JSViewModel]
 	public class TldAssignment
 	{
 		public TldAssignment()

@@ -1,5 +1,6 @@
 using Sylenix.CS.Attributes;
 using QualaNor.Core.Resources;
+using static QualaNor.Core.Resources.LocalizedText;
 
 namespace QualaNor.Core.DbModels.Reporting;
 
@@ -15,5 +16,9 @@ public enum ReportDefinitionState
     Published,
 
     [Display(nameof(ReportDefinitionState_Archived), typeof(LocalizedText))]
-    Archived
+    Archived,
+
+    /// <summary>Another name for Published.</summary>
+    [Display(nameof(ReportDefinitionState_Published), typeof(LocalizedText))]
+    Live = Published
 }

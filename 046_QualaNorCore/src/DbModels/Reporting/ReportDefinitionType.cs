@@ -1,5 +1,6 @@
 using Sylenix.CS.Attributes;
 using QualaNor.Core.Resources;
+using static QualaNor.Core.Resources.LocalizedText;
 
 namespace QualaNor.Core.DbModels.Reporting;
 
@@ -12,5 +13,9 @@ public enum ReportDefinitionType
     Report,
 
     [Display(nameof(ReportDefinitionType_MasterReport), typeof(LocalizedText))]
-    MasterReport
+    MasterReport,
+
+    /// <summary>Another name for Report.</summary>
+    [Display(nameof(ReportDefinitionType_Report), typeof(LocalizedText))]
+    Grid = Report
 }

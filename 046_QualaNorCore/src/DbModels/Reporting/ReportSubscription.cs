@@ -1,5 +1,4 @@
 using Sylenix.CS.Attributes;
-using Sylenix.CS.Exceptions;
 using Sylenix.Observable.Interfaces;
 using Sylenix.Observable.Validation;
 using Dates.Recurring;
@@ -9,7 +8,6 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Metadata.Builders;
 using Newtonsoft.Json;
 using QualaNor.Core.DbModels.Abstract;
-using QualaNor.Core.DbModels.Dashboards;
 using QualaNor.Core.Resources;
 using QualaNor.Observable.Models;
 using System;
@@ -17,7 +15,7 @@ using System.Linq.Expressions;
 
 namespace QualaNor.Core.DbModels.Reporting
 {
-	[JSViewModel(typeof(ReportSubscriptionViewModel))]
+	[JSViewModel]
 	public class ReportSubscription : DbEntity, IValidatableEntity, ISyncableEntity
 	{
 		[Display("ReportSubscription_Name", typeof(LocalizedText))]

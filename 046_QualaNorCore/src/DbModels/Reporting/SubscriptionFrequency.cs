@@ -1,5 +1,6 @@
 using Sylenix.CS.Attributes;
 using QualaNor.Core.Resources;
+using static QualaNor.Core.Resources.LocalizedText;
 
 namespace QualaNor.Core.DbModels.Reporting;
 

@@ -45,6 +45,16 @@ public abstract class SimulationMeasurementConfig : DbEntity, IValidatableEntity
         this.Mode = other.Mode;
     }
 
+    /// <summary>
+    /// Turns <paramref name="copy"/> (read untracked) into a new row of <paramref name="parent"/>:
+    /// a fresh ID and the parent's ID as its configuration.
+    /// </summary>
+    public static void CopyModel(SimulationMeasurementConfig copy, SimulationSensorConfiguration parent)
+    {
+        copy.ID = Guid.NewGuid();
+        copy.SimulationSensorConfigurationId = parent.ID;
+    }
+
     public abstract void GetRandom();
 
     public abstract void Step();

@@ -1,6 +1,5 @@
 using System.ComponentModel.DataAnnotations.Schema;
 using Sylenix.CS.Attributes;
-using Sylenix.CS.Collections;
 using Sylenix.Observable.Validation;
 using Microsoft.EntityFrameworkCore;
 using Newtonsoft.Json;
@@ -8,7 +7,6 @@ using QualaNor.Core.Classes;
 using QualaNor.Core.DbModels.Interfaces;
 using QualaNor.Core.Resources;
 using QualaNor.Observable.Models;
-using QualaNor.Observable.Validation;
 
 namespace QualaNor.Core.DbModels.Simulation;
 
@@ -38,6 +36,25 @@ public class SimulationSensorConfiguration : DbEntity, IValidatableEntity
     /// </summary>
     [NotMapped]
     public virtual Sensor? Sensor { get; set; }
+
+    /// <summary>
+    /// True when the configuration runs on its own copies of the measurement models. Not stored:
+    /// it is set on the model a save receives.
+    /// </summary>
+    [NotMapped]
+    public bool UseCustomModels { get; set; }
+
+    /// <summary>
+    /// Gives the configuration an ID if it has none yet (a model bound from a request may carry
+    /// Guid.Empty), so children can point at it before the first save.
+    /// </summary>
+    public void IDCreate()
+    {
+        if (ID == Guid.Empty)
+        {
+            ID = Guid.NewGuid();
+        }
+    }
 	
     /// <summary>
     /// Copies scalar settings only; the id, the set link and the measurement models are left as

@@ -1,4 +1,5 @@
 using Sylenix.CS.Attributes;
+using static QualaNor.Core.Resources.LocalizedText;
 
 namespace QualaNor.Core.DbModels.Video;
 /// <summary>

@@ -85,7 +85,7 @@ namespace QualaNor.Core.Handlers.Averaging
             {
                 // The stored averages are deleted before the raw data is re-read, so the rebuilt
                 // windows never mix with stale ones.
-                await tableStorage.DeleteRange(averageHandlerInfo, sensorId, averageWindowStart, default, recursive: true, yieldDuringExecution: true).ConfigureAwait(false);
+                await tableStorage.DeleteRange(averageHandlerInfo, sensorId, averageWindowStart, default).ConfigureAwait(false);
 
                 // Raw readings are read in chunks of 1000 and each chunk is fed through the normal
                 // averaging path.

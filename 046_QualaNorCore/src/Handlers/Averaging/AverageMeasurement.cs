@@ -1,7 +1,6 @@
 using System;
 using Newtonsoft.Json;
 using QualaNor.Providers;
-using QualaNor.Providers.Types;
 using QualaNor.SensorTypes.Models;
 using QualaNor.TableStorage;
 

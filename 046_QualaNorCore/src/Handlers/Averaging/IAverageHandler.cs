@@ -1,4 +1,5 @@
 using QualaNor.SensorTypes;
+using QualaNor.TableStorage;
 using System;
 using System.Threading.Tasks;
 

@@ -6,21 +6,10 @@ using Foundatio.Messaging;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
-using QualaNor.Core.Admin.Command;
-using QualaNor.Core.CommandProcessing.Models;
-using QualaNor.Core.Config;
-using QualaNor.Core.Entities.Shared;
 using QualaNor.Core.Extensions;
-using QualaNor.Core.Services.Communication;
-using QualaNor.Core.Services.EntityFramework;
-using QualaNor.Core.Services.Messaging.Models;
-using QualaNor.Core.Services.Messaging.Models.ProcessingResult;
 using QualaNor.Core.SignalR.Hubs;
 using QualaNor.Providers;
-using QualaNor.SensorTypes.Rendering;
 using QualaNor.TableStorage;
-using QualaNor.TableStorage.Entities;
-using QualaNor.Utils.Logging;
 using System.Buffers.Binary;
 using System.Diagnostics;
 using System.Linq.Expressions;
@@ -51,14 +40,6 @@ public class RealTimeHandler : IPriorityMeasurementHandler
     public RealTimeHandler(IMessageBus messageBus, IServiceProvider serviceProvider)
     {
         this.messageBus = messageBus;
-
-        NextHandler = (packet) =>
-        {
-            var mergeHandler = serviceProvider.GetRequiredService<MeasurementMergeHandler>();
-            mergeHandler.Process(packet);
-
-            return Task.CompletedTask;
-        };
     }
 
     public HandlerInfo GetHandlerInfo(HandlerInfo handlerInfo) =>
@@ -189,7 +170,7 @@ public class RealTimeSubscription
         this.SensorId = sensorId;
         // Both bounds are converted to UTC so the string key does not depend on the DateTime kind.
         this.From = from.ToUniversalTime();
-        this.To = to.ToUniversalTime();
+        this.To = to?.ToUniversalTime();
         this.Handler = handler;
     }
 

@@ -3,7 +3,7 @@ using Microsoft.EntityFrameworkCore;
 using QualaNor.Core.Classes.CachePolicy;
 using QualaNor.Core.Database;
 using QualaNor.Core.DbModels;
-using QualaNor.Core.Handlers.Alerts;
+using QualaNor.Core.DbModels.EventTriggers;
 using QualaNor.Providers;
 using QualaNor.SensorTypes.Epd;
 using QualaNor.TableStorage;
@@ -13,8 +13,8 @@ using System.Linq.Expressions;
 namespace QualaNor.Core.Handlers.SensorIdle;
 
 /// <summary>
-/// Restarts an idle countdown for each sensor rule of type SensorWithoutPackets whenever the sensor
-/// reports data. When the countdown expires, the alert chain is run.
+/// Restarts an idle countdown for each sensor idle event trigger of a sensor whenever the sensor
+/// reports data. When the countdown expires, the event generator gets an idle measurement.
 /// </summary>
 public class SensorIdleHandler : IBatchedDeferredMeasurementHandler
 {
@@ -40,16 +40,9 @@ public class SensorIdleHandler : IBatchedDeferredMeasurementHandler
         var packetsWithMeasurements = packets.Where(packet => packet.Measurements.Any()).ToArray();
         var sensorIds = packetsWithMeasurements.Select(packet => packet.SensorID).ToArray();
 
-        using var coreDbContext = new CoreDbContext();
+        using var coreDbContext = new CoreDbContext(Authentication.AuthContext.FullSystemAccess);
         var sensors = await coreDbContext.Sensors
-            .Include(sensor => sensor.SensorProfile)
-            .ThenInclude(profile => profile!.SensorProfileAlertRules)
-            .ThenInclude(rule => rule.AlertRule)
-            .Include(sensor => sensor.SensorProfile!.SensorProfileAlertRules)
-            .ThenInclude(rule => rule.BindToMeasurementTypes)
-            .Include(sensor => sensor.SensorProfile!.SensorProfileAlertRules)
-            .ThenInclude(rule => rule.CustomMessageTemplate)
-            .Where(sensor => sensorIds.Contains(sensor.Id))
+            .Where(sensor => sensorIds.Contains(sensor.ID))
             .ToArrayAsync().ConfigureAwait(false);
 
         foreach (var packet in packetsWithMeasurements)
@@ -58,40 +51,37 @@ public class SensorIdleHandler : IBatchedDeferredMeasurementHandler
             DbModels.Sensor? sensor = null;
             foreach (var candidate in sensors)
             {
-                if (candidate.Id == packet.SensorID)
+                if (candidate.ID == packet.SensorID)
                 {
                     sensor = candidate;
                     break;
                 }
             }
 
-            var profileAlertRules = sensor?.SensorProfile?.SensorProfileAlertRules;
-            if (profileAlertRules == null)
+            if (sensor == null)
             {
                 continue;
             }
 
-            foreach (var profileAlertRule in profileAlertRules)
+            foreach (var trigger in coreDbContext.EventTriggers.ForSensor(sensor).OfType<SensorIdleEventTrigger>())
             {
-                // Only rules of the no-packets type that have a delay set get a countdown.
-                if (profileAlertRule.AlertRule.AlertRuleType != AlertRuleType.SensorWithoutPackets || profileAlertRule.DelayValueMinutes == null)
+                // Only triggers with a timeout set get a countdown.
+                if (trigger.SensorIdleTimeout <= TimeSpan.Zero)
                 {
                     continue;
                 }
 
-                //Cache the packet until the delay elapses; on expiration it is passed on to the alert processors
-                var cacheKey = $"{packet.SensorID}_{profileAlertRule.Id}";
-                // The delay is converted from minutes with ×60, so a 15-minute rule passes 900.
+                //Cache the packet until the timeout elapses; on expiration an idle measurement is passed on to the event generator
+                var cacheKey = $"{packet.SensorID}_{trigger.ID}";
                 cacheHelper.Set(cacheKey, entry =>
                 {
-                    // The expiry callback forwards the packet captured for this key, not any later
-                    // one.
-                    entry.RegisterExpiredCallback((sender, args) => NextHandler?.Invoke(packet));
+                    // The expiry callback reports the sensor idle for this trigger only.
+                    entry.RegisterExpiredCallback((sender, args) => NextHandler?.Invoke(GetHandlerInfo(packet.HandlerInfo).CreatePacket(packet.SensorID,
+                        new SensorIdleMeasurement { Timestamp = DateTime.UtcNow, Delay = trigger.SensorIdleTimeout, TriggerId = trigger.ID })));
                     return packet;
-                }, profileAlertRule.DelayValueMinutes.Value * 60);
+                }, trigger.SensorIdleTimeout.TotalSeconds);
             }
         }
-
         // This always returns true, even when nothing was cached.
         return true;
     }

@@ -8,17 +8,14 @@ using Microsoft.Extensions.Logging;
 using QualaNor.Authentication;
 using QualaNor.Core.Authentication;
 using QualaNor.Core.Classes.CachePolicy;
-using QualaNor.Core.Classes.RealtimeOverrideHelpers;
-using QualaNor.Core.Classes.SensorStatusHelpers;
 using QualaNor.Core.Database;
 using QualaNor.Core.DbModels;
 using QualaNor.Core.Extensions;
 using QualaNor.Core.Handlers.RealTime;
-using QualaNor.Core.Handlers.SensorInventory;
 using QualaNor.Core.Handlers.Telemetry;
 using QualaNor.SensorTypes;
 using QualaNor.SensorTypes.Models;
-using QualaNor.SensorTypes.RemoteEPD;
+using QualaNor.Providers;
 using QualaNor.TableStorage;
 using System;
 using System.Collections.Generic;
@@ -74,13 +71,13 @@ namespace QualaNor.Core.Handlers.SensorState
 #pragma warning restore CA1508 // Avoid dead conditional code
 
 			Guid[] ids = packets.Select(p => p.SensorID).ToArray();
-			var sensorsDict = await db.Sensors.EnabledDependents()
+			var sensorsDict = await db.Sensors.Where(m => m.IsEnabled)
 				.Where(m => ids.Contains(m.ID))
 				.ToDictionaryAsync(sensor => sensor.ID)
 				.ConfigureAwait(continueOnCapturedContext: false);
 			// Only open issues count; the first one per asset is passed on.
-			var issueLookup = (await db.Issues
-				.Where(m => m.ReturnedOn == null && (m.AssetId.HasValue && ids.Contains(m.AssetId.Value)))
+			var issueLookup = (await db.IssueReturnRecords
+				.Where(m => m.DateReturned == null && (m.AssetId.HasValue && ids.Contains(m.AssetId.Value)))
 				.ToArrayAsync()
 				.ConfigureAwait(continueOnCapturedContext: false))
 				.ToLookup(issue => issue.AssetId);
@@ -104,39 +101,24 @@ namespace QualaNor.Core.Handlers.SensorState
 			var stopwatch = Stopwatch.StartNew();
 			try
 			{
-				var handlerInfo = sensor.SensorType.GetDbHandlerInfo(_GetHandlerInfo, db.SensorFeatures);
+				var handlerInfo = _GetHandlerInfo(sensor.SensorType.ToHandlerInfo());
 
 				var sensorId = packet.SensorID;
 
 				// With no stored state the sensor is taken as idle at the minimum date, so the
 				// first packet that reports activity or any location is seen as a change.
-				var currentState = (SensorState)(await tableStorage.GetRecent<SensorState>(sensorId).ConfigureAwait(continueOnCapturedContext: false)) ?? new SensorState() { Timestamp = new DateTime(1, 1, 1), IsIdle = true };
+				var currentState = (await tableStorage.GetMostRecent(handlerInfo, sensorId, 1).ConfigureAwait(continueOnCapturedContext: false)).FirstOrDefault() as SensorState ?? new SensorState() { Timestamp = new DateTime(1, 1, 1), IsIdle = true };
 
 				var newState = new SensorState();
 				// Idle flag comes from the first measurement, while timestamp and location come
 				// from the last.
-				newState.IsIdle = (bool)packet.Measurements[0][MeasurementObservableConstants.SENSOR_IDLE_FLAG];
-				newState.Timestamp = packet.Measurements.GetValue(m => m.Timestamp, ArrayElement.Last);
-				newState.Location = packet.Measurements.GetValue(m => (GpsLocation)m[MeasurementObservableConstants.GPS_LOCATION], ArrayElement.Last);
+				newState.IsIdle = packet.Measurements[0] is SensorIdle.SensorIdleMeasurement;
+				newState.Timestamp = packet.Measurements.Last().Timestamp;
+				newState.Location = (packet.Measurements.Last() as QualaNor.Providers.Measurement)?.Location;
 
-				if (!newState.Equals(currentState))
-				{
-					// A default location is not written, so an empty reading never overwrites the
-					// stored coordinates.
-					if (newState.Location != default)
-					{
-						var existingEpdStatus = sensor.SensorStatus;
-						var epdStatusNew = new DnaEpdStatus(existingEpdStatus.Data);
-
-						epdStatusNew.LocationLatitude = newState.Location.Latitude;
-						epdStatusNew.LocationLongitude = newState.Location.Longitude;
-						sensor.SensorStatus.Data = epdStatusNew.Json;
-						db.SaveChanges("Updated EPD Location Data");
-					}
-				}
 				// Logs processing time before saving and sending, so storage and forwarding time
 				// are not included.
-				stopwatch.Log(true, m => m("Sensor state process finished ({0:0.00}ms).", stopwatch.Elapsed.TotalMilliseconds));
+				log.Trace(m => m("Sensor state process finished ({0:0.00}ms).", stopwatch.Elapsed.TotalMilliseconds));
 				await SaveAndSendStatus(sensorId, handlerInfo, currentState, newState).ConfigureAwait(continueOnCapturedContext: false);
 				return true;
 			}
@@ -221,14 +203,15 @@ namespace QualaNor.Core.Handlers.SensorState
 
 		public async Task UpdateSensorStateToIdle(SensorType sensorType, Guid sensorId)
 		{
-			HandlerInfo handlerInfo = sensorType.GetDbHandlerInfo(_GetHandlerInfo, db.SensorFeatures);
+			HandlerInfo handlerInfo = _GetHandlerInfo(sensorType.ToHandlerInfo());
 
-			var latestIdleStateEntry = await tableStorage.GetRecent<SensorState>(sensorId).ConfigureAwait(continueOnCapturedContext: false) as SensorState;
+			var latestIdleStateEntry = (await tableStorage.GetMostRecent(handlerInfo, sensorId, 1).ConfigureAwait(continueOnCapturedContext: false)).FirstOrDefault() as SensorState;
 			// Sensors with no stored state get no idle timer.
 			if (latestIdleStateEntry == null) return;
 
-			if (sensorType.IdleTimeoutStatus != null && sensorType.IdleTimeoutMinutes != null)
-				StartSensorIdlePolicy(sensorId, TimeSpan.FromMinutes((double)sensorType.IdleTimeoutMinutes), latestIdleStateEntry.Timestamp);
+			var idleTimeout = db.Sensors.Where(m => m.ID == sensorId).Select(m => m.IdleTimeout).FirstOrDefault();
+			if (idleTimeout > TimeSpan.Zero)
+				StartSensorIdlePolicy(sensorId, idleTimeout, latestIdleStateEntry.Timestamp);
 		}
 
 		private void StartSensorIdlePolicy(Guid sensorId, TimeSpan idleTimeout, DateTime measurementTimestamp)
@@ -275,10 +258,10 @@ namespace QualaNor.Core.Handlers.SensorState
 		/// </summary>
 		private async Task OnCacheItemExpired(Guid sensorId)
 		{
-			var sensor = db.Sensors.Find(sensorId);
-			HandlerInfo handlerInfo = sensor.SensorType.GetDbHandlerInfo(_GetHandlerInfo, db.SensorFeatures);
+			var sensor = db.Sensors.First(m => m.ID == sensorId);
+			HandlerInfo handlerInfo = _GetHandlerInfo(sensor.SensorType.ToHandlerInfo());
 
-			var currentState = (SensorState)await tableStorage.GetRecent<SensorState>(sensorId).ConfigureAwait(continueOnCapturedContext: false);
+			var currentState = (await tableStorage.GetMostRecent(handlerInfo, sensorId, 1).ConfigureAwait(continueOnCapturedContext: false)).FirstOrDefault() as SensorState;
 
 			var newState = new SensorState();
 			newState.IsIdle = true;

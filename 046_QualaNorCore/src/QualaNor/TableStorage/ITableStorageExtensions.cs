@@ -8,7 +8,7 @@ using QualaNor.Providers;
 
 namespace QualaNor.TableStorage;
 
-public static class ITableStorageExtensions
+public static partial class ITableStorageExtensions
 {
 
   public static async Task<IStorageEntity> Select(this ITableStorage tableStorage, Sensor sensor, DateTime key)
@@ -18,6 +18,19 @@ public static class ITableStorageExtensions
   {
     var handlerInfo = sensor.SensorType.ToHandlerInfo();
     var output = await tableStorage.Select(handlerInfo, sensor.ID, from, to, includeStartKey, includeStopKey, take).ConfigureAwait(false);
+    return output;
+  }
+
+  /// <summary>
+  /// Reads a sensor's measurements between two UTC times; with a time zone, their timestamps are
+  /// converted into it, else they stay in UTC.
+  /// </summary>
+  public static async Task<IEnumerable<IStorageEntity>> GetMeasurements(this ITableStorage tableStorage, Sensor sensor, TimeZoneInfo timeZone, DateTime from, DateTime to)
+  {
+    var output = (await tableStorage.Select(sensor, from, to).ConfigureAwait(false)).ToList();
+    if (timeZone != null)
+      foreach (var measurement in output.OfType<Measurement>())
+        measurement.Timestamp = TimeZoneInfo.ConvertTimeFromUtc(DateTime.SpecifyKind(measurement.Timestamp, DateTimeKind.Utc), timeZone);
     return output;
   }
 
@@ -41,13 +54,13 @@ public static class ITableStorageExtensions
       return rawData;
     }
 
-    // A span over one day but under 2 days uses daily averages. From 2 days up to under 28 days it
-    // uses weekly averages, and 28 days or more uses monthly averages.
+    // A span over one day but under 2 days uses 5-minute averages. From 2 days up to under 28 days it
+    // uses hourly averages, and 28 days or more uses daily averages.
     AveragePeriod avgPeriod = fromToDifference switch
     {
-      < 2 => AveragePeriod.Daily,
-      < 28 => AveragePeriod.Weekly,
-      _ => AveragePeriod.Monthly,
+      < 2 => AveragePeriod.Average5m,
+      < 28 => AveragePeriod.Average1h,
+      _ => AveragePeriod.Average1d,
     };
 
     var handlerInfo = AverageHandler.GetHandlerInfo(sensor.SensorType, avgPeriod.ToTimeSpan());

@@ -2,7 +2,6 @@ using Sylenix.CS.Universal.Classes;
 using Sylenix.Serialization;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
-using QualaNor.Client.Shared.Classes;
 using QualaNor.Core.DbModels;
 using QualaNor.Observable.Models;
 using QualaNor.TableStorage;

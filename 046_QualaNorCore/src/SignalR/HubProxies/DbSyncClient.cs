@@ -2,7 +2,6 @@ using Sylenix.CS.EventArguments;
 using Sylenix.CS.Universal.Classes;
 using Microsoft.AspNetCore.SignalR.Client;
 using QualaNor.Core.NewSyncConcept;
-using QualaNor.Core.NewSyncConcept.Interfaces;
 using QualaNor.Core.Sync;
 using QualaNor.Core.Sync.Processors.Abstractions;
 using System;
@@ -165,5 +164,5 @@ public class DbSyncClient : IDisposable
 public class SyncStepCompletionArgs
 {
 	public string SyncProcessorFullName { get; set; } = null!;
-	public SyncStep SyncStep { get; set; } = null!;
+	public SyncStep SyncStep { get; set; }
 }

@@ -12,7 +12,7 @@ namespace QualaNor.Core.SignalR.Hubs
     /// <summary>
     /// Responsible for performing database synchronization communications.
     /// </summary>
-    public class DbSyncHub : SignalRHub
+    public class DbSyncHub : SignalRHub, IDbSyncHostSession
     {
         private readonly IServiceProvider serviceProvider;
 

@@ -1,5 +1,4 @@
 using Sylenix;
-using Sylenix.CS.Extensions;
 using Sylenix.CS.Universal.Classes;
 using Sylenix.CS.Universal.Concurrency;
 using Sylenix.Logging;

@@ -62,6 +62,12 @@ public static class SyncEntryExtensions
 	}
 	
 	/// <summary>
+	/// One line for logs, e.g. "Modify Sensor 2f1c... (QualaNor.Core.Sync.Processors.AssetSyncProcessor)".
+	/// </summary>
+	public static string ToDebugString(this ISyncEntry entry)
+		=> entry == null ? "(none)" : $"{entry.ChangeType} {entry.EntityClrType?.Name} {entry.EntityId} ({entry.SyncProcessorFullName})";
+
+	/// <summary>
 	/// Updates entity IDs in referencing entities. Only supports single-member keys.
 	/// </summary>
 	/// <param name="entries"></param>
@@ -70,7 +76,7 @@ public static class SyncEntryExtensions
 	/// <param name="newId"></param>
 	public static void UpdateReferences(this IReadOnlyCollection<ISyncEntry> entries, IEntityType entityType, Guid oldId, Guid newId)
 	{
-		var referencingForeignKeys = entityType.GetAllReferencingForeignKeys();
+		var referencingForeignKeys = entityType.GetReferencingForeignKeys();
 		
 		foreach (var foreignKey in referencingForeignKeys)
 		{

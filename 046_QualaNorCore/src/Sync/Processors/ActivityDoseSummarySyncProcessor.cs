@@ -3,7 +3,6 @@ using QualaNor.Authentication;
 using QualaNor.Core.Database;
 using QualaNor.Core.DbModels;
 using QualaNor.Core.DbModels.DoseSummaries;
-using QualaNor.Core.Errors;
 using QualaNor.Core.Sync.Processors.Abstractions;
 using QualaNor.Core.Sync.Processors.Abstractions.Generic;
 using System.Linq;

@@ -3,7 +3,6 @@ using QualaNor.Authentication;
 using QualaNor.Core.Database;
 using QualaNor.Core.DbModels;
 using QualaNor.Core.Sync.Processors.Abstractions.Generic;
-using QualaNor.Core.Utilities;
 using System.Linq;
 
 namespace QualaNor.Core.Sync.Processors

@@ -7,9 +7,9 @@ namespace QualaNor.Core.Sync.Processors;
 /// <summary>
 /// Endpoints are left alone by sync.
 /// </summary>
-public class EndpointSyncProcessor : DoNothingSyncProcessor<Endpoint>
+public class EndpointSyncProcessor : DoNothingSyncProcessor<DbModels.Abstract.Endpoint>
 {
 	public EndpointSyncProcessor(CoreDbContext dbContext) : base(dbContext) { }
 
-	protected override IQueryable<Endpoint> DbSet => db.Endpoints;
+	protected override IQueryable<DbModels.Abstract.Endpoint> DbSet => db.Endpoints;
 }

@@ -22,5 +22,5 @@ public class MenuItemSyncProcessor : DbSetSyncProcessor<MenuItem>
     /// <summary>
     /// Sorts on a false-first boolean, so GroupMenuItem changes come before all other menu items.
     /// </summary>
-    protected override IQueryable<ChangeEntry> GetNewAndModifiedQuery(Guid? syncSourceId, DateTimeOffset? from, DateTimeOffset to) => base.GetNewAndModifiedQuery(syncSourceId, from, to).OrderBy(m => m.Entity is not GroupMenuItem);
+    protected override IQueryable<ChangeEntry> GetNewAndModifiedQuery(Guid? syncSourceId, DateTimeOffset? from, DateTimeOffset to) => base.GetNewAndModifiedQuery(syncSourceId, from, to).OrderBy(m => !(m.Entity is GroupMenuItem));
 }

@@ -8,11 +8,11 @@ namespace QualaNor.Core.Sync.Processors;
 /// <summary>
 /// Modules use the do-nothing processor and get no matching or merging here.
 /// </summary>
-public class ModuleSyncProcessor : DoNothingSyncProcessor<Module>
+public class ModuleSyncProcessor : DoNothingSyncProcessor<Modules.Module>
 {
     public ModuleSyncProcessor(CoreDbContext dbContext)
         : base(dbContext)
     { }
 
-    protected override IQueryable<Module> DbSet => db.Modules;
+    protected override IQueryable<Modules.Module> DbSet => db.Modules;
 }

@@ -1,4 +1,5 @@
 using QualaNor.Core.DbModels.Abstract;
+using QualaNor.Core.Sync.Processors.Abstractions;
 using QualaNor.Core.Sync.Processors.Abstractions.Generic;
 using System;
 using System.Linq;

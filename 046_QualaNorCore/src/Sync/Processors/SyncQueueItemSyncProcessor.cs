@@ -1,4 +1,5 @@
 using QualaNor.Core.Database;
+using QualaNor.Core.DbModels;
 using QualaNor.Core.NewSyncConcept;
 using QualaNor.Core.Sync.Processors.Abstractions;
 

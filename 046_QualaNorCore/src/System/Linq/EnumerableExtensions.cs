@@ -3,6 +3,12 @@ namespace System.Linq;
 public static class EnumerableExtensions
 {
     /// <summary>
+    /// An empty sequence in place of null.
+    /// </summary>
+    public static IEnumerable<TSource> EmptyIfNull<TSource>(this IEnumerable<TSource> source)
+        => source ?? Enumerable.Empty<TSource>();
+
+    /// <summary>
     /// The built-in ExceptBy also removes duplicate keys, yielding only the first element of first
     /// for each key.
     /// </summary>
@@ -85,4 +91,10 @@ public static class EnumerableExtensions
 
         return source;
     }
+
+    /// <summary>
+    /// Reads at most take elements in one query and throws when more than one comes back.
+    /// </summary>
+    public static IEnumerable<TSource> ThrowIfMoreThanOne<TSource>(this IQueryable<TSource> source, int take, string errorMessage)
+        => source.Take(take).ToArray().ThrowIfMoreThanOne(errorMessage);
 }

@@ -1,5 +1,6 @@
 using Sylenix.Observable.Validation;
 using Microsoft.EntityFrameworkCore;
+using Sylenix.Observable.EntityFramework.Extensions;
 using QualaNor.Core.Database;
 using QualaNor.Core.Database.Validation;
 using QualaNor.Core.Database.Validation.EntityValidators.Abstractions;

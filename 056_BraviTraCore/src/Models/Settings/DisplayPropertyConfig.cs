@@ -19,6 +19,13 @@ namespace BraviTra.Core.Models.Settings;
 [JsonConverter(typeof(DisplayPropertyConfigConverter))]
 public class DisplayPropertyConfig : NotifyPropertyChanged, IDisplayPropertyConfig
 {
+    /// <summary>
+    /// A copy that shares nothing with this one, made by a JSON round trip with the settings
+    /// serializer, so it can be edited and thrown away.
+    /// </summary>
+    public DisplayPropertyConfig JsonCopy() =>
+        JsonConvert.DeserializeObject<DisplayPropertyConfig>(JsonConvert.SerializeObject(this, Abstract.StoredSettings.JSON_SERIALIZER_SETTINGS), Abstract.StoredSettings.JSON_SERIALIZER_SETTINGS);
+
     #region Static fields
 
     /// <summary>

@@ -12,7 +12,7 @@ using QualaNor.SensorTypes.Units;
 
 namespace System.Reflection
 {
-    public static class PropertyInfoExtensions
+    public static partial class PropertyInfoExtensions
     {
         /// <summary>
         /// Returns null when the property has no UnitTypeAttribute.

@@ -1,4 +1,3 @@
-using Sylenix.CS.Extensions;
 using Sylenix.CS.Models;
 using Sylenix.Linq;
 using Sylenix.Logging;
@@ -17,7 +16,6 @@ using System.Collections.Specialized;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using BraviTra.Core.Helpers.Interfaces;
 
 namespace BraviTra.Core.ViewModels.Abstractions
 {
@@ -65,7 +63,7 @@ namespace BraviTra.Core.ViewModels.Abstractions
 
             Settings.Instance.PropertyChanged += Settings_PropertyChanged;
             AppState.Instance.PropertyChanged += AppState_PropertyChanged;
-            AttachPropertyChanged(m => m.MaxAlarmState, OnMaxAlarmStateChanged);
+            AttachPropertyChanged<MonitoringPageViewModel<TRowViewModel>>(m => m.MaxAlarmState, OnMaxAlarmStateChanged);
 
             TelemetryUtilities.MeasurementReceived += TelemetryUtilities_MeasurementReceived;
         }
@@ -77,7 +75,7 @@ namespace BraviTra.Core.ViewModels.Abstractions
         {
             TelemetryUtilities.MeasurementReceived -= TelemetryUtilities_MeasurementReceived;
 
-            DetachPropertyChanged(m => m.MaxAlarmState, OnMaxAlarmStateChanged);
+            DetachPropertyChanged<MonitoringPageViewModel<TRowViewModel>>(m => m.MaxAlarmState, OnMaxAlarmStateChanged);
             // Resetting MaxAlarmState after its handler is detached does not refresh the light.
             // The light keeps whatever state it was last given.
             MaxAlarmState = AlarmState.Unknown;
@@ -242,11 +240,11 @@ namespace BraviTra.Core.ViewModels.Abstractions
                     model.Unload();
                     model.Dispose();
 
-                    model.DetachPropertyChanging(m => m.Activity, OnActivityChanging);
-                    model.DetachPropertyChanged(m => m.IsIdle, OnAlarmStateChanged);
-                    model.DetachPropertyChanged(m => m.HasTelemetryTimedOut, OnAlarmStateChanged);
-                    model.DetachPropertyChanged(m => m.HasTelemetryTimedOut, OnTelemetryTimeout);
-                    model.DetachPropertyChanged(m => m.State, OnAlarmStateChanged);
+                    model.DetachPropertyChanging<TRowViewModel>(m => m.Activity, OnActivityChanging);
+                    model.DetachPropertyChanged<TRowViewModel>(m => m.IsIdle, OnAlarmStateChanged);
+                    model.DetachPropertyChanged<TRowViewModel>(m => m.HasTelemetryTimedOut, OnAlarmStateChanged);
+                    model.DetachPropertyChanged<TRowViewModel>(m => m.HasTelemetryTimedOut, OnTelemetryTimeout);
+                    model.DetachPropertyChanged<TRowViewModel>(m => m.State, OnAlarmStateChanged);
                 }
             }
 
@@ -257,13 +255,13 @@ namespace BraviTra.Core.ViewModels.Abstractions
                 {
                     model.Load(collectionChangedClient);
 
-                    model.AttachPropertyChanging(m => m.Activity, OnActivityChanging);
-                    model.AttachPropertyChanged(m => m.State, OnAlarmStateChanged);
-                    model.AttachPropertyChanged(m => m.HasTelemetryTimedOut, OnTelemetryTimeout);
+                    model.AttachPropertyChanging<TRowViewModel>(m => m.Activity, OnActivityChanging);
+                    model.AttachPropertyChanged<TRowViewModel>(m => m.State, OnAlarmStateChanged);
+                    model.AttachPropertyChanged<TRowViewModel>(m => m.HasTelemetryTimedOut, OnTelemetryTimeout);
                     // HasTelemetryTimedOut has two handlers: one recomputes IsGridEmpty and the
                     // other recomputes the alarm maximum, since a timed-out row drops out of both.
-                    model.AttachPropertyChanged(m => m.HasTelemetryTimedOut, OnAlarmStateChanged);
-                    model.AttachPropertyChanged(m => m.IsIdle, OnAlarmStateChanged);
+                    model.AttachPropertyChanged<TRowViewModel>(m => m.HasTelemetryTimedOut, OnAlarmStateChanged);
+                    model.AttachPropertyChanged<TRowViewModel>(m => m.IsIdle, OnAlarmStateChanged);
                 }
             }
         }

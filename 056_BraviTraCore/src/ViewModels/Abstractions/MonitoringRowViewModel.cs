@@ -309,29 +309,29 @@ namespace BraviTra.Core.ViewModels.Abstractions
             // set without triggering session resets.
             OnTelemetryTimeoutChanged();
 
-            AttachPropertyChanging(m => m.Activity, OnActivityChanging);
-            AttachPropertyChanged(m => m.Activity, OnActivityChanged, true);
-            AttachPropertyChanging(m => m.Sensor, OnSensorChanging);
-            AttachPropertyChanging(m => m.IssueResult, OnIssueResultChanging);
-            AttachPropertyChanging(m => m.User, OnUserChanging);
+            AttachPropertyChanging<MonitoringRowViewModel>(m => m.Activity, OnActivityChanging);
+            AttachPropertyChanged<MonitoringRowViewModel>(m => m.Activity, OnActivityChanged, true);
+            AttachPropertyChanging<MonitoringRowViewModel>(m => m.Sensor, OnSensorChanging);
+            AttachPropertyChanging<MonitoringRowViewModel>(m => m.IssueResult, OnIssueResultChanging);
+            AttachPropertyChanging<MonitoringRowViewModel>(m => m.User, OnUserChanging);
 
-            AttachPropertyChanged(m => m.Sensor, OnSensorChanged, true);
-            AttachPropertyChanged(m => m.IsIdle, OnIsIdleChanged, true);
-            AttachPropertyChanged(m => m.CurrentMeasurement, OnCurrentMeasurementChanged, true);
-            AttachPropertyChanged(m => m.PrimaryDisplayProperty, UpdatePrimaryDisplayValue, true);
-            AttachPropertyChanged(m => m.SecondaryDisplayProperty, UpdateSecondaryDisplayValue, true);
-            AttachPropertyChanged(m => m.TertiaryDisplayProperty, UpdateTertiaryDisplayValue, true);
-            AttachPropertyChanged(m => m.QuaternaryDisplayProperty, UpdateQuaternaryDisplayValue, true);
-            AttachPropertyChanged(m => m.PrimaryDisplayProperty, SetThresholds, true);
-            AttachPropertyChanged(m => m.IsSessionRunning, UpdatePrimaryDisplayValue, true);
-            AttachPropertyChanged(m => m.IsSessionRunning, UpdateSecondaryDisplayValue, true);
-            AttachPropertyChanged(m => m.IsSessionRunning, UpdateTertiaryDisplayValue, true);
-            AttachPropertyChanged(m => m.IsSessionRunning, UpdateQuaternaryDisplayValue, true);
-            AttachPropertyChanged(m => m.CurrentSessionMeasurement, UpdatePrimaryDisplayValue, true);
-            AttachPropertyChanged(m => m.CurrentSessionMeasurement, UpdateSecondaryDisplayValue, true);
-            AttachPropertyChanged(m => m.CurrentSessionMeasurement, UpdateTertiaryDisplayValue, true);
-            AttachPropertyChanged(m => m.CurrentSessionMeasurement, UpdateQuaternaryDisplayValue, true);
-            AttachPropertyChanged(m => m.HasTelemetryTimedOut, OnHasTelemetryTimedOutChanged, true);
+            AttachPropertyChanged<MonitoringRowViewModel>(m => m.Sensor, OnSensorChanged, true);
+            AttachPropertyChanged<MonitoringRowViewModel>(m => m.IsIdle, OnIsIdleChanged, true);
+            AttachPropertyChanged<MonitoringRowViewModel>(m => m.CurrentMeasurement, OnCurrentMeasurementChanged, true);
+            AttachPropertyChanged<MonitoringRowViewModel>(m => m.PrimaryDisplayProperty, UpdatePrimaryDisplayValue, true);
+            AttachPropertyChanged<MonitoringRowViewModel>(m => m.SecondaryDisplayProperty, UpdateSecondaryDisplayValue, true);
+            AttachPropertyChanged<MonitoringRowViewModel>(m => m.TertiaryDisplayProperty, UpdateTertiaryDisplayValue, true);
+            AttachPropertyChanged<MonitoringRowViewModel>(m => m.QuaternaryDisplayProperty, UpdateQuaternaryDisplayValue, true);
+            AttachPropertyChanged<MonitoringRowViewModel>(m => m.PrimaryDisplayProperty, SetThresholds, true);
+            AttachPropertyChanged<MonitoringRowViewModel>(m => m.IsSessionRunning, UpdatePrimaryDisplayValue, true);
+            AttachPropertyChanged<MonitoringRowViewModel>(m => m.IsSessionRunning, UpdateSecondaryDisplayValue, true);
+            AttachPropertyChanged<MonitoringRowViewModel>(m => m.IsSessionRunning, UpdateTertiaryDisplayValue, true);
+            AttachPropertyChanged<MonitoringRowViewModel>(m => m.IsSessionRunning, UpdateQuaternaryDisplayValue, true);
+            AttachPropertyChanged<MonitoringRowViewModel>(m => m.CurrentSessionMeasurement, UpdatePrimaryDisplayValue, true);
+            AttachPropertyChanged<MonitoringRowViewModel>(m => m.CurrentSessionMeasurement, UpdateSecondaryDisplayValue, true);
+            AttachPropertyChanged<MonitoringRowViewModel>(m => m.CurrentSessionMeasurement, UpdateTertiaryDisplayValue, true);
+            AttachPropertyChanged<MonitoringRowViewModel>(m => m.CurrentSessionMeasurement, UpdateQuaternaryDisplayValue, true);
+            AttachPropertyChanged<MonitoringRowViewModel>(m => m.HasTelemetryTimedOut, OnHasTelemetryTimedOutChanged, true);
 
             // The sparkline history is sampled every 1.5 seconds on a timer thread, regardless of
             // how often measurements arrive.
@@ -344,25 +344,25 @@ namespace BraviTra.Core.ViewModels.Abstractions
         public virtual void Dispose()
         {
 
-            DetachPropertyChanged(m => m.HasTelemetryTimedOut,
+            DetachPropertyChanged<MonitoringRowViewModel>(m => m.HasTelemetryTimedOut,
                 OnHasTelemetryTimedOutChanged,
                 true);
 
-            DetachPropertyChanged(m => m.PrimaryDisplayProperty, SetThresholds, true);
-            DetachPropertyChanged(m => m.QuaternaryDisplayProperty, UpdateQuaternaryDisplayValue, false);
-            DetachPropertyChanged(m => m.TertiaryDisplayProperty, UpdateTertiaryDisplayValue, false);
-            DetachPropertyChanged(m => m.SecondaryDisplayProperty, UpdateSecondaryDisplayValue, false);
-            DetachPropertyChanged(m => m.PrimaryDisplayProperty, UpdatePrimaryDisplayValue, false);
-            DetachPropertyChanged(m => m.CurrentMeasurement, OnCurrentMeasurementChanged, false);
-            DetachPropertyChanged(m => m.IsIdle, OnIsIdleChanged, false);
-            DetachPropertyChanged(m => m.Sensor, OnSensorChanged,
+            DetachPropertyChanged<MonitoringRowViewModel>(m => m.PrimaryDisplayProperty, SetThresholds, true);
+            DetachPropertyChanged<MonitoringRowViewModel>(m => m.QuaternaryDisplayProperty, UpdateQuaternaryDisplayValue, false);
+            DetachPropertyChanged<MonitoringRowViewModel>(m => m.TertiaryDisplayProperty, UpdateTertiaryDisplayValue, false);
+            DetachPropertyChanged<MonitoringRowViewModel>(m => m.SecondaryDisplayProperty, UpdateSecondaryDisplayValue, false);
+            DetachPropertyChanged<MonitoringRowViewModel>(m => m.PrimaryDisplayProperty, UpdatePrimaryDisplayValue, false);
+            DetachPropertyChanged<MonitoringRowViewModel>(m => m.CurrentMeasurement, OnCurrentMeasurementChanged, false);
+            DetachPropertyChanged<MonitoringRowViewModel>(m => m.IsIdle, OnIsIdleChanged, false);
+            DetachPropertyChanged<MonitoringRowViewModel>(m => m.Sensor, OnSensorChanged,
                 true);
 
-            DetachPropertyChanging(m => m.User, OnUserChanging);
-            DetachPropertyChanging(m => m.Sensor, OnSensorChanging);
-            DetachPropertyChanged(m => m.Activity, OnActivityChanged, true);
-            DetachPropertyChanging(m => m.Activity, OnActivityChanging);
-            DetachPropertyChanging(m => m.IssueResult, OnIssueResultChanging);
+            DetachPropertyChanging<MonitoringRowViewModel>(m => m.User, OnUserChanging);
+            DetachPropertyChanging<MonitoringRowViewModel>(m => m.Sensor, OnSensorChanging);
+            DetachPropertyChanged<MonitoringRowViewModel>(m => m.Activity, OnActivityChanged, true);
+            DetachPropertyChanging<MonitoringRowViewModel>(m => m.Activity, OnActivityChanging);
+            DetachPropertyChanging<MonitoringRowViewModel>(m => m.IssueResult, OnIssueResultChanging);
 
             Settings.Instance.PropertyChanged -=
                 OnSettingsChanged;
@@ -497,15 +497,15 @@ namespace BraviTra.Core.ViewModels.Abstractions
             if (args.OldValue is not null)
             {
                 var oldValue = (Sensor)args.OldValue;
-                oldValue.DetachPropertyChanged(m => m.IdleTimeout, OnIdleTimeoutChanged, true);
-                oldValue.DetachPropertyChanged(m => m.IsEnabled, OnIsEnabledChanged, true);
+                oldValue.DetachPropertyChanged<Sensor>(m => m.IdleTimeout, OnIdleTimeoutChanged, true);
+                oldValue.DetachPropertyChanged<Sensor>(m => m.IsEnabled, OnIsEnabledChanged, true);
             }
 
             if (args.NewValue is not null)
             {
                 var newValue = (Sensor)args.NewValue;
-                newValue.AttachPropertyChanged(m => m.IdleTimeout, OnIdleTimeoutChanged, true);
-                newValue.AttachPropertyChanged(m => m.IsEnabled, OnIsEnabledChanged, true);
+                newValue.AttachPropertyChanged<Sensor>(m => m.IdleTimeout, OnIdleTimeoutChanged, true);
+                newValue.AttachPropertyChanged<Sensor>(m => m.IsEnabled, OnIsEnabledChanged, true);
             }
         }
 
@@ -516,13 +516,13 @@ namespace BraviTra.Core.ViewModels.Abstractions
             if (args.OldValue is not null)
             {
                 var oldValue = (User)args.OldValue;
-                oldValue.DetachPropertyChanged(m => m.FullName, OnUserFullNameChanged, true);
+                oldValue.DetachPropertyChanged<User>(m => m.FullName, OnUserFullNameChanged, true);
             }
 
             if (args.NewValue is not null)
             {
                 var newValue = (User)args.NewValue;
-                newValue.AttachPropertyChanged(m => m.FullName, OnUserFullNameChanged, true);
+                newValue.AttachPropertyChanged<User>(m => m.FullName, OnUserFullNameChanged, true);
             }
         }
 
@@ -659,7 +659,7 @@ namespace BraviTra.Core.ViewModels.Abstractions
             if (args.OldValue is not null)
             {
                 var oldValue = (Activity)args.OldValue;
-                oldValue.DetachPropertyChanged(m => m.SensorSettings, OnActivitySensorSettingsChanged, true);
+                oldValue.DetachPropertyChanged<Activity>(m => m.SensorSettings, OnActivitySensorSettingsChanged, true);
             }
         }
 
@@ -667,7 +667,7 @@ namespace BraviTra.Core.ViewModels.Abstractions
         {
             if (sender.Activity is not null)
             {
-                sender.Activity.AttachPropertyChanged(m => m.SensorSettings, OnActivitySensorSettingsChanged, true);
+                sender.Activity.AttachPropertyChanged<Activity>(m => m.SensorSettings, OnActivitySensorSettingsChanged, true);
             }
         }
 

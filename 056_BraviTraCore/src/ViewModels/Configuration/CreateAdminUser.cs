@@ -77,7 +77,7 @@ namespace BraviTra.Core.ViewModels.Configuration
                 State = CreateAdminUserState.Creating;
                 bool result = await setupViewModel.Client.CreateAdminUser(Username, Password);
                 State = result
-                    ? CreateAdminUserState.CreatingSuccessful
+                    ? CreateAdminUserState.CreatedAndLoggedIn
                     : CreateAdminUserState.CreateAdminUserFailed;
                 return result;
             }

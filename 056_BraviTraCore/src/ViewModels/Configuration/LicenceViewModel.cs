@@ -43,7 +43,7 @@ namespace BraviTra.Core.ViewModels.Configuration
                 // ConfigureAwait(false) means State may be set off the UI thread.
                 bool result = await setupViewModel.Client.SetSystemLicenceKey(LicenceKey).ConfigureAwait(false);
                 State = result
-                    ? LicenceViewModelState.LicenceValid
+                    ? LicenceViewModelState.Completed
                     : LicenceViewModelState.SetLicenceFailed;
                 return result;
             }

@@ -7,8 +7,8 @@ using BraviTra.Core.SignalR;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using BraviTra.Core.SignalR.Interfaces;
 using BraviTra.Core.Resources;
+using BraviTra.Core.Models;
 
 namespace BraviTra.Core.ViewModels.Configuration
 {

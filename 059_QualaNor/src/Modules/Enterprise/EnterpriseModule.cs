@@ -2,7 +2,6 @@ using System;
 using System.Reflection;
 using Sylenix.CS.Universal.Extensions;
 using Sylenix.CS.Universal.Models;
-using QualaNor.Modules.Auth;
 using QualaNor.Modules.Enterprise.Resources;
 using Microsoft.Extensions.DependencyInjection;
 

@@ -7,7 +7,6 @@ using QualaNor.Core.Authentication;
 using QualaNor.Core.Controllers.Abstractions;
 using QualaNor.Core.Database;
 using QualaNor.Core.DbQuerying;
-using QualaNor.Core.Interfaces;
 using QualaNor.Modules.Abstractions;
 using QualaNor.Modules.Interfaces;
 using QualaNor.Modules.Paging;

@@ -22,7 +22,6 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;
 using Newtonsoft.Json;
-using Sylenix.Mvc.Attributes;
 using Sylenix.Observable.Models;
 using QualaNor.Core.DbModels.Abstract;
 using QualaNor.Core.DbModels.RoutineTesting;
@@ -479,8 +478,6 @@ public abstract class AssetsController<TAsset, TFilter> : Select2OptionsApiContr
                     }
                 }
             }
-
-            return null;
         });
     }
 

@@ -83,9 +83,7 @@ public class IssueReturnRecordApiController : ApiController
                 // The window is sent as UTC, taken from the issue and return offsets.
                 IEnumerable<IStorageEntity>? measurementsQueryable = await tableStorage.Select(sensor,
                     issueReturnRecord.DateIssued.Value.UtcDateTime,
-                    issueReturnRecord.DateReturned.Value.UtcDateTime,
-                    favoriteOnly: false,
-                    all: true);
+                    issueReturnRecord.DateReturned.Value.UtcDateTime);
 
                 doseData.Measurements = measurementsQueryable.ToList();
             }

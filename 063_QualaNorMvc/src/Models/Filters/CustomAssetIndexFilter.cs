@@ -1,6 +1,5 @@
 using Sylenix.CS.Attributes;
 using QualaNor.Core.DbModels;
-using QualaNor.Core.Providers;
 using QualaNor.Mvc.Models.Filters.Abstractions;
 
 namespace QualaNor.Mvc.Models.Filters

@@ -1,7 +1,5 @@
 using Sylenix.CS.Attributes;
-using QualaNor.Core.Dto;
 using QualaNor.Core.DbModels;
-using QualaNor.Mvc.Areas.Site.Controllers;
 using QualaNor.Mvc.Models.Filters.Abstractions;
 using QualaNor.SensorTypes;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using Sylenix.CS.Attributes;
-using Sylenix.Mvc.Attributes;
 using LinqKit;
 using QualaNor.Core.DbModels;
 using QualaNor.Modules.Abstractions;

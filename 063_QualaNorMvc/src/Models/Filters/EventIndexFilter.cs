@@ -8,10 +8,7 @@ using QualaNor.Core;
 using QualaNor.Core.Classes.Enums;
 using QualaNor.Core.DbModels;
 using QualaNor.Core.DbModels.Abstract;
-using QualaNor.Core.Dto;
 using QualaNor.Core.Filters.Abstractions;
-using QualaNor.Core.Providers;
-using QualaNor.Core.Repositories;
 using QualaNor.Modules.Interfaces;
 using QualaNor.Mvc.Resources;
 

@@ -6,7 +6,6 @@ using Sylenix.CS.Attributes;
 using QualaNor.Core;
 using QualaNor.Core.DbModels.Abstract;
 using QualaNor.Core.Filters.Abstractions;
-using QualaNor.Core.Repositories;
 using QualaNor.Modules.Interfaces;
 
 namespace QualaNor.Mvc.Models.Filters

@@ -41,9 +41,9 @@ public class ZoneIndexFilter : ScopeManagedEntityFilter<Zone>, ISearchFilter
         {
             switch (FilterMode)
             {
-                // Equals compares exactly, leaving case to the database collation; any other mode
+                // ExactMatch compares exactly, leaving case to the database collation; any other mode
                 // falls back to a case-insensitive contains.
-                case FilterMode.Equals:
+                case FilterMode.ExactMatch:
                     predicates.Add(m => m.Name != null && m.Name == SearchTerm);
                     break;
                 default:
@@ -56,7 +56,7 @@ public class ZoneIndexFilter : ScopeManagedEntityFilter<Zone>, ISearchFilter
         {
             switch (FilterMode)
             {
-                case FilterMode.Equals:
+                case FilterMode.ExactMatch:
                     predicates.Add(m => m.Name == Name);
                     break;
                 default:

@@ -3,7 +3,6 @@ using Sylenix.CS.Attributes;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.EntityFrameworkCore;
 using QualaNor.Core.Database;
-using QualaNor.Core.Database.Authentication;
 using QualaNor.Core.DbModels;
 using QualaNor.Modules.Abstractions;
 using QualaNor.Modules.Interfaces;

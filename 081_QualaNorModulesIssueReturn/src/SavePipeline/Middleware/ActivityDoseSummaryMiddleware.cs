@@ -5,7 +5,6 @@ using Microsoft.EntityFrameworkCore;
 using QualaNor.Core.Database;
 using QualaNor.Core.Database.SavePipeline;
 using QualaNor.Core.Database.SavePipeline.Middleware.Interfaces;
-using QualaNor.Core.Logging;
 using QualaNor.Modules.IssueReturn.Extensions;
 
 namespace QualaNor.Modules.IssueReturn.SavePipeline.Middleware;

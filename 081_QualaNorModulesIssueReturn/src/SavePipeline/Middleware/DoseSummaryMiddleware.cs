@@ -6,7 +6,6 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.ChangeTracking;
 using QualaNor.Core.Database;
 using QualaNor.Core.Database.SavePipeline.Middleware.Interfaces;
-using QualaNor.Core.Logging;
 using QualaNor.Modules.IssueReturn.Extensions;
 using Sylenix.CS.Universal.Classes.Async;
 using QualaNor.Core.Database.SavePipeline;

@@ -1,3 +1,4 @@
+using Sylenix.CS.Attributes;
 using QualaNor.Core.Database;
 using QualaNor.Core.DbModels.EventTriggers.ReturnChecks;
 using QualaNor.Modules.IssueReturn.Resources;

@@ -1,4 +1,5 @@
 using SharedText = QualaNor.Client.Shared.Resources.BraviTra.LocalizedText;
+using Sylenix.CS.Attributes;
 using QualaNor.Core.Database;
 using QualaNor.Core.DbModels.EventTriggers.ReturnChecks;
 using QualaNor.Modules.IssueReturn.Resources;

@@ -24,7 +24,7 @@ public class ProbePresenceCheck : IIssueCheck
         {
             // AssetType must be loaded; a null type throws.
             var probeRequirement = issueCheckParameters.Asset.AssetType.ProbeRequirement;
-            if (probeRequirement == ProbeRequirement.Required)
+            if (probeRequirement == ProbeRequirement.Always)
             {
                 // Only the foreign key is tested, so a probe ID that is set but whose probe is in
                 // an unusable state is left to the probe state check.

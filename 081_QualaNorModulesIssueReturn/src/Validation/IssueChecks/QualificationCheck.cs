@@ -59,7 +59,7 @@ namespace QualaNor.Modules.IssueReturn.Validation.IssueChecks
                 // when the asset's category is among those listed; with no asset category only the
                 // uncategorised ones apply.
                 var requiredQualifications = db.QualificationTypes.Include(m => m.AssetTypeCategories).ThenInclude(m => m.AssetTypeCategory).Where(m => m.IsRequiredForAllIssue &&
-                    (!m.AssetTypeCategories.Any() || assetCategoryId.HasValue && m.AssetTypeCategories.Select(m => m.AssetTypeCategoryId).Contains(assetCategoryId))).ToList();
+                    (!m.AssetTypeCategories.Any() || assetCategoryId.HasValue && m.AssetTypeCategories.Select(m => m.AssetTypeCategoryId).Contains(assetCategoryId.Value))).ToList();
 
                 // Filter DcsCompatibilityRequiredQualifications
                 var dcsCompatibilityModuleEnabled = db.ScopedModules.Any(m => m.Module.Name == "DcsCompatibility");

@@ -8,7 +8,7 @@ using QualaNor.Modules.IssueReturn.Validation.IssueChecks.Interfaces;
 using QualaNor.Modules.IssueReturn.Resources;
 using QualaNor.SensorTypes.Epd.Abstractions;
 using QualaNor.Core.DbModels;
-using BraviTra = QualaNor.Client.Shared.Resources.BraviTra;
+using BraviTraResources = QualaNor.Client.Shared.Resources.BraviTra;
 
 namespace QualaNor.Modules.IssueReturn.Validation.IssueChecks;
 
@@ -35,13 +35,13 @@ public class SensorReturnedCheck : IIssueCheck
             return new CheckPassResult();
         }
 
-        // For EPD results the device's own IsIssued flag counts as well, and only IssueReturn
+        // For EPD results the device's own IsIssued flag counts as well, and only Electronic
         // records are considered.
         if (issueCheckParameters.IssueResult is BaseEpdResult result
             && !issueCheckParameters.IsTransfer)
         {
             var issuedReading = db.IssueReturnRecords.FirstOrDefault(
-                m => m.Type == RecordType.IssueReturn
+                m => m.Type == IssueReturnRecordType.Electronic
                      && m.AssetId == sensorId
                      && m.DateIssued != null
                      && m.DateReturned == null);
@@ -50,7 +50,7 @@ public class SensorReturnedCheck : IIssueCheck
             {
                 var errorMessage = CustomResourceManager.GetCustomResourceOrDefault(
                     "IssueReturnRecordsController_Exception_AssetNotReturned",
-                    typeof(BraviTra.LocalizedText));
+                    typeof(BraviTraResources.LocalizedText));
                 return new CheckFailResult(errorMessage);
             }
 
@@ -67,7 +67,7 @@ public class SensorReturnedCheck : IIssueCheck
             {
                 var errorMessage = CustomResourceManager.GetCustomResourceOrDefault(
                     "IssueReturnRecordsController_Exception_AssetNotReturned",
-                    typeof(BraviTra.LocalizedText));
+                    typeof(BraviTraResources.LocalizedText));
                 return new CheckFailResult(errorMessage);
             }
 

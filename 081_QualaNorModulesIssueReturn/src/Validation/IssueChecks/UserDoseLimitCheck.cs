@@ -50,17 +50,17 @@ public class UserDoseLimitCheck : DoseLimitCheck
                 var hp10LimitCheck = userDoseMarginChecker.CheckHp10DoseLimit(hp10ThresholdValue);
 
                 // When both Hp07 and Hp10 fail, both messages are shown, one per line.
-                if (hp07LimitCheck.Result.Equals(PassOrFail.Failed)
-                    && hp10LimitCheck.Result.Equals(PassOrFail.Failed))
+                if (hp07LimitCheck.Result.Equals(PassOrFail.Fail)
+                    && hp10LimitCheck.Result.Equals(PassOrFail.Fail))
                 {
                     var combinedMessage = string.Join(Environment.NewLine, hp07LimitCheck.FailureMessage, hp10LimitCheck.FailureMessage);
                     result = new CheckFailResult(combinedMessage);
                 }
-                else if (hp07LimitCheck.Result.Equals(PassOrFail.Failed))
+                else if (hp07LimitCheck.Result.Equals(PassOrFail.Fail))
                 {
                     result = hp07LimitCheck;
                 }
-                else if (hp10LimitCheck.Result.Equals(PassOrFail.Failed))
+                else if (hp10LimitCheck.Result.Equals(PassOrFail.Fail))
                 {
                     result = hp10LimitCheck;
                 }
@@ -71,7 +71,7 @@ public class UserDoseLimitCheck : DoseLimitCheck
 
                 // Stops at the first failing limit; otherwise the next limit's result would
                 // overwrite it.
-                if (result.Result.Equals(PassOrFail.Failed))
+                if (result.Result.Equals(PassOrFail.Fail))
                 {
                     break;
                 }

@@ -7,7 +7,7 @@ using QualaNor.Core.DbModels.EventTriggers.ReturnChecks;
 using QualaNor.Modules.IssueReturn.Validation.IssueChecks.Interfaces;
 using QualaNor.Modules.IssueReturn.Resources;
 using QualaNor.Core.DbModels;
-using BraviTra = QualaNor.Client.Shared.Resources.BraviTra;
+using BraviTraResources = QualaNor.Client.Shared.Resources.BraviTra;
 
 namespace QualaNor.Modules.IssueReturn.Validation.IssueChecks;
 
@@ -36,7 +36,7 @@ public class UserMedicalIsBlockedCheck : IIssueCheck
                 var message = string.Format(
                     CustomResourceManager.GetCustomResourceOrDefault(
                         "IssueReturnRecordsController_Exception_UserHasBlockingFitnessCategory",
-                        typeof(BraviTra.LocalizedText)),
+                        typeof(BraviTraResources.LocalizedText)),
                     issueCheckParameters.User.FullName);
                 return new CheckFailResult(message);
             }

@@ -4,7 +4,7 @@ using QualaNor.Core.Database;
 using QualaNor.Core.DbModels.EventTriggers.ReturnChecks;
 using QualaNor.Modules.IssueReturn.Validation.IssueChecks.Interfaces;
 using QualaNor.Modules.IssueReturn.Resources;
-using BraviTra = QualaNor.Client.Shared.Resources.BraviTra;
+using BraviTraResources = QualaNor.Client.Shared.Resources.BraviTra;
 
 namespace QualaNor.Modules.IssueReturn.Validation.IssueChecks;
 
@@ -42,7 +42,7 @@ public class UserStartEndDatesCheck : IIssueCheck
                     var errorMessage = string.Format(
                         CustomResourceManager.GetCustomResourceOrDefault(
                             "IssueReturnRecordsController_Exception_UserBeforeStartDate",
-                            typeof(BraviTra.LocalizedText)),
+                            typeof(BraviTraResources.LocalizedText)),
                         user.FullName,
                         user.StartDate.Value.ToString("yyyy-MM-dd"));
                     result = new CheckFailResult(errorMessage);
@@ -59,7 +59,7 @@ public class UserStartEndDatesCheck : IIssueCheck
                     var errorMessage = string.Format(
                         CustomResourceManager.GetCustomResourceOrDefault(
                             "IssueReturnRecordsController_Exception_UserBeforeStartDate",
-                            typeof(BraviTra.LocalizedText)),
+                            typeof(BraviTraResources.LocalizedText)),
                         user.FullName,
                         user.StartDate.Value.ToString("yyyy-MM-dd"));
                     result = new CheckFailResult(errorMessage);
@@ -69,7 +69,7 @@ public class UserStartEndDatesCheck : IIssueCheck
                     var errorMessage = string.Format(
                         CustomResourceManager.GetCustomResourceOrDefault(
                             "IssueReturnRecordsController_Exception_UserAfterEndDate",
-                            typeof(BraviTra.LocalizedText)),
+                            typeof(BraviTraResources.LocalizedText)),
                         user.FullName,
                         user.EndDate.Value.ToString("yyyy-MM-dd"));
                     result = new CheckFailResult(errorMessage);

@@ -4,7 +4,7 @@ using QualaNor.Core.Database;
 using QualaNor.Core.DbModels.EventTriggers.ReturnChecks;
 using QualaNor.Modules.IssueReturn.Validation.IssueChecks.Interfaces;
 using QualaNor.Modules.IssueReturn.Resources;
-using BraviTra = QualaNor.Client.Shared.Resources.BraviTra;
+using BraviTraResources = QualaNor.Client.Shared.Resources.BraviTra;
 
 namespace QualaNor.Modules.IssueReturn.Validation.IssueChecks;
 
@@ -25,7 +25,7 @@ public class ValidZoneCheck : IIssueCheck
             {
                 var errorMessage = CustomResourceManager.GetCustomResourceOrDefault(
                     "IssueReturnRecordsController_Exception_ActivityNotValidForZone",
-                    typeof(BraviTra.LocalizedText));
+                    typeof(BraviTraResources.LocalizedText));
 
                 result = new CheckFailResult(errorMessage);
             }

@@ -1,5 +1,7 @@
 using SharedText = QualaNor.Client.Shared.Resources.BraviTra.LocalizedText;
+using Sylenix.CS.Attributes;
 using QualaNor.Core.Database;
+using QualaNor.Core.DbModels;
 using QualaNor.Core.DbModels.Abstract;
 using QualaNor.Core.DbModels.EventTriggers.ReturnChecks;
 using QualaNor.Core.DbModels.EventTriggers.ReturnChecks.Interfaces;

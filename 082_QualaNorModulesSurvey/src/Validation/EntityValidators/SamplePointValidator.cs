@@ -3,7 +3,6 @@ namespace QualaNor.Modules.Survey.Validation.EntityValidators
     using QualaNor.Core.Database.Validation.EntityValidators.Abstractions;
     using QualaNor.Core.DbModels;
     using QualaNor.Core.DbModels.SamplePoints.Abstractions;
-    using QualaNor.Core.Validation.EntityValidators.Abstractions;
     using QualaNor.Modules.Survey.Resources;
     using System;
     using System.Linq;

@@ -1,6 +1,4 @@
 using QualaNor.Providers;
-using QualaNor.Streams;
-using QualaNor.Streams.Abstract;
 using System;
 using Sylenix.Telemetry;
 using BraviTra.Telemetry.Concurrency;
@@ -27,7 +25,7 @@ namespace BraviTra.Telemetry
             // receiver, construction time stands in as the connection time.
             if (telemetryReceiver is TelemetryReceiver receiver)
             {
-                receiver.AttachPropertyChanged(m => m.SerialConnectionStatus, OnSerialConnectionStatusChanged);
+                receiver.AttachPropertyChanged<TelemetryReceiver>(m => m.SerialConnectionStatus, OnSerialConnectionStatusChanged);
             }
             else
             {
@@ -43,7 +41,7 @@ namespace BraviTra.Telemetry
 
             if (telemetryReceiver is TelemetryReceiver receiver)
             {
-                receiver.DetachPropertyChanged(m => m.SerialConnectionStatus, OnSerialConnectionStatusChanged);
+                receiver.DetachPropertyChanged<TelemetryReceiver>(m => m.SerialConnectionStatus, OnSerialConnectionStatusChanged);
             }
 
             telemetryReceiver.BytesReceived -= TelemetryReceiver_BytesReceived;

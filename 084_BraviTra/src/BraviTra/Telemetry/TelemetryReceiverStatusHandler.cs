@@ -41,13 +41,13 @@ namespace BraviTra.Telemetry
                     log.Error(m => m("Unable to change telemetry status"), exception);
                 }
             }, TimeSpan.FromMinutes(1));
-            AttachPropertyChanged(m => m.TelemetryReceiverStatus, OnTelemetryReceiverStatusChanged);
+            AttachPropertyChanged<TelemetryReceiverStatusHandler>(m => m.TelemetryReceiverStatus, OnTelemetryReceiverStatusChanged);
         }
 
         public void Dispose()
         {
             measurementReceivedSlidingTask.Dispose();
-            DetachPropertyChanged(m => m.TelemetryReceiverStatus, OnTelemetryReceiverStatusChanged, false);
+            DetachPropertyChanged<TelemetryReceiverStatusHandler>(m => m.TelemetryReceiverStatus, OnTelemetryReceiverStatusChanged, false);
         }
 
         #region Public Properties

@@ -1,5 +1,4 @@
 using QualaNor.Providers;
-using QualaNor.Streams;
 using System;
 using Sylenix.Telemetry;
 

@@ -1,7 +1,4 @@
 using QualaNor.Providers;
-using QualaNor.Streams.Abstract;
-using QualaNor.Streams.Abstract.Odd;
-using QualaNor.Utilities;
 using System;
 using System.Threading.Tasks;
 using Sylenix.IO.Ports.ComPort;
@@ -73,7 +70,7 @@ namespace BraviTra.Telemetry
 
             if(telemetryReceiver is TelemetryReceiver receiver)
             {
-                receiver.AttachPropertyChanged(m => m.TelemetryReceiverStatus, OnTelemetryReceiverStatusChanged);
+                receiver.AttachPropertyChanged<Telemetry.TelemetryReceiver>(m => m.TelemetryReceiverStatus, OnTelemetryReceiverStatusChanged);
             }
             // Receiving starts last, after every handler is subscribed, so none of them miss early
             // bytes or measurements.
@@ -89,7 +86,7 @@ namespace BraviTra.Telemetry
             TelemetryReceiver.MeasurementReceived -= TelemetryReceiver_MeasurementReceived;
             if (TelemetryReceiver is TelemetryReceiver receiver)
             {
-                receiver.DetachPropertyChanged(m => m.TelemetryReceiverStatus, OnTelemetryReceiverStatusChanged);
+                receiver.DetachPropertyChanged<Telemetry.TelemetryReceiver>(m => m.TelemetryReceiverStatus, OnTelemetryReceiverStatusChanged);
             }
             // The mutex makes cancel and dispose of cts run once, even if Dispose is called again.
             disposeMutex.InvokeOnce(() =>

@@ -3,16 +3,14 @@ using System.Collections.Generic;
 using System.Linq;
 using QualaNor.Client.Shared.Enums;
 using QualaNor.Observable.Models;
-using QualaNor.Providers.Extensions;
 using QualaNor.SensorTypes;
-using QualaNor.SensorTypes.Extensions;
 using BraviTra.Telemetry.Interfaces;
 using BraviTra.Telemetry.RssiAveraging;
 
 
 
 namespace QualaNor.Providers {
-    public static class MeasurementExtensions {
+    public static partial class MeasurementExtensions {
         /// <summary>
         /// Keeps a measurement with no RSSI of its own. One that has an RSSI passes only when the
         /// sender's averaged RSSI exists and is at most the filter value; with no average yet, it

@@ -1,6 +1,5 @@
 using QualaNor.Core.DbModels;
 using QualaNor.Core.DbModels.Simulation;
-using QualaNor.SensorTypes.Interfaces;
 
 namespace QualaNor.Modules.Simulation;
 

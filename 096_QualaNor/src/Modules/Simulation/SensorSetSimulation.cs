@@ -190,7 +190,7 @@ public class SensorSetSimulation
         {
             using (var db = new CoreDbContext(AuthContext.FullSystemAccess))
             {
-                var sensorConfigurations = db.SimulationSensorConfigurations.AsNoTracking().Where(x => x.SimulationSetId == this.simulationSet.ID && x.SensorConfigurationType == SimulationSensorConfigurationType.Direct).ToList();
+                var sensorConfigurations = db.SimulationSensorConfigurations.AsNoTracking().Where(x => x.SimulationSetId == this.simulationSet.ID && x.SensorConfigurationType == SimulationSensorConfigurationType.Generate).ToList();
 
                 foreach (var sensorConfiguration in sensorConfigurations)
                 {

@@ -5,14 +5,11 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 
 using QualaNor.Core.Authentication;
-using QualaNor.Core.Constants;
 using QualaNor.Core.Database;
 using QualaNor.Core.DbModels.Simulation;
 using QualaNor.Core.Handlers;
-using QualaNor.Core.SensorTypes;
 using QualaNor.Providers;
 using QualaNor.SensorTypes;
-using QualaNor.SensorTypes.Constants.Measurements;
 
 using System;
 using System.Linq;

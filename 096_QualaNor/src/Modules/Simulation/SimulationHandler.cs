@@ -64,13 +64,12 @@ public class SimulationHandler : ISimulationProvider
                     // same property overwrite each other in list order.
                     foreach (SimulationMeasurementConfig config in simulationMeasurementsModels)
                     {
-                        if (config.Mode == Core.DbModels.Simulation.SimulationMode.GaussianRandom)
+                        if (config.Mode == Core.DbModels.Simulation.SimulationMode.Random)
                         {
-                            // The return value is discarded; this call runs only for its effect on
-                            // config before GetValue below.
-                            _ = config.GetRandom();
+                            // This call runs only for its effect on config before GetValue below.
+                            config.GetRandom();
                         }
-                        else if (config.Mode == Core.DbModels.Simulation.SimulationMode.Sequence)
+                        else if (config.Mode == Core.DbModels.Simulation.SimulationMode.Step)
                         {
                             // Sequence state is saved after each step so the next packet continues
                             // the sequence, then detached so this context stops tracking it.
@@ -195,9 +194,9 @@ public class SimulationHandler : ISimulationProvider
 
                     if (measurementGroup is not null)
                     {
-                        // In whitelist mode the group affects only sensors listed in its
+                        // In limited mode the group affects only sensors listed in its
                         // references; other modes apply to all.
-                        if (measurementGroup.SensorMode == ScenarioMeasurementGroupSensorMode.Whitelist)
+                        if (measurementGroup.SensorMode == ScenarioMeasurementGroupSensorMode.Limited)
                         {
                             IQueryable<ScenarioMeasurementGroupSensorReference> references = db.ScenarioMeasurementGroupSensorReferences
                                 .Where(x => x.ScenarioMeasurementGroupId == measurementGroup.ID);

@@ -7,7 +7,6 @@ using QualaNor.Core.Database;
 using QualaNor.Core.DbModels;
 using QualaNor.Core.DbModels.Simulation;
 using QualaNor.Core.Extensions;
-using QualaNor.Core.SensorTypes;
 using QualaNor.Modules.Simulation.Resources;
 using QualaNor.Modules.Simulation.Validation.EntityValidators;
 

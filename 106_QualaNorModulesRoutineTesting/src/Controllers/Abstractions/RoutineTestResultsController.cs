@@ -16,7 +16,6 @@ using QualaNor.Core.Database;
 using QualaNor.Core.DbModels.Abstract;
 using QualaNor.Core.DbModels.RoutineTesting;
 using QualaNor.Core.DbModels.RoutineTesting.Abstractions;
-using QualaNor.Core.DbModels.RoutineTesting.RoutineCheckSheets;
 using QualaNor.Core.DbQuerying;
 using QualaNor.Core.Extensions;
 using QualaNor.Modules.Paging;
@@ -80,7 +79,7 @@ namespace QualaNor.Modules.RoutineTesting.Controllers.Abstractions
             {
                 var dbModel = db.RoutineTestResults.FirstOrDefault(m => m.ID == id);
 
-                dbModel.State = RoutineTestResultState.Void;
+                dbModel.State = RoutineTestResultState.Voided;
 
                 db.SaveChanges();
             });
@@ -157,7 +156,7 @@ namespace QualaNor.Modules.RoutineTesting.Controllers.Abstractions
 
         protected virtual void UpdateEntity(TEntity dbEntity, TEntity viewModel)
         {
-            if (dbEntity.State != RoutineTestResultState.Active)
+            if (dbEntity.State != RoutineTestResultState.InProgress)
             {
                 throw new InvalidOperationException("A completed test result cannot be modified.");
             }

@@ -1,5 +1,4 @@
 using Sylenix.CS.Attributes;
-using Sylenix.Mvc.Interfaces;
 using QualaNor.Core.Authentication.Capabilities.Abstractions;
 using System;
 

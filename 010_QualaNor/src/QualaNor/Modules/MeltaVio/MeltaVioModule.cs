@@ -18,7 +18,7 @@ using System.Reflection;
 /// </summary>
 public class MeltaVioModule : IModuleRegistration
 {
-    private static readonly Module moduleInfo = new()
+    private static readonly QualaNor.Modules.Module moduleInfo = new()
     {
         ID = new Guid("98041e37-8050-4cfe-8ab5-c3182cf0b9d6"),
         Name = "MeltaVio",
@@ -27,7 +27,7 @@ public class MeltaVioModule : IModuleRegistration
         Version = typeof(MeltaVioModule).GetTypeInfo().Assembly.GetName().Version,
     };
 
-    public Module ModuleInfo => MeltaVioModule.moduleInfo;
+    public QualaNor.Modules.Module ModuleInfo => MeltaVioModule.moduleInfo;
 
     /// <summary>
     /// The label printer manager is a singleton, so one instance is shared by all requests for the
@@ -41,7 +41,9 @@ public class MeltaVioModule : IModuleRegistration
         services.AddEntityValidator<BatchMoveRecordValidator>()
             .AddEntityValidator<QualificationTypeCategoryActivityConflictValidator>()
             .AddEntityValidator<AssetProbeZoneValidator>()
-            .AddEntityValidator<RadioactiveSourceWorkingLifeExtensionValidator>();
+            .AddEntityValidator<RadioactiveSourceWorkingLifeExtensionValidator>()
+            .AddEntitySanitizer<Sanitizers.RadioactiveSourceSanitizer>()
+            .AddEntitySanitizer<Sanitizers.RadioactiveSourceWorkingLifeExtensionSanitizer>();
     }
 
     /// <summary>

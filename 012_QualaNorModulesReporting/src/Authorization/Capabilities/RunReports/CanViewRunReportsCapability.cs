@@ -2,7 +2,6 @@ using Sylenix.CS.Attributes;
 using QualaNor.Core.Authentication;
 using QualaNor.Core.Authentication.Capabilities.Abstractions;
 using QualaNor.Core.Authentication.Capabilities.Attributes;
-using QualaNor.Core.Constants;
 using QualaNor.Modules.Reporting.Controllers;
 using QualaNor.Modules.Reporting.Resources;
 using System;

@@ -28,7 +28,7 @@ namespace BraviTra.Pages.DetailPages.Abstractions
         {
             InitializeComponent();
             // May resolve to null; every use below goes through a null check.
-            brightnessService = Core.ServiceLocator.ServiceProvider.GetService<Core.Services.DisplayBrightnessService>();
+            brightnessService = ServiceProviderServiceExtensions.GetService<Core.Services.DisplayBrightnessService>(Core.ServiceLocator.ServiceProvider);
         }
 
         public MasterPageViewModel ViewModel => BindingContext as MasterPageViewModel;

@@ -5,12 +5,7 @@ using System.IO;
 using System.Linq;
 using Autofac;
 using BraviTra.Controls;
-using BraviTra.DiskAccess;
-using BraviTra.Preferences;
 using BraviTra.Resources;
-using BraviTra.Storage;
-using BraviTra.ViewModels.Settings;
-using Xamarin.Extensions;
 using Xamarin.Forms;
 
 namespace BraviTra.Pages.DetailPages.SettingsPages;
@@ -23,11 +18,6 @@ public partial class DiagnosticsSettingsPage : SettingsDetailsPage
 	/// </summary>
 	private DiagnosticsSettingsPage Self;
 	private Picker LogLevelPicker;
-
-	public DiagnosticsSettingsPage()
-	{
-		InitializeComponent();
-	}
 
 	private void InitializeComponent()
 	{
@@ -255,58 +245,5 @@ public partial class DiagnosticsSettingsPage : SettingsDetailsPage
 				}
 			}
 		};
-	}
-
-	private async void SendReportButton_Tapped(object sender, EventArgs e)
-	{
-		var vm = (DiagnosticsSettingsViewModel)BindingContext;
-		// The view model is captured before awaiting so the report uses the context present at tap
-		// time.
-		await TryNavigateAsync(() => Reporting.AddReportAsync(vm));
-	}
-
-	private async void DownloadLogsButton_Tapped(object sender, EventArgs e)
-	{
-		var vm = (DiagnosticsSettingsViewModel)BindingContext;
-		string tempDirectoryPath = App.Container.Resolve<IPathProvider>().TempDirectoryPath;
-		string fileName = $"BraviTra_Logs_{DateTime.Now.ToLocalTime():yyyy_MM_dd_HH_mm_ss}.zip";
-		string tempFile = Path.Combine(tempDirectoryPath, fileName);
-		await vm.ZipLogsAsync(tempFile);
-		// Zipping may produce no file; then there is nothing to copy and the folder picker is
-		// never shown.
-		if (!File.Exists(tempFile))
-		{
-			return;
-		}
-
-		string[] value = await Common.Device.PickFolder.PickFoldersAsync();
-		// A cancelled picker yields null or an empty array, and both end the handler without
-		// saving.
-		if (value?.FirstOrDefault() is string downloadLocation)
-		{
-			string dest = Path.Combine(downloadLocation, fileName);
-			// The temp zip stays open for reading until the save completes, because the stream is
-			// passed into the save call below.
-			await using Stream fileStream = File.OpenRead(tempFile);
-
-			if (File.Exists(dest))
-			{
-				bool overwrite = await DisplayAlert(text: LocalizedText.AlertWindow_File_AlreadyExists, title: LocalizedText.AlertWindow_Title, accept: LocalizedText.AlertWindow_Yes, cancel: LocalizedText.AlertWindow_No);
-				if (!overwrite)
-				{
-					string fileNameWithoutExtension = Path.GetFileNameWithoutExtension(dest);
-					// When the user declines to overwrite, suffixes " (1)", " (2)" and so on are
-					// tried until a free name is found, e.g. BraviTra_Logs_2024_01_02_03_04_05
-					// (1).zip.
-					for (int i = 1; File.Exists(dest); i++)
-					{
-						fileName = $"{fileNameWithoutExtension} ({i}).zip";
-						dest = Path.Combine(downloadLocation, fileName);
-					}
-				}
-			}
-
-			await TryNavigateAsync(() => AndroidHelper.SaveFileUsingMediaStoreAsync(dest, fileStream));
-		}
 	}
 }

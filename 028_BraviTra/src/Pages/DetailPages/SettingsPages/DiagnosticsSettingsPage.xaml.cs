@@ -10,7 +10,6 @@ using Microsoft.Extensions.Logging;
 using BraviTra.Core;
 using BraviTra.Core.Services;
 using BraviTra.Core.Services.Storage;
-using BraviTra.Pages.DetailPages.SettingsPages.Dialogs;
 using BraviTra.Pages.Popups;
 using BraviTra.Resources;
 using BraviTra.Services;

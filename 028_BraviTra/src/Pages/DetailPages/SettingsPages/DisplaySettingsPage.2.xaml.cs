@@ -1,7 +1,5 @@
 using BraviTra.Controls;
 using BraviTra.Core;
-using BraviTra.DialogModals;
-using BraviTra.Managers;
 using BraviTra.Resources;
 using BraviTra.ViewModels;
 using System.ComponentModel;

@@ -30,7 +30,7 @@ namespace BraviTra.Pages.DetailPages.SettingsPages
             // animates.
             switch (this.ViewModel.EpdReaderSelection.Key)
             {
-                case DeviceSelectionMode.Auto:
+                case DeviceSelectionMode.Automatic:
                     target = this.EpdReader_AutoPanel;
                     break;
 

@@ -21,7 +21,7 @@ namespace BraviTra.Pages.DetailPages.SettingsPages
 
         public GeneralSettingsPage()
         {
-            qualaNorService = ServiceLocator.ServiceProvider.GetService<IQualaNorService>();
+            qualaNorService = ServiceProviderServiceExtensions.GetService<IQualaNorService>(ServiceLocator.ServiceProvider);
 
             // Set before InitializeComponent because the property raises no change notification,
             // so the XAML only ever sees the value it has at load.
@@ -59,7 +59,7 @@ namespace BraviTra.Pages.DetailPages.SettingsPages
         {
             try
             {
-                var gettingStartedPage = ServiceLocator.ServiceProvider.GetService<GettingStartedPage>();
+                var gettingStartedPage = ServiceProviderServiceExtensions.GetService<GettingStartedPage>(ServiceLocator.ServiceProvider);
                 await Navigation.PushAsync(gettingStartedPage);
             }
             catch (Exception ex)
@@ -72,7 +72,7 @@ namespace BraviTra.Pages.DetailPages.SettingsPages
         {
             try
             {
-                var updaterService = ServiceLocator.ServiceProvider.GetService<UpdaterService>();
+                var updaterService = ServiceProviderServiceExtensions.GetService<UpdaterService>(ServiceLocator.ServiceProvider);
                 // With no UpdaterService registered, the tap does nothing.
                 if (updaterService != null)
                 {

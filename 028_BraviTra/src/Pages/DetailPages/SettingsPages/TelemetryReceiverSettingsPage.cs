@@ -25,7 +25,7 @@ namespace BraviTra.Pages.DetailPages.SettingsPages
 
             switch (ViewModel.TelemetryReceiverSelection.Key)
             {
-                case DeviceSelectionMode.Auto:
+                case DeviceSelectionMode.Automatic:
                     panelToShow = TelemetryReceiver_AutoPanel;
                     break;
 

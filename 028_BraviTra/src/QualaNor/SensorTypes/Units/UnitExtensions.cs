@@ -3,7 +3,7 @@ using System.Linq;
 
 namespace QualaNor.SensorTypes.Units
 {
-	public static class UnitExtensions
+	public static partial class UnitExtensions
 	{
 		public static IReadOnlyCollection<KeyValuePair<string, string>> GetDisplayOptions<TUnitType>(
 			this IEnumerable<Unit<TUnitType>> units)

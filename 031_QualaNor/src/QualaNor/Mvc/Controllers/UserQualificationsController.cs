@@ -5,7 +5,6 @@ using Sylenix.SignalR.MvcServer.Controllers;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;
 using QualaNor.Core.Database;
-using QualaNor.Core.Enumerations.Users;
 using QualaNor.Core.Controllers.Abstractions;
 using QualaNor.Core.DbModels;
 using QualaNor.Core.Extensions;

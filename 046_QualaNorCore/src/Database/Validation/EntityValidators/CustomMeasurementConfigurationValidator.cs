@@ -2,7 +2,6 @@ using Sylenix.Observable.EntityFramework.Extensions;
 using Sylenix.Observable.Validation;
 using Sylenix.Serialization;
 using Microsoft.EntityFrameworkCore;
-using QualaNor.Core.Database.Extensions;
 using QualaNor.Core.Database.Validation.EntityValidators.Abstractions;
 using QualaNor.Core.DbModels;
 using QualaNor.Core.Extensions;

@@ -4,7 +4,6 @@ using QualaNor.Core.Classes;
 using QualaNor.Core.Database;
 using QualaNor.Core.DbModels.Abstract;
 using QualaNor.Core.Resources;
-using QualaNor.Observable.Attributes;
 using QualaNor.Observable.Models;
 
 namespace QualaNor.Core.DbModels.EventTriggers.Abstractions

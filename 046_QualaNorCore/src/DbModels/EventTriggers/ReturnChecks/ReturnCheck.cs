@@ -4,7 +4,6 @@ using QualaNor.Core.DbModels.EventTriggers.ReturnChecks.Interfaces;
 using QualaNor.SensorTypes;
 using QualaNor.Observable.Models;
 using Newtonsoft.Json.Linq;
-using QualaNor.SensorTypes.Exceptions;
 using QualaNor.Core.Classes;
 using QualaNor.Core.Classes.Exceptions;
 

@@ -1,6 +1,5 @@
 using System.Reflection;
 using Sylenix.CS.Attributes;
-using QualaNor.Core.Handlers.Measurements;
 using QualaNor.SensorTypes;
 
 namespace QualaNor.Core.DbModels.EventTriggers.ReturnChecks;

@@ -1,28 +1,22 @@
 using Sylenix.CS.Attributes;
 using Sylenix.EntityFrameworkCore;
 using Sylenix.Logging;
-using Sylenix.SQL;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Metadata.Builders;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
 using QualaNor.Core.Classes;
 using QualaNor.Core.Classes.Exceptions;
-using QualaNor.Core.Classes.Results;
 using QualaNor.Core.Database;
 using QualaNor.Core.DbModels.Abstract;
 using QualaNor.Core.Resources;
 using QualaNor.SensorTypes;
-using QualaNor.SensorTypes.Abstractions;
-using QualaNor.Observable.Interfaces;
 using System;
 using System.Collections.Generic;
 using QualaNor.Observable.Models;
 using System.Linq;
-using QualaNor.Observable.Attributes;
 using Sylenix.Observable.Interfaces;
 using System.ComponentModel.DataAnnotations.Schema;
-using QualaNor.SensorTypes.Enums;
 
 namespace QualaNor.Core.DbModels.EventTriggers.ReturnChecks
 {

@@ -4,7 +4,6 @@ using Newtonsoft.Json;
 using QualaNor.Core.Classes.Enums;
 using QualaNor.Observable.Models;
 using QualaNor.SensorTypes;
-using QualaNor.SensorTypes.Results;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;

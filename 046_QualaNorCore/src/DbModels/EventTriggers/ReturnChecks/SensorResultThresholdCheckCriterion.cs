@@ -3,7 +3,6 @@ using Sylenix.Observable.Interfaces;
 using QualaNor.Core.Classes.Enums;
 using QualaNor.Observable.Models;
 using QualaNor.SensorTypes;
-using QualaNor.SensorTypes.Abstractions;
 using System.ComponentModel.DataAnnotations;
 
 namespace QualaNor.Core.DbModels.EventTriggers.ReturnChecks

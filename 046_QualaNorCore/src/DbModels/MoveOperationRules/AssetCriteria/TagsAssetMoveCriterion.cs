@@ -6,7 +6,6 @@ using Sylenix.Observable.Validation;
 using QualaNor.Core.Classes.Enums;
 using QualaNor.Core.DbModels.Abstract;
 using QualaNor.Core.DbModels.MoveOperationRules.AssetCriteria.Generic;
-using QualaNor.Core.DbModels.Tags;
 using QualaNor.Core.Resources;
 
 namespace QualaNor.Core.DbModels.MoveOperationRules.AssetCriteria;

@@ -2,8 +2,6 @@ using QualaNor.Core.DbModels.Notifiers.MessageBuilders.Abstractions;
 using Sylenix.CS.Universal.Extensions;
 using Sylenix.Mvc.Email;
 using Sylenix.Serialization;
-using QualaNor.Authentication.Options;
-using QualaNor.Core.DbModels.Sensors;
 using QualaNor.Core.Senders.Email;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;

@@ -8,6 +8,7 @@ using QualaNor.Core.DbModels.OwnedTypes;
 using Sylenix.CS.Attributes;
 using Microsoft.EntityFrameworkCore;
 using Sylenix.Observable.Validation;
+using QualaNor.Core.Database.Validation.Abstractions;
 using Microsoft.EntityFrameworkCore.Metadata.Builders;
 using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
 

@@ -1,3 +1,4 @@
+using Microsoft.EntityFrameworkCore;
 using QualaNor.Core.Database;
 using QualaNor.Core.DbModels;
 using QualaNor.Core.Resources;

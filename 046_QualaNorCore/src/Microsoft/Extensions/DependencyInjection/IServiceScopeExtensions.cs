@@ -1,7 +1,6 @@
 using QualaNor.Core.Authentication;
 using QualaNor.Core.DbModels;
 using QualaNor.Authentication;
-using QualaNor.Core.Scanolog.Services;
 using QualaNor.Core.DbModels.Abstract;
 
 namespace Microsoft.Extensions.DependencyInjection;

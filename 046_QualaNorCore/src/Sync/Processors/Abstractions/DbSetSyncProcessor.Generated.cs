@@ -3,7 +3,6 @@ using Microsoft.EntityFrameworkCore.Metadata;
 using QualaNor.Core.Classes;
 using QualaNor.Core.DbModels;
 using QualaNor.Core.Extensions;
-using QualaNor.Core.Json.Serialization;
 using QualaNor.Core.Sync.Processors.Abstractions.Generic;
 using QualaNor.Core.Resources;
 using System;

@@ -14,7 +14,7 @@ namespace QualaNor.Modules.Simulation.Scenario.Authorization.Capabilities.Scenar
 
       permissionsBuilder
         .AddActionPermission<ScenarioMeasurementGroupsController>(nameof(ScenarioMeasurementGroupsController.Save))
-        .AddActionPermission<ScenarioMeasurementGroupMeasurandsController>(nameof(ScenarioMeasurementGroupSensorReferencesController.Create))
+        .AddActionPermission<ScenarioMeasurementGroupMeasurandsController>(nameof(ScenarioMeasurementGroupMeasurandsController.Create))
         .AddActionPermission<ScenarioMeasurementGroupMeasurandsController>(nameof(ScenarioMeasurementGroupMeasurandsController.Delete))
         .AddActionPermission<ScenarioMeasurementGroupSensorReferencesController>(nameof(ScenarioMeasurementGroupMeasurandsController.Delete))
         .AddActionPermission<ScenarioMeasurementGroupSensorReferencesController>(nameof(ScenarioMeasurementGroupsController.Remove))

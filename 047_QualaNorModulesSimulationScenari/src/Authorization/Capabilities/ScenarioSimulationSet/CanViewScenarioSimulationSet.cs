@@ -16,9 +16,9 @@ namespace QualaNor.Modules.Simulation.Scenario.Authorization.Capabilities.Scenar
       permissionsBuilder
         .AddActionPermission<ScenarioSimulationSetsController>(nameof(ScenarioSimulationSetsController.GetOne))
         .AddActionPermission<ScenarioSimulationSetsController>(nameof(ScenarioSimulationSetsController.GetScenarioPoints))
-        .AddActionPermission<ScenarioTimelinePointsController>(nameof(ScenarioSimulationSetsController.GetScenarioPointPositions))
-        .AddActionPermission<ScenarioSimulationSetsController>(nameof(ScenarioTimelinePointsController.GetTimelinePoints))
-        .AddActionPermission<ScenarioPointPositionsController>(nameof(ScenarioPointPositionMeasurmentGroupValuesController.GetScenarioPointPositionMeasurmentGroupValues))
+        .AddActionPermission<ScenarioTimelinePointsController>(nameof(ScenarioTimelinePointsController.GetScenarioPointPositions))
+        .AddActionPermission<ScenarioSimulationSetsController>(nameof(ScenarioSimulationSetsController.GetTimelinePoints))
+        .AddActionPermission<ScenarioPointPositionsController>(nameof(ScenarioPointPositionsController.GetScenarioPointPositionMeasurmentGroupValues))
         .AddActionPermission<ScenarioPointPositionMeasurmentGroupValuesController>(nameof(ScenarioPointPositionMeasurmentGroupValuesController.GetMany))
         .AddActionPermission<ScenarioPointPositionMeasurmentGroupValuesController>(nameof(ScenarioPointPositionMeasurmentGroupValuesController.GetOne))
         .AddActionPermission<ScenarioPointPositionsController>(nameof(ScenarioPointPositionsController.GetMany))
@@ -29,7 +29,7 @@ namespace QualaNor.Modules.Simulation.Scenario.Authorization.Capabilities.Scenar
         .AddActionPermission<ScenarioSimulationSetMeasurementGroupsController>(nameof(ScenarioSimulationSetMeasurementGroupsController.GetOne))
         .AddActionPermission<ScenarioTimelinePointsController>(nameof(ScenarioTimelinePointsController.GetMany))
         .AddActionPermission<ScenarioTimelinePointsController>(nameof(ScenarioTimelinePointsController.GetOne))
-        .AddActionPermission<ScenarioSimulationSetsController>(nameof(ScenarioSimulationSetMeasurementGroupsController.GetScenarioSimulationSetMeasurementGroups))
+        .AddActionPermission<ScenarioSimulationSetsController>(nameof(ScenarioSimulationSetsController.GetScenarioSimulationSetMeasurementGroups))
         .AddActionPermission<ScenarioSimulationSetsController>(nameof(ScenarioSimulationSetsController.GetMany))
          .AddViewPermission("Simulation.Scenario/Views/Shared/SimulationScenarioHeader.cshtml");
     }

@@ -2,7 +2,6 @@ using System.Diagnostics;
 using Sylenix;
 using Sylenix.CS.Universal.Classes;
 using Sylenix.CS.Universal.Concurrency;
-using Sylenix.CS.Universal.Extensions.Object;
 using Sylenix.Logging;
 using Newtonsoft.Json;
 using BraviTra.Core.Json;
@@ -34,7 +33,7 @@ namespace System.Net.Http;
 /// Extension methods that POST a request to the dosimetry server, log the traffic with a running
 /// request number and deserialise the reply using polymorphic converters.
 /// </summary>
-public static class HttpClientExtensions
+public static partial class HttpClientExtensions
 {
     /// <summary>
     /// Each converter resolves an abstract base type to one of the listed concrete types, so a
@@ -178,7 +177,7 @@ public static class HttpClientExtensions
                         // Serialised with the sensitive-data handling and only at debug level, so
                         // the cost of formatting the body is paid only when the text will be
                         // written.
-                        requestContentString = SensitiveJsonConvert.SerializeObject(jsonContent.Value, Formatting.Indented);
+                        requestContentString = SensitiveJsonConvert.SerializeObject(jsonContent.Value, Newtonsoft.Json.Formatting.Indented);
                     }
                     else
                     {
@@ -249,7 +248,7 @@ public static class HttpClientExtensions
                                     (int)httpResponse.StatusCode,
                                     httpResponse.StatusCode.ToDisplayString(),
                                     responseContent),
-                                httpResponse: httpResponse);
+                                httpResponseMessage: httpResponse);
                         }
                     }
                 }

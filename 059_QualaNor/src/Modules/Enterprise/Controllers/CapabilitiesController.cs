@@ -50,9 +50,9 @@ public class CapabilitiesController : Select2OptionsApiController<Capability, Ca
         {
             // The query is built against the context supplied by BuildDbQuery and run with the
             // request's cancellation token.
-            var result = await BuildDbQuery(
+            var result = await this.BuildDbQuery(
                     dbContext => dbContext.Capabilities.Page(request)
-                ).Subscribe()
+                ).Subscribe<Capability>()
                 .Execute(cancellationToken)
                 .ConfigureAwait(false);
             

@@ -104,7 +104,7 @@ public class DomainsController : ApiController<DomainDbContext, Domain>
                     domain.StyleSheetUrl = viewModel.StyleSheetUrl;
 
                     domain.CertificateMode = viewModel.CertificateMode;
-                    domain.CertificateSubjectName = viewModel.CertificateMode == TlsCertificateMode.Manual
+                    domain.CertificateSubjectName = viewModel.CertificateMode == TlsCertificateMode.Custom
                         ? viewModel.CertificateSubjectName
                         : null;
                     
@@ -142,7 +142,7 @@ public class DomainsController : ApiController<DomainDbContext, Domain>
     {
         var domain = db.Domains.Single(m => m.ID == domainId);
         domain.SyncInterval = null;
-        domain.SyncMode = SyncMode.Plus;
+        domain.SyncMode = SyncMode.Queued;
         return Save(domain);
     }
 }

@@ -1,5 +1,6 @@
 using Sylenix.CS.Attributes;
 using QualaNor.Core.DbModels.Abstract;
+using Endpoint = QualaNor.Core.DbModels.Abstract.Endpoint;
 
 namespace QualaNor.Modules.Enterprise.Controllers;
 

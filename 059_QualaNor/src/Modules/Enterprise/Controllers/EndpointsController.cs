@@ -2,11 +2,11 @@ using System.Collections.Concurrent;
 using Sylenix.CS.Universal.Classes;
 using Sylenix.CS.Universal.Extensions;
 using Sylenix.SignalR.MvcServer.Controllers;
-using Sylenix.SignalR.MvcServer.Controllers.Attributes;
-using Sylenix.SignalR.MvcServer.Helpers;
+using Microsoft.AspNetCore.Mvc;
 using MediaTypeNames = System.Net.Mime.MediaTypeNames;
 using QualaNor.Core.Database;
 using QualaNor.Core.DbModels.Abstract;
+using Endpoint = QualaNor.Core.DbModels.Abstract.Endpoint;
 using QualaNor.Core.DbModels.Endpoints;
 using QualaNor.Core.Handlers;
 using QualaNor.Core.Extensions;
@@ -17,8 +17,7 @@ using QualaNor.TableStorage;
 using Sylenix.Mvc.Builders;
 using QualaNor.Core.Endpoints.Logging.Replaying;
 using QualaNor.Authentication;
-using QualaNor.Observable.Middleware.Ambitions;
-using QualaNor.Observable.Contexts;
+using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using QualaNor.Modules.Enterprise.Resources;
@@ -156,11 +155,12 @@ public class EndpointsController(
     )
     {
         return await ApiResponseBuilder.Create(async () => await this.BuildDbQuery(dbContext =>
-                dbContext.Endpoints
+            {
+                var query = dbContext.Endpoints
                     .AsNoTrackingWithIdentityResolution()
                     .Page(request)
-                    .Select(e => new EndpointOverviewViewModel { Endpoint = e })
-                    .RegisterExecutionCallback(response =>
+                    .Select(e => new EndpointOverviewViewModel { Endpoint = e });
+                query.RegisterExecutionCallback(response =>
                     {
                         foreach (var item in response.Items)
                         {
@@ -179,8 +179,9 @@ public class EndpointsController(
                         }
 
                         response.ExpiresAt = DateTimeOffset.UtcNow.AddSeconds(1);
-                    })
-            )
+                    });
+                return query;
+            })
             .Subscribe<Endpoint>()
             .Execute(cancellationToken).ConfigureAwait(false)
         ).ConfigureAwait(false);

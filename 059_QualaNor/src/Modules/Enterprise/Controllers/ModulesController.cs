@@ -3,7 +3,7 @@ using Sylenix.CS.Universal.Extensions;
 using Sylenix.Linq;
 using Sylenix.Mvc.Builders;
 using Sylenix.SignalR.MvcServer.Controllers;
-using Sylenix.SignalR.MvcServer.Controllers.Attributes;
+using Microsoft.AspNetCore.Mvc;
 using QualaNor.Authentication;
 using QualaNor.Core.Authentication;
 using QualaNor.Core.Database;

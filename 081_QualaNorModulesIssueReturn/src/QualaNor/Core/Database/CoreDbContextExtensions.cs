@@ -5,7 +5,7 @@ using QualaNor.Modules.IssueReturn.Models;
 
 namespace QualaNor.Core.Database;
 
-public static class CoreDbContextExtensions
+public static partial class CoreDbContextExtensions
 {
     /// <summary>
     /// Returns a new empty summary when none is stored, so callers never get null back.
@@ -76,7 +76,7 @@ public static class CoreDbContextExtensions
         var amendment = new SensorResultAmendment
         {
             AmendmentDate = DateTime.UtcNow, // When the amendment was made (UTC)
-            AmendedById = db.Auth.AccessType == Authentication.AccessType.WebPortal ? db.Auth.Id!.Value : null, // Null for managed-ops, otherwise where we're on the portal (So logged in via web)
+            AmendedById = db.Auth.AccessType == QualaNor.Authentication.AccessType.WebPortal ? db.Auth.Id!.Value : null, // Null for managed-ops, otherwise where we're on the portal (So logged in via web)
             Description = request.ReasonForAmendment, // Free form text to explain why we are amending.
             OriginalResultId = issueReturnRecord.ReturnResultId, // Prior to the amend/delete (The existing sensor result in most cases).
             SensorResultId = request.SensorResult.ID, // The new sensor result replacing the deleted or amended one.

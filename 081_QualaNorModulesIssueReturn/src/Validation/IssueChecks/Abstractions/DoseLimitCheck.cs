@@ -1,8 +1,6 @@
-using Sylenix.Observable.Exceptions;
 using Microsoft.EntityFrameworkCore;
 using QualaNor.Core.Database;
 using QualaNor.Core.DbModels.EventTriggers.ReturnChecks;
-using QualaNor.Core.Logging;
 using QualaNor.Modules.IssueReturn.Validation.IssueChecks.Interfaces;
 using QualaNor.SensorTypes;
 using QualaNor.SensorTypes.Units;

@@ -3,7 +3,7 @@ using QualaNor.Modules.IssueReturn.Models;
 using QualaNor.Modules.IssueReturn.Validation.IssueChecks.Helpers.Abstractions;
 using QualaNor.SensorTypes.Units;
 using QualaNor.Modules.IssueReturn.Resources;
-using BraviTra = QualaNor.Client.Shared.Resources.BraviTra;
+using BraviTraResources = QualaNor.Client.Shared.Resources.BraviTra;
 
 namespace QualaNor.Modules.IssueReturn.Validation.IssueChecks.Helpers;
 
@@ -27,7 +27,7 @@ public class UserDoseMarginChecker : DoseMarginChecker
         var result = string.Format(
             CustomResourceManager.GetCustomResourceOrDefault(
                 "IssueReturnRecordsController_Exception_Hp07DoseLimitExceeded",
-                typeof(BraviTra.LocalizedText)),
+                typeof(BraviTraResources.LocalizedText)),
             (displayUnit.FromStorageUnit(-doseMargin.Hp07Dose!.Value).ToString(displayUnit.PrecisionFormat) + " " + displayUnit.DisplayName));
 
         return result;
@@ -42,7 +42,7 @@ public class UserDoseMarginChecker : DoseMarginChecker
         var result = string.Format(
             CustomResourceManager.GetCustomResourceOrDefault(
                 "IssueReturnRecordsController_Exception_ActivityExceedsUsersHp07DoseMargin",
-                typeof(BraviTra.LocalizedText)),
+                typeof(BraviTraResources.LocalizedText)),
             (displayUnit.FromStorageUnit(doseMargin.Hp07Dose!.Value).ToString(displayUnit.PrecisionFormat) + " " + displayUnit.DisplayName),
             (displayUnit.FromStorageUnit(thresholdValue).ToString(displayUnit.PrecisionFormat) + " " + displayUnit.DisplayName));
 
@@ -58,7 +58,7 @@ public class UserDoseMarginChecker : DoseMarginChecker
         var result = string.Format(
             CustomResourceManager.GetCustomResourceOrDefault(
                 "IssueReturnRecordsController_Exception_Hp10DoseLimitExceeded",
-                typeof(BraviTra.LocalizedText)),
+                typeof(BraviTraResources.LocalizedText)),
             (displayUnit.FromStorageUnit(-doseMargin.Hp10Dose!.Value).ToString(displayUnit.PrecisionFormat) + " " + displayUnit.DisplayName));
 
         return result;
@@ -73,7 +73,7 @@ public class UserDoseMarginChecker : DoseMarginChecker
         var result = string.Format(
             CustomResourceManager.GetCustomResourceOrDefault(
                 "IssueReturnRecordsController_Exception_ActivityExceedsUsersHp10DoseMargin",
-                typeof(BraviTra.LocalizedText)),
+                typeof(BraviTraResources.LocalizedText)),
             (displayUnit.FromStorageUnit(doseMargin.Hp10Dose!.Value).ToString(displayUnit.PrecisionFormat) + " " + displayUnit.DisplayName),
             (displayUnit.FromStorageUnit(thresholdValue).ToString(displayUnit.PrecisionFormat) + " " + displayUnit.DisplayName));
 

@@ -1,6 +1,5 @@
 using QualaNor.Core.Database;
 using QualaNor.Core.DbModels.EventTriggers.ReturnChecks;
-using QualaNor.Modules.IssueReturn.Dto;
 
 namespace QualaNor.Modules.IssueReturn.Validation.IssueChecks.Interfaces;
 

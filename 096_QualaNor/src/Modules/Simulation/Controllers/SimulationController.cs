@@ -12,7 +12,6 @@ using System;
 using System.Linq;
 using Sylenix.CS.Universal.Models;
 using System.Reflection;
-using Sylenix.CS.Extensions;
 using Sylenix.Observable.Models;
 
 namespace QualaNor.Modules.Simulation.Controllers
@@ -42,7 +41,7 @@ namespace QualaNor.Modules.Simulation.Controllers
 
                 if (result == null)
                 {
-                    throw new Exception(LocalizedText.SimulationSet_NoActiveSimulation_Error);
+                    throw new Exception(Resources.LocalizedText.SimulationSet_NoActiveSimulation_Error);
                 }
 
                 return result;
@@ -76,14 +75,14 @@ namespace QualaNor.Modules.Simulation.Controllers
                     .Where(x => x.ScenarioSimulationSetId == activeScenarioSimulationSetId)
                     .Select(x => x.ScenarioMeasurementGroupId);
 
-                // Groups in SensorType mode match any sensor whose asset type is listed among the
+                // Groups in Unlimited mode match any sensor whose asset type is listed among the
                 // group's measurands.
-                bool sensorTypeTrue = db.ScenarioMeasurementGroups.Where(x => scenarioMeasurementGroupIds.Contains(x.ID) && x.SensorMode == ScenarioMeasurementSensorMode.SensorType)
+                bool sensorTypeTrue = db.ScenarioMeasurementGroups.Where(x => scenarioMeasurementGroupIds.Contains(x.ID) && x.SensorMode == ScenarioMeasurementGroupSensorMode.Unlimited)
                         .Join(db.ScenarioMeasurementGroupMeasurands, scenarioMeasurementGroup => scenarioMeasurementGroup.ID, measurand => measurand.ScenarioMeasurementGroupId, (scenarioMeasurementGroup, measurand) => measurand.SensorTypeId)
                         .Any(x => x == sensor.AssetTypeId);
 
-                // Groups in Sensor mode match only sensors referenced explicitly by ID.
-                bool sensorIdTrue = db.ScenarioMeasurementGroups.Where(x => scenarioMeasurementGroupIds.Contains(x.ID) && x.SensorMode == ScenarioMeasurementSensorMode.Sensor)
+                // Groups in Limited mode match only sensors referenced explicitly by ID.
+                bool sensorIdTrue = db.ScenarioMeasurementGroups.Where(x => scenarioMeasurementGroupIds.Contains(x.ID) && x.SensorMode == ScenarioMeasurementGroupSensorMode.Limited)
                         .Join(db.ScenarioMeasurementGroupSensorReferences, scenarioMeasurementGroup => scenarioMeasurementGroup.ID, sensorReference => sensorReference.ScenarioMeasurementGroupId, (scenarioMeasurementGroup, sensorReference) => sensorReference.SensorId)
                         .Any(x => x == sensor.ID);
 
@@ -120,7 +119,7 @@ namespace QualaNor.Modules.Simulation.Controllers
                 // The DbSet is passed by reflection so the observable getter can query and
                 // subscribe to this table for live updates.
                 PropertyInfo prop = typeof(CoreDbContext).GetProperty("SimulationMeasurementConfigs");
-                var response = getter.GetResponseAndSubscribe(db,
+                var response = getter.GetResponseAndSubscribe<CoreDbContext, SimulationMeasurementConfig>(db,
                     prop,
                     m => m.SimulationSensorConfigurationId == getter.EntityId);
 
@@ -151,7 +150,7 @@ namespace QualaNor.Modules.Simulation.Controllers
                     // copying.
                     SimulationMeasurementConfig[] models = db.SimulationMeasurementConfigs
                         .AsNoTracking()
-                        .Where(x => x.SensorId == model.SensorId && x.SimulationSensorConfigurationId == null)
+                        .Where(x => x.SimulationSensorConfiguration.SensorId == model.SensorId && x.SimulationSensorConfigurationId == null)
                         .ToArray();
 
                     foreach (var copyModel in models)

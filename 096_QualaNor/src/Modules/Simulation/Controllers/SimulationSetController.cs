@@ -139,7 +139,7 @@ namespace QualaNor.Modules.Simulation.Controllers
                 var simulationSensorConfigurations = typeof(CoreDbContext).GetProperty("SimulationSensorConfigurations");
 
                 var observableResponse =
-                    getter.GetResponseAndSubscribe(db, simulationSensorConfigurations,
+                    getter.GetResponseAndSubscribe<CoreDbContext, SimulationSensorConfiguration>(db, simulationSensorConfigurations,
                         m => m.SimulationSetId == getter.EntityId);
                 return observableResponse;
             });
@@ -155,7 +155,7 @@ namespace QualaNor.Modules.Simulation.Controllers
                 var dbSetProperty = typeof(CoreDbContext).GetProperty("SimulationRuns");
 
                 var observableResponse =
-                    getter.GetResponseAndSubscribe(db, dbSetProperty,
+                    getter.GetResponseAndSubscribe<CoreDbContext, SimulationRun>(db, dbSetProperty,
                         m => m.SimulationSetId == getter.EntityId);
                 return observableResponse;
             });

@@ -1,4 +1,3 @@
-using Sylenix.CS.Abstractions;
 using Sylenix.CS.Universal.Classes;
 using Sylenix.Logging;
 using QualaNor.Core.Database;

@@ -1,9 +1,7 @@
 using System.Data.Entity;
 using Sylenix.CS.Universal.Classes;
-using Sylenix.CS.Universal.Enums;
 using Sylenix.CS.Universal.Extensions;
 using Sylenix.CS.Universal.Models;
-using Sylenix.CS.Universal.RequestInformation;
 using Sylenix.Logging;
 using Sylenix.Mvc.Builders;
 using Sylenix.Observable.Models;
@@ -22,11 +20,9 @@ using QualaNor.Core.DbModels.Abstract;
 using QualaNor.Core.DbModels.MoveOperationRules;
 using QualaNor.Core.DbModels.MovePrompts;
 using QualaNor.Core.DbQuerying;
-using QualaNor.Core.DbQuerying.QueryFilters;
 using QualaNor.Core.Extensions;
 using QualaNor.Modules.Abstractions;
 using QualaNor.Modules.Paging;
-using QualaNor.Modules.MeltaVio.Classes;
 using QualaNor.Modules.MeltaVio.Models;
 using QualaNor.Modules.MeltaVio.Models.Filters;
 using QualaNor.Modules.MeltaVio.Resources;
@@ -717,7 +713,7 @@ public class BatchMoveRecordsController : ApiController<CoreDbContext, BatchMove
             // Evaluate non-batch instrument rules.
             var instrumentRules = db
                 .MoveOperationRules
-                .Where(m => m.MoveType == MoveType.Record || m.MoveType == batchMoveRecord.MoveType)
+                .Where(m => m.MoveType == MoveType.Any || m.MoveType == batchMoveRecord.MoveType)
                 .OfType<AssetMoveOperationRule>()
                 .Where(m => m.AssetTypeId == null || m.AssetTypeId == asset.AssetTypeId);
 
@@ -734,7 +730,7 @@ public class BatchMoveRecordsController : ApiController<CoreDbContext, BatchMove
 
             var batchRules = db
                 .MoveOperationRules
-                .Where(m => m.MoveType == MoveType.Record || m.MoveType == batchMoveRecord.MoveType)
+                .Where(m => m.MoveType == MoveType.Any || m.MoveType == batchMoveRecord.MoveType)
                 .OfType<BatchMoveOperationRule>();
 
             foreach (var batchRule in batchRules)

@@ -6,26 +6,6 @@ using System;
 namespace QualaNor.Modules.MeltaVio.Controllers
 {
   /// <summary>
-  /// Lists dosimeters for one batch and sensor type.
-  /// </summary>
-  public class TldListRequest
-  {
-    public Guid BatchId { get; set; }
-    public Guid SensorTypeId { get; set; }
-    /// <summary>
-    /// One entry per movement prompt, carrying the answer chosen for that prompt.
-    /// </summary>
-    public TldListSelectViewModel[] SelectViewModels { get; set; }
-  }
-
-  public class TldListSelectViewModel
-  {
-    public Guid MovePromptId { get; set; }
-    public string Description { get; set; }
-    public string SelectedOption { get; set; }
-  }
-
-  /// <summary>
   /// Row shape for the instrument movement index, pairing each instrument record with its batch
   /// movement, asset and zone.
   /// </summary>

@@ -8,7 +8,6 @@ using Sylenix.CS.Universal.Classes;
 using Sylenix.CS.Universal.Models;
 using Sylenix.Logging;
 using Sylenix.Mvc.Builders;
-using Sylenix.Mvc.Enums;
 using Sylenix.Mvc.Responses;
 using Sylenix.Observable.Models;
 using Sylenix.SignalR.MvcServer.Controllers;
@@ -16,12 +15,10 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;
 using QualaNor.Authentication;
-using QualaNor.Core.Authentication.PasswordHasher;
 using QualaNor.Core.Database;
 using QualaNor.Core.DbModels;
 using QualaNor.Core.Extensions;
 using QualaNor.Modules.Paging;
-using QualaNor.Modules.MeltaVio.Classes;
 using QualaNor.Modules.MeltaVio.Models.Filters;
 using Sylenix.Linq;
 using QualaNor.Core.DbModels.MovePrompts;
@@ -46,7 +43,7 @@ public class InstrumentMoveRecordsController : ApiController<CoreDbContext, Inst
     [HttpPost]
     public Task<ApiResponse<PagingResponse<InstrumentMoveRecordIndexRowViewModel>>> GetFilteredInstrumentMoveRecords(PagingRequest<InstrumentMoveRecord, InstrumentMoveRecordIndexFilter> request, CancellationToken cancellationToken)
     {
-        return ApiResponseBuilder.Create<PagingResponse<InstrumentMoveRecordIndexRowViewModel>>(async () => await BuildDbQuery(dbContext => dbContext.InstrumentMoveRecords.Page(request).Select(m => new InstrumentMoveRecordIndexRowViewModel
+        return ApiResponseBuilder.Create<PagingResponse<InstrumentMoveRecordIndexRowViewModel>>(async () => await this.BuildDbQuery(dbContext => dbContext.InstrumentMoveRecords.Page(request).Select(m => new InstrumentMoveRecordIndexRowViewModel
         {
             InstrumentMoveRecord = m,
             BatchMoveRecord = m.BatchMoveRecord,

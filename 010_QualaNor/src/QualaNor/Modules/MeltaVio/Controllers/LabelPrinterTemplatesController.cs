@@ -5,12 +5,9 @@ using System.Threading;
 using System.Threading.Tasks;
 
 using Sylenix.CS.Universal.Classes;
-using Sylenix.CS.Universal.Interfaces;
 using Sylenix.CS.Universal.Models;
-using Sylenix.CS.Universal.Utility;
 using Sylenix.Mvc.Builders;
 using Sylenix.Observable.Models;
-using Sylenix.Observable.RegistryHubs;
 using Sylenix.SignalR.MvcServer.Controllers;
 
 using Microsoft.AspNetCore.Mvc;
@@ -64,7 +61,7 @@ namespace QualaNor.Modules.MeltaVio.Controllers
             // Subscribe registers the query for live updates before it executes.
             return await this.BuildDbQuery(dbContext => dbContext.LabelPrinterTemplates.Include(m => m.LabelPrinter)
                                                                             .Page(request))
-                                                                            .Subscribe().Execute(cancellationToken).ConfigureAwait(false);
+                                                                            .Subscribe<LabelPrinterTemplate>().Execute(cancellationToken).ConfigureAwait(false);
         });
 
     }

@@ -6,12 +6,9 @@ using System.Threading;
 using System.Threading.Tasks;
 
 using Sylenix.CS.Universal.Classes;
-using Sylenix.CS.Universal.Interfaces;
 using Sylenix.CS.Universal.Models;
-using Sylenix.CS.Universal.Utility;
 using Sylenix.Mvc.Builders;
 using Sylenix.Observable.Models;
-using Sylenix.Observable.RegistryHubs;
 using Sylenix.SignalR.MvcServer.Controllers;
 
 using Microsoft.AspNetCore.Mvc;
@@ -116,7 +113,7 @@ namespace QualaNor.Modules.MeltaVio.Controllers
         public Task<ApiResponse<PagingResponse<LabelPrinter>>> GetFilteredLabelPrinters(PagingRequest<LabelPrinter, LabelPrinterIndexFilter> request, CancellationToken cancellationToken) => ApiResponseBuilder.Create(async () =>
         {
             // Subscribe registers the paged query for live updates before it executes.
-            return await this.BuildDbQuery(dbContext => dbContext.LabelPrinters.Page(request)).Subscribe().Execute(cancellationToken).ConfigureAwait(false);
+            return await this.BuildDbQuery(dbContext => dbContext.LabelPrinters.Page(request)).Subscribe<LabelPrinter>().Execute(cancellationToken).ConfigureAwait(false);
         });
 
     }

@@ -44,7 +44,7 @@ public class MeltaVioReportsController : Controller
         return ApiResponseBuilder.Create(() =>
         {
             string reportTitle = LocalizedText.Reports_Issued_Title;
-            var instrumentMoveRecords = db.InstrumentMoveRecords.Where(m => m.BatchMoveRecord.MoveType == MoveType.ISSUE);
+            var instrumentMoveRecords = db.InstrumentMoveRecords.Where(m => m.BatchMoveRecord.MoveType == MoveType.Issue);
 
             return GetMoveRecordsReportData(reportTitle, filter, instrumentMoveRecords);
         });
@@ -111,9 +111,9 @@ public class MeltaVioReportsController : Controller
                 .ToList(),
                 Totals = new
                 {
-                    IssueCount = group.Count(n => n.BatchMoveRecord.MoveType == MoveType.ISSUE),
-                    ReturnCount = group.Count(n => n.BatchMoveRecord.MoveType == MoveType.RETURN),
-                    TransferCount = group.Count(n => n.BatchMoveRecord.MoveType == MoveType.TRANSFER),
+                    IssueCount = group.Count(n => n.BatchMoveRecord.MoveType == MoveType.Issue),
+                    ReturnCount = group.Count(n => n.BatchMoveRecord.MoveType == MoveType.Return),
+                    TransferCount = group.Count(n => n.BatchMoveRecord.MoveType == MoveType.Transfer),
                     TotalDose = group.Sum(n => (n.SensorResult as TldResult)?.MaxDose ?? 0)
                 }
             })

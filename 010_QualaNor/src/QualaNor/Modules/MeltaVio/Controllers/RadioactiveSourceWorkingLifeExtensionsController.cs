@@ -17,7 +17,6 @@ using QualaNor.Core.DbModels;
 using QualaNor.Core.DbModels.RoutineTesting.Abstractions;
 using QualaNor.Core.DbQuerying;
 using QualaNor.Core.Extensions;
-using QualaNor.Core.Support;
 using QualaNor.Modules.Paging;
 using QualaNor.Modules.MeltaVio.Models.Filters;
 
@@ -49,7 +48,7 @@ namespace QualaNor.Modules.MeltaVio.Controllers
             CancellationToken cancellationToken)
             => await ApiResponseBuilder
                 .Create(async () =>
-                    await BuildDbQuery(
+                    await this.BuildDbQuery(
                         dbContext => dbContext.RadioactiveSourceWorkingLifeExtensions
                             .OrderBy(m => m.RadioactiveSourceId)
                             .ThenByDescending(m => m.StartDate)
@@ -79,7 +78,7 @@ namespace QualaNor.Modules.MeltaVio.Controllers
             CancellationToken cancellationToken)
             => await ApiResponseBuilder
                 .Create(async () =>
-                    await BuildDbQuery(
+                    await this.BuildDbQuery(
                         dbContext => dbContext.RadioactiveSourceWorkingLifeExtensions.Page(request)
                             .Select(m =>
                                 new RadioactiveSourceWorkingLifeExtensionOverviewViewModel

@@ -1,4 +1,4 @@
-using QualaNor.Core.Services.Interfaces;
+using Sylenix.Logging;
 using System.Net.WebSockets;
 
 namespace QualaNor.Modules.MeltaVio.Services
@@ -11,7 +11,7 @@ namespace QualaNor.Modules.MeltaVio.Services
         /// </summary>
         public const string LABEL_PRINTER_WEBSOCKET_PATH = "/LabelPrinters/ws";
 
-        private static ILogger log => LogHelper.GetLogger();
+        private static ILogger log => LogHelper.GetLogger(typeof(LabelPrinterManagerStartup));
 
         public static IApplicationBuilder UseLabelPrinterManager(this IApplicationBuilder app)
         {

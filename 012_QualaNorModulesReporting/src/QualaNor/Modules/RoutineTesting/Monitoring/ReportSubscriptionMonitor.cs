@@ -22,6 +22,7 @@ using QualaNor.Core.DbModels.Reporting;
 using System.Web;
 using Microsoft.EntityFrameworkCore;
 using QualaNor.Core.Classes.Interfaces;
+using QualaNor.Core.Classes.Extensions;
 using QualaNor.Modules.Reporting.Services;
 
 namespace QualaNor.Modules.RoutineTesting.Monitoring
@@ -178,7 +179,7 @@ namespace QualaNor.Modules.RoutineTesting.Monitoring
 					.FirstOrDefault(m => m.ID == reportSubscriptionId && m.ScheduledDate == scheduledDate);
 				if (reportSubscription != null)
 				{
-					log.Info("Running scheduled report subscription: {0} at date {1}", reportSubscription.Name, scheduledDate);
+					log.Info(m => m("Running scheduled report subscription: {0} at date {1}", reportSubscription.Name, scheduledDate));
 
 					// Ensure access security is honored by setting the current principal appropriately
 					var target = (reportSubscription.Target as PersonTarget).User;
@@ -191,7 +192,7 @@ namespace QualaNor.Modules.RoutineTesting.Monitoring
 					ReportResult result = await GenerateReport(scope.ServiceProvider, reportSubscription, authContext, false, true);
 					if (result.RowCount > 0)
 					{
-						log.Info("Generating notification for report {0} for email {1}", reportSubscription.Name, target.EmailAddress, reportSubscriptionId);
+						log.Info(m => m("Generating notification for report {0} for email {1}", reportSubscription.Name, target.EmailAddress, reportSubscriptionId));
 						var reportNotification = new ReportNotification()
 						{
 							ReportSubscriptionId = reportSubscriptionId,
@@ -206,7 +207,7 @@ namespace QualaNor.Modules.RoutineTesting.Monitoring
 					}
 					else
 					{
-						log.Info("Schedule report {0} with ID {1} generated no data. Skipping", reportSubscription.Name, reportSubscriptionId);
+						log.Info(m => m("Schedule report {0} with ID {1} generated no data. Skipping", reportSubscription.Name, reportSubscriptionId));
 					}
 
 					// ScheduledDate is moved on whether or not the report had data, so an empty
@@ -221,7 +222,7 @@ namespace QualaNor.Modules.RoutineTesting.Monitoring
 				}
 				else
 				{
-					log.Info("Skipping running scheduled report subscription: {0} for date {1} (already processed)", reportSubscriptionId, scheduledDate);
+					log.Info(m => m("Skipping running scheduled report subscription: {0} for date {1} (already processed)", reportSubscriptionId, scheduledDate));
 				}
 			}
 		}

@@ -1,5 +1,4 @@
 using System.Linq;
-using QualaNor.Core.Abstractions;
 using QualaNor.Modules;
 
 namespace QualaNor.Core.Database.Validation.EntityValidators.Abstractions
@@ -14,7 +13,7 @@ namespace QualaNor.Core.Database.Validation.EntityValidators.Abstractions
         /// Created once per closed generic type, so the registration's parameterless constructor
         /// runs once per module/entity pair and not once per validator.
         /// </summary>
-        private static readonly Module MODULE_INFO = new TModuleRegistration().ModuleInfo;
+        private static readonly Modules.Module MODULE_INFO = new TModuleRegistration().ModuleInfo;
 
         protected ModuleEntityValidator(CoreDbContext dbContext)
         {

@@ -5,7 +5,6 @@ using Microsoft.Extensions.Options;
 using QualaNor.Core.DbModels.Abstract;
 using QualaNor.Core.DbModels.NotificationTargets;
 using QualaNor.Core.DbModels.Notifications;
-using QualaNor.Core.Notifiers.Email.ViewModels.Shared;
 using QualaNor.Core.Senders.Email;
 using System;
 using System.Text;

@@ -29,7 +29,7 @@ public abstract class DbSetSyncProcessor<TEntity> : DbSetSyncProcessor
         comparer = new SyncComparer<TEntity>(EntityType);
     }
 
-    public override IEntityType EntityType => db.Model.FindEntityType(EntityClrType, safe: true)!;
+    public override IEntityType EntityType => db.Model.FindEntityType(EntityClrType, throwIfNotFound: false)!;
 
     public override Type EntityClrType => typeof(TEntity);
 
@@ -349,7 +349,7 @@ public abstract class DbSetSyncProcessor<TEntity> : DbSetSyncProcessor
             .Prepend(EntityClrType.FullName!);
 
         var deletionQuery = db.ChangeHistory
-            .Where(m => m.ChangeType == DbModels.ChangeType.Deleted
+            .Where(m => m.ChangeType == DbModels.ChangeType.Delete
                 && derivedTypeNames.Contains(m.EntityClrTypeFullName)
                 && m.Timestamp <= to);
 

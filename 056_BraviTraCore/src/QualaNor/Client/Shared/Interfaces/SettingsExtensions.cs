@@ -3,15 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using Sylenix;
 using Newtonsoft.Json.Linq;
-using BraviTra.Core.Interfaces;
 using QualaNor.Client.Shared.Interfaces;
-using QualaNor.SensorTypes.Epd.Interfaces;
-using QualaNor.TableStorage.Client;
-using Sylenix.ElectronicDosemeter.Interfaces;
-using BraviTra.Core.Enumerations;
 using QualaNor.SensorTypes.Epd;
 using QualaNor.SensorTypes.Epd.Abstractions;
-using BraviTra.Core.Models.Result;
 using BraviTra.Core.Models.Settings;
 
 namespace QualaNor.Client.Shared.Interfaces
@@ -31,7 +25,7 @@ namespace QualaNor.Client.Shared.Interfaces
         static void Update<T>(T settings, string propertyName, object newValue)
         {
             if (propertyName == null) throw new ArgumentNullException(nameof(propertyName));
-            var memberInfo = typeof(T).GetInterfaceProperty(propertyName) ??
+            var memberInfo = typeof(T).GetInterfaceProperties().FirstOrDefault(p => p.Name == propertyName) ??
                              throw new ArgumentException($"{typeof(T).Name} does not have a property with the name '{propertyName}'.", nameof(propertyName));
 
             if (newValue == null)

@@ -1,6 +1,7 @@
 using System.Linq.Expressions;
 using Sylenix.CS.Attributes;
 using QualaNor.Core.DbModels.Abstract;
+using Endpoint = QualaNor.Core.DbModels.Abstract.Endpoint;
 using QualaNor.Core.Filters.Abstractions;
 using QualaNor.Modules.Abstractions;
 

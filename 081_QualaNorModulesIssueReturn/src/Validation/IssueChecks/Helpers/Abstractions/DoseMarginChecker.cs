@@ -1,4 +1,3 @@
-using Sylenix.Observable.Localization;
 using QualaNor.Core.DbModels.EventTriggers.ReturnChecks;
 using QualaNor.Modules.IssueReturn.Models;
 using QualaNor.SensorTypes.Units;

@@ -4,18 +4,13 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Options;
-using QualaNor.Core.DbQueries;
 using QualaNor.Core.Filters;
-using QualaNor.Core.Mvc;
 using QualaNor.Core.Security;
 using QualaNor.Core.Services;
-using QualaNor.Core.ViewModels;
 using QualaNor.Modules.Map.Models.Filters;
 using QualaNor.Modules.Map.Resources;
 using QualaNor.Modules.Map.Models;
-using QualaNor.Core.Models.HistoryModels;
 using QualaNor.Core.Extensions;
-using QualaNor.Modules.HistoryModels.Events.EventModels.HistoryEventModels;
 using QualaNor.Core;
 
 namespace QualaNor.Modules.Map.Controllers

@@ -1,5 +1,4 @@
 using Sylenix.CS.Universal.Classes;
-using Sylenix.CS.Universal.Interfaces;
 using Sylenix.Mvc.Builders;
 using Sylenix.SignalR.MvcServer.Controllers;
 using Microsoft.AspNetCore.Mvc;

@@ -20,7 +20,6 @@ using QualaNor.Core.DbQuerying;
 using QualaNor.Core.Extensions;
 using QualaNor.Modules.Paging;
 using QualaNor.Modules.Session.Authorization.Capabilities.TelemetrySession;
-using QualaNor.Modules.Session.Database;
 using QualaNor.Modules.Session.Models.Filters;
 using QualaNor.Modules.Session.Responses;
 using QualaNor.TableStorage;

@@ -1,12 +1,10 @@
 using Sylenix.Logging;
-using Sylenix.Server.Middleware;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Logging;
 using QualaNor.Authentication;
 using QualaNor.Core;
 using QualaNor.Core.Classes.Csv;
-using QualaNor.Core.Classes.EventProcessing.MessageConsumers;
 using QualaNor.Core.Classes.Extensions;
 using QualaNor.Core.DbModels;
 using QualaNor.Core.DbModels.Abstract;
@@ -36,6 +34,8 @@ public class TelemetrySessionCsvResult : DoseCsvResult<TelemetrySession>
 
     #endregion
 
+    private int totalRecords;
+
     #region ctor
 
     public TelemetrySessionCsvResult(IEnumerable<TelemetrySession> sessions, IAuthContext authContext, ITableStorage tableStorage, string? fileName = null, bool calculateTotalRecords = true)
@@ -55,7 +55,7 @@ public class TelemetrySessionCsvResult : DoseCsvResult<TelemetrySession>
         try
         {
             // get sensors
-            var query = subjects.SelectMany(session =>
+            var query = records.SelectMany(session =>
             {
                 return session.Assets.Select(m => m.Asset)
                                      .OfType<Sensor>()
@@ -73,7 +73,7 @@ public class TelemetrySessionCsvResult : DoseCsvResult<TelemetrySession>
                 totalRecords = recordCounts.Sum(m => m);
             }
 
-            var columns = subjects.SelectMany(m => m.Assets)
+            var columns = records.SelectMany(m => m.Assets)
                                   .Select(m => m.Asset)
                                   .OfType<Sensor>()
                                   .Select(m => m.SensorType)
@@ -96,9 +96,10 @@ public class TelemetrySessionCsvResult : DoseCsvResult<TelemetrySession>
 
             // Header order must match row order: common session headers first, then each sensor
             // type's columns in the same dictionary order used when writing rows.
-            var headers = GetCsvHeaders(context, displaySettings, true, false).Concat(columns.SelectMany(m => m.Value)
+            var commonColumns = GetCommonColumns(context);
+            var headers = commonColumns.Select(m => m.Header).Concat(columns.SelectMany(m => m.Value)
                                                                                              .Select(m => m.Header))
-                                                                              .ToNonEmptyArray();
+                                                                              .ToArray();
 
             using var streamWriter = new StreamWriter(context.HttpContext.Response.Body, Encoding.UTF8);
 
@@ -111,16 +112,16 @@ public class TelemetrySessionCsvResult : DoseCsvResult<TelemetrySession>
 
             var culture = CultureInfo.GetCultureInfo(displaySettings.CultureName);
 
-            // When original time zones are kept, timezone stays null; otherwise the account time
-            // zone is required and its absence aborts the export.
-            TimeZoneInfo? timezone = displaySettings.UseOriginalTimeZoneForExportedCsv ? null : context.AuthContext().AccountTimeZone
+            // When original time zones are kept, timezone stays null; otherwise the client's time
+            // zone applies (UTC when the client sends none).
+            TimeZoneInfo? timezone = displaySettings.UseOriginalTimeZoneForExportedCsv ? null : context.HttpContext.GetClientTimeZone()
                                           ?? throw new NullReferenceException("Account Timezone is not configured. There needs to be a Time Zone configured in Preferences.");
 
             // Iterate through data
-            foreach (var session in subjects)
+            foreach (var session in records)
             {
                 // Get common session data to add to each row
-                var sessionData = GetCsvDataForCommonColumns(context, displaySettings, columns.SelectMany(m => m.Value).ToArray(), session)
+                var sessionData = commonColumns
                                       .Select(m => m.GetDisplayValue(session, culture))
                                       .ToList();
                 
@@ -155,4 +156,14 @@ public class TelemetrySessionCsvResult : DoseCsvResult<TelemetrySession>
     }
 
     #endregion
+
+    /// <summary>
+    /// The session's own columns, which lead every row: when it started and ended, and its zone.
+    /// </summary>
+    private CsvColumn[] GetCommonColumns(ActionContext context) =>
+    [
+        new CsvColumn(context.HttpContext, displaySettings, typeof(TelemetrySession).GetProperty(nameof(TelemetrySession.DateStarted))),
+        new CsvColumn(context.HttpContext, displaySettings, typeof(TelemetrySession).GetProperty(nameof(TelemetrySession.DateEnded))),
+        new CsvColumn(context.HttpContext, displaySettings, typeof(TelemetrySession).GetProperty(nameof(TelemetrySession.Zone)), typeof(Zone).GetProperty(nameof(Zone.Name))),
+    ];
 }

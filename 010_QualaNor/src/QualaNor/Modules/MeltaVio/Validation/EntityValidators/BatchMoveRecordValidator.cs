@@ -56,11 +56,11 @@ namespace QualaNor.Modules.MeltaVio.Validation.EntityValidators
                 }
 
                 var relevantBatchMoveOperationRules = dbContext.MoveOperationRules.OfType<BatchMoveOperationRule>();
-                // Rules with MoveType Default apply to every move type; others only to their own.
+                // Rules with MoveType Any apply to every move type; others only to their own.
                 // Only compulsory rules are checked, and the first failing one stops validation.
                 foreach (var relevantBatchMoveOperationRule in relevantBatchMoveOperationRules.Where(m =>
-                             m.IsCompulsory && (m.MoveType == (int)Core.DbModels.MoveType.Default ||
-                                                m.MoveType == (int)batchMoveOperation.MoveType)))
+                             m.IsCompulsory && (m.MoveType == Core.DbModels.MoveType.Any ||
+                                                m.MoveType == batchMoveOperation.MoveType)))
                 {
                     if (relevantBatchMoveOperationRule.Evaluate(batchMoveOperation) == false)
                     {

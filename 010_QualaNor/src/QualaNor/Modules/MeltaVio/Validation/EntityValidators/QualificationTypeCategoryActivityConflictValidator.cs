@@ -1,3 +1,11 @@
+using Microsoft.EntityFrameworkCore;
+using Sylenix.Observable.EntityFramework.Extensions;
+using QualaNor.Core.Database;
+using QualaNor.Core.Database.Validation;
+using QualaNor.Core.DbModels;
+using QualaNor.Modules.MeltaVio.Resources;
+using Sylenix.Observable.Validation;
+
 namespace QualaNor.Modules.MeltaVio.Validation.EntityValidators
 {
 

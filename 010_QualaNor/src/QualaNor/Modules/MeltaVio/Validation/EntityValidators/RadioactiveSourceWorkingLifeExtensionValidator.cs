@@ -1,4 +1,11 @@
+using Microsoft.EntityFrameworkCore;
+using QualaNor.Core.Database;
+using QualaNor.Core.Database.Validation;
+using QualaNor.Core.Database.Validation.EntityValidators.Abstractions;
+using QualaNor.Core.DbModels;
+using QualaNor.Modules.MeltaVio.Resources;
 using QualaNor.Observable.Models;
+using Sylenix.Observable.Validation;
 
 namespace QualaNor.Modules.MeltaVio.Validation.EntityValidators
 {
@@ -19,7 +26,7 @@ namespace QualaNor.Modules.MeltaVio.Validation.EntityValidators
             {
                 // Only a changed start date triggers the check; edits to other fields of an older
                 // extension are allowed.
-                var isDatesUpdated = workingLifeExtensionEntry.Properties.Single(m => m.Metadata.Name == nameof(RadioactiveSourceWorkingLifeExtension.StartDate)).IsModified();
+                var isDatesUpdated = workingLifeExtensionEntry.Properties.Single(m => m.Metadata.Name == nameof(RadioactiveSourceWorkingLifeExtension.StartDate)).IsModified;
 
                 if (!isDatesUpdated)
                 {

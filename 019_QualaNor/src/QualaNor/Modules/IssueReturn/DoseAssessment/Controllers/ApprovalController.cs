@@ -16,6 +16,7 @@ using QualaNor.Authentication;
 using QualaNor.Core.Database;
 using QualaNor.Core.DbModels;
 using QualaNor.Modules.IssueReturn.Controllers;
+using QualaNor.Mvc.Controllers;
 using QualaNor.Modules.IssueReturn.DoseAssessment.Models;
 using QualaNor.SensorTypes.Epd;
 using QualaNor.TableStorage;
@@ -67,7 +68,7 @@ namespace QualaNor.Modules.IssueReturn.DoseAssessment.Controllers
             return ApiResponseBuilder.Create(() =>
             {
                 // A record is listed only once issued, returned and given a result, and until it
-                // is Approved; Pending and Completed records both appear.
+                // is Approved; Unapproved and PendingApproval records both appear.
                 var records = GetManyWhere(getter,
                     (m) => m.DateIssued.HasValue
                         && m.DateReturned.HasValue
@@ -106,7 +107,7 @@ namespace QualaNor.Modules.IssueReturn.DoseAssessment.Controllers
                         .Include(m => m.ReturnResult)
                         .Include(m => m.User)
                         .Include(m => m.Activity)
-                        .Where(m => m.DateIssued.HasValue && m.DateReturned.HasValue && m.ReturnResultId.HasValue && m.ApprovalStatus == ApprovalStatus.Pending)
+                        .Where(m => m.DateIssued.HasValue && m.DateReturned.HasValue && m.ReturnResultId.HasValue && m.ApprovalStatus == ApprovalStatus.Unapproved)
                         .ToList()
                         .GroupBy(m => new DateTime(m.DateIssued.Value.Date.Year, m.DateIssued.Value.Date.Month, 1))
                     ;
@@ -175,13 +176,13 @@ namespace QualaNor.Modules.IssueReturn.DoseAssessment.Controllers
                                 var batchNo = JsonConvert.DeserializeObject<int>(rres);
                                 log.Debug(m => m("Successfully transmitted {0} records to {1} for period {2}.", header.VisitCount, APPROVAL_URL, period.Key));
                                 log.Debug(m => m("Updating record status to PendingApproval"));
-                                // The records move to Completed with the batch number, which is
-                                // what Pull selects on; they then no longer match Push's Pending
-                                // filter and are not sent again.
+                                // The records move to PendingApproval with the batch number, which
+                                // is what Pull selects on; they then no longer match Push's
+                                // Unapproved filter and are not sent again.
                                 foreach (var item in period)
                                 {
                                     item.ApprovalBatchNo = batchNo;
-                                    item.ApprovalStatus = ApprovalStatus.Completed;
+                                    item.ApprovalStatus = ApprovalStatus.PendingApproval;
                                 }
 
                                 // Saved once per period, right after that period's successful
@@ -205,10 +206,10 @@ namespace QualaNor.Modules.IssueReturn.DoseAssessment.Controllers
                     http.DefaultRequestHeaders.Add("ApiKey", SITE_ACCESS_KEY);
                     using (var dbContext = new CoreDbContext(authcontext))
                     {
-                        // Only Completed records with a positive batch number are checked, one
-                        // request per batch.
+                        // Only PendingApproval records with a positive batch number are checked,
+                        // one request per batch.
                         var groups = dbContext.IssueReturnRecords
-                               .Where(m => m.ApprovalStatus == ApprovalStatus.Completed && m.ApprovalBatchNo > 0)
+                               .Where(m => m.ApprovalStatus == ApprovalStatus.PendingApproval && m.ApprovalBatchNo > 0)
                                .GroupBy(m => m.ApprovalBatchNo);
                         foreach (var group in groups)
                         {
@@ -225,7 +226,7 @@ namespace QualaNor.Modules.IssueReturn.DoseAssessment.Controllers
                                 var rres = res;
                                 var result = JsonConvert.DeserializeObject<DoseApprovalResponse>(rres);
                                 // Records are marked Approved only when the service reports
-                                // approval; otherwise they stay Completed and are checked again on
+                                // approval; otherwise they stay PendingApproval and are checked again on
                                 // the next Pull.
                                 if (result.IsApproved)
                                 {

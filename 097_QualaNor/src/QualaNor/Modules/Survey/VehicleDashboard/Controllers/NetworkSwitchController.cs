@@ -121,11 +121,11 @@ public class NetworkSwitchController(
                                     {
                                         NetworkSwitch networkSwitch = _networkSwitchFactory.Create(request.IpAddress);
                                         NetworkSwitchStatusResponse switchStatus = await networkSwitch
-                                            .GetStatus()
+                                            .GetStatus(CancellationToken.None)
                                             .ConfigureAwait(false);
                                         if (switchStatus.outlet1 == "1")
                                         {
-                                            await networkSwitch.TurnOff().ConfigureAwait(false);
+                                            await networkSwitch.TurnOff(CancellationToken.None).ConfigureAwait(false);
                                         }
                                     }
                                     catch (Exception e)
@@ -135,7 +135,7 @@ public class NetworkSwitchController(
                                 });
 
                             airSampleStatus.OnTimeout();
-                            await SaveSamplePoint(samplePoint, SamplePointStatus.Error, request, serviceScope,
+                            await SaveSamplePoint(samplePoint, SamplePointStatus.Faulted, request, serviceScope,
                                 airSampleStatus);
                             break;
                         }
@@ -160,7 +160,7 @@ public class NetworkSwitchController(
                     {
                         await SaveSamplePoint(
                             samplePoint,
-                            SamplePointStatus.Error,
+                            SamplePointStatus.Faulted,
                             request,
                             serviceScope,
                             airSampleStatus,
@@ -210,7 +210,7 @@ public class NetworkSwitchController(
 
     private void ValidateRequest(AirSampleRequest request)
     {
-        if (request.Types == TakeAirSampleType.None)
+        if (request.Types == 0)
         {
             throw new Exception(LocalizedText.NetworkSwitchController_TakeAirSample_TypesException);
         }
@@ -259,8 +259,8 @@ public class NetworkSwitchController(
         Sensor samplerDevice = dbContext.Sensors.Where(x => x.ID == samplePoint.SensorId).Single();
         string mediaType = type switch
         {
-            AirSampleType.I131_Particulate => "P",
-            AirSampleType.I131_Cartridge => "I",
+            AirSampleType.Particulate => "P",
+            AirSampleType.I131 => "I",
             AirSampleType.Tritium => "T",
             _ => throw new Exception("Invalid air sample type."),
         };
@@ -411,8 +411,8 @@ public class NetworkSwitchController(
 
             if (airSampleRequest.Types.HasFlag(TakeAirSampleType.I131_Particulate))
             {
-                airSampleTypesToProcess.Add(AirSampleType.I131_Cartridge);
-                airSampleTypesToProcess.Add(AirSampleType.I131_Particulate);
+                airSampleTypesToProcess.Add(AirSampleType.I131);
+                airSampleTypesToProcess.Add(AirSampleType.Particulate);
             }
 
             airSampleStatus.AirSampleMeasurements = airSampleTypesToProcess

@@ -66,9 +66,39 @@ namespace QualaNor.Modules.Survey.VehicleDashboard.NetworkSwitching
         public bool IsCompleted { get; private set; }
         public bool IsCancelled { get; private set; }
 
+        /// <summary>
+        /// How long the sample has been running.
+        /// </summary>
+        [JsonIgnore] public TimeSpan Elapsed => this.SampleStopwatch.Elapsed;
+
         public void OnStarted()
         {
             this.IsRunning = true;
+            this.SampleStopwatch.Start();
+        }
+
+        /// <summary>
+        /// Ends the run when its time is up, as a success or as a fault.
+        /// </summary>
+        public void OnComplete(bool success)
+        {
+            if (success)
+            {
+                this.OnCompletedSuccessfully();
+                return;
+            }
+
+            this.IsFaulted = true;
+            this.OnCompleted();
+        }
+
+        /// <summary>
+        /// Ends a run that was stopped or failed before its time was up; it counts as faulted.
+        /// </summary>
+        public void OnTimeout()
+        {
+            this.IsFaulted = true;
+            this.OnCompleted();
         }
 
         public void OnCompletedSuccessfully()
@@ -97,6 +127,7 @@ namespace QualaNor.Modules.Survey.VehicleDashboard.NetworkSwitching
         {
             this.IsCompleted = true;
             this.IsRunning = false;
+            this.SampleStopwatch.Stop();
         }
     }
 }

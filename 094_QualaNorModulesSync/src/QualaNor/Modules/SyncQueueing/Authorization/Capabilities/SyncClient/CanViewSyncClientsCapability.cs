@@ -1,4 +1,5 @@
 using Sylenix.CS.Attributes;
+using QualaNor.Core.Authentication;
 using QualaNor.Core.Authentication.Capabilities.Abstractions;
 using QualaNor.Modules.Sync.Controllers;
 using QualaNor.Modules.Sync.Resources;

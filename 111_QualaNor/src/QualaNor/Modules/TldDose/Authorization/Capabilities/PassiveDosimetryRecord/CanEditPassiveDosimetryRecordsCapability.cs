@@ -1,6 +1,5 @@
 using Sylenix.CS.Attributes;
 using QualaNor.Core.Authentication;
-using QualaNor.Core.Diagnostics;
 using QualaNor.Modules.TldDose.Controllers;
 using QualaNor.Modules.TldDose.Resources;
 using System;

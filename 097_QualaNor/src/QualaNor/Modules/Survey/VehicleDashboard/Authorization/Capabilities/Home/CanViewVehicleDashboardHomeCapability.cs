@@ -2,7 +2,10 @@ using System;
 using Sylenix.CS.Attributes;
 using QualaNor.Core.Authentication;
 using QualaNor.Core.Authentication.Capabilities.Abstractions;
-using QualaNor.Modules.Core.Controllers;
+using QualaNor.Modules.IssueReturn.Controllers;
+using QualaNor.Modules.Map.Controllers;
+using QualaNor.Modules.Survey.Controllers;
+using QualaNor.Mvc.Controllers;
 using QualaNor.Modules.Survey.VehicleDashboard.Controllers;
 using QualaNor.Modules.Survey.VehicleDashboard.Resources;
 

@@ -1,0 +1,34 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Linq.Expressions;
+using Sylenix.CS.Attributes;
+using QualaNor.Core.DbModels;
+using QualaNor.Modules.Abstractions;
+using QualaNor.Modules.Interfaces;
+
+namespace QualaNor.Mvc.Models.Filters
+{
+    [JSViewModel]
+    public class RoleIndexFilter : DbEntityIndexFilter<Role>, ISearchFilter
+    {
+        public string SearchTerm { get; set; }
+
+        protected override IEnumerable<Expression<Func<Role, bool>>> BuildExpression()
+        {
+            var expression = base
+                .BuildExpression()
+                .ToList();
+
+            if (!string.IsNullOrEmpty(SearchTerm))
+            {
+                // Matching ignores case because both sides are upper-cased; the name or the
+                // description may match.
+                expression.Add(m => (!string.IsNullOrEmpty(m.Name) && m.Name.ToUpper().Contains(SearchTerm.ToUpper()))
+                    || (!string.IsNullOrEmpty(m.Description) && m.Description.ToUpper().Contains(SearchTerm.ToUpper())));
+            }
+
+            return expression;
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using Sylenix.CS.Attributes;
+using QualaNor.Core.DbModels.RoutineTesting;
+using QualaNor.Modules.RoutineTesting.Controllers.Abstractions;
+
+namespace QualaNor.Modules.RoutineTesting.Controllers;
+
+/// <summary>
+/// Concrete row type for calibration definitions, so the generic row has a closed type for the
+/// client view model.
+/// </summary>
+[JSViewModel]
+public class CalibrationDefinitionIndexRowViewModel : RoutineTestDefinitionIndexRowViewModel<CalibrationDefinition>
+{
+}

@@ -1,0 +1,72 @@
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
+using QualaNor.Core.Database.Validation;
+using QualaNor.Core.DbModels;
+using QualaNor.Modules.IssueReturn;
+using QualaNor.Modules.IssueReturn.Helpers;
+using QualaNor.Modules.IssueReturn.Validation.EntityValidators;
+using QualaNor.Modules.IssueReturn.Validation.IssueChecks;
+using QualaNor.Modules.IssueReturn.Validation.IssueChecks.Interfaces;
+using QualaNor.SensorTypes.Tld;
+using Sylenix.Observable.Validation;
+using Xunit;
+
+namespace Backend.Tests.Modules;
+
+public class IssueReturnModuleTests
+{
+    /// <summary>Tracks issue/return records only (their navigations left out), to hand a save's entries to a validator.</summary>
+    private sealed class RecordChanges : DbContext
+    {
+        protected override void OnConfiguring(DbContextOptionsBuilder optionsBuilder) => optionsBuilder.UseSqlite("Data Source=:memory:");
+
+        protected override void OnModelCreating(ModelBuilder modelBuilder)
+        {
+            var record = modelBuilder.Entity<IssueReturnRecord>();
+            foreach (var property in typeof(IssueReturnRecord).GetProperties())
+            {
+                var type = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
+                if (!(type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(Guid) || type == typeof(DateTime)
+                      || type == typeof(DateTimeOffset) || type == typeof(decimal)))
+                {
+                    record.Ignore(property.Name);
+                }
+            }
+        }
+    }
+
+    [Fact]
+    public void The_module_adds_its_issue_checks_and_the_dose_manager()
+    {
+        var services = new ServiceCollection();
+        new IssueReturnModule().ConfigureServices(services);
+
+        var checks = services.Where(m => m.ServiceType == typeof(IIssueCheck)).Select(m => m.ImplementationType).ToArray();
+        Assert.Contains(typeof(UserReturnedSensorsCheck), checks);
+        Assert.Contains(typeof(SensorReturnedCheck), checks);
+        Assert.Equal(typeof(DoseManager), services.Single(m => m.ServiceType == typeof(IDoseManager)).ImplementationType);
+    }
+
+    [Theory]
+    [InlineData("TLD-7", true)]
+    [InlineData("TLD-8", false)]
+    public void An_electronic_record_needs_results_read_from_its_own_asset(string resultSerialNo, bool accepted)
+    {
+        var asset = new Sensor { ID = Guid.NewGuid(), SerialNo = "TLD-7" };
+        var result = new TldResult { ID = Guid.NewGuid(), SerialNo = resultSerialNo, Dose1 = 0.1 };
+        using var changes = new RecordChanges();
+        changes.Add(new IssueReturnRecord
+        {
+            Type = IssueReturnRecordType.Standard,
+            Asset = asset, AssetId = asset.ID,
+            IssueResult = result, IssueResultId = result.ID,
+        });
+
+        var validate = () => new IssueReturnRecordValidator().Validate(null, new DbValidationRequest(changes.ChangeTracker.Entries().ToArray()));
+
+        if (accepted)
+            validate();
+        else
+            Assert.Throws<ValidationException>(validate);
+    }
+}

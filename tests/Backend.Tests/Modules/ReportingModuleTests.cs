@@ -1,0 +1,82 @@
+using System.Text;
+using System.Xml.Linq;
+using Newtonsoft.Json;
+using QualaNor.Core.Classes.Interfaces;
+using QualaNor.Core.DbModels.OwnedTypes;
+using QualaNor.Core.DbModels.Reporting;
+using QualaNor.Modules.Reporting.Services;
+using Xunit;
+
+namespace Backend.Tests.Modules;
+
+public class ReportingModuleTests
+{
+    private const string MASTER_LAYOUT =
+        "<XtraReportsLayoutSerializer ControlType=\"DevExpress.XtraReports.UI.XtraReport, DevExpress.XtraReports\">" +
+        "<Bands><Item1 ControlType=\"DetailBand\" Name=\"Detail\"><Controls>" +
+        "<Item1 ControlType=\"DevExpress.XtraReports.UI.XRSubreport, DevExpress.XtraReports\" Name=\"subreport1\" />" +
+        "</Controls></Item1></Bands></XtraReportsLayoutSerializer>";
+
+    private sealed class Definitions(params ReportDefinition[] reports) : IReportDefinitionManager
+    {
+        public Guid? PublishedXmlRequestedFor { get; private set; }
+
+        public byte[] GetReportDefinitionXml(Guid reportId) => Encoding.UTF8.GetBytes(reports.Single(m => m.ID == reportId).Xml);
+        public byte[] GetLatestReportDefinitionXml(Guid reportId) => throw new NotSupportedException();
+
+        public byte[] GetPublishedReportDefinitionXml(Guid reportId)
+        {
+            PublishedXmlRequestedFor = reportId;
+            return Encoding.UTF8.GetBytes(MASTER_LAYOUT);
+        }
+
+        public bool SaveReport(Guid reportId, byte[] reportDefinitionXml) => throw new NotSupportedException();
+        public IEnumerable<ReportDefinition> GetLatestReports() => reports;
+        public IEnumerable<ReportDefinition> GetAllReports() => reports;
+        public IEnumerable<ReportDefinition> GetPublishedReports() => reports;
+    }
+
+    private static ReportDefinition Report(string title, Guid? masterReportId = null)
+    {
+        var id = Guid.NewGuid();
+        return new ReportDefinition { ID = id, Revision = new EntityRevision(3, Guid.NewGuid()), Title = title, MasterReportId = masterReportId, Xml = "<report/>" };
+    }
+
+    [Fact]
+    public void A_report_with_a_master_is_served_inside_the_published_master_as_its_subreport()
+    {
+        var masterId = Guid.NewGuid();
+        var report = Report("<b>Dose</b> Summary", masterId);
+        var definitions = new Definitions(report);
+        var storage = new CustomReportStorageWebExtension(definitions);
+
+        var url = JsonConvert.SerializeObject(new ReportRequest(report));
+        var layout = XElement.Load(new MemoryStream(storage.GetData(url)));
+
+        Assert.Equal(masterId, definitions.PublishedXmlRequestedFor);
+        Assert.Equal("<b>Dose</b> Summary", layout.Attribute("DisplayName")?.Value);
+        var subreportUrl = layout.Descendants().Single(m => (string)m.Attribute("Name") == "subreport1").Attribute("ReportSourceUrl")!.Value;
+        var subreport = JsonConvert.DeserializeObject<ReportRequest>(subreportUrl)!;
+        Assert.Equal(report.ID, subreport.ID);
+        Assert.Equal("Dose Summary", subreport.ReportTitle);
+        Assert.Null(subreport.MasterReportId);
+
+        // The subreport URL itself names the report's own layout.
+        Assert.Equal("<report/>", Encoding.UTF8.GetString(storage.GetData(subreportUrl)));
+    }
+
+    [Fact]
+    public void The_designer_lists_each_report_by_title_under_the_url_of_its_latest_revision()
+    {
+        var report = Report("Issued Dosimeters");
+        var storage = new CustomReportStorageWebExtension(new Definitions(report));
+
+        var (url, title) = Assert.Single(storage.GetUrls());
+
+        var request = JsonConvert.DeserializeObject<ReportRequest>(url)!;
+        Assert.Equal("Issued Dosimeters", title);
+        Assert.Null(request.ID);
+        Assert.Equal(report.Revision.GroupId, request.ReportGroupId);
+        Assert.True(storage.IsValidUrl(url));
+    }
+}
