@@ -999,10 +999,12 @@ namespace QualaNor.Core.Database
             var sensorResults = modelBuilder.Entity<SensorResult>().ToTable("SensorResults");
             sensorResults.AddTphMapping(domainSensorResults.ToArray());
 
-            // Without a call-context locator, no capability subclasses are mapped as TPH members.
-            // The discriminator is each type's FullName.
-            var domainCapabilities = CallContextServiceLocator.Locator?.ServiceProvider.GetService<IEnumerable<Capability>>() ?? Enumerable.Empty<Capability>();
-            var capabilityTypes = domainCapabilities.Select(m => m.GetType()).ToArray();
+            // Without a call-context locator (a context made before the host, such as the
+            // migration preflight), the capability subclasses are found in the assembly, so the
+            // model is the same either way. The discriminator is each type's FullName.
+            var domainCapabilities = CallContextServiceLocator.Locator?.ServiceProvider.GetService<IEnumerable<Capability>>();
+            var capabilityTypes = domainCapabilities?.Select(m => m.GetType()).ToArray()
+                ?? typeof(Capability).Assembly.GetTypes().Where(m => !m.IsAbstract && typeof(Capability).IsAssignableFrom(m)).ToArray();
 
             var capabilities = modelBuilder.Entity<Capability>().ToTable("Capabilities");
             capabilities.AddTphMapping(m => m.FullName, capabilityTypes);

@@ -57,11 +57,11 @@ namespace QualaNor.Core.Database
         }
 
         public DomainDbContext(IServiceProvider serviceProvider, DbContextOptions<DomainDbContext> options, ILicenseHelper licenseHelper)
-            : this(serviceProvider, options, licenseHelper, serviceProvider.GetService<SaveChangesPipeline>())
+            : this(serviceProvider, options, licenseHelper, serviceProvider?.GetService<SaveChangesPipeline>())
         { }
 
         public DomainDbContext(IServiceProvider serviceProvider, DbContextOptions<DomainDbContext> options)
-            : this(serviceProvider, options, serviceProvider.GetService<ILicenseHelper>())
+            : this(serviceProvider, options, serviceProvider?.GetService<ILicenseHelper>())
         { }
 
         public DomainDbContext(IServiceProvider serviceProvider)

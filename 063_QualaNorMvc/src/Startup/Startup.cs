@@ -166,7 +166,9 @@ public class Startup
         services.AddScoped<TokenControl>();
         services.AddScoped<LoginStartupStateProvider>();
         services.AddSingleton<ILicenseHelper, LicenseHelper>();
-        services.AddAuthorization(options => options.AddPolicy(nameof(SinglePageController), policy => policy.RequireAuthenticatedUser()));
+        // The page shell is open to everyone: it signs in, and each page in it is checked by the
+        // view authorization handler (the sign-in and access-denied views are always allowed).
+        services.AddAuthorization(options => options.AddPolicy(nameof(SinglePageController), policy => policy.RequireAssertion(_ => true)));
         services.AddScoped<ActionAuthorizationHandler>();
         services.AddScoped<Microsoft.AspNetCore.Authorization.IAuthorizationHandler>(provider => provider.GetRequiredService<ActionAuthorizationHandler>());
         services.AddScoped<IActionAuthorizationHandler>(provider => provider.GetRequiredService<ActionAuthorizationHandler>());

@@ -1,0 +1,3 @@
+// Lists the precompiled views of this folder, so that MVC's compiled-view loader finds them.
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(AspNetCoreGeneratedDocument.Survey_VehicleDashboard_Views_Shared_SurveyVehicleDashboardHeader), @"mvc.1.0.view", @"/Survey.VehicleDashboard/Views/Shared/SurveyVehicleDashboardHeader.cshtml")]
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(AspNetCoreGeneratedDocument.Survey_VehicleDashboard_Views_Shared_TakeAirSample), @"mvc.1.0.view", @"/Survey.VehicleDashboard/Views/Shared/TakeAirSample.cshtml")]
