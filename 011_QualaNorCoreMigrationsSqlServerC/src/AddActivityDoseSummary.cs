@@ -5,6 +5,8 @@ using Microsoft.EntityFrameworkCore.Migrations;
 namespace QualaNor.Core.Migrations.SqlServer.CoreDb
 {
     /// <inheritdoc />
+    [Microsoft.EntityFrameworkCore.Infrastructure.DbContext(typeof(QualaNor.Core.Database.CoreDbContext))]
+    [Microsoft.EntityFrameworkCore.Migrations.Migration("20260519145341_AddActivityDoseSummary")]
     public partial class AddActivityDoseSummary : Migration
     {
     }

@@ -2,14 +2,8 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Infrastructure;
 using Microsoft.EntityFrameworkCore.Migrations;
 using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
-using Qualanor.Core.Users;
 using QualaNor.Core;
-using QualaNor.Core.Sylenix;
 using QualaNor.Core.Database;
-using QualaNor.Core.Devices;
-using QualaNor.Core.SensorTypes;
-using QualaNor.Core.Shared.Conversion;
-using QualaNor.Core.Shared.Extensions;
 
 #nullable disable
 
@@ -17,6 +11,8 @@ using QualaNor.Core.Shared.Extensions;
 
 namespace QualaNor.Core.Migrations.SqlServer.CoreDb
 {
+    [Microsoft.EntityFrameworkCore.Infrastructure.DbContext(typeof(QualaNor.Core.Database.CoreDbContext))]
+    [Microsoft.EntityFrameworkCore.Migrations.Migration("20230228124933_AddAdditionalRadioactiveSourceProperties")]
     public partial class AddAdditionalRadioactiveSourceProperties : Migration
     {
     }

@@ -10,6 +10,8 @@ using QualaNor.SensorTypes.RadioactiveSource;
 
 namespace QualaNor.Core.Migrations.SqlServer.CoreDb
 {
+    [Microsoft.EntityFrameworkCore.Infrastructure.DbContext(typeof(QualaNor.Core.Database.CoreDbContext))]
+    [Microsoft.EntityFrameworkCore.Migrations.Migration("20241112095205_AddChangeHistoryIndexes")]
     public partial class AddChangeHistoryIndexes : Migration
     {
     }

@@ -2,8 +2,6 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Infrastructure;
 using Microsoft.EntityFrameworkCore.Migrations;
 using QualaNor.Core.Database;
-using QualaNor.Core.Entities;
-using QualaNor.Core.Enums;
 using QualaNor.SensorTypes;
 using QualaNor.SensorTypes.RadioactiveSource;
 

@@ -6,8 +6,6 @@ using QualaNor.Core.Database;
 
 namespace QualaNor.Core.Migrations.SqlServer.CoreDb
 {
-	[DbContext(typeof(CoreDbContext))]
-	[Migration("20230117120000_AddCustomAssets")]
     public partial class AddCustomAssets : Migration
     {
         /// <summary>

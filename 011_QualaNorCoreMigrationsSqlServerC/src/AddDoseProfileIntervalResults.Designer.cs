@@ -7,8 +7,6 @@ using QualaNor.Core.Database;
 
 namespace QualaNor.Core.Migrations.SqlServer.CoreDb
 {
-    [DbContext(typeof(CoreDbContext))]
-    [Migration("20250709144614_AddDoseProfileIntervalResults")]
     public partial class AddDoseProfileIntervalResults : Migration
     {
         public AddDoseProfileIntervalResults()

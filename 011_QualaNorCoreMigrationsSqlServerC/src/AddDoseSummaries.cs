@@ -6,6 +6,8 @@ using Microsoft.EntityFrameworkCore.Migrations;
 
 namespace QualaNor.Core.Migrations.SqlServer.CoreDb
 {
+    [Microsoft.EntityFrameworkCore.Infrastructure.DbContext(typeof(QualaNor.Core.Database.CoreDbContext))]
+    [Microsoft.EntityFrameworkCore.Migrations.Migration("20260427080538_AddDoseSummaries")]
     public partial class AddDoseSummaries : Migration
     {
         /// <summary>

@@ -4,12 +4,8 @@ using Microsoft.EntityFrameworkCore.Migrations;
 using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
 using QualaNor.SensorTypes;
 using QualaNor.SensorTypes.RadioactiveSource;
-using Sylenix.Observable.DataTypes;
-using Sylenix.Observable.InterfaceContracts;
 using QualaNor.Core.Database;
 using QualaNor.Core;
-using QualaNor.Core.SensorDevices;
-using QualaNor.Core.SensorDevices.DataTypes;
 
 #nullable disable
 

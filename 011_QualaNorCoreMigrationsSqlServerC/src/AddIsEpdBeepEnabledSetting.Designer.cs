@@ -16,8 +16,6 @@ using QualaNor.Core.DbModels.EventTriggers;
 using QualaNor.Core.DbModels.MoveOperationRules;
 using QualaNor.Core.DbModels.MoveOperationRules.BatchCriteria;
 using QualaNor.Core.DbModels.MoveOperationRules.BatchCriteria.Abstractions;
-using QualaNor.Core.DbModels.MoveOperationRules.SensorCriteria;
-using QualaNor.Core.DbModels.MoveOperationRules.SensorCriteria.Abstractions;
 using QualaNor.Core.DbModels.MovePrompts;
 using QualaNor.Core.DbModels.MovePrompts.Abstractions;
 using QualaNor.Core.DbModels.NotificationTargets;

@@ -26,15 +26,29 @@ public partial class AddIssueReturnPrompts : Migration {
           table.PrimaryKey("PK_IssueReturnPrompts", x => x.ID);
         });
 
-    // Link table pairing an activity with a prompt response. Each row holds one ActivityID and one
-    // IssueReturnPromptsID.
+    // Link table pairing an activity with a prompt response. The composite key makes each
+    // activity-prompt pairing unique; neither side cascades on delete.
     migrationBuilder.CreateTable(
         name: "ActivityIssueReturnPrompt",
         columns: table => new {
-          ActivityID = table.Column<Guid>(type: "uniqueidentifier", nullable: false),
+          ActivitiesID = table.Column<Guid>(type: "uniqueidentifier", nullable: false),
           IssueReturnPromptsID = table.Column<Guid>(type: "uniqueidentifier", nullable: false),
         },
-        constraints: null);
+        constraints: table => {
+          table.PrimaryKey("PK_ActivityIssueReturnPrompt", x => new { x.ActivitiesID, x.IssueReturnPromptsID });
+          table.ForeignKey(
+              name: "FK_ActivityIssueReturnPrompt_issuereturn_Activities_ActivitiesID",
+              column: x => x.ActivitiesID,
+              principalTable: "issuereturn_Activities",
+              principalColumn: "ID",
+              onDelete: ReferentialAction.Restrict);
+          table.ForeignKey(
+              name: "FK_ActivityIssueReturnPrompt_IssueReturnPrompts_IssueReturnPromptsID",
+              column: x => x.IssueReturnPromptsID,
+              principalTable: "IssueReturnPrompts",
+              principalColumn: "ID",
+              onDelete: ReferentialAction.Restrict);
+        });
 
     // Indexes the prompt side of the link so that finding the activities tied to a given prompt
     // does not scan the whole link table.

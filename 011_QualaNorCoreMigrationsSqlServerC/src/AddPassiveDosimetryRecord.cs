@@ -1,10 +1,11 @@
 using Microsoft.EntityFrameworkCore.Migrations;
 using QualaNor.Core.Database;
-using QualaNor.Core.Mos;
 
 namespace QualaNor.Core.Migrations.SqlServer.CoreDb
 {
     /// <inheritdoc />
+    [Microsoft.EntityFrameworkCore.Infrastructure.DbContext(typeof(QualaNor.Core.Database.CoreDbContext))]
+    [Microsoft.EntityFrameworkCore.Migrations.Migration("20260428135156_AddPassiveDosimetryRecord")]
     public partial class AddPassiveDosimetryRecord : Migration
     {
         /// <inheritdoc />

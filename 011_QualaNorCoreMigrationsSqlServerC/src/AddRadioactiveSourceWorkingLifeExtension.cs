@@ -3,14 +3,6 @@ using Microsoft.EntityFrameworkCore.Infrastructure;
 using Microsoft.EntityFrameworkCore.Migrations;
 using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
 using QualaNor.Core.Database;
-using QualaNor.Core.Database.Sensors.EntityFramework;
-using QualaNor.Core.Database.Sensors.EntityFramework.AnalogSensors;
-using QualaNor.Core.Database.Sensors.EntityFramework.DigitalSensors;
-using QualaNor.Core.Database.Sensors.EntityFramework.ConfiguredSensors;
-using QualaNor.Core.Database.Sensors.EntityFramework.ExpiringSensors;
-using QualaNor.Core.Database.Sensors.EntityFramework.RadioactiveSources;
-using QualaNor.Core.Database.Sensors.EntityFramework.RemoteConnections;
-using QualaNor.Core.Database.Sensors.EntityFramework.Sensors;
 using QualaNor.SensorTypes.RadioactiveSource;
 
 #nullable disable

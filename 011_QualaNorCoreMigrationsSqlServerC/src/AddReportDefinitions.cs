@@ -5,6 +5,8 @@ using Microsoft.EntityFrameworkCore.Migrations;
 namespace QualaNor.Core.Migrations.SqlServer.CoreDb
 {
     /// <inheritdoc />
+    [Microsoft.EntityFrameworkCore.Infrastructure.DbContext(typeof(QualaNor.Core.Database.CoreDbContext))]
+    [Microsoft.EntityFrameworkCore.Migrations.Migration("20220727102446_AddReportDefinitions")]
     public partial class AddReportDefinitions : Migration
     {
         /// <inheritdoc />

@@ -6,6 +6,8 @@ using QualaNor.Core.Database;
 namespace QualaNor.Core.Migrations.SqlServer.CoreDb;
 
 /// <inheritdoc />
+[Microsoft.EntityFrameworkCore.Infrastructure.DbContext(typeof(QualaNor.Core.Database.CoreDbContext))]
+[Microsoft.EntityFrameworkCore.Migrations.Migration("20230117120005_AddRoutineTesting")]
 public partial class AddRoutineTesting: Migration
 {
     /// <inheritdoc />

@@ -7,6 +7,8 @@ using QualaNor.Core.Database;
 
 namespace QualaNor.Core.Migrations.SqlServer.CoreDb
 {
+    [Microsoft.EntityFrameworkCore.Infrastructure.DbContext(typeof(QualaNor.Core.Database.CoreDbContext))]
+    [Microsoft.EntityFrameworkCore.Migrations.Migration("20220809163927_AddSyncCreatedAndModifiiedProperties")]
     public partial class AddSyncCreatedAndModifiiedProperties : Migration
     {
         /// <summary>

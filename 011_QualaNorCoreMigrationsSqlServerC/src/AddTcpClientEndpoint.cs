@@ -6,6 +6,8 @@ using QualaNor.Core.Database;
 
 namespace QualaNor.Core.Migrations.SqlServer.CoreDb
 {
+    [Microsoft.EntityFrameworkCore.Infrastructure.DbContext(typeof(QualaNor.Core.Database.CoreDbContext))]
+    [Microsoft.EntityFrameworkCore.Migrations.Migration("20260524003300_AddTcpClientEndpoint")]
     public partial class AddTcpClientEndpoint : Migration
     {
     }

@@ -2,6 +2,8 @@ using Microsoft.EntityFrameworkCore.Migrations;
 
 namespace QualaNor.Core.Migrations.SqlServer.CoreDb
 {
+    [Microsoft.EntityFrameworkCore.Infrastructure.DbContext(typeof(QualaNor.Core.Database.CoreDbContext))]
+    [Microsoft.EntityFrameworkCore.Migrations.Migration("20220221121639_AddUserQualifications")]
     public partial class AddUserQualifications : Migration
     {
         protected override void Up(MigrationBuilder migrationBuilder)

@@ -4,6 +4,8 @@ using Microsoft.EntityFrameworkCore.Migrations;
 
 namespace QualaNor.Core.Migrations.SqlServer.CoreDb
 {
+    [Microsoft.EntityFrameworkCore.Infrastructure.DbContext(typeof(QualaNor.Core.Database.CoreDbContext))]
+    [Microsoft.EntityFrameworkCore.Migrations.Migration("20230117120015_ChangeDateTimeIntervalQuantityToInt")]
     public partial class ChangeDateTimeIntervalQuantityToInt : Migration
     {
     }

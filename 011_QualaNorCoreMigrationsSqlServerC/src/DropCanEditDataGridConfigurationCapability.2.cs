@@ -8,8 +8,6 @@ using QualaNor.Core.Database;
 namespace QualaNor.Core.Migrations.SqlServer.CoreDb
 {
     /// <inheritdoc />
-    [DbContext(typeof(CoreDbContext))]
-    [Migration("20260203162750_DropCanEditDataGridConfigurationCapability")]
     public partial class DropCanEditDataGridConfigurationCapability : Migration
     {
         /// <summary>

@@ -7,8 +7,6 @@ using QualaNor.Core.Database;
 
 namespace QualaNor.Core.Migrations.SqlServer.CoreDb;
 
-[DbContext(typeof(CoreDbContext))]
-[Migration("20260518110333_DropUserIsClassified")]
 public partial class DropUserIsClassified : Migration
 {
     /// <summary>

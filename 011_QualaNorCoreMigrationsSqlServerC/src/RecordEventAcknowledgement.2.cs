@@ -3,8 +3,6 @@ using Microsoft.EntityFrameworkCore.Migrations;
 
 namespace QualaNor.Core.Migrations.SqlServer.CoreDb
 {
-    [DbContext(typeof(QualaNor.Core.Database.CoreDbContext))]
-    [Migration("20260929190000_RecordEventAcknowledgement")]
     public partial class RecordEventAcknowledgement : Migration
     {
         /// <summary>

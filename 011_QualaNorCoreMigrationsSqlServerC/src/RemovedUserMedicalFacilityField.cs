@@ -5,8 +5,6 @@ using System.Diagnostics.CodeAnalysis;
 using Microsoft.EntityFrameworkCore.Infrastructure;
 using Microsoft.EntityFrameworkCore.Migrations;
 using QualaNor.Core.Database;
-using QualaNor.Core.Entities;
-using QualaNor.Core.Shared.Settings;
 
 namespace QualaNor.Core.Migrations.SqlServer.CoreDb;
 

@@ -26,7 +26,7 @@ namespace Sylenix.IO.Bluetooth
 	/// <summary>
 	/// Bluetooth reader (detects Bluetooth based EPDs).
 	/// </summary>
-	public abstract class BluetoothReader : ElectronicDosemeterReader<IBluetoothDosemeter, BluetoothConnectionInfo>, IBluetoothReader
+	public abstract class BluetoothReader : ElectronicDosemeterReader<IBluetoothDosemeter, BluetoothConnectionInfo>, IBluetoothReader, Sylenix.Telemetry.ITelemetryReceiver
 	{
 		/// <summary>
 		/// The time out until a previously discovered EPD is considered no longer available.

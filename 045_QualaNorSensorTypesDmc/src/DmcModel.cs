@@ -71,6 +71,8 @@ public enum DmcModel : byte
    DMC_6637_2 = 24,
    [Display("DMC 1000")]
    DMC1000 = 25,
+   [Display("DMC 2000GC")]
+   DMC2000GC = 26,
    // Other spellings the DMC readers use.
    [Display("DMC 3000")]
    DMC3000 = Dmc3000,

@@ -52,14 +52,6 @@ public enum IssueReturnMode
     RapidCheckin,
 
     IssueReturnOnIssue,
-
-    Forget,
-
-    ReturnWithCompleteState,
-
-    ReturnWithPreservedState,
-
-    ReturnWithPreservedStateAndOnlyAcceptAssetCodeWhenCollectingFromWarehouse,
 }
 
 /// <summary>

@@ -9,6 +9,8 @@ using QualaNor.Core.Database;
 
 namespace QualaNor.Core.Migrations.Sqlite.CoreDb
 {
+    [Microsoft.EntityFrameworkCore.Infrastructure.DbContext(typeof(QualaNor.Core.Database.CoreDbContext))]
+    [Microsoft.EntityFrameworkCore.Migrations.Migration("20230224161740_AddAssetPhoto")]
     public partial class AddAssetPhoto : Migration
     {
     }

@@ -8,6 +8,8 @@ using QualaNor.Core.Database;
 
 namespace QualaNor.Core.Migrations.Sqlite.CoreDb
 {
+    [Microsoft.EntityFrameworkCore.Infrastructure.DbContext(typeof(QualaNor.Core.Database.CoreDbContext))]
+    [Microsoft.EntityFrameworkCore.Migrations.Migration("20230228085007_AddCommentIsPinned")]
     public partial class AddCommentIsPinned : Migration
     {
 		public AddCommentIsPinned()

@@ -7,8 +7,6 @@ using QualaNor.Core.Database;
 namespace QualaNor.Core.Migrations.Sqlite.CoreDb;
 
 
-[DbContext(typeof(CoreDbContext))]
-[Migration("20230612132932_AddIsDetachedState")]
 public partial class AddIsDetachedState : Migration
 {
 	/// <summary>

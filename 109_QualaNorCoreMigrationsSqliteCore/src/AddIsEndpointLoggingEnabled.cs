@@ -1,22 +1,16 @@
-using Sylenix.CS.Universal.ObjectModel;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Infrastructure;
 using Microsoft.EntityFrameworkCore.Metadata;
 using Microsoft.EntityFrameworkCore.Migrations;
 using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
 using QualaNor.Core.Database;
-using QualaNor.Core.Framework.SettingTypes;
-using QualaNor.Core.Types;
-using QualaNor.Core.Types.SensorLog;
-using QualaNor.Core.Sensors.Capabilities;
-using QualaNor.Core.Sensors.Types;
-using QualaNor.Core.Subscriptions.Database;
-using QualaNor.Radiation.Types;
 
 #nullable disable
 
 namespace QualaNor.Core.Migrations.Sqlite.CoreDb
 {
+    [Microsoft.EntityFrameworkCore.Infrastructure.DbContext(typeof(QualaNor.Core.Database.CoreDbContext))]
+    [Microsoft.EntityFrameworkCore.Migrations.Migration("20250313121118_AddIsEndpointLoggingEnabled")]
     public partial class AddIsEndpointLoggingEnabled : Migration
     {
         /// <summary>

@@ -5,7 +5,6 @@ using Sylenix.CS.Universal;
 using QualaNor.Core.Database;
 using QualaNor.Core;
 using QualaNor.Core.Extensions;
-using QualaNor.Core._DataStructure;
 
 #nullable disable
 

@@ -5,6 +5,8 @@ using Microsoft.EntityFrameworkCore.Migrations;
 
 namespace QualaNor.Core.Migrations.Sqlite.CoreDb
 {
+    [Microsoft.EntityFrameworkCore.Infrastructure.DbContext(typeof(QualaNor.Core.Database.CoreDbContext))]
+    [Microsoft.EntityFrameworkCore.Migrations.Migration("20220218092402_AddIssueReturnPrompts")]
     public partial class AddIssueReturnPrompts : Migration
     {
         protected override void Up(MigrationBuilder migrationBuilder)

@@ -13,8 +13,6 @@ using QualaNor.SensorTypes.RadioactiveSource;
 
 namespace QualaNor.Core.Migrations.Sqlite.CoreDb;
 
-[DbContext(typeof(CoreDbContext))]
-[Migration("20230907120708_AddMapSelectedZone")]
 public partial class AddMapSelectedZone : Migration {
   protected override void Up(MigrationBuilder migrationBuilder) {
     migrationBuilder.AddColumn<byte[]>(

@@ -7,8 +7,6 @@ using QualaNor.Core.Database;
 namespace QualaNor.Core.Migrations.Sqlite.CoreDb
 {
     /// <inheritdoc />
-    [DbContext(typeof(CoreDbContext))]
-    [Migration("20251003084107_AddRadioactiveSourceWorkingLifeExtension")]
     public partial class AddRadioactiveSourceWorkingLifeExtension : Migration
     {
         /// <inheritdoc />

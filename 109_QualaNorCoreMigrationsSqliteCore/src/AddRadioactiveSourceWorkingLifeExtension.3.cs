@@ -9,8 +9,6 @@ using System.Linq.Expressions;
 namespace QualaNor.Core.Migrations.Sqlite.CoreDb
 {
     /// <inheritdoc />
-    [DbContext(typeof(CoreDbContext))]
-    [Migration("20251003084107_AddRadioactiveSourceWorkingLifeExtension")]
     public partial class AddRadioactiveSourceWorkingLifeExtension : Migration
     {
         /// <summary>

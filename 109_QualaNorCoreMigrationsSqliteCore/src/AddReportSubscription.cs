@@ -5,6 +5,8 @@ using Microsoft.EntityFrameworkCore.Migrations;
 namespace QualaNor.Core.Migrations.Sqlite.CoreDb;
 
 /// <inheritdoc />
+[Microsoft.EntityFrameworkCore.Infrastructure.DbContext(typeof(QualaNor.Core.Database.CoreDbContext))]
+[Microsoft.EntityFrameworkCore.Migrations.Migration("20230713123433_AddReportSubscription")]
 public partial class AddReportSubscription : Migration
 {
     /// <inheritdoc />

@@ -9,8 +9,6 @@ using QualaNor.Core.Database;
 namespace QualaNor.Core.Migrations.Sqlite.CoreDb
 {
     /// <inheritdoc />
-    [DbContext(typeof(CoreDbContext))]
-    [Migration("20221026160136_AddReturnEventTriggers")]
     public partial class AddReturnEventTriggers : Migration
     {
         /// <inheritdoc />

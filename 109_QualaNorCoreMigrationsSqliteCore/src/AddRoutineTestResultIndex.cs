@@ -3,9 +3,7 @@ using Microsoft.EntityFrameworkCore.Infrastructure;
 using Microsoft.EntityFrameworkCore.Migrations;
 using QualaNor.Core.Database;
 using QualaNor.SensorTypes;
-using QualaNor.SensorTypes.Contract;
 using QualaNor.SensorTypes.RadioactiveSource;
-using QualaNor.SensorTypes.RadioactiveSource.Mdb;
 namespace QualaNor.Core.Migrations.Sqlite.CoreDb
 {
     [DbContext(typeof(CoreDbContext))]

@@ -4,6 +4,8 @@ using Microsoft.EntityFrameworkCore.Infrastructure;
 
 namespace QualaNor.Core.Migrations.Sqlite.CoreDb
 {
+    [Microsoft.EntityFrameworkCore.Infrastructure.DbContext(typeof(QualaNor.Core.Database.CoreDbContext))]
+    [Microsoft.EntityFrameworkCore.Migrations.Migration("20230117120005_AddRoutineTesting")]
     public partial class AddRoutineTesting : Migration
     {
 

@@ -7,8 +7,6 @@ using QualaNor.Core.Database;
 
 namespace QualaNor.Core.Migrations.Sqlite.CoreDb
 {
-    [DbContext(typeof(CoreDbContext))]
-    [Migration("20220630100855_AddSyncTables")]
     public partial class AddSyncTables
     {
         /// <inheritdoc />

@@ -3,8 +3,6 @@ using Microsoft.EntityFrameworkCore.Migrations;
 
 namespace QualaNor.Core.Migrations.Sqlite.CoreDb;
 
-[DbContext(typeof(QualaNor.Core.Database.CoreDbContext))]
-[Migration("20260928120000_AddTelemetryEventAutoCloseState")]
 public partial class AddTelemetryEventAutoCloseState : Migration
 {
     /// <summary>

@@ -8,6 +8,8 @@ using Microsoft.EntityFrameworkCore;
 namespace QualaNor.Core.Migrations.Sqlite.CoreDb
 {
     /// <inheritdoc />
+    [Microsoft.EntityFrameworkCore.Infrastructure.DbContext(typeof(QualaNor.Core.Database.CoreDbContext))]
+    [Microsoft.EntityFrameworkCore.Migrations.Migration("20260113163008_AddVideoModule")]
     public partial class AddVideoModule : Migration
     {
         /// <inheritdoc />

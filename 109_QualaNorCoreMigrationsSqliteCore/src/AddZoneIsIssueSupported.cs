@@ -1,12 +1,13 @@
 #pragma warning disable IDE0300
 using Microsoft.EntityFrameworkCore.Migrations;
-using QualaNor.Core.Database.JsonSerialization;
 
 #nullable disable
 
 namespace QualaNor.Core.Migrations.Sqlite.CoreDb
 {
     /// <inheritdoc />
+    [Microsoft.EntityFrameworkCore.Infrastructure.DbContext(typeof(QualaNor.Core.Database.CoreDbContext))]
+    [Microsoft.EntityFrameworkCore.Migrations.Migration("20230227155212_AddZoneIsIssueSupported")]
     public partial class AddZoneIsIssueSupported : Migration
     {
     }

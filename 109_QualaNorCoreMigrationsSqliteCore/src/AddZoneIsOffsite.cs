@@ -4,6 +4,8 @@ using Microsoft.EntityFrameworkCore.Migrations;
 
 namespace QualaNor.Core.Migrations.Sqlite.CoreDb;
 
+[Microsoft.EntityFrameworkCore.Infrastructure.DbContext(typeof(QualaNor.Core.Database.CoreDbContext))]
+[Microsoft.EntityFrameworkCore.Migrations.Migration("20230922103150_AddZoneIsOffsite")]
 public partial class AddZoneIsOffsite : Migration
 {
 }

@@ -7,6 +7,8 @@ using Microsoft.EntityFrameworkCore.Migrations;
 namespace QualaNor.Core.Migrations.Sqlite.CoreDb
 {
     /// <inheritdoc />
+    [Microsoft.EntityFrameworkCore.Infrastructure.DbContext(typeof(QualaNor.Core.Database.CoreDbContext))]
+    [Microsoft.EntityFrameworkCore.Migrations.Migration("20230117120015_ChangeDateTimeIntervalQuantityToInt")]
     public partial class ChangeDateTimeIntervalQuantityToInt : Migration
     {
     }

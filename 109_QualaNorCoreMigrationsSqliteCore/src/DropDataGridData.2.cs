@@ -6,8 +6,6 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb {
     /// <summary>
     /// Drops the DataGridData table.
     /// </summary>
-    [DbContext(typeof(CoreDbContext))]
-    [Migration("20260211110029_DropDataGridData")]
     public partial class DropDataGridData : Migration {
         /// <summary>
         /// EF Core creates migrations through reflection, so this class needs a public

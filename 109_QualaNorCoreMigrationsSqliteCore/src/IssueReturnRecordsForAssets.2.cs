@@ -8,8 +8,6 @@ using QualaNor.Core.Database;
 
 namespace QualaNor.Core.Migrations.Sqlite.CoreDb
 {
-    [DbContext(typeof(CoreDbContext))]
-    [Migration("20230118145400_IssueReturnRecordsForAssets")]
     public partial class IssueReturnRecordsForAssets : Migration
     {
         public IssueReturnRecordsForAssets()

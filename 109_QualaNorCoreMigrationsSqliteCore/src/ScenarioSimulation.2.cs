@@ -13,14 +13,5 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
     [Migration("20250801181343_ScenarioSimulation")]
     public partial class ScenarioSimulation : Migration
     {
-        /// <inheritdoc />
-        protected override void Up(MigrationBuilder migrationBuilder)
-        {
-        }
-
-        /// <inheritdoc />
-        protected override void Down(MigrationBuilder migrationBuilder)
-        {
-        }
     }
 }

@@ -5,6 +5,8 @@ using Microsoft.EntityFrameworkCore.Migrations;
 namespace QualaNor.Core.Migrations.Sqlite.CoreDb
 {
     /// <inheritdoc />
+    [Microsoft.EntityFrameworkCore.Infrastructure.DbContext(typeof(QualaNor.Core.Database.CoreDbContext))]
+    [Microsoft.EntityFrameworkCore.Migrations.Migration("20251007160058_UpdateCapabilityTypeMaxLength")]
     public partial class UpdateCapabilityTypeMaxLength : Migration
     {
     }

@@ -96,6 +96,24 @@ namespace BraviTra.MarkupExtensions
         }
 
         /// <summary>
+        /// values[0] is the owner and values[1] the value. The property is looked up on the
+        /// owner's runtime type and the value shown in its display unit; a null owner or value
+        /// shows nothing.
+        /// </summary>
+        public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
+        {
+            if (values.Length != 2 || values[0] == null || values[1] == null)
+            {
+                return null;
+            }
+
+            this.propertyInfo = values[0].GetType().GetProperty(this.propertyName);
+            var displayUnit = this.propertyInfo?.GetDisplayUnit(this.displayUnitSettings);
+
+            return displayUnit != default(Unit) ? displayUnit.ToDisplayValue(values[1], this.appendUnits) : values[1].ToString();
+        }
+
+        /// <summary>
         /// Only the value slot (index 1) is ever written. The owner slot stays Binding.DoNothing,
         /// so the owner object is never replaced.
         /// </summary>

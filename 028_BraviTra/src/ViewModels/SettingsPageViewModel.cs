@@ -59,10 +59,10 @@ namespace BraviTra.ViewModels
         public static readonly KeyValuePair<string, IssueReturnMode>[] ISSUE_RETURN_MODE_OPTIONS
             = new[]
             {
-                new KeyValuePair<string, IssueReturnMode>(IssueReturnMode.Forget.ToDisplayString(), IssueReturnMode.Forget),
-                new KeyValuePair<string, IssueReturnMode>(IssueReturnMode.ReturnWithCompleteState.ToDisplayString(), IssueReturnMode.ReturnWithCompleteState),
-                new KeyValuePair<string, IssueReturnMode>(IssueReturnMode.ReturnWithPreservedState.ToDisplayString(), IssueReturnMode.ReturnWithPreservedState),
-                new KeyValuePair<string, IssueReturnMode>(IssueReturnMode.ReturnWithPreservedStateAndOnlyAcceptAssetCodeWhenCollectingFromWarehouse.ToDisplayString(), IssueReturnMode.ReturnWithPreservedStateAndOnlyAcceptAssetCodeWhenCollectingFromWarehouse)
+                new KeyValuePair<string, IssueReturnMode>(IssueReturnMode.Auto.ToDisplayString(), IssueReturnMode.Auto),
+                new KeyValuePair<string, IssueReturnMode>(IssueReturnMode.IssueOnly.ToDisplayString(), IssueReturnMode.IssueOnly),
+                new KeyValuePair<string, IssueReturnMode>(IssueReturnMode.ReturnOnly.ToDisplayString(), IssueReturnMode.ReturnOnly),
+                new KeyValuePair<string, IssueReturnMode>(IssueReturnMode.TaskTransfer.ToDisplayString(), IssueReturnMode.TaskTransfer)
             };
 
         /// <summary>

@@ -359,6 +359,33 @@ namespace BraviTra.Core.Resources {
             }
         }
         
+        /// <summary>
+        ///   Looks up a localized string similar to The work permit file could not be opened. Install an app that opens this type of file..
+        /// </summary>
+        public static string IssueEpdRwpPage_DefaultOpenFileMessage {
+            get {
+                return ResourceManager.GetString("IssueEpdRwpPage_DefaultOpenFileMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The work permit file could not be opened. Install an app that opens DBR files..
+        /// </summary>
+        public static string IssueEpdRwpPage_OpenFileMessageDBR {
+            get {
+                return ResourceManager.GetString("IssueEpdRwpPage_OpenFileMessageDBR", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The work permit file could not be opened. Install an app that opens XML files..
+        /// </summary>
+        public static string IssueEpdRwpPage_OpenFileMessageXML {
+            get {
+                return ResourceManager.GetString("IssueEpdRwpPage_OpenFileMessageXML", resourceCulture);
+            }
+        }
+        
         public static string IssueReturnMode_Auto {
             get {
                 return ResourceManager.GetString("IssueReturnMode_Auto", resourceCulture);

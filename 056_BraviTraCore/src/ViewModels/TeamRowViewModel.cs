@@ -108,11 +108,11 @@ namespace BraviTra.Core.ViewModels
 
                     // The threshold follows whichever reading is the primary display, matched by
                     // property name.
-                    if (PrimaryDisplayProperty?.Name == nameof(result.Hp10DoseRate))
+                    if (PrimaryDisplayProperty?.Name == nameof(EpdMeasurement.Hp10DoseRate))
                     {
                         Threshold = new ThresholdViewModel(result.Hp10RateOnWarning, result.Hp10RateOnAlarm);
                     }
-                    else if (PrimaryDisplayProperty?.Name == nameof(result.Hp07DoseRate))
+                    else if (PrimaryDisplayProperty?.Name == nameof(EpdMeasurement.Hp07DoseRate))
                     {
                         Threshold = new ThresholdViewModel(result.Hp07RateOnAlarm, result.Hp07RateOnAlarm);
                     }else if (PrimaryDisplayProperty?.Name == nameof(result.Hp10Dose))
@@ -132,15 +132,15 @@ namespace BraviTra.Core.ViewModels
                 }
                 else if (epdResult is NeutronEpdResult neutronResult)
                 {
-                    if (PrimaryDisplayProperty?.Name == nameof(neutronResult.HpGDoseRate))
+                    if (PrimaryDisplayProperty?.Name == nameof(NeutronEpdMeasurement.HpGDoseRate))
                     {
                         Threshold = new ThresholdViewModel(neutronResult.HpGRateOnWarning, neutronResult.HpGRateOnAlarm);
                     }
-                    else if (PrimaryDisplayProperty?.Name == nameof(neutronResult.HpNDoseRate))
+                    else if (PrimaryDisplayProperty?.Name == nameof(NeutronEpdMeasurement.HpNDoseRate))
                     {
                         Threshold = new ThresholdViewModel(neutronResult.HpNRateOnAlarm, neutronResult.HpNRateOnAlarm);
                     }
-                    else if (PrimaryDisplayProperty?.Name == nameof(neutronResult.HpGPlusNDoseRate))
+                    else if (PrimaryDisplayProperty?.Name == nameof(NeutronEpdMeasurement.HpGPlusNDoseRate))
                     {
                         Threshold = new ThresholdViewModel(neutronResult.HpGPlusNRateOnAlarm, neutronResult.HpGPlusNRateOnAlarm);
                     }

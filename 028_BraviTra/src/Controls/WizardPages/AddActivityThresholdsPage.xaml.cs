@@ -18,7 +18,6 @@ using System;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using EnvironmentProvider = Sylenix.EnvironmentProvider;
 using Sylenix.Logging;
 
 namespace BraviTra.Controls.WizardPages

@@ -189,7 +189,7 @@ public partial class EnterActivityPage : ActivityWizardPage
             filter.SearchTerm = activityCode;
         }
 
-        return await ViewModel.GetActivities(filter, take: activityCode != null ? MAX_ACTIVITIES : 8).ConfigureAwait(false);
+        return await ViewModel.GetActivities(filter, limitRecords: activityCode != null ? MAX_ACTIVITIES : 8).ConfigureAwait(false);
     }
 
     private async void ListBox_ItemTapped(object sender, Sylenix.CS.EventArguments.EventArgs<object> args)

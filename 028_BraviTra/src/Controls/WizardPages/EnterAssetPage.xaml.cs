@@ -13,7 +13,6 @@ using BraviTra.Core.ViewModels.Server.Abstract;
 using BraviTra.Extensions;
 using BraviTra.Resources;
 using QualaNor.SensorTypes.Epd.Abstractions;
-using Material = BraviTra.Resources.Icons.Material;
 using QualaNor.Client.Shared.Helpers;
 using QualaNor.SensorTypes;
 using BraviTra.Helpers;
@@ -121,7 +120,7 @@ public partial class EnterAssetPage : AssetSelectionPage
                 // Assets already scanned in this session are removed by ID, so one asset cannot be
                 // added twice.
                 assets = assets.Except(scannedAssets, m => m.ID).ToArray();
-                IReadOnlyCollection<AssetType> assetTypes = await ViewModel.GetAssetTypes().ConfigureAwait(true);
+                IReadOnlyCollection<AssetType> assetTypes = await ViewModel.GetAssetTypes(new AssetTypeIndexFilter()).ConfigureAwait(true);
                 // First throws if an asset's type is not in the list. That exception reaches the
                 // caller's catch and opens the failure page.
                 foreach (Asset asset in assets.Where(m => m.AssetType == null).ToArray())

@@ -26,7 +26,7 @@ public partial class GroupedReturnPromptPage : IssueReturnWizardPage
         // Loops back to confirm the next asset. The grouped flag tells the asset page it was
         // opened from this prompt.
         Navigate( () => new EnterAssetPage( EnterAssetPageMode.ConfirmAssetOnReturn,
-            isGroupedPromptReturnPage: true ) );
+            isContinuing: true ) );
     }
 
     void ContinueBtn_OnTapped( object sender, EventArgs e )

@@ -4,6 +4,9 @@ using System.Threading.Tasks;
 using Microsoft.Extensions.DependencyInjection;
 using BraviTra.Core.Resources;
 using BraviTra.Core.ViewModels;
+using BraviTra.Core.ViewModels.Server;
+using BraviTra.Core.ViewModels.Server.RoutineTesting;
+using BraviTra.Helpers;
 using Serilog;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -14,47 +17,64 @@ namespace BraviTra.Controls.WizardPages;
 [XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class IssueReturnPromptPage : IssueReturnWizardPage
 {
+    public static readonly BindableProperty PromptProperty = BindableProperty.Create(nameof(Prompt), typeof(IssueReturnPrompt), typeof(IssueReturnPromptPage));
+
+    public static readonly BindableProperty ServiceResultProperty = BindableProperty.Create(nameof(ServiceResult), typeof(ServiceResult), typeof(IssueReturnPromptPage));
+
     private IssueViewModel issueViewModel;
     public IssueReturnPromptPage()
     {
         InitializeComponent();
+
+        FieldsControl.ItemTemplate = new DataTemplate(LoadDataTemplate);
+    }
+
+    public IssueReturnPrompt Prompt
+    {
+        get => (IssueReturnPrompt)GetValue(PromptProperty);
+        set => SetValue(PromptProperty, value);
+    }
+
+    /// <summary>
+    /// The routine test (service) the prompt asks for, with one value per field; null when the
+    /// prompt has no routine test.
+    /// </summary>
+    public ServiceResult ServiceResult
+    {
+        get => (ServiceResult)GetValue(ServiceResultProperty);
+        set => SetValue(ServiceResultProperty, value);
     }
     
     protected override void OnBindingContextChanged()
     {
         base.OnBindingContextChanged();
         
-        // Null when the binding context is not an IssueViewModel, which turns the view action into
-        // a no-op.
-        issueViewModel = BindingContext as IssueViewModel;
+        // Null when the binding context is not the wizard's view model, which turns the view
+        // action into a no-op.
+        issueViewModel = ViewModel?.IssueViewModel;
     }
     
     private async void ViewButton_Click(object sender, EventArgs e)
     {
         try
         {
-            var resp = issueViewModel?.Activity?.RwpFile;
+            var activity = issueViewModel?.Activity;
             
-            // Decodes the base64 payload into a stream only once: once DataStream is set, later
-            // taps skip this and reuse the stored stream.
-            if (resp?.File is { HasValue: true } && !string.IsNullOrWhiteSpace(resp.File.Value.Data) && resp.File.Value.DataStream == null)
+            // Downloads the file only once: once RwpFileContents is set, later taps reuse it.
+            if (activity is { HasRwpFile: true } && activity.RwpFileContents == null)
             {
-                var bytes = Convert.FromBase64String(resp.File.Value.Data);
-                Stream stream = new MemoryStream(bytes);
-                // StreamData is rebuilt rather than mutated because File is read through .Value,
-                // so the decoded stream must be stored back on the response.
-                resp.File = new StreamData(resp.File.Value.FilePath, resp.File.Value.ContentType, resp.File.Value.Data, resp.File.Value.DataStream, stream);
+                activity.RwpFileContents = await ViewModel.GetActivityRdlFile(activity);
             }
 
 
-            if (resp?.File.Value?.DataStream != null)
+            if (activity?.RwpFileContents != null)
             {
 
-                var fileName = resp.File.Value.FilePath;
+                var fileName = activity.RwpFileName;
                 string cacheFile = Path.Combine(FileSystem.CacheDirectory, "Rwp", Path.GetFileName(fileName));
 
                 // Get the current RWP stream
-                Stream stream = resp.File.Value.DataStream;
+                Stream stream = new MemoryStream(activity.RwpFileContents);
 
                 // Save the RWP stream to a file in the cache directory
                 if (stream.Length > 0)
@@ -82,10 +102,13 @@ public partial class IssueReturnPromptPage : IssueReturnWizardPage
                     _ => LocalizedText.IssueEpdRwpPage_DefaultOpenFileMessage
                 };
 
-                // Not awaited: the launch runs in the background and its failures are reported
-                // through LogException with the extension-specific message, not by the catch
-                // below.
-                Task.Run(() => Launcher.OpenAsync(new OpenFileRequest { File = new ReadOnlyFile(cacheFile) })).LogException(message, true);
+                // Not awaited: the launch runs in the background, and a failure is logged and shown
+                // with the extension-specific message, not by the catch below.
+                _ = Task.Run(() => Launcher.OpenAsync(new OpenFileRequest { File = new ReadOnlyFile(cacheFile) })).ContinueWith(t =>
+                {
+                    Log.Error(t.Exception, message);
+                    DeviceHelper.TryInvokeOnMainThread(() => Application.Current.MainPage.DisplayAlert(null, message, BraviTra.Resources.LocalizedText.OkButtonContent));
+                }, TaskContinuationOptions.OnlyOnFaulted);
             }
         }
         catch (Exception ex)
@@ -100,7 +123,7 @@ public partial class IssueReturnPromptPage : IssueReturnWizardPage
                 var cacheFileName = Path.Combine(
                                         FileSystem.CacheDirectory,
                                         "Rwp",
-                                        Path.GetFileName(issueViewModel?.Activity?.RwpFile?.File?.Value?.FilePath));
+                                        Path.GetFileName(issueViewModel?.Activity?.RwpFileName));
                 if (File.Exists(cacheFileName))
                     File.Delete(cacheFileName);
             }
@@ -111,13 +134,43 @@ public partial class IssueReturnPromptPage : IssueReturnWizardPage
         }
     }
     
+    /// <summary>
+    /// Saves the routine test result when the prompt has one, then goes on to the next queued page.
+    /// </summary>
     private async void NextButton_Click(object sender, EventArgs e)
     {
-        await ((IssueReturnWizardPageViewModel)BindingContext).ProceedAsync();
+        try
+        {
+            if (ServiceResult != null)
+            {
+                SetIsBusy(true);
+                var response = await ViewModel.SaveServiceResult(ServiceResult);
+                if (!response.Successful)
+                {
+                    Navigate(() => ViewModel.Info.IsReadyToReturn ? new ReturnFailurePage(response.Message) : new IssueFailurePage(response.Message));
+                    return;
+                }
+            }
+
+            Frame.GoForward();
+        }
+        catch (Exception ex)
+        {
+            Log.Error(ex, "The prompt's service result could not be saved");
+            Navigate(() => ViewModel.Info.IsReadyToReturn ? new ReturnFailurePage(ex) : new IssueFailurePage(ex));
+        }
+        finally
+        {
+            SetIsBusy(false);
+        }
     }
     
+    /// <summary>
+    /// A declined prompt stops the issue or return.
+    /// </summary>
     private void DeclineButton_Click(object sender, EventArgs e)
     {
-        ((IssueReturnWizardPageViewModel)BindingContext).CancelWizard();
+        var errorMessage = QualaNor.Client.Shared.Resources.BraviTra.LocalizedText.IssueReturnWizard_ActivityIssueReturnPromptPage_DeclineError;
+        Navigate(() => ViewModel.Info.IsReadyToReturn ? new ReturnFailurePage(errorMessage) : new IssueFailurePage(errorMessage));
     }
 }

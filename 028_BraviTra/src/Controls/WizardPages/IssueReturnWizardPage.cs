@@ -145,7 +145,7 @@ public abstract class IssueReturnWizardPage : ContentView
         // Taken once, so every ServiceResult from one call has the same timestamp.
         var timestamp = DateTime.UtcNow;
 
-        return ( await ViewModel.GetIssueReturnPrompts( filter ).ConfigureAwait( true ) )
+        return ( await ViewModel.GetIssueReturnPrompts( filter, loadDefinitions: true ).ConfigureAwait( true ) )
             .Select( m => new
             {
                 Prompt = m,
@@ -161,7 +161,7 @@ public abstract class IssueReturnWizardPage : ContentView
                             {
                                 RoutineTestFieldDefinition = f,
                                 RoutineTestFieldDefinitionId = f.ID,
-                                CustomFieldValue = f.CustomFieldDefinition.NewFieldValue()
+                                CustomFieldValue = f.CustomFieldDefinition.NewFieldValue(null)
                             } ) )
                     }
                     : null

@@ -109,7 +109,7 @@ namespace BraviTra.Controls.WizardPages
 									// precedence over the terminal-wide setting.
 									var filter = new ActivityIndexFilter()
 									{
-										EntityId = (int)ViewModel.Info.Record.ActivityId.Value
+										EntityId = ViewModel.Info.Record.ActivityId.Value
 									};
 
 									activity = (await ViewModel.GetActivities(filter, true).ConfigureAwait(false))?.FirstOrDefault();

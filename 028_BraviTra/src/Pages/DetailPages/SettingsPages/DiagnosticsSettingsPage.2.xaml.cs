@@ -246,4 +246,24 @@ public partial class DiagnosticsSettingsPage : SettingsDetailsPage
 			}
 		};
 	}
+
+	/// <summary>
+	/// The row template of the telemetry diagnostics list: the sensor's full name and the time of
+	/// its last measurement, beside the list's empty and "Timestamp" headers.
+	/// </summary>
+	private class fc
+	{
+		public object[] parentValues;
+		public DiagnosticsSettingsPage root;
+
+		public object LoadDataTemplate()
+		{
+			var name = new Label { Style = (Style)root.FindResource("TableHeaderStyle") };
+			name.SetBinding(Label.TextProperty, new Binding("FullName"));
+
+			var timestamp = root.CreateBoundLabel(new Binding("CurrentMeasurement.Timestamp", converter: (IValueConverter)root.FindResource("ToLocalTime"), converterParameter: "{0:d} {0:HH\\:mm\\:ss.fff}"));
+
+			return CreateRow(name, timestamp);
+		}
+	}
 }

@@ -17,6 +17,8 @@ namespace BraviTra.Pages.DetailPages.SettingsPages
         public DisplaySettingsPage()
         {
             InitializeComponent();
+
+            DisplayPropertiesList.ItemTemplate = SectionLoader();
         }
 
         private void EditDisplayPropertyConfigButton_Tapped(object sender, EventArgs e)
