@@ -1,13 +1,26 @@
+using Microsoft.AspNetCore.Mvc.ApplicationParts;
+using Microsoft.AspNetCore.Mvc.Razor.Compilation;
+using QualaNor.Core.Database.Validation.EntityValidators;
+
 namespace QualaNor.Mvc;
 
 /// <summary>
 /// Reduces the ways a view is named to the same parts, so they can be compared: the view file
 /// ("~/Area/Views/Controller/View.cshtml", "/Views/Controller/View.cshtml") and the page route
 /// ("#/Area/Controller/View", "/#//Controller/View/"). The first part is the area, empty for the
-/// core views; the parts are lower case.
+/// core views; the parts are lower case. A path is known when a compiled view has the same parts.
 /// </summary>
-public static class ViewPathValidator
+public class ViewPathValidator(ApplicationPartManager partManager) : IViewPathValidator
 {
+    private readonly Lazy<string[][]> knownViews = new(() =>
+    {
+        var feature = new ViewsFeature();
+        partManager.PopulateFeature(feature);
+        return feature.ViewDescriptors.Select(m => GetViewParts(m.RelativePath)).ToArray();
+    });
+
+    public bool IsKnownPath(string path) => knownViews.Value.Any(m => m.SequenceEqual(GetViewParts(path)));
+
     public static string[] GetViewParts(string path)
     {
         path = (path ?? string.Empty).Split('?')[0];

@@ -81,6 +81,8 @@ namespace DevExpress.XtraReports.Web.ReportDesigner.Native.Services
     public interface IDesignTimeReportProcessor { }
     public interface IInternalReportJsonSerializer { }
     public interface IDataSourceWizardDBSchemaProviderExFactory { }
+    /// <summary>The designer's internal services, which the stand-in designer has no work for.</summary>
+    public class DesignerServices : IDesignTimeReportProcessor, IInternalReportJsonSerializer, IDataSourceWizardDBSchemaProviderExFactory { }
     public class RefreshFieldListService { }
     public class AsyncModeSettings { }
 
@@ -138,7 +140,17 @@ namespace DevExpress.AspNetCore
 {
     public static class DevExpressServiceCollectionExtensions
     {
-        public static IServiceCollection AddDevExpressControls(this IServiceCollection services) => services;
+        public static IServiceCollection AddDevExpressControls(this IServiceCollection services)
+        {
+            // The designer's own services, which a field list service is built from.
+            services.AddSingleton<DevExpress.XtraReports.Web.ReportDesigner.Native.Services.DesignerServices>();
+            services.AddSingleton<DevExpress.XtraReports.Web.ReportDesigner.Native.Services.IDesignTimeReportProcessor>(p => p.GetRequiredService<DevExpress.XtraReports.Web.ReportDesigner.Native.Services.DesignerServices>());
+            services.AddSingleton<DevExpress.XtraReports.Web.ReportDesigner.Native.Services.IInternalReportJsonSerializer>(p => p.GetRequiredService<DevExpress.XtraReports.Web.ReportDesigner.Native.Services.DesignerServices>());
+            services.AddSingleton<DevExpress.XtraReports.Web.ReportDesigner.Native.Services.IDataSourceWizardDBSchemaProviderExFactory>(p => p.GetRequiredService<DevExpress.XtraReports.Web.ReportDesigner.Native.Services.DesignerServices>());
+            services.AddSingleton<DevExpress.XtraReports.Web.ReportDesigner.Native.Services.RefreshFieldListService>();
+            services.AddSingleton<DevExpress.XtraReports.Web.ReportDesigner.Native.Services.AsyncModeSettings>();
+            return services;
+        }
     }
 }
 

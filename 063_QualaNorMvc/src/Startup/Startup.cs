@@ -32,6 +32,7 @@ using QualaNor.Core.Hosting;
 using QualaNor.Core.Options;
 using QualaNor.Core.SamplePoints;
 using QualaNor.Core.Security.HashingService;
+using QualaNor.Core.Services;
 using QualaNor.Core.Senders.Email;
 using QualaNor.Core.Senders.Email.SendGrid;
 using QualaNor.Core.Senders.Email.Smtp;
@@ -49,6 +50,7 @@ using QualaNor.Mvc.Middleware;
 using QualaNor.Mvc.Models;
 using QualaNor.Mvc.Security;
 using QualaNor.Mvc.Services;
+using QualaNor.Providers.Custom;
 using QualaNor.Modules.MeltaVio.Services;
 using QualaNor.SensorTypes;
 using QualaNor.TableStorage;
@@ -187,6 +189,13 @@ public class Startup
         services.AddProviders();
         services.AddReturnChecks();
         services.AddSingleton<ISensorTypeAccessor, SensorTypeAccessor>();
+        services.AddSingleton<QualaNor.Modules.Reporting.Services.ISensorTypeAccessor>(provider => (SensorTypeAccessor)provider.GetRequiredService<ISensorTypeAccessor>());
+        services.AddSingleton<CustomProviderFactory>();
+        services.AddSingleton<ProviderAccessor>();
+        services.AddSingleton<IProviderAccessor>(provider => provider.GetRequiredService<ProviderAccessor>());
+        services.AddSingleton<IProviderRegistrator>(provider => provider.GetRequiredService<ProviderAccessor>());
+        services.AddSingleton<CustomMeasurementBuilder>();
+        services.AddSingleton<IViewPathValidator, ViewPathValidator>();
         services.AddEntityValidator<ActivityValidator>()
             .AddEntityValidator<CustomMeasurementConfigurationValidator>()
             .AddEntityValidator<CustomMeasurementPropertyValidator>()
@@ -208,6 +217,7 @@ public class Startup
         services.AddScoped<BatchMoveRecordManager>();
         services.AddScoped<LogFileBuilder>();
         services.AddScoped<TelemetryEventMessageBuilder>();
+        services.AddScoped<Sylenix.Mvc.Email.RazorRenderer>();
 
         // Storage and the telemetry pipeline.
         services.AddConfiguredStorage(Configuration);
@@ -225,6 +235,8 @@ public class Startup
         services.AddHostedService<TelemetryQueueMetricsService>();
         services.AddHostedService<RealTimeMessageBusConsumer>();
         services.UseInMemoryMessageBus();
+        services.AddSingleton<OutboundConnectionManagerFactory>(provider => outboundEndpoint =>
+            new OutboundConnectionManager(new OutboundQueueProcessor(outboundEndpoint, provider.GetRequiredService<ITableStorage>())));
         services.AddSingleton<OutboundEndpointMonitor>();
         services.AddSender();
         services.AddRadResponder();
@@ -238,6 +250,7 @@ public class Startup
         // MVC, the single-page shell and SignalR.
         services.AddControllersWithViews(options => options.Conventions.Add(new SpaControllerConvention()))
             .AddNewtonsoftJson()
+            .ConfigureApplicationPartManager(manager => manager.FeatureProviders.Add(new MvcControllersOnly()))
             .AddControllersAsServices();
         services.ConfigureDefaultJsonSerializer();
         services.ConfigureModelBinders();
@@ -324,5 +337,18 @@ public class Startup
             endpoints.MapControllerRoute("default", "{controller}/{action}/{id?}");
             endpoints.MapControllers();
         });
+    }
+
+    /// <summary>
+    /// The libraries share the program's assembly: only MVC controllers are controllers, not every
+    /// public class whose name ends in "Controller" (such as a serial port controller).
+    /// </summary>
+    private sealed class MvcControllersOnly : Microsoft.AspNetCore.Mvc.ApplicationParts.IApplicationFeatureProvider<ControllerFeature>
+    {
+        public void PopulateFeature(IEnumerable<Microsoft.AspNetCore.Mvc.ApplicationParts.ApplicationPart> parts, ControllerFeature feature)
+        {
+            foreach (var type in feature.Controllers.Where(type => !typeof(Microsoft.AspNetCore.Mvc.ControllerBase).IsAssignableFrom(type)).ToList())
+                feature.Controllers.Remove(type);
+        }
     }
 }

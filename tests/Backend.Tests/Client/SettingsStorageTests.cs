@@ -2,14 +2,20 @@ using BraviTra.Core;
 using BraviTra.Core.Models.Settings;
 using Microsoft.Extensions.DependencyInjection;
 using Plugin.Settings.Abstractions;
+using Sylenix.CS.Models;
 using Xunit;
 
 namespace Backend.Tests.Client;
 
+/// <summary>The client's tests share its static settings and service locator, so they run one at a time.</summary>
+[Collection("Client")]
 public class SettingsStorageTests
 {
+    /// <summary>Marks no thread as the GUI thread, as a host without a dispatcher would; the platform host sets it before App starts.</summary>
+    public SettingsStorageTests() => NotifyPropertyChanged.IsGuiThreadFunc = () => false;
+
     /// <summary>Keeps what the settings write, by key, as the platform store would.</summary>
-    private class MemorySettings : ISettings
+    internal class MemorySettings : ISettings
     {
         public Dictionary<string, object> Values { get; } = new();
 
