@@ -256,6 +256,9 @@ namespace DevExpress.AspNetCore.Reporting.ReportDesigner
         protected ReportDesignerController(IReportDesignerMvcControllerService controllerService) => ControllerService = controllerService;
 
         protected IReportDesignerMvcControllerService ControllerService { get; }
+
+        /// <summary>The designer's localization strings: the stand-in designer has none.</summary>
+        public virtual IActionResult GetLocalization() => Json(new Dictionary<string, string>());
     }
 }
 

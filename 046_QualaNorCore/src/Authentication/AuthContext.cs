@@ -270,18 +270,20 @@ public class AuthContext:IAuthContext, IEquatable<IAuthContext>
     };
 
     /// <summary>
-    /// Sets only DomainId; id, customer and facility stay null, and it is built on each read.
+    /// Sets only DomainId; id, customer and facility stay null, and it is built on each read. The
+    /// program's own (internal) access.
     /// </summary>
     public static AuthContext GetFullDomainAccess(Guid domainId) => new($"Full Domain Access ({domainId})")
     {
         DomainId = domainId,
+        AccessType = AccessType.BelviRioInternal,
     };
 
     /// <summary>
     /// Every scope id is null and IsSystemAdmin is false; this is the context used for the database
     /// lookup above.
     /// </summary>
-    public static AuthContext FullSystemAccess => new("Full System Access");
+    public static AuthContext FullSystemAccess => new("Full System Access") { AccessType = AccessType.BelviRioInternal };
 
     #endregion
 

@@ -713,6 +713,9 @@ namespace QualaNor.Core.Database
             modelBuilder.Entity<Zone>().Property(m => m.IsIssueSupported).HasDefaultValue(true).ValueGeneratedNever();
             
             modelBuilder.Entity<User>().Property(m => m.LegalDoseAccounting).HasDefaultValue(LegalDoseAccounting.TldLegal).ValueGeneratedNever();
+            // System administrators are users too: the first admin is created as one, and the login
+            // startup state looks for one.
+            modelBuilder.Entity<SystemAdminUser>();
 
 
             modelBuilder.Entity<DisplaySettings>().Property(m => m.IsIssueForGeneralUseEnabled).HasDefaultValue(true).ValueGeneratedNever();

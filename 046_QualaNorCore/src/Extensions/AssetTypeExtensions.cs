@@ -24,4 +24,18 @@ public static partial class AssetTypeExtensions
         // the query runs through LINQ-to-Objects and is re-exposed lazily as an IEnumerable.
         return assetTypes.AsQueryable().ExcludeUnlicensedSensorTypes(license).AsEnumerable();
     }
+
+    /// <summary>
+    /// Keeps every asset type that is not a sensor type, and the sensor types that the licence's
+    /// LimitToSensorTypes names; a licence without that list limits nothing.
+    /// </summary>
+    public static IQueryable<TAssetType> ExcludeUnlicensedSensorTypes<TAssetType>(
+        this IQueryable<TAssetType> assetTypes, LicenseInfo license)
+        where TAssetType : AssetType
+    {
+        var licensedSensorTypes = license?.LimitToSensorTypes;
+        if (licensedSensorTypes == null)
+            return assetTypes;
+        return assetTypes.Where(m => !(m is SensorType) || licensedSensorTypes.Contains(m.Name));
+    }
 }

@@ -271,6 +271,8 @@ public class Startup
     {
         CallContextServiceLocator.Locator = new ServiceProviderLocator { ServiceProvider = app.ApplicationServices };
         LogHelper.Adapter = loggerFactory.CreateLogger;
+        // The logger factory goes with the host: a restarted host sets its own.
+        lifetime.ApplicationStopped.Register(() => LogHelper.Adapter = null);
         if (!Configuration.GetValue<bool>("Logging:DisableInternalLogging"))
             loggerFactory.AddTableStorage(Configuration.GetSection("Logging"), app.ApplicationServices);
 

@@ -38,7 +38,7 @@ public class IssueReturnSessionTests
         public event EventHandler Removed { add { } remove { } }
         public Task<SensorResult> Read(CancellationToken token) => Task.FromResult(read());
         public void Dispose() { }
-        public Task<EpdIssueReturnResponse> Issue(string wearerId, string wearerName, string activityCode, SensorSettings settings, CancellationToken token, byte? zoneId = null, QualaNor.SensorTypes.Units.Unit<QualaNor.SensorTypes.Units.DoseRate>? doseRateUnit = null) => throw new NotSupportedException();
+        public Task<EpdIssueReturnResponse> Issue(string wearerId, string wearerName, string activityCode, SensorSettings settings, CancellationToken token, byte? zoneId = null, QualaNor.SensorTypes.Units.Unit<QualaNor.SensorTypes.Units.DoseRate> doseRateUnit = null) => throw new NotSupportedException();
         public Task Transfer(SensorSettings settings, CancellationToken token, bool setThresholds = false) => throw new NotSupportedException();
         public Task<EpdIssueReturnResponse> Return(CancellationToken token) => throw new NotSupportedException();
         public Task<EpdIssueReturnResponse> Configure(ConfigureOptions options, DateTimeOffset? clock, SensorSettings settings, CancellationToken token) => throw new NotSupportedException();

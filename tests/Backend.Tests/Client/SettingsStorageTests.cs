@@ -7,7 +7,6 @@ using Xunit;
 
 namespace Backend.Tests.Client;
 
-/// <summary>The client's tests share its static settings and service locator, so they run one at a time.</summary>
 [Collection("Client")]
 public class SettingsStorageTests
 {

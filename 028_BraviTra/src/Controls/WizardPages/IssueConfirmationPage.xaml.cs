@@ -240,7 +240,7 @@ public partial class IssueConfirmationPage : IssueReturnWizardPage
         var namespaceResolver = new XmlNamespaceResolver();
         namespaceResolver.Add("", "http://xamarin.com/schemas/2014/forms");
         namespaceResolver.Add("x", "http://schemas.microsoft.com/winfx/2009/xaml");
-        namespaceResolver.Add("sharedbravitraresources", "clr-namespace:QualaNor.Client.Shared.Resources.BraviTra;assembly=QualaNor.Client.Shared");
+        namespaceResolver.Add("sharedbravitraresources", "clr-namespace:QualaNor.Client.Shared.Resources.BraviTra;assembly=QualaNor");
 
         // The target object comes first, then the page, so a markup extension sees the label or
         // button as the value target and the page as its root.
