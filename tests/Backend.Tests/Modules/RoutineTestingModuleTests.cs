@@ -1,0 +1,49 @@
+using Microsoft.Data.Sqlite;
+using Microsoft.EntityFrameworkCore;
+using QualaNor.Core.Authentication;
+using QualaNor.Core.Database;
+using QualaNor.Core.DbModels;
+using QualaNor.Core.DbModels.OwnedTypes;
+using QualaNor.Core.DbModels.RoutineTesting;
+using QualaNor.Core.DbModels.RoutineTesting.Abstractions;
+using QualaNor.Modules.RoutineTesting.Utils;
+using QualaNor.SensorTypes.Epd;
+using Xunit;
+
+namespace Backend.Tests.Modules;
+
+public class RoutineTestingModuleTests
+{
+    /// <summary>The core context on an in-memory SQLite database; saves skip validation.</summary>
+    private static CoreDbContext Db(SqliteConnection connection)
+    {
+        connection.Open();
+        var db = new CoreDbContext(AuthContext.FullSystemAccess, null, new DbContextOptionsBuilder<CoreDbContext>().UseSqlite(connection).Options, null, false, null);
+        db.Database.EnsureCreated();
+        db.SaveChangesOptions.SuppressValidation = true;
+        return db;
+    }
+
+    private static DateTimeOffset Day(int year, int month, int day) => new(year, month, day, 0, 0, 0, TimeSpan.Zero);
+
+    [Fact]
+    public void A_passed_calibration_expires_an_interval_later_or_an_interval_after_the_last_expiry_when_renewed_early()
+    {
+        using var connection = new SqliteConnection("Data Source=:memory:;Foreign Keys=False");
+        using var db = Db(connection);
+        var instrument = new Sensor { SerialNo = "EPD-9", AssetType = new EpdSensorType().SensorTypes.First() };
+        var yearly = new CalibrationDefinition { Name = "Annual", Code = "CAL", IsEnabled = true,
+            Interval = new DateTimeInterval(1, DateTimeIntervalUnit.Year), EarlyRenewalPeriod = new DateTimeInterval(1, DateTimeIntervalUnit.Month) };
+        db.Assets.Add(instrument);
+        db.RoutineTestDefinitions.Add(yearly);
+        db.RoutineTestResults.Add(new CalibrationResult { AssetId = instrument.ID, RoutineTestDefinitionId = yearly.ID, State = RoutineTestResultState.Passed, Timestamp = Day(2024, 6, 1), ExpiryDate = Day(2025, 6, 1) });
+        db.SaveChanges();
+        var calculator = new RoutineTestExpiryDateCalculator(db);
+        DateTimeOffset? Expiry(DateTimeOffset at, RoutineTestResultState state = RoutineTestResultState.Passed) =>
+            calculator.GetExpiryDate(new CalibrationResult { AssetId = instrument.ID, RoutineTestDefinitionId = yearly.ID, State = state, Timestamp = at });
+
+        Assert.Equal(Day(2026, 4, 1), Expiry(Day(2025, 4, 1)));
+        Assert.Equal(Day(2026, 6, 1), Expiry(Day(2025, 5, 20)));
+        Assert.Null(Expiry(Day(2025, 5, 20), RoutineTestResultState.Failed));
+    }
+}
