@@ -8,7 +8,7 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
 {
     [DbContext(typeof(CoreDbContext))]
     [Migration("20230117120003_AddAssetMoveRecords")]
-    public class AddAssetMoveRecords : Migration
+    public partial class AddAssetMoveRecords : Migration
     {
         protected override void Up(MigrationBuilder migrationBuilder)
         {

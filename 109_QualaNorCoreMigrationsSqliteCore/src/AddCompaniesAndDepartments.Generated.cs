@@ -10,18 +10,6 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
         /// <inheritdoc />
         protected override void Up(MigrationBuilder migrationBuilder)
         {
-            migrationBuilder.AddColumn<byte[]>(
-                name: "CompanyId",
-                table: "Users",
-                type: "BLOB",
-                nullable: true);
-
-            migrationBuilder.AddColumn<byte[]>(
-                name: "DepartmentId",
-                table: "Users",
-                type: "BLOB",
-                nullable: true);
-
             migrationBuilder.CreateTable(
                 name: "Companies",
                 columns: table => new
@@ -95,14 +83,6 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
 
             migrationBuilder.DropTable(
                 name: "Companies");
-
-            migrationBuilder.DropColumn(
-                name: "CompanyId",
-                table: "Users");
-
-            migrationBuilder.DropColumn(
-                name: "DepartmentId",
-                table: "Users");
         }
     }
 }

@@ -18,17 +18,6 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
 #pragma warning disable 612, 618
             modelBuilder.HasAnnotation("ProductVersion", "10.0.15");
 
-            modelBuilder.Entity("AccessTokens", b =>
-                {
-                    b.Property<byte[]>("ID")
-                        .HasColumnType("BLOB");
-
-                    b.HasKey("ID")
-                        .HasName("PK_AccessTokens");
-
-                    b.ToTable("AccessTokens", (string)null);
-                });
-
             modelBuilder.Entity("Customers", b =>
                 {
                     b.Property<byte[]>("ID")
@@ -38,6 +27,70 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
                         .HasName("PK_Customers");
 
                     b.ToTable("Customers", (string)null);
+                });
+
+            modelBuilder.Entity("EventTriggerCriteria", b =>
+                {
+                    b.Property<byte[]>("ID")
+                        .HasColumnType("BLOB");
+
+                    b.Property<bool?>("AlarmValue")
+                        .HasColumnType("INTEGER");
+
+                    b.Property<int?>("ComparisonType")
+                        .HasColumnType("INTEGER");
+
+                    b.Property<string>("DateCreated")
+                        .IsRequired()
+                        .HasColumnType("TEXT")
+                        .HasDefaultValue("0001-01-01 00:00:00+00:00");
+
+                    b.Property<string>("DateModified")
+                        .IsRequired()
+                        .HasColumnType("TEXT")
+                        .HasDefaultValue("0001-01-01 00:00:00+00:00");
+
+                    b.Property<string>("DateSyncCreated")
+                        .IsRequired()
+                        .HasColumnType("TEXT")
+                        .HasDefaultValue("0001-01-01 00:00:00+00:00");
+
+                    b.Property<string>("DateSyncModified")
+                        .IsRequired()
+                        .HasColumnType("TEXT")
+                        .HasDefaultValue("0001-01-01 00:00:00+00:00");
+
+                    b.Property<string>("EventTriggerCriterionType")
+                        .IsRequired()
+                        .HasMaxLength(34)
+                        .HasColumnType("TEXT");
+
+                    b.Property<byte[]>("EventTriggerId")
+                        .IsRequired()
+                        .HasColumnType("BLOB");
+
+                    b.Property<string>("PropertyName")
+                        .HasColumnType("TEXT");
+
+                    b.Property<byte[]>("SyncSourceCreatedId")
+                        .HasColumnType("BLOB");
+
+                    b.Property<byte[]>("SyncSourceModifiedId")
+                        .HasColumnType("BLOB");
+
+                    b.Property<double?>("ThresholdValue")
+                        .HasColumnType("REAL");
+
+                    b.HasKey("ID")
+                        .HasName("PK_EventTriggerCriteria");
+
+                    b.HasIndex(new[] { "DateSyncModified" }, "IX_EventTriggerCriteria_DateSyncModified")
+                        .HasDatabaseName("IX_EventTriggerCriteria_DateSyncModified");
+
+                    b.HasIndex(new[] { "EventTriggerId" }, "IX_EventTriggerCriteria_EventTriggerId")
+                        .HasDatabaseName("IX_EventTriggerCriteria_EventTriggerId");
+
+                    b.ToTable("EventTriggerCriteria", (string)null);
                 });
 
             modelBuilder.Entity("EventTriggers", b =>
@@ -78,9 +131,6 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
                         .IsRequired()
                         .HasColumnType("BLOB");
 
-                    b.Property<string>("EventInstructions")
-                        .HasColumnType("TEXT");
-
                     b.Property<string>("EventTriggerType")
                         .IsRequired()
                         .HasMaxLength(34)
@@ -90,9 +140,6 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
                         .HasColumnType("BLOB");
 
                     b.Property<bool>("IsDeleted")
-                        .HasColumnType("INTEGER");
-
-                    b.Property<int?>("LogicalOperator")
                         .HasColumnType("INTEGER");
 
                     b.Property<string>("Name")
@@ -137,13 +184,11 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
                     b.Property<byte[]>("ID")
                         .HasColumnType("BLOB");
 
-                    b.Property<byte[]>("ActivityId")
-                        .HasColumnType("BLOB");
-
                     b.Property<byte[]>("CustomerId")
                         .HasColumnType("BLOB");
 
                     b.Property<string>("DateClosed")
+                        .IsRequired()
                         .HasColumnType("TEXT");
 
                     b.Property<string>("DateCreated")
@@ -175,15 +220,6 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
                     b.Property<byte[]>("DomainId")
                         .IsRequired()
                         .HasColumnType("BLOB");
-
-                    b.Property<int>("EventStatus")
-                        .HasColumnType("INTEGER");
-
-                    b.Property<string>("EventType")
-                        .IsRequired()
-                        .HasMaxLength(21)
-                        .HasColumnType("TEXT")
-                        .HasDefaultValue("TelemetryEvent");
 
                     b.Property<byte[]>("FacilityId")
                         .HasColumnType("BLOB");
@@ -226,9 +262,6 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
                     b.HasKey("ID")
                         .HasName("PK_Events");
 
-                    b.HasIndex(new[] { "ActivityId" }, "IX_Events_ActivityId")
-                        .HasDatabaseName("IX_Events_ActivityId");
-
                     b.HasIndex(new[] { "CustomerId" }, "IX_Events_CustomerId")
                         .HasDatabaseName("IX_Events_CustomerId");
 
@@ -246,7 +279,7 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
 
                     b.ToTable("Events", (string)null);
 
-                    b.HasDiscriminator<string>("EventType").HasValue("Events");
+                    b.HasDiscriminator<string>("DateClosed").HasValue("Events");
                 });
 
             modelBuilder.Entity("Facilities", b =>
@@ -258,100 +291,6 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
                         .HasName("PK_Facilities");
 
                     b.ToTable("Facilities", (string)null);
-                });
-
-            modelBuilder.Entity("NotificationTargets", b =>
-                {
-                    b.Property<byte[]>("ID")
-                        .HasColumnType("BLOB");
-
-                    b.Property<byte[]>("CustomerId")
-                        .HasColumnType("BLOB");
-
-                    b.Property<string>("DateCreated")
-                        .IsRequired()
-                        .HasColumnType("TEXT")
-                        .HasDefaultValue("0001-01-01 00:00:00+00:00");
-
-                    b.Property<string>("DateDeleted")
-                        .HasColumnType("TEXT");
-
-                    b.Property<string>("DateModified")
-                        .IsRequired()
-                        .HasColumnType("TEXT")
-                        .HasDefaultValue("0001-01-01 00:00:00+00:00");
-
-                    b.Property<string>("DateSyncCreated")
-                        .IsRequired()
-                        .HasColumnType("TEXT")
-                        .HasDefaultValue("0001-01-01 00:00:00+00:00");
-
-                    b.Property<string>("DateSyncModified")
-                        .IsRequired()
-                        .HasColumnType("TEXT")
-                        .HasDefaultValue("0001-01-01 00:00:00+00:00");
-
-                    b.Property<byte[]>("DomainId")
-                        .IsRequired()
-                        .HasColumnType("BLOB");
-
-                    b.Property<string>("EmailAddress")
-                        .HasColumnType("TEXT");
-
-                    b.Property<byte[]>("EventTriggerId")
-                        .HasColumnType("BLOB");
-
-                    b.Property<byte[]>("FacilityId")
-                        .HasColumnType("BLOB");
-
-                    b.Property<bool>("IsDeleted")
-                        .HasColumnType("INTEGER");
-
-                    b.Property<string>("NotificationTargetType")
-                        .IsRequired()
-                        .HasMaxLength(21)
-                        .HasColumnType("TEXT");
-
-                    b.Property<bool>("NotifyOnClose")
-                        .HasColumnType("INTEGER");
-
-                    b.Property<bool>("NotifyOnCreate")
-                        .HasColumnType("INTEGER");
-
-                    b.Property<string>("SmsNumber")
-                        .HasColumnType("TEXT");
-
-                    b.Property<byte[]>("SyncSourceCreatedId")
-                        .HasColumnType("BLOB");
-
-                    b.Property<byte[]>("SyncSourceModifiedId")
-                        .HasColumnType("BLOB");
-
-                    b.Property<byte[]>("UserGroupID")
-                        .HasColumnType("BLOB");
-
-                    b.Property<byte[]>("UserId")
-                        .HasColumnType("BLOB");
-
-                    b.HasKey("ID")
-                        .HasName("PK_NotificationTargets");
-
-                    b.HasIndex(new[] { "CustomerId" }, "IX_NotificationTargets_CustomerId")
-                        .HasDatabaseName("IX_NotificationTargets_CustomerId");
-
-                    b.HasIndex(new[] { "DateSyncModified" }, "IX_NotificationTargets_DateSyncModified")
-                        .HasDatabaseName("IX_NotificationTargets_DateSyncModified");
-
-                    b.HasIndex(new[] { "EventTriggerId" }, "IX_NotificationTargets_EventTriggerId")
-                        .HasDatabaseName("IX_NotificationTargets_EventTriggerId");
-
-                    b.HasIndex(new[] { "FacilityId" }, "IX_NotificationTargets_FacilityId")
-                        .HasDatabaseName("IX_NotificationTargets_FacilityId");
-
-                    b.HasIndex(new[] { "UserId" }, "IX_NotificationTargets_UserId")
-                        .HasDatabaseName("IX_NotificationTargets_UserId");
-
-                    b.ToTable("NotificationTargets", (string)null);
                 });
 
             modelBuilder.Entity("SensorTypes", b =>
@@ -376,132 +315,21 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
                     b.ToTable("Sensors", (string)null);
                 });
 
-            modelBuilder.Entity("Users", b =>
-                {
-                    b.Property<byte[]>("ID")
-                        .HasColumnType("BLOB");
-
-                    b.HasKey("ID")
-                        .HasName("PK_Users");
-
-                    b.ToTable("Users", (string)null);
-                });
-
-            modelBuilder.Entity("ViewSettings", b =>
-                {
-                    b.Property<byte[]>("ID")
-                        .HasColumnType("BLOB");
-
-                    b.Property<bool?>("AreEventsVisible")
-                        .HasColumnType("INTEGER");
-
-                    b.Property<string>("DateCreated")
-                        .IsRequired()
-                        .HasColumnType("TEXT")
-                        .HasDefaultValue("0001-01-01 00:00:00+00:00");
-
-                    b.Property<string>("DateDeleted")
-                        .HasColumnType("TEXT");
-
-                    b.Property<string>("DateModified")
-                        .IsRequired()
-                        .HasColumnType("TEXT")
-                        .HasDefaultValue("0001-01-01 00:00:00+00:00");
-
-                    b.Property<string>("DateSyncCreated")
-                        .IsRequired()
-                        .HasColumnType("TEXT")
-                        .HasDefaultValue("0001-01-01 00:00:00+00:00");
-
-                    b.Property<string>("DateSyncModified")
-                        .IsRequired()
-                        .HasColumnType("TEXT")
-                        .HasDefaultValue("0001-01-01 00:00:00+00:00");
-
-                    b.Property<bool?>("IsAudibleAlarmEnabled")
-                        .HasColumnType("INTEGER");
-
-                    b.Property<bool?>("IsAutoZoomEnabled")
-                        .HasColumnType("INTEGER");
-
-                    b.Property<bool?>("IsDataHistoryVisible")
-                        .HasColumnType("INTEGER");
-
-                    b.Property<bool>("IsDeleted")
-                        .HasColumnType("INTEGER");
-
-                    b.Property<bool?>("IsFlashOnAlarmEnabled")
-                        .HasColumnType("INTEGER");
-
-                    b.Property<bool?>("IsHideOnIdleEnabled")
-                        .HasColumnType("INTEGER");
-
-                    b.Property<bool?>("IsLogScaleEnabled")
-                        .HasColumnType("INTEGER");
-
-                    b.Property<bool?>("IsMaxValueMarkerVisible")
-                        .HasColumnType("INTEGER");
-
-                    b.Property<bool?>("IsValueVisible")
-                        .HasColumnType("INTEGER");
-
-                    b.Property<string>("SelectedMapId")
-                        .HasColumnType("TEXT");
-
-                    b.Property<byte[]>("SelectedReaderId")
-                        .HasColumnType("BLOB");
-
-                    b.Property<byte[]>("SelectedZoneId")
-                        .HasColumnType("BLOB");
-
-                    b.Property<byte[]>("SyncSourceCreatedId")
-                        .HasColumnType("BLOB");
-
-                    b.Property<byte[]>("SyncSourceModifiedId")
-                        .HasColumnType("BLOB");
-
-                    b.Property<byte[]>("TokenId")
-                        .HasColumnType("BLOB");
-
-                    b.Property<byte[]>("UserId")
-                        .HasColumnType("BLOB");
-
-                    b.Property<string>("ViewSettingType")
-                        .IsRequired()
-                        .HasMaxLength(34)
-                        .HasColumnType("TEXT");
-
-                    b.HasKey("ID")
-                        .HasName("PK_ViewSettings");
-
-                    b.HasIndex(new[] { "DateSyncModified" }, "IX_ViewSettings_DateSyncModified")
-                        .HasDatabaseName("IX_ViewSettings_DateSyncModified");
-
-                    b.HasIndex(new[] { "TokenId" }, "IX_ViewSettings_TokenId")
-                        .HasDatabaseName("IX_ViewSettings_TokenId");
-
-                    b.HasIndex(new[] { "UserId" }, "IX_ViewSettings_UserId")
-                        .HasDatabaseName("IX_ViewSettings_UserId");
-
-                    b.ToTable("ViewSettings", (string)null);
-                });
-
-            modelBuilder.Entity("issuereturn_Activities", b =>
-                {
-                    b.Property<byte[]>("ID")
-                        .HasColumnType("BLOB");
-
-                    b.HasKey("ID")
-                        .HasName("PK_issuereturn_Activities");
-
-                    b.ToTable("issuereturn_Activities", (string)null);
-                });
-
             modelBuilder.Entity("Events#1", b =>
                 {
                     b.HasBaseType("Events");
 
                     b.HasDiscriminator().HasValue("Events#1");
+                });
+
+            modelBuilder.Entity("EventTriggerCriteria", b =>
+                {
+                    b.HasOne("EventTriggers", null)
+                        .WithMany()
+                        .HasForeignKey("EventTriggerId")
+                        .OnDelete(DeleteBehavior.Restrict)
+                        .IsRequired()
+                        .HasConstraintName("FK_EventTriggerCriteria_EventTriggers_EventTriggerId");
                 });
 
             modelBuilder.Entity("EventTriggers", b =>
@@ -528,12 +356,6 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
 
             modelBuilder.Entity("Events", b =>
                 {
-                    b.HasOne("issuereturn_Activities", null)
-                        .WithMany()
-                        .HasForeignKey("ActivityId")
-                        .OnDelete(DeleteBehavior.NoAction)
-                        .HasConstraintName("FK_Events_issuereturn_Activities_ActivityId");
-
                     b.HasOne("Customers", null)
                         .WithMany()
                         .HasForeignKey("CustomerId")
@@ -557,48 +379,6 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
                         .HasForeignKey("TriggerId")
                         .OnDelete(DeleteBehavior.Restrict)
                         .HasConstraintName("FK_Events_EventTriggers_TriggerId1");
-                });
-
-            modelBuilder.Entity("NotificationTargets", b =>
-                {
-                    b.HasOne("Customers", null)
-                        .WithMany()
-                        .HasForeignKey("CustomerId")
-                        .OnDelete(DeleteBehavior.Restrict)
-                        .HasConstraintName("FK_NotificationTargets_Customers_CustomerId");
-
-                    b.HasOne("EventTriggers", null)
-                        .WithMany()
-                        .HasForeignKey("EventTriggerId")
-                        .OnDelete(DeleteBehavior.Restrict)
-                        .HasConstraintName("FK_NotificationTargets_EventTriggers_EventTriggerId");
-
-                    b.HasOne("Facilities", null)
-                        .WithMany()
-                        .HasForeignKey("FacilityId")
-                        .OnDelete(DeleteBehavior.Restrict)
-                        .HasConstraintName("FK_NotificationTargets_Facilities_FacilityId");
-
-                    b.HasOne("Users", null)
-                        .WithMany()
-                        .HasForeignKey("UserId")
-                        .OnDelete(DeleteBehavior.Cascade)
-                        .HasConstraintName("FK_NotificationTargets_Users_UserId");
-                });
-
-            modelBuilder.Entity("ViewSettings", b =>
-                {
-                    b.HasOne("AccessTokens", null)
-                        .WithMany()
-                        .HasForeignKey("TokenId")
-                        .OnDelete(DeleteBehavior.Restrict)
-                        .HasConstraintName("FK_ViewSettings_AccessTokens_TokenId");
-
-                    b.HasOne("Users", null)
-                        .WithMany()
-                        .HasForeignKey("UserId")
-                        .OnDelete(DeleteBehavior.Restrict)
-                        .HasConstraintName("FK_ViewSettings_Users_UserId");
                 });
 #pragma warning restore 612, 618
         }

@@ -26,57 +26,30 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
                 name: "FK_Events_Sensors_SensorId",
                 table: "Events");
 
-            migrationBuilder.AddColumn<bool>(
-                name: "AreEventsVisible",
-                table: "ViewSettings",
-                type: "INTEGER",
-                nullable: true);
-
-            migrationBuilder.AlterColumn<byte[]>(
-                name: "EventTriggerId",
-                table: "NotificationTargets",
-                type: "BLOB",
-                nullable: true,
-                oldClrType: typeof(byte[]),
-                oldType: "BLOB");
-
-            migrationBuilder.AddColumn<string>(
-                name: "EventInstructions",
-                table: "EventTriggers",
-                type: "TEXT",
-                nullable: true);
-
-            migrationBuilder.AddColumn<int>(
-                name: "LogicalOperator",
-                table: "EventTriggers",
-                type: "INTEGER",
-                nullable: true);
-
-            migrationBuilder.AddColumn<byte[]>(
-                name: "ActivityId",
-                table: "Events",
-                type: "BLOB",
-                nullable: true);
-
-            migrationBuilder.AddColumn<int>(
-                name: "EventStatus",
-                table: "Events",
-                type: "INTEGER",
-                nullable: false,
-                defaultValue: 0);
-
-            migrationBuilder.AddColumn<string>(
-                name: "EventType",
+            migrationBuilder.AlterColumn<string>(
+                name: "DateClosed",
                 table: "Events",
                 type: "TEXT",
-                maxLength: 21,
                 nullable: false,
-                defaultValue: "TelemetryEvent");
+                defaultValue: "",
+                oldClrType: typeof(string),
+                oldType: "TEXT",
+                oldNullable: true);
 
             migrationBuilder.CreateIndex(
-                name: "IX_Events_ActivityId",
+                name: "IX_EventTriggers_DateSyncModified",
+                table: "EventTriggers",
+                column: "DateSyncModified");
+
+            migrationBuilder.CreateIndex(
+                name: "IX_EventTriggerCriteria_DateSyncModified",
+                table: "EventTriggerCriteria",
+                column: "DateSyncModified");
+
+            migrationBuilder.CreateIndex(
+                name: "IX_Events_DateSyncModified",
                 table: "Events",
-                column: "ActivityId");
+                column: "DateSyncModified");
 
             migrationBuilder.AddForeignKey(
                 name: "FK_Events_Customers_CustomerId1",
@@ -108,13 +81,6 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
                 column: "SensorId",
                 principalTable: "Sensors",
                 principalColumn: "ID");
-
-            migrationBuilder.AddForeignKey(
-                name: "FK_Events_issuereturn_Activities_ActivityId",
-                table: "Events",
-                column: "ActivityId",
-                principalTable: "issuereturn_Activities",
-                principalColumn: "ID");
         }
 
         /// <inheritdoc />
@@ -136,47 +102,25 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
                 name: "FK_Events_Sensors_SensorId",
                 table: "Events");
 
-            migrationBuilder.DropForeignKey(
-                name: "FK_Events_issuereturn_Activities_ActivityId",
-                table: "Events");
+            migrationBuilder.DropIndex(
+                name: "IX_EventTriggers_DateSyncModified",
+                table: "EventTriggers");
 
             migrationBuilder.DropIndex(
-                name: "IX_Events_ActivityId",
+                name: "IX_EventTriggerCriteria_DateSyncModified",
+                table: "EventTriggerCriteria");
+
+            migrationBuilder.DropIndex(
+                name: "IX_Events_DateSyncModified",
                 table: "Events");
 
-            migrationBuilder.DropColumn(
-                name: "AreEventsVisible",
-                table: "ViewSettings");
-
-            migrationBuilder.DropColumn(
-                name: "EventInstructions",
-                table: "EventTriggers");
-
-            migrationBuilder.DropColumn(
-                name: "LogicalOperator",
-                table: "EventTriggers");
-
-            migrationBuilder.DropColumn(
-                name: "ActivityId",
-                table: "Events");
-
-            migrationBuilder.DropColumn(
-                name: "EventStatus",
-                table: "Events");
-
-            migrationBuilder.DropColumn(
-                name: "EventType",
-                table: "Events");
-
-            migrationBuilder.AlterColumn<byte[]>(
-                name: "EventTriggerId",
-                table: "NotificationTargets",
-                type: "BLOB",
-                nullable: false,
-                defaultValue: new byte[0],
-                oldClrType: typeof(byte[]),
-                oldType: "BLOB",
-                oldNullable: true);
+            migrationBuilder.AlterColumn<string>(
+                name: "DateClosed",
+                table: "Events",
+                type: "TEXT",
+                nullable: true,
+                oldClrType: typeof(string),
+                oldType: "TEXT");
 
             migrationBuilder.AddForeignKey(
                 name: "FK_Events_Customers_CustomerId",

@@ -314,49 +314,5 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
                 table: "SensorMoveCriteria",
                 column: "MoveOperationRuleId");
         }
-
-        /// <inheritdoc />
-        protected override void Down(MigrationBuilder migrationBuilder)
-        {
-            migrationBuilder.DropTable(
-                name: "BatchMoveCriteria");
-
-            migrationBuilder.DropTable(
-                name: "MovePromptValues");
-
-            migrationBuilder.DropTable(
-                name: "SensorMoveCriteria");
-
-            migrationBuilder.DropTable(
-                name: "MovePrompts");
-
-            migrationBuilder.DropTable(
-                name: "MoveRecords");
-
-            migrationBuilder.DropTable(
-                name: "MoveOperationRules");
-
-            migrationBuilder.DropTable(
-                name: "BatchMoveChecklists");
-
-            migrationBuilder.DropTable(
-                name: "BatchMoveRecords");
-
-            migrationBuilder.DropColumn(
-                name: "Dose1",
-                table: "SensorResults");
-
-            migrationBuilder.DropColumn(
-                name: "Dose2",
-                table: "SensorResults");
-
-            migrationBuilder.DropColumn(
-                name: "Dose3",
-                table: "SensorResults");
-
-            migrationBuilder.DropColumn(
-                name: "Dose4",
-                table: "SensorResults");
-        }
     }
 }

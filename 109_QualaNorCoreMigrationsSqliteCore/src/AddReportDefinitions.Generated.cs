@@ -44,12 +44,5 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
                 columns: new[] { "Title", "Revision", "DateDeleted" },
                 unique: true);
         }
-
-        /// <inheritdoc />
-        protected override void Down(MigrationBuilder migrationBuilder)
-        {
-            migrationBuilder.DropTable(
-                name: "ReportDefinitions");
-        }
     }
 }

@@ -101,9 +101,6 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
                     b.HasKey("ID")
                         .HasName("PK_ReportDefinitions");
 
-                    b.HasIndex(new[] { "DateSyncModified" }, "IX_ReportDefinitions_DateSyncModified")
-                        .HasDatabaseName("IX_ReportDefinitions_DateSyncModified");
-
                     b.HasIndex(new[] { "ReportId", "Revision", "DateDeleted" }, "IX_ReportDefinitions_ReportId_Revision_DateDeleted")
                         .IsUnique()
                         .HasDatabaseName("IX_ReportDefinitions_ReportId_Revision_DateDeleted");

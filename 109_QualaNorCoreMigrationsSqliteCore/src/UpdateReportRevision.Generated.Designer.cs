@@ -104,9 +104,6 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
                     b.HasKey("ID")
                         .HasName("PK_ReportDefinitions");
 
-                    b.HasIndex(new[] { "DateSyncModified" }, "IX_ReportDefinitions_DateSyncModified")
-                        .HasDatabaseName("IX_ReportDefinitions_DateSyncModified");
-
                     b.HasIndex(new[] { "Revision_GroupId", "Revision_Version" }, "IX_ReportDefinitions_Revision_GroupId_Revision_Version")
                         .HasDatabaseName("IX_ReportDefinitions_Revision_GroupId_Revision_Version");
 

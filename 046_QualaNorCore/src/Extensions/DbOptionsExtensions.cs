@@ -64,6 +64,7 @@ public static class DbOptionsExtensions
             options.UseQuerySplittingBehavior(QuerySplittingBehavior.SingleQuery);
             options.MigrationsAssembly(migrationsAssembly);
         });
+        optionsBuilder.AddInterceptors(new QualaNor.Core.Database.CommandInterceptors.SqliteDoubleQuotedStringsInterceptor());
     }
 
     /// <summary>

@@ -1,0 +1,16 @@
+using Microsoft.EntityFrameworkCore.Migrations;
+
+#nullable disable
+
+namespace QualaNor.Core.Migrations.Sqlite.CoreDb
+{
+    /// <inheritdoc />
+    public partial class AddRoutineTesting : Migration
+    {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+
+        }
+    }
+}

@@ -1,0 +1,51 @@
+using Microsoft.EntityFrameworkCore.Migrations;
+
+#nullable disable
+
+namespace QualaNor.Core.Migrations.Sqlite.CoreDb
+{
+    /// <inheritdoc />
+    public partial class AddUserTitleAndNrrwStatus : Migration
+    {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+            migrationBuilder.DropColumn(
+                name: "Status",
+                table: "UserMedicals");
+
+            migrationBuilder.AddColumn<int>(
+                name: "NrrwStatus",
+                table: "Users",
+                type: "INTEGER",
+                nullable: false,
+                defaultValue: 0);
+
+            migrationBuilder.AddColumn<int>(
+                name: "Title",
+                table: "Users",
+                type: "INTEGER",
+                nullable: false,
+                defaultValue: 0);
+        }
+
+        /// <inheritdoc />
+        protected override void Down(MigrationBuilder migrationBuilder)
+        {
+            migrationBuilder.DropColumn(
+                name: "NrrwStatus",
+                table: "Users");
+
+            migrationBuilder.DropColumn(
+                name: "Title",
+                table: "Users");
+
+            migrationBuilder.AddColumn<int>(
+                name: "Status",
+                table: "UserMedicals",
+                type: "INTEGER",
+                nullable: false,
+                defaultValue: 0);
+        }
+    }
+}
