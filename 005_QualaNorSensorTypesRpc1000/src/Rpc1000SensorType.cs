@@ -20,7 +20,7 @@ namespace QualaNor.SensorTypes.Rpc1000
                     ID = new Guid ("0a326b8e-07b0-4b48-9aa3-e10b54d07969"),
                     Name = "Rpc1000",
                     DisplayName = "RPC-1000",
-                    MeasurementType = typeof (Ams4Measurement),
+                    MeasurementType = typeof (Rpc1000Measurement),
                     Type = typeof (Rpc1000SensorType)
                 }
             };

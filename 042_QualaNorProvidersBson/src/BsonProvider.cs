@@ -51,7 +51,7 @@ namespace QualaNor.Providers.Bson
                     {
                         while (await streamReader.ReadAsync(cancellationToken).ConfigureAwait(false))
                         {
-                            if (streamReader.TokenType == JsonToken.StartArray)
+                            if (streamReader.TokenType == JsonToken.StartObject)
                             {
                                 elapsed.Add(sw.ElapsedMilliseconds); sw.Restart();
                                 // sensorType must be non-null here despite its null default, since

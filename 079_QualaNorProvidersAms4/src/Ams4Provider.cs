@@ -54,8 +54,8 @@ namespace QualaNor.Providers.Ams4
         }
 
         /// <summary>
-        /// Reads one byte at a time until the sync pattern appears, then decodes fixed 57-byte
-        /// frames until a read comes up short.
+        /// Reads one byte at a time until the sync pattern appears, then decodes the 57-byte
+        /// frame it starts and searches again, since every frame carries its own header.
         /// </summary>
         public override async Task Deserialize(Stream stream, Func<MeasurementReceivedEventArgs, Task> onMeasurementReceived, 
             CancellationToken cancellationToken, SensorType sensorType = null)
@@ -80,7 +80,7 @@ namespace QualaNor.Providers.Ams4
                     Microsoft.Extensions.Logging.ILoggerExtensions.Trace(log, new Action<ILoggerExtensions.LogDelegate>(m => { m("Detected AMS4 data message"); }));
 
                     // The search-buffer+remainder of the message must be 57 bytes.
-                    while ((await stream.ReadBytesAsync(readBuffer, readBuffer.Length, cancellationToken).ConfigureAwait(false)))
+                    if ((await stream.ReadBytesAsync(readBuffer, readBuffer.Length, cancellationToken).ConfigureAwait(false)))
                     {
                         // A bad frame is logged and skipped so one corrupt message does not end
                         // the read loop.
@@ -169,7 +169,7 @@ namespace QualaNor.Providers.Ams4
                         }
                     }
 
-                    // Empties the window after the frame loop ends so stale bytes cannot form a
+                    // Empties the window after each frame so stale bytes cannot form a
                     // false match.
                     messageTest.Clear();
                 }

@@ -1,0 +1,108 @@
+using System.Data.HashFunction.CRC;
+using System.IO.Pipelines;
+using System.Text;
+using System.Threading.Channels;
+using MessagePack;
+using MessagePack.Resolvers;
+using Newtonsoft.Json;
+using Sylenix.CS.Universal.Converters;
+using Sylenix.IO.Bluetooth;
+using Sylenix.IO.Bluetooth.Advertisements.RadFlash;
+using Sylenix.IO.Bluetooth.BleuIo;
+using Sylenix.IO.Bluetooth.BleuIo.Internal;
+using Sylenix.IO.Bluetooth.BleuIo.Reponses;
+using Sylenix.IO.Bluetooth.Nrf52.Internal;
+using Sylenix.IO.Ports.ComPort;
+using Xunit;
+
+namespace Backend.Tests.Devices;
+
+/// <summary>
+/// Bluetooth adapters: the BleuIO dongle's text lines and the nRF52 adapter's binary frames, down to the
+/// RadFlash advertisement parser.
+/// </summary>
+public class BluetoothProtocolTests
+{
+    [Fact]
+    public async Task A_BleuIo_scan_line_split_over_reads_gives_a_RadFlash_advertisement_and_an_error_ack_fails()
+    {
+        byte[] record = [8, 0x09, .. "RF#1234"u8, 7, 0xFF, 0xFF, 0x02, 0x00, 0x50, 0x01, 0x02]; // name, then Silicon Labs id and product 0x50
+        var lines = "{\"SF\":1,\"rssi\":-60,\"addr\":\"AA:BB:CC:DD:EE:01\",\"type\":0,\"data\":\"" + HexConverter.ToString(record) + "\"}\r\n"
+                    + "{\"A\":2,\"err\":9,\"errMsg\":\"busy\"}\r\n";
+        var source = Channel.CreateUnbounded<byte[]>();
+        source.Writer.TryWrite(Encoding.ASCII.GetBytes(lines[..40]));
+        source.Writer.TryWrite(Encoding.ASCII.GetBytes(lines[40..]));
+        var producer = new ResponseProducer();
+        using var cts = new CancellationTokenSource(TimeSpan.FromSeconds(5));
+        _ = producer.Process(source.Reader, cts.Token);
+
+        var scan = JsonConvert.DeserializeObject<AdvertisementResponse>((await producer.ScanChannelReader.ReadAsync(cts.Token)).ResponseData);
+        var data = new BluetoothAdvertisementData(scan.BluetoothAddress);
+        InternalScanRecord.Update(scan.DataBytes, data);
+        var ack = await producer.ResponseChannelReader.ReadAsync(cts.Token);
+
+        Assert.True(new RadFlashAdvertisementParser().TryParse(new BluetoothScanResult(scan.rssi, data, scan.BluetoothAddress), out var advertisement));
+        Assert.Equal(("1234", 0xAABBCCDDEE01ul), (advertisement.SerialNumber, advertisement.BluetoothAddress));
+        Assert.Equal((2, false, "busy"), (ack.CommandIndex, ack.Success, ack.ErrorMessage));
+        data.ManufacturerData[3] = 0x51; // another product of the same radio maker
+        Assert.False(new RadFlashAdvertisementParser().TryParse(new BluetoothScanResult(scan.rssi, data, scan.BluetoothAddress), out _));
+    }
+
+    private static readonly MessagePackSerializerOptions Nrf52Options = MessagePackSerializerOptions.Standard
+        .WithResolver(CompositeResolver.Create(GeneratedMessagePackResolver.Instance, StandardResolver.Instance));
+
+    [Fact]
+    public async Task An_nRF52_scan_result_and_request_response_pass_their_CRC8_and_a_wrong_CRC8_is_refused()
+    {
+        var crc8 = CRCFactory.Instance.Create(CRCConfig.CRC8);
+        byte crcXor = 0;
+        byte[] Framed(MessageType type, object message)
+        {
+            byte[] body = [(byte)type, .. MessagePackSerializer.Serialize(message.GetType(), message, Nrf52Options)];
+            return [0xC1, .. MessagingInterop.EscapeMessageBytes([.. body, (byte)(crc8.ComputeHash(body).Hash.Single() ^ crcXor)]), 0xF7];
+        }
+        RpcRequest request = null;
+        var port = new Nrf52Port(written =>
+        {
+            var body = MessagingInterop.UnescapeMessageBytes(written[1..^1]);
+            Assert.Equal(((byte)0xC1, (byte)0xF7, (byte)MessageType.COMMAND_REQUEST), (written[0], written[^1], body[0]));
+            Assert.Equal(crc8.ComputeHash(body[..^1]).Hash.Single(), body[^1]);
+            request = MessagePackSerializer.Deserialize<RpcRequest>(body[1..^1], Nrf52Options);
+            return Framed(MessageType.COMMAND_RESPONSE, new RpcResponse { Id = request.Id, Success = true });
+        });
+        using var interop = new MessagingInterop(port);
+        var scanned = new TaskCompletionSource<BluetoothScanResult>();
+        interop.AdvertisementReceived += (_, result) => scanned.TrySetResult(result);
+
+        port.Push(Framed(MessageType.DISCOVERY, new DiscoveryInfo
+        {
+            BluetoothAddress = [0xAA, 0xBB, 0xCC, 0xDD, 0xEE, 0x01], LocalName = "RF#1234", ManufacturerData = [0xFF, 0x02, 0x00, 0x50, 0x01, 0x02]
+        }));
+        Assert.True(new RadFlashAdvertisementParser().TryParse(await scanned.Task.WaitAsync(TimeSpan.FromSeconds(5)), out var advertisement));
+        Assert.Equal(("1234", 0xAABBCCDDEE01ul), (advertisement.SerialNumber, advertisement.BluetoothAddress));
+
+        Assert.True(await interop.Connect([0xC1, 0xF7, 0x7D, 4, 5, 6], CancellationToken.None)); // marker bytes in the address are escaped
+        Assert.Equal("Connect", request.Method);
+        crcXor = 0x01;
+        await Assert.ThrowsAnyAsync<OperationCanceledException>(() => interop.Connect([1, 2, 3, 4, 5, 6], new CancellationTokenSource(500).Token));
+    }
+
+    /// <summary>
+    /// Answers each written frame with the frame the test builds; the reader loop reads them through a pipe.
+    /// </summary>
+    private sealed class Nrf52Port(Func<byte[], byte[]> answer) : ISerialPortController
+    {
+        private readonly Pipe pipe = new();
+
+        public bool IsOpen => true;
+        public void Open() { }
+        public void Dispose() { }
+        public Task<int> ReadAsync(byte[] buffer, int offset, int count, CancellationToken cancellationToken) => throw new NotSupportedException();
+        public Task<byte[]> ReadUntilAsync(byte[] endSequence, CancellationToken cancellationToken, int maxLength = 4096) =>
+            pipe.Reader.AsStream().ReadUntilAsync(endSequence, cancellationToken, maxLength);
+
+        public void Write(byte[] buffer, int offset, int count) => Push(answer(buffer[offset..(offset + count)]));
+
+        public void Push(byte[] frame) => pipe.Writer.WriteAsync(frame).AsTask().Wait();
+    }
+}
