@@ -134,6 +134,7 @@ public class Startup
         services.Configure<SafeDomainOptions>(Configuration.GetSection(SafeDomainOptions.OPTIONS_NAME));
         services.Configure<BatchOptions>(Configuration.GetSection(nameof(BatchOptions)));
         services.Configure<UserNumberOptions>(Configuration.GetSection(nameof(UserNumberOptions)));
+        services.Configure<QualaNor.Core.Handlers.Helpers.GpsLocationManagerConfig>(Configuration.GetSection(nameof(QualaNor.Core.Handlers.Helpers.GpsLocationManagerConfig)));
         services.Configure<SecurityOptions>(Configuration.GetSection(SecurityOptions.OptionsName));
         services.Configure<ExternalAuthenticationOptions>(Configuration.GetSection(ExternalAuthenticationOptions.OptionsName));
 
@@ -260,6 +261,7 @@ public class Startup
         services.AddSignalR().AddSignalRJsonSerializer();
         services.AddSingleton<SensorEventSubscriptions>();
         services.AddSingleton<DbSetUpdatedHubManager>();
+        services.AddSingleton<QualaNor.Core.Sync.PeriodicSyncMonitor>();
         services.AddSingleton<IRouteManifestService, RouteManifestService>();
         services.AddSingleton<IPackageInformationService, BraviTra.Wpf.Services.PackageInformationService>();
         services.AddSingleton<IViewDescriptorProvider, ViewDescriptorProvider>();
@@ -296,6 +298,7 @@ public class Startup
         // Monitors that start themselves when they are first resolved, and the endpoints.
         app.ApplicationServices.GetRequiredService<DbSetUpdatedHubManager>();
         app.ApplicationServices.GetRequiredService<SamplePointMonitor>();
+        app.ApplicationServices.GetRequiredService<QualaNor.Core.Sync.PeriodicSyncMonitor>();
         app.ApplicationServices.GetRequiredService<OutboundEndpointMonitor>().Start();
         var scopeFactory = app.ApplicationServices.GetRequiredService<IServiceScopeFactory>();
         TcpEndpointConfiguration.StartTcpEndpoints(scopeFactory);
