@@ -27,7 +27,7 @@ namespace QualaNor.Modules.Reporting.Services
 
         public ReportDataSourceProvider(CoreDbContext dbContext,
             ILicenseHelper licenseHelper,
-            ISensorTypeAccessor sensorTypeAccessor,
+            QualaNor.SensorTypes.ISensorTypeAccessor sensorTypeAccessor,
             IEnumerable<IMeasurementSource> measurementSources,
             IEnumerable<ReportDataSourceBuilder> reportDataSourceBuilders)
         {

@@ -6,7 +6,7 @@ namespace QualaNor.Mvc.Services {
     /// Keeps the built-in sensor types, given once at construction, and the custom sensor types
     /// registered afterwards, keyed by ID.
     /// </summary>
-    public class SensorTypeAccessor : ISensorTypeAccessor, QualaNor.Modules.Reporting.Services.ISensorTypeAccessor {
+    public class SensorTypeAccessor : ISensorTypeAccessor {
         private readonly IReadOnlyCollection<SensorType> systemSensorTypes;
         private readonly ThreadSafeDictionary<Guid, CustomSensorType> customSensorTypes = new ThreadSafeDictionary<Guid, CustomSensorType>();
 

@@ -190,7 +190,6 @@ public class Startup
         services.AddProviders();
         services.AddReturnChecks();
         services.AddSingleton<ISensorTypeAccessor, SensorTypeAccessor>();
-        services.AddSingleton<QualaNor.Modules.Reporting.Services.ISensorTypeAccessor>(provider => (SensorTypeAccessor)provider.GetRequiredService<ISensorTypeAccessor>());
         services.AddSingleton<CustomProviderFactory>();
         services.AddSingleton<ProviderAccessor>();
         services.AddSingleton<IProviderAccessor>(provider => provider.GetRequiredService<ProviderAccessor>());
