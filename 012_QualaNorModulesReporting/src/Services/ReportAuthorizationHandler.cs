@@ -45,7 +45,9 @@ namespace QualaNor.Modules.Reporting.Services
             }
 
             var view = this.reportViews.FirstOrDefault(m => m.ViewDescriptor.RelativePath == reportDefinition.ViewPath);
-            var viewModule = this.moduleRegistrations.SingleOrDefault(m => m.GetType().Assembly == view?.ViewDescriptor.Type.Assembly);
+            // The modules and their views are built into one assembly, so a view's module is the one
+            // its path's first folder names, as ModuleAccessMiddleware reads a page's module.
+            var viewModule = this.moduleRegistrations.SingleOrDefault(m => m.ModuleInfo.Name == view?.ViewDescriptor.RelativePath.Split('/')[1]);
 
             if (viewModule != null)
             {

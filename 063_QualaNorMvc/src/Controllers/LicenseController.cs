@@ -186,8 +186,9 @@ namespace QualaNor.Mvc.Controllers
             {
                 // An unexpected error occurred.
                 log.Error("An error occurred when trying to update the license.", ex);
-                ViewData.Add("Success", false);
-                ViewData.Add("Message", $"{string.Format(Resources.LocalizedText.License_Updating_Error, ex.Message)}");
+                // Set, not added: the try may have added both before it threw.
+                ViewData["Success"] = false;
+                ViewData["Message"] = $"{string.Format(Resources.LocalizedText.License_Updating_Error, ex.Message)}";
                 license.LicenseKey = null;
                 return View(license);
             }

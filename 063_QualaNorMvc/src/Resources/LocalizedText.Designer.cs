@@ -428,6 +428,15 @@ namespace QualaNor.Mvc.Resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Has attachments.
+        /// </summary>
+        public static string DbEntityCommentIndexFilter_HasAttachments {
+            get {
+                return ResourceManager.GetString("DbEntityCommentIndexFilter_HasAttachments", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Another activity already uses this activity code..
         /// </summary>
         public static string DisplaySettingsController_Save_InvalidOperationException_DuplicateActivityCode {
@@ -631,6 +640,33 @@ namespace QualaNor.Mvc.Resources {
         public static string License_Index_ExpiredLicenseWarning {
             get {
                 return ResourceManager.GetString("License_Index_ExpiredLicenseWarning", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Licence key.
+        /// </summary>
+        public static string License_Index_LicenseKey {
+            get {
+                return ResourceManager.GetString("License_Index_LicenseKey", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Update the licence.
+        /// </summary>
+        public static string License_Index_Submit {
+            get {
+                return ResourceManager.GetString("License_Index_Submit", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Licence.
+        /// </summary>
+        public static string License_Index_Title {
+            get {
+                return ResourceManager.GetString("License_Index_Title", resourceCulture);
             }
         }
         

@@ -1,4 +1,5 @@
 using Sylenix.CS.Universal.Classes;
+using Sylenix.CS.Universal.Models;
 using Sylenix.Mvc.Builders;
 using QualaNor.Core.Controllers.Abstractions;
 using QualaNor.Core.DbModels;
@@ -49,6 +50,13 @@ namespace QualaNor.Modules.Map.Controllers
                 .Execute(cancellationToken)
                 .ConfigureAwait(false);
         });
+
+        /// <summary>
+        /// Every map layer the filter keeps, unpaged (as GetSensors, GetZones and GetUsers list theirs).
+        /// </summary>
+        [HttpPost]
+        public ApiResponse<ObservableResponse<MapLayer>> GetMapLayers(MapLayerIndexFilter filter)
+            => GetManyWhere(filter, filter.GetExpression());
 
         [HttpPost]
         public ApiResponse Save(
