@@ -431,6 +431,10 @@ namespace QualaNor.Core.DbModels
 				case IssueReturnRecordType.Manual:
 				case IssueReturnRecordType.Warehouse:
 				case IssueReturnRecordType.Kiosk:
+				case IssueReturnRecordType.Issue:
+				case IssueReturnRecordType.IssuedOnly:
+				case IssueReturnRecordType.ReturnOnly:
+				case IssueReturnRecordType.ElectronicAlarmUpdate:
 					// AssetId is nullable, so this comparison does detect a missing asset.
 					if (this.AssetId == null)
 					{

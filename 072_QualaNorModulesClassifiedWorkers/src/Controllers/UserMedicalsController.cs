@@ -14,6 +14,7 @@ using QualaNor.Modules.Responses;
 using QualaNor.Modules.Paging;
 
 using System;
+using System.Data.Entity;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -30,7 +31,7 @@ namespace QualaNor.Modules.ClassifiedWorkers.Controllers
 		public UserMedicalsController(CoreDbContext dbContext) : base(dbContext)
 		{
 		}
-		protected override DbSet<UserMedical> DbSet => db.UserMedicals;
+		protected override DbSet<UserMedical> DbSet => db.UserMedicals.LazyLoad(m => m.User);
 
 		protected override Select2Option GetOption(UserMedical item)
 		{

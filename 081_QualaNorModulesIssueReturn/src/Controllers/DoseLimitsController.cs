@@ -3,6 +3,7 @@ using Sylenix.CS.Universal.Classes;
 using Sylenix.Mvc.Builders;
 using Sylenix.SignalR.MvcServer.Controllers;
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.Linq.Translations;
 using QualaNor.Core.Database;
 using QualaNor.Core.DbModels;
 using QualaNor.Modules.Controllers.Interfaces;
@@ -131,25 +132,25 @@ namespace QualaNor.Modules.IssueReturn.Controllers
                     switch (viewModel.Period)
                     {
                         case DoseLimitPeriod.Year:
-                            foreach (User user in db.Users.Where(m => m.YearDoseLimitId == null && (!dcsCompatibilityModuleEnabled || (viewModel.IsClassified == null || m.IsClassified == viewModel.IsClassified))))
+                            foreach (User user in db.Users.Where(m => m.YearDoseLimitId == null && (!dcsCompatibilityModuleEnabled || (viewModel.IsClassified == null || m.IsClassified == viewModel.IsClassified))).WithTranslations())
                             {
                                 user.YearDoseLimitId = viewModel.ID;
                             }
                             break;
                         case DoseLimitPeriod.Quarter:
-                            foreach (User user in db.Users.Where(m => m.QuarterDoseLimitId == null && (!dcsCompatibilityModuleEnabled || (viewModel.IsClassified == null || m.IsClassified == viewModel.IsClassified))))
+                            foreach (User user in db.Users.Where(m => m.QuarterDoseLimitId == null && (!dcsCompatibilityModuleEnabled || (viewModel.IsClassified == null || m.IsClassified == viewModel.IsClassified))).WithTranslations())
                             {
                                 user.QuarterDoseLimitId = viewModel.ID;
                             }
                             break;
                         case DoseLimitPeriod.Month:
-                            foreach (User user in db.Users.Where(m => m.MonthDoseLimitId == null && (!dcsCompatibilityModuleEnabled || (viewModel.IsClassified == null || m.IsClassified == viewModel.IsClassified))))
+                            foreach (User user in db.Users.Where(m => m.MonthDoseLimitId == null && (!dcsCompatibilityModuleEnabled || (viewModel.IsClassified == null || m.IsClassified == viewModel.IsClassified))).WithTranslations())
                             {
                                 user.MonthDoseLimitId = viewModel.ID;
                             }
                             break;
                         case DoseLimitPeriod.Day:
-                            foreach (User user in db.Users.Where(m => m.DayDoseLimitId == null && (!dcsCompatibilityModuleEnabled || (viewModel.IsClassified == null || m.IsClassified == viewModel.IsClassified))))
+                            foreach (User user in db.Users.Where(m => m.DayDoseLimitId == null && (!dcsCompatibilityModuleEnabled || (viewModel.IsClassified == null || m.IsClassified == viewModel.IsClassified))).WithTranslations())
                             {
                                 user.DayDoseLimitId = viewModel.ID;
                             }

@@ -88,9 +88,9 @@ namespace QualaNor.Core.Classes.Csv
 			{
 				value = enumValue.ToDisplayString();
 			}
-			// The cast to double requires a numeric, non-null value whenever a display unit is
-			// set.
-			var displayValue = displayUnit?.FromStorageUnit((double)value) ?? value;
+			// The cast to double requires a numeric value whenever a display unit is set; an empty
+			// value stays empty.
+			var displayValue = value is null ? null : displayUnit?.FromStorageUnit((double)value) ?? value;
 
 			// The culture decides the decimal separator, e.g. 1.5 becomes "1,5" under a
 			// comma-decimal culture.

@@ -13,6 +13,7 @@ using QualaNor.Modules.Paging;
 using QualaNor.Modules.Responses;
 using System;
 using System.Collections.Generic;
+using System.Data.Entity;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -37,7 +38,7 @@ public class UserQualificationsController : Select2OptionsApiController<UserQual
 
 	public UserQualificationsController(CoreDbContext dbContext) : base(dbContext) { }
 
-	protected override DbSet<UserQualification> DbSet => db.UserQualifications;
+	protected override DbSet<UserQualification> DbSet => db.UserQualifications.LazyLoad(m => m.Type).LazyLoad(m => m.User);
 
 	protected override Select2Option GetOption(UserQualification item)
 	{

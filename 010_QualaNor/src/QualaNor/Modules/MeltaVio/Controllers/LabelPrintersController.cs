@@ -61,9 +61,9 @@ namespace QualaNor.Modules.MeltaVio.Controllers
 
                 // ToArray fixes the pair list before the loops below add to and remove from
                 // printer.Templates, so they never enumerate a collection they are changing.
-                // NewItem holds the stored template and OldItem the submitted one, each null when
+                // NewItem holds the submitted template and OldItem the stored one, each null when
                 // the other side has no match by ID.
-                var templatePairs = printer.Templates.FullOuterJoin(viewModel.Templates, m => m.ID, m => m.ID, (m, n) => new { NewItem = m, OldItem = n }).ToArray();
+                var templatePairs = printer.Templates.FullOuterJoin(viewModel.Templates, m => m.ID, m => m.ID, (m, n) => new { NewItem = n, OldItem = m }).ToArray();
 
                 foreach (var pair in templatePairs.Where(m => m.NewItem == null))
                 {

@@ -98,7 +98,8 @@ namespace QualaNor.Modules.IssueReturn.DoseAssessment.Controllers
         {
             return ApiResponseBuilder.Create(async () =>
             {
-                using (var dbContext = new CoreDbContext(authcontext))
+                // Proxies on: the flattener below writes only proxied records with their result and asset.
+                using (var dbContext = new CoreDbContext(authcontext) { EnableLazyLoadProxy = true })
                 {
                     // Materialized before grouping, so the month grouping runs in memory on the
                     // loaded records with their included navigation properties.

@@ -1,0 +1,43 @@
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
+using QualaNor.Core.Authentication;
+using QualaNor.Core.Database;
+using QualaNor.Core.DbModels;
+using Xunit;
+
+namespace Backend.Tests.Web;
+
+[Collection(nameof(StartTests))]
+public class LabelPrinterSaveTests
+{
+    [Fact]
+    public async Task A_printer_is_enabled_with_a_new_template_and_a_later_save_edits_that_template()
+    {
+        using var host = new LicensedBackEndHost();
+        var client = await host.AdminClient();
+        await host.AddModules(client, "QualaNor.Modules.MeltaVio");
+        using var scope = host.Services.CreateScope();
+        var auth = AuthContext.GetFullDomainAccess(scope.ServiceProvider.GetRequiredService<Domain>().ID);
+        var printer = new LabelPrinter { UniqueId = "ZD-421", Name = "Store printer" };
+        using (var db = new CoreDbContext(auth))
+        {
+            db.LabelPrinters.Add(printer);
+            db.SaveChanges();
+        }
+        async Task<string> Save(params (string, string)[] template)
+            => await (await client.PostAsync("/LabelPrinters/Save", BackEndHost.Form(
+                [("ID", printer.ID.ToString()), ("Name", "Store printer"), ("IsEnabled", "true"), .. template.Select(m => ("Templates[0]." + m.Item1, m.Item2))]))).Content.ReadAsStringAsync();
+        LabelPrinterTemplate[] Templates()
+        {
+            using var db = new CoreDbContext(auth);
+            return db.LabelPrinters.Include(m => m.Templates).Single(m => m.ID == printer.ID).Templates.ToArray();
+        }
+
+        Assert.Contains("\"Successful\":true", await Save(("Name", "Asset label"), ("Template", "^XA^FD{SerialNo}^XZ")));
+        var saved = Assert.Single(Templates());
+        Assert.Equal(("Asset label", "^XA^FD{SerialNo}^XZ"), (saved.Name, saved.Template));
+
+        Assert.Contains("\"Successful\":true", await Save(("ID", saved.ID.ToString()), ("Name", "Asset label"), ("Template", "^XA^FD{Name}^XZ")));
+        Assert.Equal((saved.ID, "^XA^FD{Name}^XZ"), Templates().Select(m => (m.ID, m.Template)).Single());
+    }
+}
