@@ -95,9 +95,9 @@ public class ImportClient
         string controller = GetController<TImportModel>();
 
         var uri = new Uri(ServerUri, controller + "/CheckApiVersion");
-        // The client states the minimum server import library version it accepts; the server
-        // decides compatibility and reports failure through the response.
-        var versionInfo = new { ImportLibraryName = packageInfo.Name, ImportLibraryVersion = packageInfo.Version, MinimumApiImportLibraryVersion = new Version(1,0) };
+        // The client states the import API version it speaks; the server decides compatibility
+        // and reports failure through the response.
+        var versionInfo = new { AppName = packageInfo.Name, AppVersion = packageInfo.Version, ApiVersion = new Version(1,0) };
         
         var response = await httpClient.Post<ApiResponse>(uri, versionInfo, cancellationToken).ConfigureAwait(false);
         if (!response.Successful)

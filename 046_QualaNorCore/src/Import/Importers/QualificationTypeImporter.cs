@@ -25,7 +25,7 @@ public class QualificationTypeImporter : EntityImporter<QualificationTypeImportM
 
         // Take(2) bounds the query; a duplicate code throws, and no match returns null so a new
         // type is created.
-        return db.QualificationTypes.Where( m => m.Code == import.Code ).Take( 2 ).ToArray().ThrowIfMoreThanOne( string.Format( LocalizedText.QualificationTypeImporter_Exception_MultipleQualificationTypesWithSameValue, import.Code ) ).FirstOrDefault();
+        return db.QualificationTypes.Where( m => m.Code == import.Code ).Take( 2 ).ToArray().ThrowIfMoreThanOne( found => LocalizedText.QualificationTypeImporter_Exception_MultipleQualificationTypesWithSameValue.Replace( "{Value}", import.Code ).Replace( "{QualificationTypes}", string.Join( ", ", found.Select( m => m.Name ) ) ) ).FirstOrDefault();
     }
 
     protected override void UpdateEntity( QualificationType dbEntity, QualificationTypeImportModel import )

@@ -93,6 +93,18 @@ public static class EnumerableExtensions
     }
 
     /// <summary>
+    /// As above, with the message made only when the check fails.
+    /// </summary>
+    public static IEnumerable<TSource> ThrowIfEmpty<TSource>(this IEnumerable<TSource> source, Func<string> errorMessage)
+        => source.Any() ? source : throw new InvalidOperationException(errorMessage());
+
+    /// <summary>
+    /// As above, with the message made only when the check fails, from the elements found.
+    /// </summary>
+    public static IEnumerable<TSource> ThrowIfMoreThanOne<TSource>(this IEnumerable<TSource> source, Func<IEnumerable<TSource>, string> errorMessage)
+        => source.Skip(1).Any() ? throw new InvalidOperationException(errorMessage(source)) : source;
+
+    /// <summary>
     /// Reads at most take elements in one query and throws when more than one comes back.
     /// </summary>
     public static IEnumerable<TSource> ThrowIfMoreThanOne<TSource>(this IQueryable<TSource> source, int take, string errorMessage)

@@ -24,7 +24,7 @@ public class DepartmentImporter : EntityImporter<DepartmentImportModel, Departme
             ? db.Departments.Where( m => m.Name == import.Name && m.CompanyId == company.ID )
             : db.Departments.Where( m => m.Code == import.Code );
 
-        return departments.Take( 2 ).ToArray().ThrowIfMoreThanOne( string.Format( LocalizedText.DepartmentImporter_Exception_MultipleDepartmentsWithSameValue, value ) ).FirstOrDefault();
+        return departments.Take( 2 ).ToArray().ThrowIfMoreThanOne( found => string.Format( LocalizedText.DepartmentImporter_Exception_MultipleDepartmentsWithSameValue, string.Join( ", ", found.Select( m => m.Name ) ), value ) ).FirstOrDefault();
     }
 
     protected override void UpdateEntity( Department dbEntity, DepartmentImportModel import )

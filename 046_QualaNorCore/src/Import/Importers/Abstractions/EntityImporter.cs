@@ -77,8 +77,6 @@ namespace QualaNor.Core.Import.Importers.Abstractions {
                     var dbEntity = GetExistingDbEntity(import);
                     if (dbEntity == null) {
                         dbEntity = CreateEntity();
-                        // The entity is tracked before UpdateEntity runs, so a failure inside
-                        // UpdateEntity still leaves it tracked in the context.
                         db.Add(dbEntity);
 
                         add = true;
@@ -87,22 +85,22 @@ namespace QualaNor.Core.Import.Importers.Abstractions {
                     // Update the entity
                     UpdateEntity(dbEntity, import);
 
+                    db.SaveChanges();
+
                     // Increment counter
                     if (add) {
                         response.AddedCount++;
                     } else {
                         response.UpdatedCount++;
                     }
-
-                    // SaveChanges comes after the counter is incremented, so if it throws, a
-                    // record that fails here is counted as added or updated and also listed as a
-                    // failure.
-                    db.SaveChanges();
                 }
                 catch (Exception innerException) {
                     // Any exception, from lookup, update or save, is logged and turned into a
-                    // failure entry, and the loop goes on with the next record.
+                    // failure entry, and the loop goes on with the next record. The records before
+                    // are saved, so only the failed record's changes are tracked: they are dropped,
+                    // so that the next record's save does not try them again.
                     log.Warn(m => m("An error occurred when importing an entity."), innerException);
+                    db.ChangeTracker.Clear();
 
                     // Only the exception message is kept as the reason; the rest of the exception
                     // is only in the log.
@@ -166,7 +164,7 @@ namespace QualaNor.Core.Import.Importers.Abstractions {
                     .Take(2)
                     .ToArray()
                     .ThrowIfEmpty(string.Format(LocalizedText.EntityImporter_Exception_CouldNotFindSensorType, value))
-                    .ThrowIfMoreThanOne(string.Format(LocalizedText.EntityImporter_Exception_MultipleSensorTypesWithSameValue, value))
+                    .ThrowIfMoreThanOne(found => string.Format(LocalizedText.EntityImporter_Exception_MultipleSensorTypesWithSameValue, string.Join(", ", found.Select(m => m.Name)), value))
                     .First();
             }
 
@@ -190,7 +188,7 @@ namespace QualaNor.Core.Import.Importers.Abstractions {
                 .Take(2)
                 .ToArray()
                 .ThrowIfEmpty(string.Format(LocalizedText.EntityImporter_Exception_CouldNotFindDoseUnit, value))
-                .ThrowIfMoreThanOne(string.Format(LocalizedText.EntityImporter_Exception_MultipleDoseUnitsWithSameValue, value))
+                .ThrowIfMoreThanOne(found => string.Format(LocalizedText.EntityImporter_Exception_MultipleDoseUnitsWithSameValue, string.Join(", ", found.Select(m => m.Name)), value))
                 .First();
 
             return unit;
@@ -213,7 +211,7 @@ namespace QualaNor.Core.Import.Importers.Abstractions {
                 .Take(2)
                 .ToArray()
                 .ThrowIfEmpty(string.Format(LocalizedText.EntityImporter_Exception_CouldNotFindDoseRateUnit, value))
-                .ThrowIfMoreThanOne(string.Format(LocalizedText.EntityImporter_Exception_MultipleDoseRateUnitsWithSameValue, value))
+                .ThrowIfMoreThanOne(found => string.Format(LocalizedText.EntityImporter_Exception_MultipleDoseRateUnitsWithSameValue, string.Join(", ", found.Select(m => m.Name)), value))
                 .First();
 
             return unit;
@@ -235,7 +233,7 @@ namespace QualaNor.Core.Import.Importers.Abstractions {
                     .Where(m => m.Name == value && m.Period == period)
                     .Take(2)
                     .ToArray()
-                    .ThrowIfEmpty(string.Format(LocalizedText.EntityImporter_Exception_CouldNotFindDoseLimit, period, value))
+                    .ThrowIfEmpty(() => string.Format(LocalizedText.EntityImporter_Exception_CouldNotFindDoseLimit, value))
                     .ThrowIfMoreThanOne(string.Format(LocalizedText.EntityImporter_Exception_MultipleDoseLimitsWithSameValue, period, value))
                     .First();
             }
@@ -258,7 +256,7 @@ namespace QualaNor.Core.Import.Importers.Abstractions {
                     .Take(2)
                     .ToArray()
                     .ThrowIfEmpty(string.Format(LocalizedText.EntityImporter_Exception_CouldNotFindRole, value))
-                    .ThrowIfMoreThanOne(string.Format(LocalizedText.EntityImporter_Exception_MultipleRolesWithSameValue, value))
+                    .ThrowIfMoreThanOne(found => string.Format(LocalizedText.EntityImporter_Exception_MultipleRolesWithSameValue, string.Join(", ", found.Select(m => m.Name)), value))
                     .First();
             }
 
@@ -358,7 +356,7 @@ namespace QualaNor.Core.Import.Importers.Abstractions {
                     .Take(2)
                     .ToArray()
                     .ThrowIfEmpty(string.Format(LocalizedText.EntityImporter_Exception_CouldNotFindSensor, serialNo))
-                    .ThrowIfMoreThanOne(string.Format(LocalizedText.EntityImporter_Exception_MultipleSensorsWithSameValue, serialNo))
+                    .ThrowIfMoreThanOne(found => string.Format(LocalizedText.EntityImporter_Exception_MultipleSensorsWithSameValue, string.Join(", ", found.Select(m => m.Name)), serialNo))
                     .First();
             }
 
@@ -386,7 +384,7 @@ namespace QualaNor.Core.Import.Importers.Abstractions {
                             .Take(2)
                             .ToArray()
                             .ThrowIfEmpty(string.Format(LocalizedText.EntityImporter_Exception_CouldNotFindQualificationType, value))
-                            .ThrowIfMoreThanOne(string.Format(LocalizedText.EntityImporter_Exception_MultipleQualificationTypesWithSameValue, value))
+                            .ThrowIfMoreThanOne(found => string.Format(LocalizedText.EntityImporter_Exception_MultipleQualificationTypesWithSameValue, string.Join(", ", found.Select(m => m.Name)), part))
                             .First()
                     ).ToArray();
             }
@@ -435,8 +433,8 @@ namespace QualaNor.Core.Import.Importers.Abstractions {
                     .Where(m => m.Code == value || m.Name == value)
                     .Take(2)
                     .ToArray()
-                    .ThrowIfEmpty(string.Format(LocalizedText.DepartmentImporter_Exception_CouldNotFindDepartment, value))
-                    .ThrowIfMoreThanOne(string.Format(LocalizedText.DepartmentImporter_Exception_MultipleDepartmentsWithSameValue, value))
+                    .ThrowIfEmpty(() => string.Format(LocalizedText.DepartmentImporter_Exception_CouldNotFindDepartment, LocalizedText.Department, value, string.Empty))
+                    .ThrowIfMoreThanOne(found => string.Format(LocalizedText.DepartmentImporter_Exception_MultipleDepartmentsWithSameValue, string.Join(", ", found.Select(m => m.Name)), value))
                     .First();
             }
 

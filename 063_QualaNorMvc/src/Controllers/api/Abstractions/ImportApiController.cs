@@ -64,7 +64,9 @@ namespace QualaNor.Mvc.Controllers.api.Abstractions
 
                     var displaySettings = DisplaySettings.GetDisplaySettings(db.Auth) ?? new();
                     var importOptions = new ImportOptions();
-                    displaySettings.CopyDisplaySettingsTo(importOptions);
+                    // Only the units the settings name: an unset one keeps the import default.
+                    foreach (var unit in typeof(IDisplayUnitSettings).GetProperties().Where(m => m.GetValue(displaySettings) != null))
+                        unit.SetValue(importOptions, unit.GetValue(displaySettings));
 
                     var importer = GetImporter(importOptions);
                     var response = importer.Import(models);
