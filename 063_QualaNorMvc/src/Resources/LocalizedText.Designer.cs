@@ -59,11 +59,47 @@ namespace QualaNor.Mvc.Resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Reset key.
+        /// </summary>
+        public static string Account_ResetAdminAccount_ResetKey {
+            get {
+                return ResourceManager.GetString("Account_ResetAdminAccount_ResetKey", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to The reset key has expired..
         /// </summary>
         public static string Account_ResetAdminAccount_ResetKeyExpired {
             get {
                 return ResourceManager.GetString("Account_ResetAdminAccount_ResetKeyExpired", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Reset the administrator accounts.
+        /// </summary>
+        public static string Account_ResetAdminAccount_Submit {
+            get {
+                return ResourceManager.GetString("Account_ResetAdminAccount_Submit", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The administrator accounts have been reset: the first administrator can be created again..
+        /// </summary>
+        public static string Account_ResetAdminAccount_Success {
+            get {
+                return ResourceManager.GetString("Account_ResetAdminAccount_Success", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Reset the administrator accounts.
+        /// </summary>
+        public static string Account_ResetAdminAccount_Title {
+            get {
+                return ResourceManager.GetString("Account_ResetAdminAccount_Title", resourceCulture);
             }
         }
         
