@@ -43,6 +43,10 @@ namespace QualaNor.Mvc
             // three segments.
             var currentArea = string.IsNullOrWhiteSpace(areaName) ? string.Empty : areaName;
             var controllerName = routeData?.Values["controller"]?.ToString();
+            // Only controller actions carry an action permission; a hub or other endpoint has no
+            // controller and is left to its own authorization.
+            if (controllerName == null)
+                return Task.CompletedTask;
             var currentController = string.IsNullOrWhiteSpace(controllerName) ? string.Empty : controllerName;
             var actionName = routeData?.Values["action"]?.ToString();
             var currentAction = string.IsNullOrWhiteSpace(actionName) ? string.Empty : actionName;

@@ -10,10 +10,11 @@ namespace QualaNor.Core.Extensions
         public static IQueryable<NavBarConfiguration> IncludeMenuItems(this DbSet<NavBarConfiguration> navBarConfigurations)
         {
             // The filtered includes load menu items and group sub-items sorted by Order. The cast
-            // only lets EF reach Items on GroupMenuItem rows.
+            // only lets EF reach Items on GroupMenuItem rows; the typed parameter picks the
+            // ThenInclude that follows each item of the collection, not the ordered collection.
             return navBarConfigurations
                 .Include(m => m.MenuItems.OrderBy(m => m.Order))
-                .ThenInclude(m => ((GroupMenuItem)m).Items.OrderBy(m => m.Order));
+                .ThenInclude((MenuItem m) => ((GroupMenuItem)m).Items.OrderBy(m => m.Order));
         }
     }
 }

@@ -19,12 +19,21 @@ namespace QualaNor.Mvc.Controllers
     public class AccessTokensController : ApiController<AccessToken>
     {
         private readonly TokenControl tokenControl;
+
+        // Only internal access may change tokens: this controller works through the program's
+        // full-access context in the caller's scope.
         public AccessTokensController(
             CoreDbContext dbContext,
             TokenControl tokenControl
-        ) : base(dbContext)
+        ) : base(tokenControl.GetTokenContext(dbContext.Auth))
         {
             this.tokenControl = tokenControl;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            db.Dispose();
+            base.Dispose(disposing);
         }
 
         [HttpPost]

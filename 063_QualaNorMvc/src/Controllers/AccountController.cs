@@ -142,11 +142,12 @@ namespace QualaNor.Mvc.Controllers
 
         private string GenerateAccessToken(string tokenName, Role role)
         {
-            AccessToken token = tokenControl.GenerateAccessToken(this.db, null);
+            using var tokenDb = tokenControl.GetTokenContext(db.Auth);
+            AccessToken token = tokenControl.GenerateAccessToken(tokenDb, null);
             token.RoleId = role.ID;
             token.Name = tokenName;
-            db.AccessTokens.Add(token);
-            db.SaveChanges();
+            tokenDb.AccessTokens.Add(token);
+            tokenDb.SaveChanges();
             return token.Token;
         }
 

@@ -21,9 +21,17 @@ namespace QualaNor.Mvc.Controllers
     {
         private readonly TokenControl tokenControl;
 
-        public SensorReadersController(CoreDbContext dbContext, TokenControl tokenControl) : base(dbContext)
+        // A reader's token is made and removed with it, and only internal access may change
+        // tokens: this controller works through the program's full-access context in the caller's scope.
+        public SensorReadersController(CoreDbContext dbContext, TokenControl tokenControl) : base(tokenControl.GetTokenContext(dbContext.Auth))
         {
             this.tokenControl = tokenControl;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            db.Dispose();
+            base.Dispose(disposing);
         }
 
         [HttpPost]
@@ -44,6 +52,8 @@ namespace QualaNor.Mvc.Controllers
                     // The token is made only on create; an update never changes the token,
                     // customer or facility.
                     viewModel.AccessToken = tokenControl.GenerateAccessToken(db);
+                    // A token needs a name: the reader's token is named after the reader.
+                    viewModel.AccessToken.Name = viewModel.Name;
                     viewModel.CustomerId = zone.CustomerId;
                     viewModel.FacilityId = zone.FacilityId;
                     db.SensorReaders.Add(viewModel);

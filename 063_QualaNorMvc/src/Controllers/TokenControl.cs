@@ -55,6 +55,18 @@ namespace QualaNor.Mvc.Controllers
         }
 
         /// <summary>
+        /// The program's full-access context of the domain, kept to the caller's customer and
+        /// facility: only internal access may change access tokens, so the actions that make and
+        /// keep them save through it.
+        /// </summary>
+        public CoreDbContext GetTokenContext(QualaNor.Authentication.IAuthContext caller)
+        {
+            var access = AuthContext.GetFullDomainAccess(domain.ID);
+            (access.CustomerId, access.FacilityId) = (caller.CustomerId, caller.FacilityId);
+            return new CoreDbContext(access);
+        }
+
+        /// <summary>
         /// The access token with this value; throws UnauthorizedAccessException when it is missing,
         /// unknown or expired.
         /// </summary>

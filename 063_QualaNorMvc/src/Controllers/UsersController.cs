@@ -276,11 +276,10 @@ namespace QualaNor.Mvc.Controllers
             }
             else
             {
-                result = await userManager.RemovePasswordAsync(identityUser).ConfigureAwait(false);
-                if (result.Succeeded)
-                {
-                    result = await userManager.AddPasswordAsync(identityUser, password).ConfigureAwait(false);
-                }
+                // The new password is checked before the old one is replaced, so a refused password
+                // leaves the old one working.
+                var resetToken = await userManager.GeneratePasswordResetTokenAsync(identityUser).ConfigureAwait(false);
+                result = await userManager.ResetPasswordAsync(identityUser, resetToken, password).ConfigureAwait(false);
             }
 
             if (!result.Succeeded)

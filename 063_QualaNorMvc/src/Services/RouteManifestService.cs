@@ -37,7 +37,7 @@ namespace QualaNor.Mvc.Services {
         private readonly IReadOnlyCollection<EndpointDataSource> endpointDataSources;
         private readonly IReadOnlyCollection<IModuleRegistration> modules;
         private readonly IHostEnvironment hostEnvironment;
-        private readonly Dictionary<Assembly, string> moduleNamesByAssembly;
+        private readonly Dictionary<string, string> moduleNamesByNamespace;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="RouteManifestService"/> class.
@@ -49,10 +49,9 @@ namespace QualaNor.Mvc.Services {
             this.modules = modules?.ToArray() ?? throw new ArgumentNullException(nameof(modules));
             this.hostEnvironment = hostEnvironment ?? throw new ArgumentNullException(nameof(hostEnvironment));
 
-            // When several modules live in one assembly, only the first one's name is kept, so
-            // controllers in that assembly are always credited to that first module.
-            moduleNamesByAssembly = this.modules
-                .GroupBy(m => m.GetType().Assembly)
+            // The modules share one assembly here, so a module is told apart by its namespace.
+            moduleNamesByNamespace = this.modules
+                .GroupBy(m => m.GetType().Namespace)
                 .ToDictionary(m => m.Key, m => m.First().ModuleInfo.Name);
         }
 
@@ -182,7 +181,7 @@ namespace QualaNor.Mvc.Services {
 
         private string GetModuleName(ControllerActionDescriptor actionDescriptor, string routePattern) {
             // The first path segment is matched against module names, ignoring case, and it wins
-            // over the controller's assembly. For example, "/Survey/SamplePoint" maps to a module
+            // over the controller's namespace. For example, "/Survey/SamplePoint" maps to a module
             // named "Survey" wherever its controller is defined.
             var firstSegment = routePattern.Trim('/').Split('/', StringSplitOptions.RemoveEmptyEntries).FirstOrDefault();
             if (!string.IsNullOrWhiteSpace(firstSegment)) {
@@ -191,11 +190,12 @@ namespace QualaNor.Mvc.Services {
                     return module.ModuleInfo.Name;
                 }
             }
-            var assembly = actionDescriptor?.ControllerTypeInfo?.Assembly;
-            if (assembly != null && moduleNamesByAssembly.TryGetValue(assembly, out var moduleName)) {
-                return moduleName;
-            }
-            return null;
+            // The module whose namespace holds the controller's, the nearest one winning
+            // (QualaNor.Modules.IssueReturn.Enterprise.Controllers is IssueReturn.Enterprise's).
+            var controllerNamespace = actionDescriptor?.ControllerTypeInfo?.Namespace + ".";
+            return moduleNamesByNamespace
+                .Where(m => controllerNamespace.StartsWith(m.Key + ".", StringComparison.Ordinal))
+                .OrderByDescending(m => m.Key.Length).FirstOrDefault().Value;
         }
 
         /// <summary>

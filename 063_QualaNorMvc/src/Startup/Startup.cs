@@ -260,6 +260,7 @@ public class Startup
         services.AddSignalR().AddSignalRJsonSerializer();
         services.AddSingleton<SensorEventSubscriptions>();
         services.AddSingleton<DbSetUpdatedHubManager>();
+        services.AddSingleton<Sylenix.SignalR.MvcServer.Hubs.Interfaces.IDbSetUpdatedHub, DbSetUpdatedHub>();
         services.AddSingleton<QualaNor.Core.Sync.PeriodicSyncMonitor>();
         services.AddSingleton<IRouteManifestService, RouteManifestService>();
         services.AddSingleton<IPackageInformationService, BraviTra.Wpf.Services.PackageInformationService>();
@@ -310,8 +311,15 @@ public class Startup
             SerialEndpointConfiguration.StopSerialEndpoints();
         });
 
+        // The parts read and write request and response bodies synchronously (providers, CSV results).
+        app.Use((context, next) =>
+        {
+            if (context.Features.Get<Microsoft.AspNetCore.Http.Features.IHttpBodyControlFeature>() is { } bodyControl)
+                bodyControl.AllowSynchronousIO = true;
+            return next();
+        });
         app.UseMiddleware<LogRequestMiddleware>();
-        app.UseExceptionHandler("/Error");
+        app.UseExceptionHandler("/Error/Index");
         app.UseMiddleware<DomainSpecificRedirectHttpsMiddleware>();
         if (Configuration.GetValue<bool>(LocalizationOptions.OptionsName + ":UseRequestLocalization", true))
             app.UseRequestLocalization();

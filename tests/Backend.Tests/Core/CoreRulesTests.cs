@@ -26,7 +26,7 @@ public class CapabilityTests
         // Paths take the form the action check compares against: "/{controller}/{action}".
         Assert.Equal(new[]
         {
-            "/CustomSensorTypes/GetOne", "/SensorTypes/GetFilteredAssetTypes", "/SensorTypes/GetMany", "/SensorTypes/GetOne",
+            "/CustomSensorTypes/GetOne", "/Menu/GetSiteMenu", "/Menu/GetSiteMenuForRole", "/SensorTypes/GetFilteredAssetTypes", "/SensorTypes/GetMany", "/SensorTypes/GetOne",
             "/SensorTypes/GetOption", "/SensorTypes/GetOptions", "/SensorTypes/GetSensorTypes",
         }, Paths(view, AclResourceType.Action));
         Assert.Equal(new[] { "~/Views/SensorType/Index.cshtml" }, Paths(view, AclResourceType.View));

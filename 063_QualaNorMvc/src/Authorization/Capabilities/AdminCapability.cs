@@ -8,6 +8,7 @@ using QualaNor.Modules.Reporting.Controllers;
 using QualaNor.Modules.SyncQueueing.Controllers;
 using QualaNor.Modules.IssueReturn.Controllers;
 using QualaNor.Mvc.Controllers;
+using QualaNor.Mvc.Controllers.api;
 using QualaNor.Mvc.Resources;
 using Sylenix.CS.Attributes;
 
@@ -117,6 +118,16 @@ namespace QualaNor.Mvc.Authorization.Capabilities
 				.AddActionPermission<AccountController>("Logout")
 				.AddActionPermission<AccountController>("ChangePassword")
 				.AddActionPermission<AccountController>("GenerateSyncAccessToken")				
+
+				// The system's logs (the log view below) and its access tokens
+				.AddActionPermission<LogsController>("GetLogs")
+				.AddActionPermission<LogsController>("DownloadLogs")
+				.AddReadPermissions<AccessTokensController>()
+				.AddActionPermission<AccessTokensController>("GetFilteredAccessTokens")
+				.AddActionPermission<AccessTokensController>("Save")
+				.AddActionPermission<AccessTokensController>("GenerateAccessToken")
+				.AddActionPermission<AccessTokensController>("Remove")
+				.AddActionPermission<CompaniesController>("GetOptions")
 
 				.AddActionPermission<DatabaseUpgradeController>("Index")
 				.AddActionPermission<DatabaseUpgradeController>("Script")
@@ -347,6 +358,13 @@ namespace QualaNor.Mvc.Authorization.Capabilities
 				.AddViewPermission("/Video/Views/_ViewImports.cshtml")
 
 			;
+
+			// The import APIs (api/*/Import...), which the import documentation above describes.
+			foreach (var importController in new[] { typeof(ActivityIssueReturnPromptApiController), typeof(BetaGammaActivityApiController), typeof(BetaGammaIssueReturnApiController),
+				typeof(CompanyApiController), typeof(DepartmentApiController), typeof(DoseLimitApiController), typeof(NeutronActivityApiController), typeof(NeutronIssueReturnApiController),
+				typeof(QualificationTypeApiController), typeof(SensorApiController), typeof(UserApiController), typeof(UserQualificationApiController) })
+				foreach (var action in new[] { "DownloadCsvTemplate", "ImportFromCsv", "Import", "ImportFromJson" })
+					PermissionsBuilder.AddActionPermission(importController, action);
         }
 
         /// <summary>

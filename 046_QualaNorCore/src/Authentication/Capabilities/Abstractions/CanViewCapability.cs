@@ -5,4 +5,11 @@ namespace QualaNor.Core.Authentication.Capabilities.Abstractions;
 /// </summary>
 public abstract class CanViewCapability : Capability
 {
+    /// <summary>
+    /// Sets up what every view right rests on: the site menu the pages are reached from.
+    /// </summary>
+    protected CanViewCapability()
+    {
+        permissionsBuilder.AddActionPermission("/Menu/GetSiteMenu", "/Menu/GetSiteMenuForRole");
+    }
 }

@@ -1,0 +1,48 @@
+using System.Net;
+using System.Text;
+using QualaNor.Core.Authentication;
+using Xunit;
+
+namespace Backend.Tests.Web;
+
+/// <summary>Tokens made by an administrator, and what the fixed Admin role is granted.</summary>
+[Collection(nameof(StartTests))]
+public class AccessTokenTests
+{
+    [Fact]
+    public async Task A_reader_token_made_by_the_admin_is_accepted_by_the_sensor_interface()
+    {
+        using var host = new LicensedBackEndHost();
+        var admin = await host.AdminClient();
+
+        var made = await admin.PostAsync("/Account/GenerateReaderAccessToken", BackEndHost.Form(("tokenName", "reader")));
+        Assert.Equal(HttpStatusCode.OK, made.StatusCode);
+        var token = await made.Content.ReadAsStringAsync();
+
+        var posted = await host.CreateClient().SendAsync(new HttpRequestMessage(HttpMethod.Post, "/SensorInterface/EPD/R-1")
+        {
+            Content = new StringContent($"[{{\"Hp10DoseRate\":1.5,\"Timestamp\":\"{DateTime.UtcNow:O}\"}}]", Encoding.UTF8, "application/json"),
+            Headers = { { "T", token } },
+        });
+        Assert.True(posted.StatusCode == HttpStatusCode.OK, await posted.Content.ReadAsStringAsync());
+    }
+
+    [Fact]
+    public async Task A_user_of_the_admin_role_gets_the_site_menu()
+    {
+        using var host = new LicensedBackEndHost();
+        var admin = await host.AdminClient();
+        var saved = await admin.PostAsync("/Users/Save", BackEndHost.Form(("ID", Guid.Empty.ToString()), ("FirstName", "Ann"), ("LastName", "Admin"),
+            ("EmailAddress", "ann@example.com"), ("RoleId", FixedRoleProvider.Instance.AdminRole.ID.ToString()), ("password", "Ann-Pa55word!")));
+        Assert.Contains("\"Successful\":true", await saved.Content.ReadAsStringAsync());
+
+        var ann = host.CreateClient();
+        await ann.PostAsync("/Account/Login", BackEndHost.Form(("Username", "ann@example.com"), ("Password", "Ann-Pa55word!")));
+        var menu = await ann.PostAsync("/Menu/GetSiteMenu", null);
+
+        Assert.Equal(HttpStatusCode.OK, menu.StatusCode);
+        var body = await menu.Content.ReadAsStringAsync();
+        Assert.Contains("\"Successful\":true", body);
+        Assert.Contains("\"SystemMenu\":[{", body);
+    }
+}
