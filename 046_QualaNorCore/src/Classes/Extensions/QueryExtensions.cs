@@ -10,16 +10,11 @@ namespace QualaNor.Core.Classes.Extensions
 	public static class QueryExtensions
 	{
 		/// <summary>
-		/// Compiled once and reused, so EF Core skips translating the expression tree on every
-		/// sensor lookup.
+		/// Returns null when no sensor matches both the sensor type and the serial number. Not a
+		/// compiled query: that would keep the scope of the first context it ran with, so the sensors
+		/// of any other domain would never be found.
 		/// </summary>
-		private static readonly Func<CoreDbContext, Guid, string, Sensor> findSensorCompiledQuery = EF.CompileQuery(
-			(CoreDbContext db, Guid sensorTypeId, string serialNo) => db.Sensors.FirstOrDefault(x => x.AssetTypeId == sensorTypeId && x.SerialNo == serialNo));
-
-		/// <summary>
-		/// Returns null when no sensor matches both the sensor type and the serial number.
-		/// </summary>
-		public static Sensor FindSensor(this CoreDbContext db, Guid sensorTypeId, string serialNo) => findSensorCompiledQuery(db, sensorTypeId, serialNo);
+		public static Sensor FindSensor(this CoreDbContext db, Guid sensorTypeId, string serialNo) => db.Sensors.FirstOrDefault(x => x.AssetTypeId == sensorTypeId && x.SerialNo == serialNo);
 
 		public static T FindById<T>(this IQueryable<T> dbset, Guid id)
 			where T : ScopeManagedEntity
