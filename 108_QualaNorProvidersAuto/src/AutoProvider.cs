@@ -101,7 +101,7 @@ namespace QualaNor.Providers.Auto
 				// When no providers were passed to Create, the list comes from the service
 				// provider; any AutoProvider in it is excluded so this instance never forwards
 				// into itself.
-				Provider[] providers = (knownProviders ?? (Provider[])serviceProvider.GetService(typeof(Provider[]))).Where(m => !(m is AutoProvider)).ToArray();
+				Provider[] providers = (knownProviders ?? (IEnumerable<Provider>)serviceProvider.GetService(typeof(IEnumerable<Provider>))).Where(m => !(m is AutoProvider)).ToArray();
 
 				// One child stream per candidate provider, so each decoder reads its own copy of
 				// the same bytes; 4096 is the forwarding buffer size passed to the forwarder.
@@ -144,8 +144,10 @@ namespace QualaNor.Providers.Auto
 								log.Error(_ => _("An exception occurred when the {0} provider was deserializing as a child of the auto provider.", item.Provider.Name), ex);
 								taskResult.Error = ex;
 								// Clearing the stream after a failure lets the next attempt start
-								// from fresh bytes.
+								// from fresh bytes, once they arrive (or the stream ends): a provider
+								// that fails before reading is not restarted at once, over and over.
 								item.Stream.Clear();
+								await item.Stream.ReadAsync(Array.Empty<byte>(), 0, 0, cancellationToken).ConfigureAwait(false);
 							}
 						}
 

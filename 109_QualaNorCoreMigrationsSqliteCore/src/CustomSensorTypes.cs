@@ -42,8 +42,8 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
                 type: "TEXT",
                 nullable: true);
 
-            // Each definition must belong to a customer, because CustomerId is required. Facility
-            // and sensor type are optional links.
+            // CustomerId is NOT NULL and SensorTypeId nullable here, the other way round from the
+            // model: CustomProviderDefinitionNullability gives them the model's nullability.
             migrationBuilder.CreateTable(
                 name: "CustomProviderDefinitions",
                 columns: table => new

@@ -21,15 +21,12 @@ namespace QualaNor.Core.Database
     public static partial class CoreDbContextExtensions
     {
         /// <summary>
-        /// Compiled once per app domain so every token lookup reuses the same translated query
-        /// instead of rebuilding the expression tree.
+        /// Not a compiled query: the scope filter of AccessTokens reads the context's domain, which a
+        /// query compiled once would keep from the first context.
         /// </summary>
-        static readonly Func<CoreDbContext, string, AccessToken> findAccessTokenCompiledQuery =
-            EF.CompileQuery((CoreDbContext db, string token) => db.AccessTokens.FirstOrDefault(m => m.Token == token));
-
         private static AccessToken FindAccessToken(this CoreDbContext db, string token)
         {
-            return findAccessTokenCompiledQuery(db, token);
+            return db.AccessTokens.FirstOrDefault(m => m.Token == token);
         }
 
         /// <summary>

@@ -12,6 +12,7 @@ using NeutronEpdSensor = QualaNor.SensorTypes.Epd.Neutron;
 using QualaNor.SensorTypes.EpVehicle;
 using QualaNor.SensorTypes.HeartRateMonitor;
 using QualaNor.SensorTypes.Interlock;
+using QualaNor.Providers.Nmea.Internal;
 using QualaNor.SensorTypes.PackEye;
 using QualaNor.SensorTypes.RadEye;
 using QualaNor.SensorTypes.RadFlash;
@@ -49,6 +50,7 @@ public static class AssetTypeServiceCollectionExtensions
             .AddAssetType<EpVehicleSensorType>()
             .AddAssetType<HeartRateMonitorSensorType>()
             .AddAssetType<InterlockSensorType>()
+            .AddAssetType<NmeaSensorType>()
             .AddAssetType<PackEyeSensorType>()
             .AddAssetType<RadEyeSensorType>()
             .AddAssetType<RadFlashSensorType>()

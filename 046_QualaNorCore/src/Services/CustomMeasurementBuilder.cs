@@ -12,10 +12,11 @@ namespace QualaNor.Core.Services
     /// Builds measurement types at runtime, each deriving from Measurement, into one in-memory
     /// dynamic assembly shared by every type this instance creates.
     /// </summary>
-    public class CustomMeasurementBuilder
+    public class CustomMeasurementBuilder : IDisposable
     {
         private AssemblyBuilder assemblyBuilder;
         private ModuleBuilder moduleBuilder;
+        private readonly ResolveEventHandler assemblyResolve;
         public CustomMeasurementBuilder()
         {
             var n = new AssemblyName("CustomMeasurements");
@@ -28,7 +29,7 @@ namespace QualaNor.Core.Services
             // Without this handler, code that resolves the dynamic assembly by name would fail to
             // find it, since a Run-only assembly is never on disk. The handler answers only for
             // that name and returns null for every other name.
-            AppDomain.CurrentDomain.AssemblyResolve +=
+            assemblyResolve =
                 delegate (object sender, ResolveEventArgs args)
                 {
                     var name = new AssemblyName(args.Name);
@@ -38,7 +39,14 @@ namespace QualaNor.Core.Services
 
                     return null;
                 };
+            AppDomain.CurrentDomain.AssemblyResolve += assemblyResolve;
         }
+
+        /// <summary>
+        /// The handler goes with this instance, so a builder made later in the process (by a restarted
+        /// host) answers for the name instead.
+        /// </summary>
+        public void Dispose() => AppDomain.CurrentDomain.AssemblyResolve -= assemblyResolve;
 
         /// <summary>
         /// Each call defines a new type in the same module, so a second call with a name already

@@ -87,7 +87,7 @@ namespace QualaNor.Mvc.Controllers
                             OldValue = m.PropertyInfo.GetValue(settings.SensorSettings),
                             NewValue = m.PropertyInfo.GetValue(viewModel.SensorSettings)
                         })
-                        .Where(m => !m.OldValue.Equals(m.NewValue));
+                        .Where(m => !object.Equals(m.OldValue, m.NewValue));
 
                     // The query runs again on each use, so the values are read twice; nothing
                     // changes until the loop below.

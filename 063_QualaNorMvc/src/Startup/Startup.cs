@@ -300,6 +300,7 @@ public class Startup
         app.ApplicationServices.GetRequiredService<QualaNor.Core.Sync.PeriodicSyncMonitor>();
         app.ApplicationServices.GetRequiredService<OutboundEndpointMonitor>().Start();
         var scopeFactory = app.ApplicationServices.GetRequiredService<IServiceScopeFactory>();
+        lifetime.ApplicationStopping.Register(CustomProviderConfiguration.Start(app.ApplicationServices).Dispose);
         TcpEndpointConfiguration.StartTcpEndpoints(scopeFactory);
         TcpClientEndpointConfiguration.StartTcpClientEndpoints(scopeFactory);
         SerialEndpointConfiguration.StartSerialEndpoints(scopeFactory);

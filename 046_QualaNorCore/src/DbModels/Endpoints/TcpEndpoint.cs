@@ -11,6 +11,7 @@ using QualaNor.Observable.Models;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Linq.Expressions;
 using Sylenix.Observable.Validation;
+using Sylenix.Observable.Attributes;
 
 namespace QualaNor.Core.DbModels.Endpoints
 {
@@ -20,6 +21,7 @@ namespace QualaNor.Core.DbModels.Endpoints
     [JSViewModel]
     public class TcpEndpoint : InboundEndpoint, IValidatableEntity
     {
+        [ObservableDbMapping(nameof(EncryptionType), true)]
         [Display(nameof(LocalizedText.TcpEndpoint_EncryptionType), typeof(LocalizedText))]
         private EncryptionType? encryptionType { get; set; }
 

@@ -425,6 +425,8 @@ public abstract class AssetsController<TAsset, TFilter> : Select2OptionsApiContr
                     {
                         foreach (var nuclide in (viewModel as RadioactiveSource).Nuclides)
                         {
+                            // Each copy of the request asset gets its own relationship rows.
+                            nuclide.ID = Guid.NewGuid();
                             nuclide.RadioactiveSourceId = viewModel.ID;
                         }
                     }

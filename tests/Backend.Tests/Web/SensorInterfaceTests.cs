@@ -1,0 +1,124 @@
+using System.Net;
+using System.Net.Http.Headers;
+using System.Text;
+using Microsoft.Extensions.DependencyInjection;
+using QualaNor.Core.Authentication;
+using QualaNor.Core.Database;
+using QualaNor.Core.DbModels;
+using QualaNor.Core.Services;
+using QualaNor.Mvc.Controllers;
+using QualaNor.SensorTypes;
+using Xunit;
+
+namespace Backend.Tests.Web;
+
+/// <summary>
+/// Sensor posts through /SensorInterface (the seeded endpoint, an access token in the T header), behind the
+/// licence check, each read back through Sensors/GetDataHistory.
+/// </summary>
+[Collection(nameof(StartTests))]
+public class SensorInterfaceTests
+{
+    private static CoreDbContext Db(LicensedBackEndHost host)
+    {
+        using var scope = host.Services.CreateScope();
+        return new CoreDbContext(AuthContext.GetFullDomainAccess(scope.ServiceProvider.GetRequiredService<Domain>().ID));
+    }
+
+    private static async Task<HttpStatusCode> Post(LicensedBackEndHost host, HttpClient client, string path, string providerName, string body)
+    {
+        string token;
+        using (var scope = host.Services.CreateScope())
+        using (var db = Db(host))
+        {
+            var accessToken = scope.ServiceProvider.GetRequiredService<TokenControl>().GenerateAccessToken(db);
+            accessToken.Name = "sensors";
+            accessToken.RoleId = FixedRoleProvider.Instance.AdminRole.ID;
+            db.AccessTokens.Add(accessToken);
+            db.SaveChanges();
+            token = accessToken.Token;
+        }
+        var content = new StringContent(body, Encoding.UTF8);
+        content.Headers.ContentType = new MediaTypeHeaderValue("application/" + providerName);
+        return (await client.SendAsync(new HttpRequestMessage(HttpMethod.Post, path) { Content = content, Headers = { { "T", token } } })).StatusCode;
+    }
+
+    /// <summary>The stored measurements of the sensor, once the storage queue has written them.</summary>
+    private static async Task<Newtonsoft.Json.Linq.JArray> History(HttpClient client, string sensorTypeName, string serialNo)
+    {
+        for (var i = 0; ; i++)
+        {
+            var history = Newtonsoft.Json.Linq.JArray.Parse(await (await client.PostAsync("/Sensors/GetDataHistory", BackEndHost.Form(("SensorTypeName", sensorTypeName),
+                ("SerialNos[0]", serialNo), ("FromDate", DateTime.UtcNow.AddDays(-1).ToString("o"))))).Content.ReadAsStringAsync());
+            if (history.Count > 0 || i == 100)
+                return history;
+            await Task.Delay(100);
+        }
+    }
+
+    private static async Task<CustomSensorType> SaveCustomSensorType(HttpClient client, LicensedBackEndHost host)
+    {
+        var saved = await client.PostAsync("/CustomSensorTypes/Save", BackEndHost.Form(("ID", Guid.Empty.ToString()), ("DisplayName", "Weather station"),
+            ("CustomMeasurementConfiguration.CustomMeasurementProperties[0].Name", "Temperature"),
+            ("CustomMeasurementConfiguration.CustomMeasurementProperties[0].DisplayName", "Temperature"),
+            ("CustomMeasurementConfiguration.CustomMeasurementProperties[0].TypeName", "Double")));
+        Assert.Contains("\"Successful\":true", await saved.Content.ReadAsStringAsync());
+        using var db = Db(host);
+        return db.AssetTypes.OfType<CustomSensorType>().Single();
+    }
+
+    [Fact]
+    public async Task A_custom_sensor_type_saved_through_its_controller_receives_a_post()
+    {
+        using var host = new LicensedBackEndHost();
+        var client = await host.AdminClient();
+        var sensorType = await SaveCustomSensorType(client, host);
+
+        var body = $"[{{\"Temperature\":21.5,\"Timestamp\":\"{DateTime.UtcNow:o}\"}}]";
+        Assert.Equal(HttpStatusCode.OK, await Post(host, client, $"/SensorInterface/{sensorType.Name}/WS-1", "json", body));
+
+        Assert.Equal(21.5, (double)Assert.Single(await History(client, sensorType.Name, "WS-1"))["Temperature"]);
+    }
+
+    [Fact]
+    public async Task A_custom_provider_definition_without_customer_is_found_by_its_name_and_its_name_is_then_taken()
+    {
+        using var host = new LicensedBackEndHost();
+        var client = await host.AdminClient();
+        var sensorType = await SaveCustomSensorType(client, host);
+        async Task<string> Save() => await (await client.PostAsync("/CustomProviderDefinitions/Save", BackEndHost.Form(("ID", Guid.Empty.ToString()),
+            ("Name", "ModbusHR"), ("PollInterval", "00:00:05"), ("CustomProviderType", "Modbus"), ("SensorTypeId", sensorType.ID.ToString()), ("IsEnabled", "true"),
+            ("Json", "{\"Protocol\":\"Tcp\",\"RegisterMappings\":[{\"RegisterAddress\":0,\"RegisterType\":\"HoldingRegister\",\"MeasurementPropertyName\":\"Temperature\"}]}"))))
+            .Content.ReadAsStringAsync();
+
+        Assert.Contains("\"Successful\":true", await Save());
+
+        var provider = host.Services.GetRequiredService<IProviderAccessor>().FindByName("ModbusHR");
+        Assert.Equal(sensorType.ID, Assert.IsType<QualaNor.Providers.Custom.Modbus.ModbusCustomProvider>(provider).Configuration.SensorType.ID);
+        Assert.Contains("\"Successful\":false", await Save());
+    }
+
+    [Fact]
+    public async Task The_auto_provider_finds_the_provider_that_reads_the_post_and_stores_it()
+    {
+        using var host = new LicensedBackEndHost();
+        var client = await host.AdminClient();
+
+        var line = Sensors.LineProviderTests.Wam500Line("7,1,100,5,20,0,0,3700,70000,0,0,1,,,0,0");
+        Assert.Equal(HttpStatusCode.OK, await Post(host, client, "/SensorInterface", "Auto", line));
+
+        Assert.Equal(5.0, (double)Assert.Single(await History(client, "WAM500", "7"))["InternalDoseRate"]);
+    }
+
+    [Fact]
+    public async Task An_nmea_post_stores_the_fix_under_the_nmea_sensor_type()
+    {
+        using var host = new LicensedBackEndHost();
+        var client = await host.AdminClient();
+
+        var rmc = "$GPRMC,123519,A,4807.038,N,01131.000,E,022.4,084.4,230394,003.1,W*6A\r\n";
+        Assert.Equal(HttpStatusCode.OK, await Post(host, client, "/SensorInterface/NMEA/GPS-1", "NMEA", rmc));
+
+        Assert.Equal(48.1173, (double)Assert.Single(await History(client, "NMEA", "GPS-1"))["Location"]["Latitude"], 4);
+    }
+}
