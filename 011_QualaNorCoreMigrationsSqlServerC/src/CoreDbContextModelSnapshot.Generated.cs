@@ -8709,6 +8709,19 @@ namespace QualaNor.Core.Migrations.SqlServer.CoreDb
                     b.HasDiscriminator().HasValue("PersonTarget");
                 });
 
+            modelBuilder.Entity("QualaNor.Core.DbModels.NotificationTargets.PushTarget", b =>
+                {
+                    b.HasBaseType("QualaNor.Core.DbModels.Abstract.NotificationTarget");
+
+                    b.Property<string>("RecipientName")
+                        .HasColumnType("nvarchar(max)");
+
+                    b.Property<string>("Topic")
+                        .HasColumnType("nvarchar(max)");
+
+                    b.HasDiscriminator().HasValue("PushTarget");
+                });
+
             modelBuilder.Entity("QualaNor.Core.DbModels.NotificationTargets.RadResponderTarget", b =>
                 {
                     b.HasBaseType("QualaNor.Core.DbModels.Abstract.NotificationTarget");

@@ -9346,6 +9346,19 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
                     b.HasDiscriminator().HasValue("PersonTarget");
                 });
 
+            modelBuilder.Entity("QualaNor.Core.DbModels.NotificationTargets.PushTarget", b =>
+                {
+                    b.HasBaseType("QualaNor.Core.DbModels.Abstract.NotificationTarget");
+
+                    b.Property<string>("RecipientName")
+                        .HasColumnType("TEXT");
+
+                    b.Property<string>("Topic")
+                        .HasColumnType("TEXT");
+
+                    b.HasDiscriminator().HasValue("PushTarget");
+                });
+
             modelBuilder.Entity("QualaNor.Core.DbModels.NotificationTargets.RadResponderTarget", b =>
                 {
                     b.HasBaseType("QualaNor.Core.DbModels.Abstract.NotificationTarget");

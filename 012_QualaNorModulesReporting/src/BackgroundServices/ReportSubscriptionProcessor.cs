@@ -47,7 +47,7 @@ public class ReportSubscriptionProcessor
             var reportContent = await this.reportGenerator.GenerateReport(
                 reportSubscription.ReportDefinitionId,
                 reportSubscription.Filter,
-                reportSubscription.ReportMasterParameters.AsDictionary(), 
+                reportSubscription.ReportMasterParameters?.AsDictionary(), 
                 cancellationToken).ConfigureAwait(false);
 
             // If any rows were found, queue it for delivery. Otherwise it is just skipped.

@@ -764,6 +764,7 @@ namespace QualaNor.Core.Database
                 typeof(GroupTarget),
                 typeof(SmsTarget),
                 typeof(EmailTarget),
+                typeof(PushTarget),
                 typeof(RadResponderTarget));
 
             modelBuilder.Entity<EventTrigger>()

@@ -3,6 +3,7 @@ using QualaNor.Core.Database;
 using QualaNor.Core.DbModels;
 using QualaNor.Core.DbModels.Abstract;
 using QualaNor.Core.DbModels.EventTriggers;
+using QualaNor.Core.Notifications;
 using QualaNor.TableStorage;
 
 namespace QualaNor.Core.Handlers
@@ -50,6 +51,7 @@ namespace QualaNor.Core.Handlers
                 return false;
             }
 
+            await NotificationProducer.Instance.AddTelemetryNotifications(db, openEvents.Where(m => db.Entry(m).State == EntityState.Added).ToArray()).ConfigureAwait(false);
             await db.SaveChangesAsync().ConfigureAwait(false);
             await transaction.CommitAsync().ConfigureAwait(false);
             return true;
@@ -123,6 +125,7 @@ namespace QualaNor.Core.Handlers
                 return false;
             }
 
+            await NotificationProducer.Instance.AddTelemetryNotifications(db, events.Where(m => db.Entry(m).Property(e => e.IsOpen).IsModified).ToArray()).ConfigureAwait(false);
             await db.SaveChangesAsync().ConfigureAwait(false);
             await transaction.CommitAsync().ConfigureAwait(false);
             return true;

@@ -9,12 +9,14 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
+using QualaNor.Core.Authentication;
 using QualaNor.Core.Database;
 using QualaNor.Core.DbModels;
 using QualaNor.Core.DbModels.Abstract;
 using QualaNor.Core.DbModels.NotificationTargets;
 using QualaNor.Core.DbModels.Notifications;
 using QualaNor.Core.DbModels.SamplePoints;
+using QualaNor.Core.Extensions;
 using QualaNor.Core.Sync;
 
 namespace QualaNor.Core.Notifications
@@ -153,7 +155,7 @@ namespace QualaNor.Core.Notifications
 
         private async Task<int> ProcessNextBatch( CancellationToken cancellationToken )
         {
-            using IServiceScope scope = serviceScopeFactory.CreateScope();
+            using IServiceScope scope = serviceScopeFactory.CreateAuthScope( AuthContext.FullSystemAccess );
             using CoreDbContext db = scope.ServiceProvider.GetRequiredService<CoreDbContext>();
 
             // A single timestamp is taken for the whole query, so every row in the batch is judged
@@ -233,7 +235,7 @@ namespace QualaNor.Core.Notifications
 
         private TimeSpan GetNextQueueCheckDelay()
         {
-            using IServiceScope scope = serviceScopeFactory.CreateScope();
+            using IServiceScope scope = serviceScopeFactory.CreateAuthScope( AuthContext.FullSystemAccess );
             using CoreDbContext db = scope.ServiceProvider.GetRequiredService<CoreDbContext>();
 
             var utcNow = DateTimeOffsetProvider.Current.UtcNow;

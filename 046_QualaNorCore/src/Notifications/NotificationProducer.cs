@@ -2,6 +2,7 @@ using Sylenix.Logging;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
+using QualaNor.Core.Authentication;
 using QualaNor.Core.Classes.Extensions;
 using QualaNor.Core.Database;
 using QualaNor.Core.DbModels;
@@ -9,6 +10,7 @@ using QualaNor.Core.DbModels.Abstract;
 using QualaNor.Core.DbModels.Notifications;
 using QualaNor.Core.DbModels.Notifiers.MessageBuilders;
 using QualaNor.Core.DbModels.NotificationTargets;
+using QualaNor.Core.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -30,7 +32,10 @@ namespace QualaNor.Core.Notifications
 
         /// <summary>
         /// Collects the trigger ids of the given transitions and loads their notification targets
-        /// untracked, so later changes to those targets are not saved by this context.
+        /// untracked, so later changes to those targets are not saved by this context. Each target
+        /// that asks for the transition (NotifyOnCreate for an open event, NotifyOnClose for a
+        /// closed one) gets a pending notification in the caller's context, saved with the events;
+        /// the notification monitor renders and sends it.
         /// </summary>
         internal async Task AddTelemetryNotifications(CoreDbContext dbContext, IReadOnlyCollection<TelemetryEvent> transitions)
         {
@@ -43,6 +48,10 @@ namespace QualaNor.Core.Notifications
                 .Where(t => triggerIds.Contains(t.EventTriggerId))
                 .ToArrayAsync()
                 .ConfigureAwait(false);
+
+            foreach (var target in notificationTargets)
+                foreach (var evt in transitions.Where(evt => evt.TriggerId == target.EventTriggerId && (evt.IsOpen ? target.NotifyOnCreate : target.NotifyOnClose)))
+                    dbContext.Notifications.Add(new EventNotification { EventId = evt.ID, TargetId = target.ID, PendingEventType = evt.IsOpen ? EventNotificationType.Opened : EventNotificationType.Closed });
         }
 
         /// <summary>
@@ -72,14 +81,16 @@ namespace QualaNor.Core.Notifications
         /// </summary>
         async Task QueueNotifications<TEvent>(params Guid[] eventIds) where TEvent : QualaNor.Core.DbModels.Abstract.Event
         {
-            // Both contexts come from a scope of the root provider and end with it.
+            // Both contexts come from a scope of the root provider, with the program's full access,
+            // and end with it.
             var serviceProvider = Sylenix.Mvc.Antipattern.CallContextServiceLocator.Locator.ServiceProvider;
-            using var scope = serviceProvider.CreateScope();
+            using var scope = serviceProvider.GetRequiredService<IServiceScopeFactory>().CreateAuthScope(AuthContext.FullSystemAccess);
             var domainContext = scope.ServiceProvider.GetRequiredService<DomainDbContext>();
             var dbContext = scope.ServiceProvider.GetRequiredService<CoreDbContext>();
 
             // With an empty id list this matches nothing and no notifications are added.
             var evts = dbContext.Set<TEvent>()
+                .Include(m => m.Sensor).ThenInclude(m => m.AssetType)
                 .Where(m => eventIds.Contains(m.ID))
                 .ToArray();
 
@@ -118,19 +129,19 @@ namespace QualaNor.Core.Notifications
                         return true;
                     });
                     // Builders run synchronously and only add to the context; each returned task
-                    // is already completed, and the shown code never calls SaveChanges.
+                    // is already completed, and the notifications are saved once all are added.
                     var notificationTasks = transitionsToNotify.Select(evt =>
                     {
                         if (evt is TelemetryEvent telemetryEvt)
                         {
-                            var messageBuilder = ActivatorUtilities.CreateInstance<TelemetryEventMessageBuilder>(serviceProvider);
+                            var messageBuilder = ActivatorUtilities.CreateInstance<TelemetryEventMessageBuilder>(scope.ServiceProvider);
                             var notification = messageBuilder.BuildNotification(domain!, telemetryEvt, target);
 
                             dbContext.Notifications.Add(notification);
                         }
                         else if (evt is DosimetryEvent dosimetryEvt)
                         {
-                            var messageBuilder = ActivatorUtilities.CreateInstance<DosimetryEventMessageBuilder>(serviceProvider);
+                            var messageBuilder = ActivatorUtilities.CreateInstance<DosimetryEventMessageBuilder>(scope.ServiceProvider);
                             var notification = messageBuilder.BuildNotification(domain!, dosimetryEvt, target);
 
                             dbContext.Notifications.Add(notification);
@@ -147,6 +158,7 @@ namespace QualaNor.Core.Notifications
 
             await Task.WhenAll(notificationTasks)
                 .ConfigureAwait(false);
+            dbContext.SaveChanges();
         }
     }
 }

@@ -44,7 +44,7 @@ namespace QualaNor.Modules.Survey.Controllers
                     var sensor = db.Sensors.Single(x => x.ID == measurementReference.SensorId);
 
                     var measurement = await tableStorage
-                        .Select(sensor, measurementReference.Timestamp.Value)
+                        .SelectSample(sensor, measurementReference.Timestamp.Value)
                         .ConfigureAwait(false);
 
                     if (measurement != null)

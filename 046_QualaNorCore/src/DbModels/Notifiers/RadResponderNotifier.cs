@@ -93,7 +93,7 @@ namespace QualaNor.Core.DbModels.Notifiers
                 {
                     throw new InvalidOperationException("Unable to send notification to RadResponder because the sample point doesn't have a measurement timestamp.");
                 }
-                var genericMeasurement = await this.tableStorage.Select(measurementReference.Sensor, measurementReference.Timestamp.Value).ConfigureAwait(false);
+                var genericMeasurement = await this.tableStorage.SelectSample(measurementReference.Sensor, measurementReference.Timestamp.Value).ConfigureAwait(false);
                 if (genericMeasurement == null)
                 {
                     throw new NullReferenceException("Unable to send notification to RadResponder because the measurement cannot be found.");

@@ -14,6 +14,14 @@ public static partial class ITableStorageExtensions
   public static async Task<IStorageEntity> Select(this ITableStorage tableStorage, Sensor sensor, DateTime key)
     => await tableStorage.Select(sensor.SensorType.ToHandlerInfo(), sensor.ID, key).ConfigureAwait(false);
 
+  /// <summary>
+  /// The reading a sample point refers to: the sensor's own, else an air sample stored for the
+  /// sensor under the air sampler's type (as the vehicle dashboard stores a vehicle's air samples).
+  /// </summary>
+  public static async Task<IStorageEntity> SelectSample(this ITableStorage tableStorage, Sensor sensor, DateTime key)
+    => await tableStorage.Select(sensor, key).ConfigureAwait(false)
+       ?? await tableStorage.Select(new QualaNor.SensorTypes.AirSampler.AirSamplerSensorType().SensorTypes.Single().ToHandlerInfo(), sensor.ID, key).ConfigureAwait(false);
+
   public static async Task<IEnumerable<IStorageEntity>> Select(this ITableStorage tableStorage, Sensor sensor, DateTime from, DateTime? to, bool includeStartKey = true, bool includeStopKey = true, int? take = null)
   {
     var handlerInfo = sensor.SensorType.ToHandlerInfo();

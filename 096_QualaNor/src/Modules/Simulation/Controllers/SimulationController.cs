@@ -132,8 +132,7 @@ namespace QualaNor.Modules.Simulation.Controllers
         {
             return ApiResponseBuilder.Create<SimulationSensorConfiguration>(() =>
             {
-                // An empty ID marks a new configuration; otherwise the model is still passed to
-                // Add.
+                // An empty ID marks a new configuration; otherwise the stored one is edited.
                 bool isAdd = model.ID == Guid.Empty;
                 
                 if (isAdd)
@@ -150,7 +149,7 @@ namespace QualaNor.Modules.Simulation.Controllers
                     // copying.
                     SimulationMeasurementConfig[] models = db.SimulationMeasurementConfigs
                         .AsNoTracking()
-                        .Where(x => x.SimulationSensorConfiguration.SensorId == model.SensorId && x.SimulationSensorConfigurationId == null)
+                        .Where(x => db.SimulationSensorConfigurations.Any(c => c.ID == x.SimulationSensorConfigurationId && c.SensorId == model.SensorId) && x.SimulationSensorConfigurationId == null)
                         .ToArray();
 
                     foreach (var copyModel in models)
@@ -161,9 +160,17 @@ namespace QualaNor.Modules.Simulation.Controllers
                         // everything together.
                         db.SimulationMeasurementConfigs.Add(copyModel);
                     }
-                }
 
-                db.SimulationSensorConfigurations.Add(model);
+                    db.SimulationSensorConfigurations.Add(model);
+                }
+                else
+                {
+                    // An edit copies the settings onto the stored configuration; its set and
+                    // measurement models stay.
+                    var stored = db.SimulationSensorConfigurations.Single(m => m.ID == model.ID);
+                    stored.UpdateProperties(model);
+                    model = stored;
+                }
 
                 db.SaveChanges();
 

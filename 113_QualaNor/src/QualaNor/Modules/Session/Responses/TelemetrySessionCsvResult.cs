@@ -101,11 +101,10 @@ public class TelemetrySessionCsvResult : DoseCsvResult<TelemetrySession>
                                                                                              .Select(m => m.Header))
                                                                               .ToArray();
 
-            using var streamWriter = new StreamWriter(context.HttpContext.Response.Body, Encoding.UTF8);
-
-            // Writes a UTF-8 byte order mark first so spreadsheet programs detect the encoding
-            // instead of guessing a legacy code page.
-            await streamWriter.WriteAsync('\uFEFF');
+            // Encoding.UTF8 writes the byte order mark first, so spreadsheet programs detect the
+            // encoding instead of guessing a legacy code page. Disposed asynchronously: the response
+            // allows no synchronous writes.
+            await using var streamWriter = new StreamWriter(context.HttpContext.Response.Body, Encoding.UTF8);
 
             // Writes the CSV header
             await streamWriter.WriteLineAsync(string.Join(',', headers.Select(h => $"\"{h}\"")));
