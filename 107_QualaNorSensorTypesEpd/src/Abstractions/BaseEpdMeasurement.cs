@@ -9,10 +9,9 @@ using QualaNor.SensorTypes.Units;
 namespace QualaNor.SensorTypes.Epd.Abstractions
 {
     /// <summary>
-    /// The XML element name is "EPD" for every derived measurement type. Renaming it would break
-    /// data already serialized under that name.
+    /// Each derived measurement type names itself "EPD" in XML; the base takes no such name, since
+    /// XmlSerializer refuses a base and a derived type that share one.
     /// </summary>
-    [XmlType(TypeName = "EPD")]
     public abstract class BaseEpdMeasurement : Measurement, IMeasurementWithWearerData, IMeasurementWithDoseRateDisplayData
     {
         #region Values
