@@ -83,8 +83,8 @@ public partial class Sparkline : ContentView
 
         var entries = Entries;
         // Dropping the oldest entry before appending keeps the entry count fixed, so the chart
-        // scrolls instead of growing.
-        entries = entries.RemoveRange(0, 1);
+        // scrolls instead of growing; an empty chart just takes the first entry.
+        entries = entries.IsEmpty ? entries : entries.RemoveRange(0, 1);
         entries = entries.Add(entry);
         Entries = entries;
     }

@@ -13,9 +13,12 @@ namespace BraviTra.Converters
             return BooleanConverter.Convert(IsEqualTo(value, parameter), targetType);
         }
 
+        /// <summary>
+        /// Selecting (true) sets the source to the parameter; clearing leaves the source as it is.
+        /// </summary>
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            throw new NotImplementedException();
+            return value is true ? parameter : Binding.DoNothing;
         }
 
         /// <summary>

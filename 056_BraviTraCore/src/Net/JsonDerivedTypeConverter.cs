@@ -51,11 +51,12 @@ public class JsonDerivedTypeConverter<T> : JsonConverter
                     var assemblyName = contractType.Type.Assembly.GetName();
 
                     JsonDerivedTypeContractAttribute? attribute = contractType.Type.GetCustomAttribute<JsonDerivedTypeContractAttribute>();
-                    // A JsonDerivedTypeContractAttribute TypeName must equal the whole $type
-                    // value; otherwise it must look like "Full.Type.Name, AssemblyName", and a
+                    // A JsonDerivedTypeContractAttribute names the server's type: its full name
+                    // must equal the $type's, whichever assembly the server builds it into;
+                    // otherwise $type must look like "Full.Type.Name, AssemblyName", and a
                     // $type with no comma makes parts[1] throw.
                     if (attribute != null)
-                        found = attribute.TypeName == objType;
+                        found = attribute.TypeName.Split(',')[0] == parts[0];
                     else if (parts[0] == contractType.Type.FullName && parts[1] == assemblyName.Name)
                         found = true;
                 }

@@ -264,9 +264,9 @@ public class QualaNorClient : NotifyPropertyChanged, IQualaNorClient
                 var packageInfoService = ServiceLocator.ServiceProvider.GetService<IPackageInformationService>();
                 var args = new
                 {
-                    ClientName = packageInfoService.Name,
-                    ClientVersion = packageInfoService.Version,
-                    MinimumServerVersion = new Version(14, 0)
+                    AppName = packageInfoService.Name,
+                    AppVersion = packageInfoService.Version,
+                    ApiVersion = new Version(14, 0)
                 };
                 var aUri = new Uri(ServerUri, "IssueReturnRecords/CheckApiVersion");
                 var apiResponse = await HttpClient.PostJson<ApiResponse>(aUri, args, cts.Token);
@@ -414,7 +414,7 @@ public class QualaNorClient : NotifyPropertyChanged, IQualaNorClient
         var aUri = new Uri(ServerUri, "Account/GenerateReaderAccessToken");
         var args = new
         {
-            ClientName = readerName,
+            TokenName = readerName,
             ZoneId = zone.ID
         };
         var result = await HttpClient.PostJson(aUri, args, cts.Token).ConfigureAwait(false);
@@ -648,7 +648,7 @@ public class QualaNorClient : NotifyPropertyChanged, IQualaNorClient
         var relativeUri = "RoutineTestDefinitions/GetFieldDefinitions";
         var aUri = new Uri(ServerUri, relativeUri);
         var args = new {
-            Id = routineTestDefinition.ID
+            EntityId = routineTestDefinition.ID
         };
         var routineTestFieldDefinitionsResponse = await HttpClient.PostJson<ApiResponse<ObservableResponse<RoutineTestFieldDefinition>>>(aUri, args, cts.Token)
             .GetResult()
@@ -750,7 +750,7 @@ public class QualaNorClient : NotifyPropertyChanged, IQualaNorClient
         if (activity.SensorSettingsId.HasValue)
         {
             var aUri = new Uri(ServerUri, "SensorSettings/GetOne");
-            var args = new { id = activity.SensorSettingsId };
+            var args = new { EntityId = activity.SensorSettingsId };
             var result = await HttpClient
                 .PostJson<ApiResponse<ObservableResponse<SensorSettings>>>(aUri, args, cts.Token)
                 .GetResult()
@@ -764,7 +764,7 @@ public class QualaNorClient : NotifyPropertyChanged, IQualaNorClient
     {
         var aUri = new Uri(ServerUri, "Activities/GetActivityIssueReturnPrompts");
         var args = new {
-            Id = activityId
+            EntityId = activityId
         };
         var result = await HttpClient
             .PostJson<ApiResponse<ObservableResponse<IssueReturnPrompt>>>(aUri, args, cts.Token)
@@ -819,7 +819,7 @@ public class QualaNorClient : NotifyPropertyChanged, IQualaNorClient
     {
         var aUri = new Uri(ServerUri, controller + "/GetOne");
         var args = new {
-            Id = entityId
+            EntityId = entityId
         };
         var result = await HttpClient
             .PostJson<ApiResponse<ObservableResponse<T>>>(aUri, args, cts.Token)
@@ -849,7 +849,7 @@ public class QualaNorClient : NotifyPropertyChanged, IQualaNorClient
     public Task SaveSensor(Sensor sensor)
     {
         var aUri = new Uri(ServerUri, "Sensors/Save");
-        var args = new { model = sensor };
+        var args = new { Asset = sensor };
 
         return HttpClient
             .PostJson<ApiResponse<object>>(aUri, args, cts.Token)

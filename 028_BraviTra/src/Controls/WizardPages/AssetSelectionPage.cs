@@ -49,6 +49,7 @@ namespace BraviTra.Controls.WizardPages
             switch (PageMode)
             {
                 case EnterAssetPageMode.AssignAssetOnIssue:
+                case EnterAssetPageMode.IssueAsset:
                 {
                     // A continuing selection keeps the assets already chosen, so several assets
                     // can build up on one issue. A fresh selection starts the list over.

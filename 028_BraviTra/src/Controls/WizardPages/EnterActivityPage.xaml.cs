@@ -244,6 +244,8 @@ public partial class EnterActivityPage : ActivityWizardPage
                 // ordinally and case-sensitively. A single partial match still goes to the list.
                 if (activityCodeSearch.Count == 1 && activityCodeSearch.Any(m => activityCode.Equals(m.ActivityCode), out Activity activity))
                 {
+                    // Its thresholds are what the EPD is issued with, as when it is picked from a list.
+                    activity.SensorSettings = await ViewModel.GetActivityThresholds(activity).ConfigureAwait(false);
                     await OnActivitySelected(activity).ConfigureAwait(true);
                     return;
                 }

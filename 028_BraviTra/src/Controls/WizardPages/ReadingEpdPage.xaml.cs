@@ -155,26 +155,16 @@ namespace BraviTra.Controls.WizardPages
                                 });
                                 return;
                             }
-                            else if ((viewModel.Info.IsReadyToIssue || (!viewModel.Info.IsIssued && Settings.Instance.TerminalMode == TerminalMode.IssueReturn && viewModel.Info.SensorResult != null)))
+                            else if (viewModel.Info.IsReadyToIssue)
                             {
                                 // Reached when the device is ready to issue but is issued or holds
-                                // a result, or when a Standard terminal holds an unissued device
-                                // with a result. Issuing is refused unless the mode allows it.
+                                // a result. Issuing is refused unless the mode allows it.
                                 if (mode == IssueReturnMode.Auto || mode == IssueReturnMode.IssueOnly)
                                 {
                                     Navigate(async () =>
                                     {
-                                        IssueReturnWizardPage page;
-                                        // An unissued device on a Standard terminal skips user
-                                        // entry.
-                                        if (Settings.Instance.TerminalMode == TerminalMode.IssueReturn && !viewModel.Info.IsIssued)
-                                        {
-                                            page = new IssueConfirmationPage();
-                                        }
-                                        else
-                                        {
-                                            page = new EnterUserPage(EnterUserPageMode.AssignUserOnIssue);
-                                        }
+                                        // The wearer is asked for before every issue.
+                                        IssueReturnWizardPage page = new EnterUserPage(EnterUserPageMode.AssignUserOnIssue);
 
                                         await viewModel.StartIssueProcess().ConfigureAwait(true);
                                         return page;

@@ -55,11 +55,11 @@ namespace BraviTra.Controls.WizardPages
 		{
 			// Detach from the old view model before the context changes, then attach to the new
 			// one, so a handler never stays on a stale model.
-			if (this.ViewModel != null) this.ViewModel.DetachPropertyChanged<IssueReturnWizardViewModel>(m => m.Error, OnIssueReturnErrorChanged);
+			if (this.ViewModel != null) this.ViewModel.DetachPropertyChanged<IssueReturnWizardViewModel>(m => m.Error, OnIssueReturnErrorChanged, false);
 
 			base.OnBindingContextChanged();
 
-			if (this.ViewModel != null) this.ViewModel.AttachPropertyChanged<IssueReturnWizardViewModel>(m => m.Error, OnIssueReturnErrorChanged);
+			if (this.ViewModel != null) this.ViewModel.AttachPropertyChanged<IssueReturnWizardViewModel>(m => m.Error, OnIssueReturnErrorChanged, false);
 		}
 
 		private void OnIssueReturnErrorChanged(IssueReturnWizardViewModel arg1, PropertyChangedEventArgs arg2)

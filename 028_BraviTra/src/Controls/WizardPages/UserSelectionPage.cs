@@ -5,7 +5,8 @@ namespace BraviTra.Controls.WizardPages
 {
     /// <summary>
     /// Base of the wizard pages that pick a user: the chosen user goes on the issue or the return,
-    /// and the wizard moves on to the activity (issue) or the return check (return).
+    /// and the wizard moves on to the activity (issue) or the return check (return), or first to
+    /// the asset where none is known yet (a manual issue or return), as the PIN page does.
     /// </summary>
     public abstract class UserSelectionPage : IssueReturnWizardPage
     {
@@ -23,7 +24,8 @@ namespace BraviTra.Controls.WizardPages
             {
                 case EnterUserPageMode.AssignUserOnIssue:
                     ViewModel.IssueViewModel.User = user;
-                    Navigate(() => new EnterActivityPage());
+                    // A manual issue has no asset yet: its zone and asset are asked for first.
+                    Navigate(() => ViewModel.IssueViewModel.Asset == null ? new EnterZonePage() : new EnterActivityPage());
                     break;
 
                 case EnterUserPageMode.AssignUserOnReturn:
@@ -39,7 +41,8 @@ namespace BraviTra.Controls.WizardPages
                     }
 
                     ViewModel.ReturnViewModel.User ??= user;
-                    Navigate(() => new ReturnCheckInProgressPage());
+                    // A manual return has no asset yet: it is asked for first.
+                    Navigate(() => ViewModel.ReturnViewModel.Asset == null ? new EnterAssetPage(EnterAssetPageMode.ConfirmAssetOnReturn) : new ReturnCheckInProgressPage());
                     break;
             }
         }

@@ -68,7 +68,7 @@ namespace BraviTra.Pages.DetailPages
                 }
             });
 
-            master.ViewModel.DeviceSelector.AttachPropertyChanged<ComPortDeviceSelector>(m => m.ComPortDevices, OnEpdReaderChanged);
+            master.ViewModel.DeviceSelector.AttachPropertyChanged<ComPortDeviceSelector>(m => m.ComPortDevices, OnEpdReaderChanged, false);
 
             BindingContext = new RssiCalibrationViewModel(bluetoothReader);
             base.OnAppearing(master);

@@ -5,7 +5,8 @@ namespace BraviTra.Controls.WizardPages.Abstractions
 {
     /// <summary>
     /// Base of the wizard page that picks the zone of an issue: the chosen zone goes on the issue
-    /// and the wizard moves on to the activity.
+    /// and the wizard moves on to the asset when none is known yet (a manual issue), else to the
+    /// activity.
     /// </summary>
     public abstract class ZoneWizardPage : IssueReturnWizardPage
     {
@@ -26,7 +27,8 @@ namespace BraviTra.Controls.WizardPages.Abstractions
         protected void OnZoneSelected(Zone zone)
         {
             ViewModel.IssueViewModel.Zone = zone;
-            Navigate(() => new EnterActivityPage());
+            // A manual issue asks for its asset after the zone.
+            Navigate(() => ViewModel.IssueViewModel.Asset == null ? new EnterAssetPage(EnterAssetPageMode.IssueAsset) : new EnterActivityPage());
         }
     }
 }

@@ -1,0 +1,237 @@
+using System.Net;
+using System.Reflection;
+using Backend.Tests.Web;
+using BraviTra.Controls.WizardPages;
+using BraviTra.Core;
+using BraviTra.Core.ViewModels;
+using BraviTra.Devices;
+using BraviTra.Effects;
+using BraviTra.Host;
+using BraviTra.Pages;
+using BraviTra.Pages.DetailPages;
+using Microsoft.AspNetCore.Hosting.Server;
+using Microsoft.AspNetCore.Hosting.Server.Features;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
+using QualaNor.Core.Authentication;
+using QualaNor.Core.Database;
+using QualaNor.Core.DbModels;
+using QualaNor.SensorTypes;
+using QualaNor.SensorTypes.Epd;
+using Xamarin.Forms;
+using Xunit;
+using Activity = QualaNor.Core.DbModels.Activity;
+using User = QualaNor.Core.DbModels.User;
+
+namespace Backend.Tests.Client;
+
+/// <summary>
+/// The client's tests share its process-wide state (the started app, settings, service locator, the logging adapter,
+/// the Forms platform), so they run one at a time and apart from the other tests.
+/// </summary>
+[CollectionDefinition("Client", DisableParallelization = true)]
+public class ClientCollection;
+
+/// <summary>
+/// The back end through its real start, on a loopback port, with a wearer, a task for EPDs, a zone and a second EPD;
+/// the client from examples/BraviTra.Host (once in the process), onboarded to it once, as a new user would.
+/// </summary>
+public sealed class ClientOnBackEnd : IDisposable
+{
+    public const string EpdSerialNo = "123456", ManualEpdSerialNo = "654321";
+
+    private Task<MasterPage> onboarding;
+
+    public ClientOnBackEnd()
+    {
+        BackEnd.UseKestrel(options => options.Listen(IPAddress.Loopback, 0));
+        BackEnd.StartServer();
+        Address = BackEnd.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>()!.Addresses.Single();
+
+        using var admin = BackEnd.AdminClient().GetAwaiter().GetResult();
+        BackEnd.AddModules(admin, "QualaNor.Modules.IssueReturn").GetAwaiter().GetResult();
+        var epd = ((SensorTypeRegistration)new EpdSensorType()).SensorTypes.Single(m => m.MeasurementType == typeof(EpdMeasurement));
+        using var db = Db();
+        db.Users.Add(new User { ID = Guid.NewGuid(), FirstName = "Ada", LastName = "Wearer", UserNumber = "U100", IsEnabled = true, RoleId = FixedRoleProvider.Instance.NoAccessRole.ID });
+        db.Activities.Add(new Activity { ID = Guid.NewGuid(), Name = "Pump maintenance", ActivityCode = "T1", IsEnabled = true, AssetTypeId = epd.ID, SensorSettings = new EpdSettings { ID = Guid.NewGuid() } });
+        db.Zones.Add(new Zone { ID = Guid.NewGuid(), Name = "Gate 1", IsIssueSupported = true });
+        db.Assets.Add(new Sensor { ID = Guid.NewGuid(), AssetTypeId = epd.ID, SerialNo = ManualEpdSerialNo, IsEnabled = true });
+        db.SaveChanges();
+    }
+
+    public LicensedBackEndHost BackEnd { get; } = new();
+
+    public string Address { get; }
+
+    public CoreDbContext Db()
+    {
+        using var scope = BackEnd.Services.CreateScope();
+        return new CoreDbContext(AuthContext.GetFullDomainAccess(scope.ServiceProvider.GetRequiredService<Domain>().ID));
+    }
+
+    /// <summary>The client's main page once it is onboarded and connected.</summary>
+    public Task<MasterPage> Onboarded => onboarding ??= Onboard();
+
+    private async Task<MasterPage> Onboard()
+    {
+        var data = Directory.CreateTempSubdirectory("bravitra-").FullName;
+        var app = ClientHost.Start(data, Path.Combine(data, "media"));
+
+        // A terminal not yet set up starts on the getting started page: the server's address, then its admin's
+        // credentials, then the zone.
+        var start = await Shown<GettingStartedPage>(app);
+        start.ViewModel.ServerUrl = Address;
+        Tap(Named<View>(start, "NextButton"));
+        var setup = await Shown<SystemSetupPage>(app);
+        Assert.True(setup.IsAdminAccountCreated);
+        setup.ViewModel.Username = "admin@example.com";
+        setup.ViewModel.Password = LicensedBackEndHost.AdminPassword;
+        Tap(Named<View>(setup, "NextButton"));
+        var zones = await Shown<BraviTra.Pages.SelectZonePage>(app);
+        await Until(() => zones.ViewModel.SelectedZone != null && !zones.ViewModel.IsLoading);
+        Tap(Named<View>(zones, "NextButton"));
+
+        var master = await Shown<MasterPage>(app);
+        Assert.False(string.IsNullOrEmpty(AppState.Instance.AccessToken));
+        Assert.Equal(Address, AppState.Instance.ServerUrl);
+        await Until(() => master.ViewModel.ServerStatus == BraviTra.Core.Net.ServerStatus.Connected);
+        return master;
+    }
+
+    private static async Task<TPage> Shown<TPage>(Xamarin.Forms.Application app) where TPage : Page
+    {
+        await Until(() => (app.MainPage as NavigationPage)?.CurrentPage is TPage);
+        return (TPage)((NavigationPage)app.MainPage).CurrentPage;
+    }
+
+    public static async Task Until(Func<bool> condition, int seconds = 30)
+    {
+        for (var waited = 0; !condition(); waited += 100)
+        {
+            Assert.True(waited < seconds * 1000, "Timed out waiting.");
+            await Task.Delay(100);
+        }
+    }
+
+    /// <summary>A field the page's XAML names (or its hand-written InitializeComponent keeps).</summary>
+    public static T Named<T>(object page, string name)
+        => (T)page.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(page);
+
+    public static void Tap(View button) => button.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(button);
+
+    /// <summary>Runs the handler a tap on a page's unnamed button raises.</summary>
+    public static void Tap(object page, string handler)
+        => page.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(page, [null, EventArgs.Empty]);
+
+    /// <summary>Touches the item of a list, as the platform's touch effect reports a press and a release.</summary>
+    public static void Touch(Element list, object item)
+    {
+        var view = Descendants(list).OfType<View>().First(m => m.BindingContext == item && m.Effects.OfType<TouchEffect>().Any());
+        var touch = view.Effects.OfType<TouchEffect>().First();
+        foreach (var type in new[] { TouchActionType.Pressed, TouchActionType.Released })
+            touch.OnTouchAction(view, new TouchActionEventArgs(0, type, Point.Zero, true, view));
+    }
+
+    private static IEnumerable<Element> Descendants(Element element)
+        => ((IElementController)element).LogicalChildren.SelectMany(child => Descendants(child).Prepend(child));
+
+    public static void Type(object page, string entry, string text)
+    {
+        var field = Named<Entry>(page, entry);
+        field.Text = text;
+        ((IEntryController)field).SendCompleted();
+    }
+
+    public void Dispose() => BackEnd.Dispose();
+}
+
+[Collection("Client")]
+public class ClientJobsTests(ClientOnBackEnd client) : IClassFixture<ClientOnBackEnd>
+{
+    /// <summary>The wizard's page once it is shown and done loading.</summary>
+    private static async Task<TPage> Shown<TPage>(Func<IssueReturnWizardFrame> frame) where TPage : IssueReturnWizardPage
+    {
+        await ClientOnBackEnd.Until(() => frame()?.CurrentPage is TPage { IsBusy: false });
+        await Task.Delay(200);
+        return (TPage)frame().CurrentPage;
+    }
+
+    private static void UseTheDefaultIssueReturnSettings()
+    {
+        Settings.Instance.TerminalMode = TerminalMode.IssueReturn;
+        Settings.Instance.IssueReturnMode = IssueReturnMode.Auto;
+        Settings.Instance.IsUserEntryRequiredOnReturn = false;
+        Settings.Instance.IsExactMatchSearchingEnabled = false;
+    }
+
+    [Fact]
+    public async Task After_onboarding_an_EPD_in_the_reader_is_issued_to_its_wearer_and_returned()
+    {
+        var master = await client.Onboarded;
+        UseTheDefaultIssueReturnSettings();
+        master.NavigateTo(typeof(ElectronicIssueReturnPage));
+        var page = (ElectronicIssueReturnPage)master.Detail;
+        IssueReturnWizardFrame Frame() => page.Wizard.WizardFrame;
+
+        var epd = new EpdStandIn(uint.Parse(ClientOnBackEnd.EpdSerialNo));
+        ClientHost.Reader.Insert(epd);
+        ClientOnBackEnd.Type(await Shown<EnterUserPage>(Frame), "UserNumberTextBox", "U100");
+        ClientOnBackEnd.Type(await Shown<EnterActivityPage>(Frame), "ActivityCodeTextBox", "T1");
+        ClientOnBackEnd.Tap(await Shown<IssueConfirmationPage>(Frame), "NextButton_Tapped");
+        await Shown<IssueSuccessPage>(Frame);
+
+        Assert.True(epd.IsIssued);
+        Assert.Equal(("U100", "Ada Wearer", "T1"), (epd.WearerId, epd.WearerName, epd.ActivityCode));
+        using (var db = client.Db())
+        {
+            var issued = db.IssueReturnRecords.Include(m => m.User).Include(m => m.Asset).Single(m => m.Asset.SerialNo == ClientOnBackEnd.EpdSerialNo);
+            Assert.Equal((IssueReturnRecordType.Electronic, "U100"), (issued.Type, issued.User.UserNumber));
+            Assert.Null(issued.DateReturned);
+        }
+
+        // Taken out and, after the reader's re-insert guard (10 s), put back: the EPD is returned.
+        ClientHost.Reader.Remove();
+        await Task.Delay(TimeSpan.FromSeconds(10.5));
+        epd.Hp10Dose = 0.00012;
+        ClientHost.Reader.Insert(epd);
+        await Shown<ReturnSuccessPage>(Frame);
+
+        Assert.False(epd.IsIssued);
+        using (var db = client.Db())
+        {
+            var returned = db.IssueReturnRecords.Include(m => m.ReturnResult).Single(m => m.Asset.SerialNo == ClientOnBackEnd.EpdSerialNo);
+            Assert.NotNull(returned.DateReturned);
+            Assert.Equal(0.00012, returned.ReturnResult.Hp10Dose);
+        }
+        ClientHost.Reader.Remove();
+    }
+
+    [Fact]
+    public async Task A_manual_issue_asks_for_the_wearer_the_zone_and_the_asset()
+    {
+        var master = await client.Onboarded;
+        UseTheDefaultIssueReturnSettings();
+        master.NavigateTo(typeof(ManualIssueReturnPage));
+        var page = (ManualIssueReturnPage)master.Detail;
+        IssueReturnWizardFrame Frame() => ClientOnBackEnd.Named<ContentView>(page, "ContentView").Content as IssueReturnWizardFrame;
+
+        ClientOnBackEnd.Tap(page, "IssueBtn_OnTapped");
+        ClientOnBackEnd.Type(await Shown<EnterUserPage>(Frame), "UserNumberTextBox", "U100");
+        Settings.Instance.IsExactMatchSearchingEnabled = true;
+        ClientOnBackEnd.Type(await Shown<EnterZonePage>(Frame), "ZoneNameTextBox", "Gate 1");
+        ClientOnBackEnd.Type(await Shown<EnterAssetPage>(Frame), "AssetNumberTextBox", ClientOnBackEnd.ManualEpdSerialNo);
+        // The server's asset search answers every asset (AssetIndexFilter builds no condition): then the list of
+        // matches is shown and the user touches theirs.
+        await ClientOnBackEnd.Until(() => Frame().CurrentPage is SelectAssetPage or EnterActivityPage);
+        if (Frame().CurrentPage is SelectAssetPage matches)
+            ClientOnBackEnd.Touch(matches, matches.Assets.Single(m => m.SerialNo == ClientOnBackEnd.ManualEpdSerialNo));
+        ClientOnBackEnd.Type(await Shown<EnterActivityPage>(Frame), "ActivityCodeTextBox", "T1");
+        ClientOnBackEnd.Tap(await Shown<IssueConfirmationPage>(Frame), "NextButton_Tapped");
+        await Shown<IssueSuccessPage>(Frame);
+
+        using var db = client.Db();
+        var issued = db.IssueReturnRecords.Include(m => m.User).Include(m => m.Zone).Include(m => m.Activity).Single(m => m.Asset.SerialNo == ClientOnBackEnd.ManualEpdSerialNo);
+        Assert.Equal((IssueReturnRecordType.Manual, "U100", "Gate 1", "T1"), (issued.Type, issued.User.UserNumber, issued.Zone.Name, issued.Activity.ActivityCode));
+        Assert.Null(issued.DateReturned);
+    }
+}
