@@ -9,10 +9,12 @@ var dataFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolde
 var mountRoot = Path.Combine("/media", Environment.UserName);
 
 var app = ClientHost.Start(dataFolder, mountRoot);
-app.PageAppearing += (_, page) => Console.WriteLine($"Page: {page.GetType().Name}");
 while (app.MainPage is not NavigationPage)
     await Task.Delay(100);
-if (((NavigationPage)app.MainPage).CurrentPage is GettingStartedPage start)
+app.PageAppearing += (_, page) => Console.WriteLine($"Page: {page.GetType().Name}");
+var first = ((NavigationPage)app.MainPage).CurrentPage;
+Console.WriteLine($"Page: {first.GetType().Name}");
+if (first is GettingStartedPage start)
     start.ViewModel.ServerUrl = address;
 Console.WriteLine($"The client is running against {address}; close its input (Ctrl-D) to stop it.");
 
