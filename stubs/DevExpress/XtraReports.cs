@@ -1,9 +1,11 @@
-// Stand-in for DevExpress XtraReports: a report is its layout XML (bands, controls, parameters, subreport URLs) read and written back; nothing is rendered or exported.
+// Stand-in for DevExpress XtraReports: a report is its layout XML (bands, controls, parameters, subreport URLs) read and written back; no data is bound or printed, and the HTML and text exports give the report's DisplayName and the Text of its controls (subreports' included); PDF is not exported.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Xml.Linq;
@@ -239,11 +241,21 @@ namespace DevExpress.XtraReports.UI
 
         public IEnumerable<T> AllControls<T>() where T : XRControl => Descendants().OfType<T>().ToArray();
 
-        public virtual void CreateDocument(bool buildForInstantPreview) => throw NoEngine();
+        /// <summary>Nothing is laid out here: the exports read the layout directly.</summary>
+        public virtual void CreateDocument(bool buildForInstantPreview) { }
 
-        public Task ExportToHtmlAsync(Stream stream, HtmlExportOptions options, CancellationToken cancellationToken = default) => throw NoEngine();
+        /// <summary>A plain UTF-8 page: the DisplayName as its heading, then each control's Text as a paragraph.</summary>
+        public Task ExportToHtmlAsync(Stream stream, HtmlExportOptions options, CancellationToken cancellationToken = default)
+        {
+            var body = string.Concat(Texts().Select(m => $"<p>{WebUtility.HtmlEncode(m)}</p>"));
+            var title = WebUtility.HtmlEncode(DisplayName);
+            var html = $"<!DOCTYPE html><html><head><meta charset=\"utf-8\"><title>{title}</title></head><body><h1>{title}</h1>{body}</body></html>";
+            return stream.WriteAsync(Encoding.UTF8.GetBytes(html), cancellationToken).AsTask();
+        }
 
-        public Task ExportToTextAsync(Stream stream) => throw NoEngine();
+        /// <summary>UTF-8 lines: the DisplayName, then each control's Text.</summary>
+        public Task ExportToTextAsync(Stream stream)
+            => stream.WriteAsync(Encoding.UTF8.GetBytes(string.Join(Environment.NewLine, Texts().Prepend(DisplayName)) + Environment.NewLine)).AsTask();
 
         public Task ExportToPdfAsync(Stream stream) => throw NoEngine();
 
@@ -255,6 +267,11 @@ namespace DevExpress.XtraReports.UI
 
         protected virtual void Dispose(bool disposing) { }
 
-        private static NotSupportedException NoEngine() => new("Reports are not rendered: no report engine is available.");
+        /// <summary>The Text of the layout's controls in order, a loaded subreport's in its place.</summary>
+        private IEnumerable<string> Texts() => Descendants().SelectMany(m => m is XRSubreport { ReportSource: { } source }
+            ? source.Texts()
+            : new[] { m.Element?.Attribute("Text")?.Value }).Where(m => !string.IsNullOrEmpty(m));
+
+        private static NotSupportedException NoEngine() => new("Reports are not exported to PDF: no report engine is available.");
     }
 }

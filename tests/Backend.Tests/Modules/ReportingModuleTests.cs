@@ -1,7 +1,13 @@
 using System.Text;
 using System.Xml.Linq;
+using Backend.Tests.Web;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json;
+using QualaNor.Core.Authentication;
 using QualaNor.Core.Classes.Interfaces;
+using QualaNor.Core.Database;
+using QualaNor.Core.DbModels;
 using QualaNor.Core.DbModels.OwnedTypes;
 using QualaNor.Core.DbModels.Reporting;
 using QualaNor.Modules.Reporting.Services;
@@ -9,6 +15,7 @@ using Xunit;
 
 namespace Backend.Tests.Modules;
 
+[Collection(nameof(StartTests))]
 public class ReportingModuleTests
 {
     private const string MASTER_LAYOUT =
@@ -78,5 +85,42 @@ public class ReportingModuleTests
         Assert.Null(request.ID);
         Assert.Equal(report.Revision.GroupId, request.ReportGroupId);
         Assert.True(storage.IsValidUrl(url));
+    }
+
+    [Fact]
+    public async Task A_subscription_without_master_parameters_runs()
+    {
+        using var host = new LicensedBackEndHost();
+        var client = await host.AdminClient();
+        await host.AddModules(client, "QualaNor.Modules.Reporting");
+        var report = Report("Issued Dosimeters");
+        report.Xml = "<XtraReportsLayoutSerializer ControlType=\"DevExpress.XtraReports.UI.XtraReport, DevExpress.XtraReports\"><Bands>" +
+                     "<Item1 ControlType=\"DetailBand\" Name=\"Detail\"><Controls><Item1 ControlType=\"XRLabel\" Name=\"label1\" Text=\"Dosimeters\" />" +
+                     "</Controls></Item1></Bands></XtraReportsLayoutSerializer>";
+        using (var scope = host.Services.CreateScope())
+        using (var db = new CoreDbContext(AuthContext.GetFullDomainAccess(scope.ServiceProvider.GetRequiredService<Domain>().ID)))
+        {
+            db.ReportDefinitions.Add(report);
+            db.SaveChanges();
+        }
+
+        // Due since yesterday, with no master parameters: the background service runs it at once.
+        var saved = await client.PostAsync("/ReportSubscriptions/Subscribe", BackEndHost.Form(
+            ("ReportUrl", JsonConvert.SerializeObject(new ReportRequest(report))),
+            ("SubscriptionFrequency", nameof(SubscriptionFrequency.Day)),
+            ("StartDate", DateTime.UtcNow.AddDays(-2).ToString("o"))));
+        Assert.Contains("\"Successful\":true", await saved.Content.ReadAsStringAsync());
+
+        using var check = new CoreDbContext(AuthContext.FullSystemAccess);
+        var subscription = check.ReportSubscriptions.AsNoTracking().Single();
+        for (var i = 0; i < 300 && subscription.LastRun == null && subscription.Attempts == 0; i++)
+        {
+            await Task.Delay(100);
+            subscription = check.ReportSubscriptions.AsNoTracking().Single();
+        }
+        Assert.Null(subscription.ExceptionInfo?.Message);
+        Assert.Equal(ReportSubscriptionState.None, subscription.State);
+        Assert.NotNull(subscription.LastRun);
+        Assert.True(subscription.ScheduledDate > DateTimeOffset.UtcNow);
     }
 }
