@@ -97,8 +97,7 @@ public class ReportingModuleTests
         report.Xml = "<XtraReportsLayoutSerializer ControlType=\"DevExpress.XtraReports.UI.XtraReport, DevExpress.XtraReports\"><Bands>" +
                      "<Item1 ControlType=\"DetailBand\" Name=\"Detail\"><Controls><Item1 ControlType=\"XRLabel\" Name=\"label1\" Text=\"Dosimeters\" />" +
                      "</Controls></Item1></Bands></XtraReportsLayoutSerializer>";
-        using (var scope = host.Services.CreateScope())
-        using (var db = new CoreDbContext(AuthContext.GetFullDomainAccess(scope.ServiceProvider.GetRequiredService<Domain>().ID)))
+        using (var db = host.Db())
         {
             db.ReportDefinitions.Add(report);
             db.SaveChanges();

@@ -18,8 +18,7 @@ public class SimulationSensorConfigurationTests
         var client = await host.AdminClient();
         await host.AddModules(client, "QualaNor.Modules.Simulation");
         var sensor = new Sensor { AssetTypeId = new Guid("7D7D09D3-256A-4C15-9318-F86BEA6AE1F0"), SerialNo = "S-200", Name = "S-200", IsEnabled = true };
-        using (var scope = host.Services.CreateScope())
-        using (var db = new CoreDbContext(AuthContext.GetFullDomainAccess(scope.ServiceProvider.GetRequiredService<Domain>().ID)))
+        using (var db = host.Db())
         {
             db.Assets.Add(sensor);
             db.SaveChanges();

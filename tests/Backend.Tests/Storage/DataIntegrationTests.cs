@@ -24,17 +24,7 @@ public class DataIntegrationTests
         host.UseKestrel(0);
         host.StartServer();
         await host.AdminClient();
-        string token;
-        using (var scope = host.Services.CreateScope())
-        using (var core = new CoreDbContext(AuthContext.GetFullDomainAccess(scope.ServiceProvider.GetRequiredService<Domain>().ID)))
-        {
-            var accessToken = scope.ServiceProvider.GetRequiredService<QualaNor.Mvc.Controllers.TokenControl>().GenerateAccessToken(core);
-            accessToken.Name = "integration";
-            accessToken.RoleId = FixedRoleProvider.Instance.AdminRole.ID;
-            core.AccessTokens.Add(accessToken);
-            core.SaveChanges();
-            token = accessToken.Token;
-        }
+        var token = host.AccessToken("integration");
 
         var configuration = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string>
         {
@@ -66,8 +56,7 @@ public class DataIntegrationTests
             Assert.Empty(db.UserImports);
             Assert.Equal(LocalizedText.Company_Exception_NameRequired, Assert.Single(db.ImportFailures).ErrorMessage);
         }
-        using (var scope = host.Services.CreateScope())
-        using (var core = new CoreDbContext(AuthContext.GetFullDomainAccess(scope.ServiceProvider.GetRequiredService<Domain>().ID)))
+        using (var core = host.Db())
         {
             Assert.Equal(["DS", "HW"], core.Companies.Select(m => m.Code).OrderBy(m => m));
             Assert.Equal("HW", core.Users.Where(m => m.UserNumber == "U-1").Select(m => m.Company.Code).Single());

@@ -75,8 +75,7 @@ public class EventNotificationTests
         using var host = new SmtpHost(((IPEndPoint)listener.LocalEndpoint).Port);
         var client = await host.AdminClient();
         var sensor = new Sensor { AssetTypeId = new Guid("7D7D09D3-256A-4C15-9318-F86BEA6AE1F0"), SerialNo = "S-100", Name = "S-100", IsEnabled = true };
-        using (var scope = host.Services.CreateScope())
-        using (var db = new CoreDbContext(AuthContext.GetFullDomainAccess(scope.ServiceProvider.GetRequiredService<Domain>().ID)))
+        using (var db = host.Db())
         {
             db.Assets.Add(sensor);
             db.SaveChanges();

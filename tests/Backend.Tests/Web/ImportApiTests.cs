@@ -24,8 +24,7 @@ public class ImportApiTests
 
     private static DoseLimit[] DoseLimitsOf(LicensedBackEndHost host)
     {
-        using var scope = host.Services.CreateScope();
-        using var db = new CoreDbContext(AuthContext.GetFullDomainAccess(scope.ServiceProvider.GetRequiredService<Domain>().ID));
+        using var db = host.Db();
         return db.DoseLimits.OrderBy(m => m.Name).ToArray();
     }
 

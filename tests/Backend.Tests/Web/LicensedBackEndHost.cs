@@ -52,8 +52,7 @@ public class LicensedBackEndHost : BackEndHost
     /// <summary>Adds the named modules (their TypeName) to the account through Modules/Save, each after its dependencies.</summary>
     public async Task AddModules(HttpClient client, params string[] typeNames)
     {
-        using var scope = Services.CreateScope();
-        var db = new CoreDbContext(AuthContext.GetFullDomainAccess(scope.ServiceProvider.GetRequiredService<QualaNor.Core.DbModels.Domain>().ID));
+        using var db = Db();
         var modules = db.Modules.ToList();
         var added = db.ScopedModules.Select(m => m.ModuleId).ToHashSet();
         async Task Add(QualaNor.Modules.Module module)

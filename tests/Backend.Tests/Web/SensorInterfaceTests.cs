@@ -19,25 +19,9 @@ namespace Backend.Tests.Web;
 [Collection(nameof(StartTests))]
 public class SensorInterfaceTests
 {
-    private static CoreDbContext Db(LicensedBackEndHost host)
-    {
-        using var scope = host.Services.CreateScope();
-        return new CoreDbContext(AuthContext.GetFullDomainAccess(scope.ServiceProvider.GetRequiredService<Domain>().ID));
-    }
-
     private static async Task<HttpStatusCode> Post(LicensedBackEndHost host, HttpClient client, string path, string providerName, string body)
     {
-        string token;
-        using (var scope = host.Services.CreateScope())
-        using (var db = Db(host))
-        {
-            var accessToken = scope.ServiceProvider.GetRequiredService<TokenControl>().GenerateAccessToken(db);
-            accessToken.Name = "sensors";
-            accessToken.RoleId = FixedRoleProvider.Instance.AdminRole.ID;
-            db.AccessTokens.Add(accessToken);
-            db.SaveChanges();
-            token = accessToken.Token;
-        }
+        var token = host.AccessToken("sensors");
         var content = new StringContent(body, Encoding.UTF8);
         content.Headers.ContentType = new MediaTypeHeaderValue("application/" + providerName);
         return (await client.SendAsync(new HttpRequestMessage(HttpMethod.Post, path) { Content = content, Headers = { { "T", token } } })).StatusCode;
@@ -63,7 +47,7 @@ public class SensorInterfaceTests
             ("CustomMeasurementConfiguration.CustomMeasurementProperties[0].DisplayName", "Temperature"),
             ("CustomMeasurementConfiguration.CustomMeasurementProperties[0].TypeName", "Double")));
         Assert.Contains("\"Successful\":true", await saved.Content.ReadAsStringAsync());
-        using var db = Db(host);
+        using var db = host.Db();
         return db.AssetTypes.OfType<CustomSensorType>().Single();
     }
 

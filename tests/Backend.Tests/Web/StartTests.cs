@@ -28,6 +28,26 @@ public class BackEndHost : WebApplicationFactory<QualaNor.Mvc.Program>
         }));
     }
 
+    /// <summary>A context of the host's domain with the program's full access.</summary>
+    public CoreDbContext Db()
+    {
+        using var scope = Services.CreateScope();
+        return new CoreDbContext(AuthContext.GetFullDomainAccess(scope.ServiceProvider.GetRequiredService<Domain>().ID));
+    }
+
+    /// <summary>An access token of the Admin role, made as the program's TokenControl makes one.</summary>
+    public string AccessToken(string name)
+    {
+        using var scope = Services.CreateScope();
+        using var db = Db();
+        var accessToken = scope.ServiceProvider.GetRequiredService<TokenControl>().GenerateAccessToken(db);
+        accessToken.Name = name;
+        accessToken.RoleId = FixedRoleProvider.Instance.AdminRole.ID;
+        db.AccessTokens.Add(accessToken);
+        db.SaveChanges();
+        return accessToken.Token;
+    }
+
     public static FormUrlEncodedContent Form(params (string Key, string Value)[] fields)
         => new(fields.Select(f => new KeyValuePair<string, string>(f.Key, f.Value)));
 
@@ -71,17 +91,7 @@ public class StartTests
     {
         using var host = new BackEndHost();
         var client = host.CreateClient();
-        string token;
-        using (var scope = host.Services.CreateScope())
-        using (var db = new CoreDbContext(AuthContext.GetFullDomainAccess(scope.ServiceProvider.GetRequiredService<Domain>().ID)))
-        {
-            var accessToken = scope.ServiceProvider.GetRequiredService<TokenControl>().GenerateAccessToken(db);
-            accessToken.Name = "sensors";
-            accessToken.RoleId = FixedRoleProvider.Instance.AdminRole.ID;
-            db.AccessTokens.Add(accessToken);
-            db.SaveChanges();
-            token = accessToken.Token;
-        }
+        var token = host.AccessToken("sensors");
         HttpRequestMessage Message(string method, string withToken) => new(new HttpMethod(method), "/SensorInterface/EPD/S-100")
         {
             Content = new StringContent("[{\"DoseRate\":1.5}]", Encoding.UTF8, "application/json"),

@@ -32,16 +32,7 @@ public class StartWiringTests
     {
         using var host = new LicensedBackEndHost();
         var admin = await host.AdminClient();
-        string token;
-        using (var scope = host.Services.CreateScope())
-        using (var db = new CoreDbContext(AuthContext.GetFullDomainAccess(scope.ServiceProvider.GetRequiredService<Domain>().ID)))
-        {
-            var accessToken = scope.ServiceProvider.GetRequiredService<TokenControl>().GenerateAccessToken(db);
-            accessToken.Name = "sensors";
-            db.AccessTokens.Add(accessToken);
-            db.SaveChanges();
-            token = accessToken.Token;
-        }
+        var token = host.AccessToken("sensors");
         var start = DateTime.UtcNow.AddHours(-1);
         var body = "[" + string.Join(",", Enumerable.Range(0, 200).Select(i => $"{{\"Hp10DoseRate\":1.5,\"Timestamp\":\"{start.AddSeconds(i):O}\"}}")) + "]";
 
