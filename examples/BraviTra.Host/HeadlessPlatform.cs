@@ -12,11 +12,34 @@ namespace BraviTra.Host;
 /// </summary>
 public class HeadlessPlatform : IPlatformServices, ISystemResourcesProvider
 {
+    /// <summary>
+    /// Animations start and stop on any thread here, and the ticks come from the thread pool: the ticker's list of
+    /// timeouts is changed and read under one lock, as on a screen's single thread.
+    /// </summary>
     private class TimerTicker : Ticker
     {
+        private readonly object gate = new();
         private Timer timer;
 
-        protected override void EnableTimer() => timer ??= new Timer(_ => SendSignals(), null, 0, 15);
+        public override int Insert(Func<long, bool> timeout)
+        {
+            lock (gate)
+                return base.Insert(timeout);
+        }
+
+        public override void Remove(int handle)
+        {
+            lock (gate)
+                base.Remove(handle);
+        }
+
+        public override void Remove(int handle, IDispatcher dispatcher)
+        {
+            lock (gate)
+                base.Remove(handle, dispatcher);
+        }
+
+        protected override void EnableTimer() => timer ??= new Timer(_ => { lock (gate) SendSignals(); }, null, 0, 15);
 
         protected override void DisableTimer()
         {

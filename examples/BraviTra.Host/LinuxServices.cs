@@ -36,16 +36,20 @@ public class HeadlessDisplayService : DisplayService
     public override void AllowSleep() { }
 }
 
-/// <summary>Removable drives as Linux mounts them: each folder under the mount root (e.g. /media/USER) is a drive.</summary>
+/// <summary>
+/// Removable drives as Linux mounts them: each folder under the mount root (e.g. /media/USER) is a drive. The mount root
+/// is made at the first mount, so until then its parent is watched, with the folders below it.
+/// </summary>
 public class MountFolderStorageWatcher(string mountRoot) : RemovableStorageWatcher
 {
     private FileSystemWatcher watcher;
 
     public override void Start()
     {
-        if (watcher != null || !Directory.Exists(mountRoot))
+        var folder = Directory.Exists(mountRoot) ? mountRoot : Path.GetDirectoryName(mountRoot);
+        if (watcher != null || !Directory.Exists(folder))
             return;
-        watcher = new FileSystemWatcher(mountRoot) { EnableRaisingEvents = true };
+        watcher = new FileSystemWatcher(folder) { IncludeSubdirectories = folder != mountRoot, EnableRaisingEvents = true };
         watcher.Created += (_, _) => OnDeviceFound();
         watcher.Deleted += (_, _) => OnDeviceLost();
     }

@@ -132,9 +132,10 @@ public class JsonDerivedTypeConverter<T> : JsonConverter
         // JToken.FromObject uses a default serializer, so the caller's settings and converters do
         // not apply to the nested properties.
         var obj = (JObject)JToken.FromObject(value);
-        // The marker written is the attribute TypeName or just the short class name, and the short
-        // name fails the reader's "FullName, Assembly" check unless the attribute is present.
-        obj.Add("$type", attribute?.TypeName ?? valueType.Name);
+        // The marker written is the server's type named by the attribute, in the assembly the server
+        // builds it into (the one holding its CustomFieldValue), or just the short class name, which
+        // fails the reader's "FullName, Assembly" check.
+        obj.Add("$type", attribute != null ? attribute.TypeName.Split(',')[0] + ", " + typeof(CustomFieldValue).Assembly.GetName().Name : valueType.Name);
         obj.WriteTo(writer);
     }
 }

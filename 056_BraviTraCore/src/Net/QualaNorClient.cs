@@ -558,7 +558,7 @@ public class QualaNorClient : NotifyPropertyChanged, IQualaNorClient
     /// </summary>
     public async Task<Sensor> FindSensor(Guid sensorTypeId, string serialNo)
     {
-        var filter = new SensorIndexFilter { SensorTypeId = sensorTypeId, SerialNo = serialNo };
+        var filter = new SensorIndexFilter { AssetTypeId = sensorTypeId, SerialNo = serialNo };
         var allSensorsForSensorTypeAndSerialNo = await GetSensors(filter).ConfigureAwait(false);
         return allSensorsForSensorTypeAndSerialNo
             .OrderByDescending(m => m.IsEnabled)

@@ -535,9 +535,10 @@ namespace QualaNor.Modules.IssueReturn.Helpers
                 }
                 else
                 {
-                    // With no closed match, an open record matches when its return result has the
-                    // count, or when it is a transfer whose issue result has it.
-                    var exactOpenMatches = query2.Where(m => (m.ReturnResult is BaseEpdResult && ((BaseEpdResult)m.ReturnResult).IssueCount == issueCount) 
+                    // With no closed match, an open record matches when the count is one past its
+                    // issue result's (the EPD counts the issue), or when it is a transfer whose issue
+                    // result has it.
+                    var exactOpenMatches = query2.Where(m => (m.IssueResult is BaseEpdResult && ((BaseEpdResult)m.IssueResult).IssueCount + 1 == issueCount) 
                         || (m.IsTransfer && (m.IssueResult is BaseEpdResult && ((BaseEpdResult)m.IssueResult).IssueCount == issueCount)));
                     if(!exactOpenMatches.Any()) 
                     { 

@@ -89,8 +89,8 @@ namespace BraviTra.Devices
     }
 
     /// <summary>
-    /// An EPD: what it holds is read back as an EPD result; issuing stores the wearer, returning clears the issued state
-    /// and counts the issue.
+    /// An EPD: what it holds is read back as an EPD result; issuing stores the wearer and counts the issue (so a return
+    /// reads one count more than its issue, as the client and the server pair them), returning clears the issued state.
     /// </summary>
     public class EpdStandIn(uint serialNumber) : IElectronicDosemeter
     {
@@ -149,6 +149,7 @@ namespace BraviTra.Devices
             lock (syncRoot)
             {
                 (WearerId, WearerName, ActivityCode, IsIssued, Hp10Dose) = (wearerId, wearerName, activityCode, true, 0);
+                IssueCount++;
             }
             return Task.FromResult(new EpdIssueReturnResponse());
         }
@@ -158,7 +159,6 @@ namespace BraviTra.Devices
             lock (syncRoot)
             {
                 IsIssued = false;
-                IssueCount++;
             }
             return Task.FromResult(new EpdIssueReturnResponse());
         }

@@ -5,7 +5,6 @@ using BraviTra.Controls.WizardPages;
 using BraviTra.Core;
 using BraviTra.Core.ViewModels;
 using BraviTra.Devices;
-using BraviTra.Effects;
 using BraviTra.Host;
 using BraviTra.Pages;
 using BraviTra.Pages.DetailPages;
@@ -123,18 +122,6 @@ public sealed class ClientOnBackEnd : IDisposable
     public static void Tap(object page, string handler)
         => page.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(page, [null, EventArgs.Empty]);
 
-    /// <summary>Touches the item of a list, as the platform's touch effect reports a press and a release.</summary>
-    public static void Touch(Element list, object item)
-    {
-        var view = Descendants(list).OfType<View>().First(m => m.BindingContext == item && m.Effects.OfType<TouchEffect>().Any());
-        var touch = view.Effects.OfType<TouchEffect>().First();
-        foreach (var type in new[] { TouchActionType.Pressed, TouchActionType.Released })
-            touch.OnTouchAction(view, new TouchActionEventArgs(0, type, Point.Zero, true, view));
-    }
-
-    private static IEnumerable<Element> Descendants(Element element)
-        => ((IElementController)element).LogicalChildren.SelectMany(child => Descendants(child).Prepend(child));
-
     public static void Type(object page, string entry, string text)
     {
         var field = Named<Entry>(page, entry);
@@ -194,9 +181,11 @@ public class ClientJobsTests(ClientOnBackEnd client) : IClassFixture<ClientOnBac
         await Task.Delay(TimeSpan.FromSeconds(10.5));
         epd.Hp10Dose = 0.00012;
         ClientHost.Reader.Insert(epd);
-        await Shown<ReturnSuccessPage>(Frame);
+        var success = await Shown<ReturnSuccessPage>(Frame);
 
         Assert.False(epd.IsIssued);
+        // The server finds the open record from the EPD's issue count, so the client knows the wearer.
+        Assert.Equal("U100", success.ViewModel.ReturnViewModel.User?.UserNumber);
         using (var db = client.Db())
         {
             var returned = db.IssueReturnRecords.Include(m => m.ReturnResult).Single(m => m.Asset.SerialNo == ClientOnBackEnd.EpdSerialNo);
@@ -220,11 +209,6 @@ public class ClientJobsTests(ClientOnBackEnd client) : IClassFixture<ClientOnBac
         Settings.Instance.IsExactMatchSearchingEnabled = true;
         ClientOnBackEnd.Type(await Shown<EnterZonePage>(Frame), "ZoneNameTextBox", "Gate 1");
         ClientOnBackEnd.Type(await Shown<EnterAssetPage>(Frame), "AssetNumberTextBox", ClientOnBackEnd.ManualEpdSerialNo);
-        // The server's asset search answers every asset (AssetIndexFilter builds no condition): then the list of
-        // matches is shown and the user touches theirs.
-        await ClientOnBackEnd.Until(() => Frame().CurrentPage is SelectAssetPage or EnterActivityPage);
-        if (Frame().CurrentPage is SelectAssetPage matches)
-            ClientOnBackEnd.Touch(matches, matches.Assets.Single(m => m.SerialNo == ClientOnBackEnd.ManualEpdSerialNo));
         ClientOnBackEnd.Type(await Shown<EnterActivityPage>(Frame), "ActivityCodeTextBox", "T1");
         ClientOnBackEnd.Tap(await Shown<IssueConfirmationPage>(Frame), "NextButton_Tapped");
         await Shown<IssueSuccessPage>(Frame);

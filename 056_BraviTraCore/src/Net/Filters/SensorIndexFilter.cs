@@ -7,7 +7,7 @@ namespace BraviTra.Core.Net.Filters;
 public class SensorIndexFilter : IndexFilter
 {
 	public string? SerialNo { get; set; }
-	public Guid? SensorTypeId { get; set; }
+	public Guid? AssetTypeId { get; set; }
 	public Guid? TagId { get; set; }
 	public bool? IsEnabled { get; set; }
 	public Guid? CurrentZoneId { get; set; }
