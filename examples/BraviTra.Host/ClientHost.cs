@@ -19,13 +19,15 @@ namespace BraviTra.Host;
 
 /// <summary>
 /// Starts the client as its WPF host does, on a headless platform: the platform, the host's services, then the app.
-/// The devices on its ports are the stand-in EPD reader and telemetry receiver.
+/// The devices on its ports are the stand-in EPD reader, telemetry receiver and Bluetooth reader.
 /// </summary>
 public static class ClientHost
 {
     public static readonly EpdReaderStandIn Reader = new(new Port { Name = "EPD reader", Descriptor = "stand-in-epd-reader", VendorId = 0xEBB, ProductId = 0x340 });
 
     public static readonly TelemetryReceiverStandIn Receiver = new(new Port { Name = "Telemetry receiver", Descriptor = "stand-in-telemetry", VendorId = 0x483, ProductId = 0xA22B });
+
+    public static readonly BluetoothReaderStandIn Bluetooth = new(new Port { Name = "Bluetooth reader", Descriptor = "stand-in-bluetooth-reader", VendorId = 0x2DCF, ProductId = 0x6002 });
 
     public static App App { get; private set; }
 
@@ -34,7 +36,7 @@ public static class ClientHost
     {
         public override void Start()
         {
-            foreach (var port in new[] { Reader.Port, Receiver.Port }.Except(AvailablePorts))
+            foreach (var port in new[] { Reader.Port, Receiver.Port, Bluetooth.Port }.Except(AvailablePorts))
                 AvailablePorts.Add(port);
             IsLoaded = true;
         }
@@ -47,15 +49,18 @@ public static class ClientHost
         {
             builder.RegisterInstance<ISettings>(new FileSettings(Path.Combine(dataFolder, "Settings.json")));
             builder.RegisterInstance<TelemetryReceiverFactory>((port, token) => Task.FromResult(port.Equals(Receiver.Port) ? Receiver.Open() : null));
-            builder.RegisterInstance(new DeviceIdentifyingPortWatcher((port, token) => Task.FromResult<IComPortDevice>(port.Equals(Reader.Port) ? Reader : null),
+            builder.RegisterInstance(new DeviceIdentifyingPortWatcher((port, token) => Task.FromResult(Open(port)),
                 new CompositePortWatcher([new DevicePortWatcher()])));
             builder.RegisterInstance<FileService>(new WpfFileService());
             builder.RegisterInstance<RemovableStorageWatcher>(new MountFolderStorageWatcher(mountRoot));
             builder.RegisterInstance<DisplayService>(new HeadlessDisplayService());
             builder.RegisterInstance(new UserActivityService());
-            builder.RegisterInstance<EpdReaderFactory>((port, token) => Task.FromResult<IComPortDevice>(port.Equals(Reader.Port) ? Reader : null));
+            builder.RegisterInstance<EpdReaderFactory>((port, token) => Task.FromResult(Open(port)));
         }
     }
+
+    /// <summary>The reader on a port; a Bluetooth reader is opened anew each time, as the client disposes the one it let go.</summary>
+    private static IComPortDevice Open(Port port) => port.Equals(Reader.Port) ? Reader : port.Equals(Bluetooth.Port) ? Bluetooth.Open() : null;
 
     /// <summary>Starts the app once in this process, keeping its settings in the data folder; drives are the folders under the mount root.</summary>
     public static App Start(string dataFolder, string mountRoot)

@@ -5,6 +5,7 @@ using Sylenix.CS.Universal.Models;
 using Sylenix.Linq;
 using Sylenix.Logging;
 using Sylenix.Mvc.Builders;
+using Sylenix.Mvc.Responses;
 using Sylenix.Observable;
 using Sylenix.Observable.Models;
 using Sylenix.Reflection;
@@ -21,6 +22,7 @@ using QualaNor.SensorTypes.Epd.Enums;
 using QualaNor.SensorTypes.Epd.Neutron;
 using QualaNor.Core.Authentication;
 using QualaNor.Core.Classes;
+using QualaNor.Core.Classes.Csv;
 using QualaNor.Core.Database;
 using QualaNor.Core.DbModels;
 using QualaNor.Core.DbModels.Abstract;
@@ -562,6 +564,29 @@ namespace QualaNor.Modules.IssueReturn.Controllers
             var filename = $"Dose Records {HttpContext.ToClientLocalTime(filter.From):yyyy-MM-dd} to {HttpContext.ToClientLocalTime(filter.To ?? DateTime.UtcNow):yyyy-MM-dd}.csv";
             var resultClass = new IssueReturnCsvResult(records, this.authcontext, tableStorage, filename, true);
             return resultClass;
+        }
+
+        [HttpPost, HttpGet]
+        public CsvResult2 DownloadIssueReturnCsv(IssueReturnIndexFilter filter)
+        {
+            // One row per record, open ones included, in the order they were issued.
+            var records = db.IssueReturnRecords.Include(m => m.Asset).Include(m => m.User).Include(m => m.IssuedBy).Include(m => m.ReturnedBy).Include(m => m.Activity).Include(m => m.Zone)
+                .Where(filter.GetExpression()).AsEnumerable().OrderBy(m => m.DateIssued).ToList();
+
+            var displaySettings = DisplaySettings.GetDisplaySettings(this.authcontext);
+            var culture = HttpContext.GetCultureInfo();
+            // A column reads a path of properties from the record, e.g. "Asset.SerialNo".
+            CsvColumn Column(string path)
+            {
+                var type = typeof(IssueReturnRecord);
+                return new CsvColumn(HttpContext, displaySettings, path.Split('.').Select(name => { var property = type.GetProperty(name)!; type = property.PropertyType; return property; }).ToArray());
+            }
+            var columns = new[] { "Type", "Asset.SerialNo", "User.UserNumber", "User.FirstName", "User.LastName", "Activity.ActivityCode", "Zone.Name", "DateIssued", "IssuedBy.UserNumber", "DateReturned", "ReturnedBy.UserNumber" }
+                .Select(Column);
+
+            // Named as the dose records are, in the client's local time.
+            var filename = $"Issue Return Records {HttpContext.ToClientLocalTime(filter.From):yyyy-MM-dd} to {HttpContext.ToClientLocalTime(filter.To ?? DateTime.UtcNow):yyyy-MM-dd}.csv";
+            return new CsvResult2(columns.ToDictionary(column => column.Header, column => records.Select(record => column.GetDisplayValue(record, culture))), filename);
         }
 
         private static ILogger log => LogHelper.GetLogger<IssueReturnRecordsController>();

@@ -1,4 +1,5 @@
 using Sylenix.Logging;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
@@ -62,10 +63,7 @@ namespace QualaNor.Modules.IssueReturn.Responses
             response.ContentType = Sylenix.Core.Constants.CsvContentTypeCharsetUtf8;
 
             // Without a file name, the download is called report.csv.
-            if (fileName == null)
-                response.Headers.ContentDisposition = @"attachment; filename=""report.csv""";
-            else
-                response.Headers.ContentDisposition = @"attachment; filename=""" + fileName + "\"";
+            response.Headers.SetHttpFileName(fileName ?? "report.csv");
 
             using var streamWriter = new StreamWriter(response.Body, System.Text.Encoding.UTF8);
 

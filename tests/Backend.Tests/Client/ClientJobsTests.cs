@@ -62,6 +62,9 @@ public sealed class ClientOnBackEnd : IDisposable
 
     public string Address { get; }
 
+    /// <summary>The client's drives are the folders under it.</summary>
+    public string MountRoot { get; private set; }
+
     public CoreDbContext Db()
     {
         using var scope = BackEnd.Services.CreateScope();
@@ -74,7 +77,8 @@ public sealed class ClientOnBackEnd : IDisposable
     private async Task<MasterPage> Onboard()
     {
         var data = Directory.CreateTempSubdirectory("bravitra-").FullName;
-        var app = ClientHost.Start(data, Path.Combine(data, "media"));
+        MountRoot = Path.Combine(data, "media");
+        var app = ClientHost.Start(data, MountRoot);
 
         // A terminal not yet set up starts on the getting started page: the server's address, then its admin's
         // credentials, then the zone.
@@ -217,5 +221,38 @@ public class ClientJobsTests(ClientOnBackEnd client) : IClassFixture<ClientOnBac
         var issued = db.IssueReturnRecords.Include(m => m.User).Include(m => m.Zone).Include(m => m.Activity).Single(m => m.Asset.SerialNo == ClientOnBackEnd.ManualEpdSerialNo);
         Assert.Equal((IssueReturnRecordType.Manual, "U100", "Gate 1", "T1"), (issued.Type, issued.User.UserNumber, issued.Zone.Name, issued.Activity.ActivityCode));
         Assert.Null(issued.DateReturned);
+    }
+
+    [Fact]
+    public async Task Export_writes_the_issue_return_dose_and_session_records_to_the_drive()
+    {
+        var master = await client.Onboarded;
+        using (var db = client.Db())
+        {
+            var epd = ((SensorTypeRegistration)new EpdSensorType()).SensorTypes.Single(m => m.MeasurementType == typeof(EpdMeasurement));
+            var asset = new Sensor { ID = Guid.NewGuid(), AssetTypeId = epd.ID, SerialNo = "777777", IsEnabled = true };
+            db.Assets.Add(asset);
+            db.IssueReturnRecords.Add(new IssueReturnRecord
+            {
+                ID = Guid.NewGuid(), AssetId = asset.ID, UserId = db.Users.Single(m => m.UserNumber == "U100").ID, Type = IssueReturnRecordType.Manual,
+                Reason = "Returned by hand", DateIssued = DateTimeOffset.UtcNow.AddHours(-2), DateReturned = DateTimeOffset.UtcNow.AddHours(-1)
+            });
+            db.SaveChanges();
+        }
+        var drive = Directory.CreateDirectory(Path.Combine(client.MountRoot, "USB")).FullName;
+        Settings.Instance.SupervisorPin = null;
+        master.NavigateTo(typeof(ExportPage));
+        var page = (ExportPage)master.Detail;
+        await ClientOnBackEnd.Until(() => page.ExportViewModel?.SelectedStorageDevice != null);
+
+        ClientOnBackEnd.Tap(page, "ExportBtn_Tapped");
+
+        // Each file is named as the server names it (its filename*), after the terminal.
+        string Exported(string folder) => Directory.GetFiles(Path.Combine(drive, "BraviTra", folder)).SingleOrDefault();
+        await ClientOnBackEnd.Until(() => !page.ExportViewModel.IsExporting && Directory.Exists(Path.Combine(drive, "BraviTra")));
+        Assert.Matches(@"Issue Return Records \d{4}-\d{2}-\d{2} to \d{4}-\d{2}-\d{2}\.csv$", Exported("Issue Return Records"));
+        Assert.Contains("\"777777\",\"U100\"", File.ReadAllText(Exported("Issue Return Records")));
+        Assert.NotNull(Exported("Dose Records"));
+        Assert.NotNull(Exported("Session Records"));
     }
 }

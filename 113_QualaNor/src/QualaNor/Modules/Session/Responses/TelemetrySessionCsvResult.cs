@@ -101,6 +101,8 @@ public class TelemetrySessionCsvResult : DoseCsvResult<TelemetrySession>
                                                                                              .Select(m => m.Header))
                                                                               .ToArray();
 
+            context.HttpContext.Response.Headers.SetHttpFileName(fileName);
+
             // Encoding.UTF8 writes the byte order mark first, so spreadsheet programs detect the
             // encoding instead of guessing a legacy code page. Disposed asynchronously: the response
             // allows no synchronous writes.
