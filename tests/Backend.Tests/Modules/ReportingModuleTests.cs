@@ -122,4 +122,27 @@ public class ReportingModuleTests
         Assert.NotNull(subscription.LastRun);
         Assert.True(subscription.ScheduledDate > DateTimeOffset.UtcNow);
     }
+
+    [Fact]
+    public async Task A_built_in_layout_downloads_and_a_report_saved_without_a_layout_is_duplicated()
+    {
+        using var host = new LicensedBackEndHost();
+        var client = await host.AdminClient();
+        await host.AddModules(client, "QualaNor.Modules.Reporting");
+
+        // "Department Listing", a built-in report: its layout is a file of the web root.
+        var layout = XElement.Parse(await client.GetStringAsync("/ReportDefinitions/DownloadXml?id=f7b0c244-92ac-4580-b68f-369d820d751b"));
+        Assert.Equal("Department Listing", layout.Attribute("DisplayName")?.Value);
+
+        var saved = await client.PostAsync("/ReportDefinitions/Save", BackEndHost.Form(("ID", Guid.Empty.ToString()), ("Title", "Dosimeters")));
+        Assert.Contains("\"Successful\":true", await saved.Content.ReadAsStringAsync());
+        using var db = host.Db();
+        var report = db.ReportDefinitions.Single(m => m.Title == "Dosimeters");
+        var duplicated = await client.PostAsync("/ReportDefinitions/Duplicate", BackEndHost.Form(
+            ("ReportDefinitionId", report.ID.ToString()), ("NewReportDefinitionTitle", "Dosimeters (copy)")));
+
+        Assert.Contains("\"Successful\":true", await duplicated.Content.ReadAsStringAsync());
+        var copy = db.ReportDefinitions.AsNoTracking().Single(m => m.Title == "Dosimeters (copy)");
+        Assert.Equal("Blank Report", XElement.Parse(copy.Xml).Attribute("DisplayName")?.Value);
+    }
 }
