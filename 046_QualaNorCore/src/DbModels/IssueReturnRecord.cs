@@ -435,6 +435,7 @@ namespace QualaNor.Core.DbModels
 				case IssueReturnRecordType.IssuedOnly:
 				case IssueReturnRecordType.ReturnOnly:
 				case IssueReturnRecordType.ElectronicAlarmUpdate:
+				case IssueReturnRecordType.IR_CATCH_UP:
 					// AssetId is nullable, so this comparison does detect a missing asset.
 					if (this.AssetId == null)
 					{

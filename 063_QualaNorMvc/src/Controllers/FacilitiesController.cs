@@ -13,6 +13,7 @@ using System;
 using System.Linq;
 using System.Linq.Expressions;
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.EntityFrameworkCore;
 using QualaNor.Core.Database;
 using QualaNor.Mvc.Models.Filters;
 using System.Threading;
@@ -82,7 +83,7 @@ namespace QualaNor.Mvc.Controllers
                 }
                 else
                 {
-                    var existingFacility = db.Facilities.First(m => m.ID == viewModel.ID);
+                    var existingFacility = db.Facilities.Include(m => m.Address).First(m => m.ID == viewModel.ID);
 
                     existingFacility.Name = viewModel.Name;
                     existingFacility.AssetIdPrefix = viewModel.AssetIdPrefix;

@@ -9,7 +9,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Identity;
 using Microsoft.AspNetCore.Mvc;
-using Microsoft.Extensions.DependencyInjection;
+using Microsoft.EntityFrameworkCore.Infrastructure;
 using Sylenix.CS.Universal.Classes;
 using Sylenix.CS.Universal.Models;
 using Sylenix.Mvc.Builders;
@@ -22,6 +22,7 @@ using QualaNor.Core.Security.HashingService;
 using QualaNor.Modules.IssueReturn.Extensions;
 using QualaNor.Modules.Paging;
 using QualaNor.Modules.Responses;
+using QualaNor.Mvc.Authorization;
 using QualaNor.Mvc.Resources;
 
 namespace QualaNor.Mvc.Controllers
@@ -130,14 +131,12 @@ namespace QualaNor.Mvc.Controllers
 
         private readonly UserManager<ApplicationUser> userManager;
         private readonly IUserHashService userHashService;
-        private readonly IServiceProvider serviceProvider;
 
-        public UsersController(CoreDbContext dbContext, UserManager<ApplicationUser> userManager, IUserHashService userHashService, IServiceProvider serviceProvider)
+        public UsersController(CoreDbContext dbContext, UserManager<ApplicationUser> userManager, IUserHashService userHashService)
             : base(dbContext)
         {
             this.userManager = userManager;
             this.userHashService = userHashService;
-            this.serviceProvider = serviceProvider;
         }
 
         protected override IQueryable<User> DbSet => db.Users;
@@ -151,7 +150,7 @@ namespace QualaNor.Mvc.Controllers
                         var query = dbContext.Users
                             .Page(request)
                             .Select(m => new UserIndexRowViewModel { User = m, Company = m.Company, Department = m.Department });
-                        query.RegisterExecutionCallback(OnUsersPageLoaded);
+                        query.RegisterExecutionCallback(response => OnUsersPageLoaded(dbContext, response));
                         return query;
                     })
                     .Subscribe<User>()
@@ -179,12 +178,14 @@ namespace QualaNor.Mvc.Controllers
                 if (user.ID == Guid.Empty)
                 {
                     user.ID = Guid.NewGuid();
+                    user.RoleId = UserRoleAssignmentAuthorization.GetRoleIdForNewUser(db.Auth, user.RoleId);
                     db.Users.Add(user);
                     dbEntity = user;
                 }
                 else
                 {
                     dbEntity = db.Users.First(m => m.ID == user.ID);
+                    user.RoleId = UserRoleAssignmentAuthorization.GetRoleIdForExistingUser(db.Auth, dbEntity.RoleId, user.RoleId);
                     var entry = db.Entry(dbEntity);
                     var stored = entry.CurrentValues.Clone();
                     entry.CurrentValues.SetValues(user);
@@ -292,9 +293,9 @@ namespace QualaNor.Mvc.Controllers
         /// Fills the dose totals of this month and year, the blocking flag and, where the issue
         /// checks are available, the RCA access of each row.
         /// </summary>
-        private void OnUsersPageLoaded(PagingResponse<UserIndexRowViewModel> response)
+        private void OnUsersPageLoaded(CoreDbContext db, PagingResponse<UserIndexRowViewModel> response)
         {
-            var rcaAccessCalculator = serviceProvider.GetService<RcaAccessCalculator>();
+            var rcaAccessCalculator = db.GetService<RcaAccessCalculator>();
             var now = DateTimeOffset.Now;
 
             foreach (var row in response.Items)

@@ -77,7 +77,7 @@ public class SensorInterfaceMiddleware
 					switch (context.Request.Method)
 					{
 					case "GET":
-						sensorRequestHandler.Get(context, sensorTypeName, serialNo, httpEndpoint);
+						await sensorRequestHandler.Get(context, sensorTypeName, serialNo, httpEndpoint).ExecuteResultAsync(new Microsoft.AspNetCore.Mvc.ActionContext { HttpContext = context }).ConfigureAwait(continueOnCapturedContext: false);
 						break;
 					default:
 						await sensorRequestHandler.Post(context, sensorTypeName, serialNo, httpEndpoint, context.RequestAborted).ConfigureAwait(continueOnCapturedContext: false);

@@ -1,11 +1,13 @@
 using System.Net;
 using System.Text;
+using Newtonsoft.Json.Linq;
 using QualaNor.Core.Authentication;
+using QualaNor.Core.Resources;
 using Xunit;
 
 namespace Backend.Tests.Web;
 
-/// <summary>Tokens made by an administrator, and what the fixed Admin role is granted.</summary>
+/// <summary>Tokens made by an administrator, what the fixed Admin role is granted, and who may grant it.</summary>
 [Collection(nameof(StartTests))]
 public class AccessTokenTests
 {
@@ -44,5 +46,24 @@ public class AccessTokenTests
         var body = await menu.Content.ReadAsStringAsync();
         Assert.Contains("\"Successful\":true", body);
         Assert.Contains("\"SystemMenu\":[{", body);
+    }
+
+    [Fact]
+    public async Task A_user_without_the_role_assignment_capability_who_saves_himself_with_the_admin_role_keeps_his_own_role()
+    {
+        using var host = new LicensedBackEndHost();
+        var admin = await host.AdminClient();
+        var clientRoleId = FixedRoleProvider.Instance.BraviTraClientRole.ID;
+        (string, string)[] Bob(string id, Guid roleId) => [("ID", id), ("FirstName", "Bob"), ("LastName", "Client"), ("EmailAddress", "bob@example.com"), ("RoleId", roleId.ToString())];
+        var saved = await admin.PostAsync("/Users/Save", BackEndHost.Form([.. Bob(Guid.Empty.ToString(), clientRoleId), ("password", "Bob-Pa55word!")]));
+        var bobId = (string)JObject.Parse(await saved.Content.ReadAsStringAsync())["Data"];
+        var bob = host.CreateClient();
+        await bob.PostAsync("/Account/Login", BackEndHost.Form(("Username", "bob@example.com"), ("Password", "Bob-Pa55word!")));
+
+        var self = await bob.PostAsync("/Users/Save", BackEndHost.Form(Bob(bobId, FixedRoleProvider.Instance.AdminRole.ID)));
+
+        Assert.Contains(LocalizedText.CoreDbContext_Exception_NoPermission, await self.Content.ReadAsStringAsync());
+        using var db = host.Db();
+        Assert.Equal(clientRoleId, db.Users.Single(m => m.ID == Guid.Parse(bobId)).RoleId);
     }
 }

@@ -109,7 +109,7 @@ public class TelemetrySessionCsvResult : DoseCsvResult<TelemetrySession>
             await using var streamWriter = new StreamWriter(context.HttpContext.Response.Body, Encoding.UTF8);
 
             // Writes the CSV header
-            await streamWriter.WriteLineAsync(string.Join(',', headers.Select(h => $"\"{h}\"")));
+            await streamWriter.WriteAsync(string.Join(',', headers.Select(h => $"\"{h}\"")));
 
             var culture = CultureInfo.GetCultureInfo(displaySettings.CultureName);
 
