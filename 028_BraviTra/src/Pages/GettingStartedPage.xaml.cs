@@ -135,6 +135,7 @@ namespace BraviTra.Pages
             catch (Exception ex)
             {
                 log.Error("An error occurred when setting up the server connection.", ex);
+                ErrorMessage.Text = ex.Message;
             }
         }
 

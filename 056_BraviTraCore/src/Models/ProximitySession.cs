@@ -53,6 +53,7 @@ public class ProximitySession
 		{
 			DateStarted = DateTime.UtcNow,
 			ID = Guid.Empty,
+			ZoneId = AppState.Instance.Zone?.ID,
 		};
 
 		// Stopwatch must run before the row loop, because HandleSessionForRow only starts rows

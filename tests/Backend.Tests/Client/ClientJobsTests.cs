@@ -8,6 +8,7 @@ using BraviTra.Devices;
 using BraviTra.Host;
 using BraviTra.Pages;
 using BraviTra.Pages.DetailPages;
+using BraviTra.Pages.DetailPages.SettingsPages;
 using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.EntityFrameworkCore;
@@ -120,6 +121,10 @@ public sealed class ClientOnBackEnd : IDisposable
     public static T Named<T>(object page, string name)
         => (T)page.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(page);
 
+    /// <summary>The element and every element under it, templated ones included.</summary>
+    public static IEnumerable<Element> Descendants(Element element)
+        => ((IElementController)element).LogicalChildren.SelectMany(Descendants).Prepend(element);
+
     public static void Tap(View button) => button.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(button);
 
     /// <summary>Runs the handler a tap on a page's unnamed button raises.</summary>
@@ -221,6 +226,37 @@ public class ClientJobsTests(ClientOnBackEnd client) : IClassFixture<ClientOnBac
         var issued = db.IssueReturnRecords.Include(m => m.User).Include(m => m.Zone).Include(m => m.Activity).Single(m => m.Asset.SerialNo == ClientOnBackEnd.ManualEpdSerialNo);
         Assert.Equal((IssueReturnRecordType.Manual, "U100", "Gate 1", "T1"), (issued.Type, issued.User.UserNumber, issued.Zone.Name, issued.Activity.ActivityCode));
         Assert.Null(issued.DateReturned);
+    }
+
+    [Fact]
+    public async Task A_supervisor_PIN_set_in_security_settings_is_asked_for_and_a_wrong_one_refused()
+    {
+        var master = await client.Onboarded;
+        Settings.Instance.SupervisorPin = null;
+        master.NavigateTo(typeof(SettingsPage));
+        var settings = (SettingsPage)master.Detail;
+        settings.NavigateTo<SecuritySettingsPage>();
+        await ClientOnBackEnd.Until(() => ClientOnBackEnd.Descendants(settings).OfType<SecuritySettingsPage>().Any());
+        ClientOnBackEnd.Tap(ClientOnBackEnd.Descendants(settings).OfType<SecuritySettingsPage>().Single(), "AddSupervisorPinButton_Clicked");
+
+        // The new PIN, then its confirmation: another PIN does not confirm it.
+        ClientOnBackEnd.Type(master.Detail, "PinNumberTextBox", "2468");
+        var confirm = Assert.IsType<PinEntryPage>(master.Detail);
+        ClientOnBackEnd.Type(confirm, "PinNumberTextBox", "1357");
+        Assert.Same(confirm, master.Detail);
+        ClientOnBackEnd.Type(confirm, "PinNumberTextBox", "2468");
+        Assert.Same(settings, master.Detail);
+        Assert.Equal("2468", Settings.Instance.SupervisorPin);
+
+        // Settings, opened from another page, asks for it: a wrong PIN is refused with its message, the right one opens them.
+        master.NavigateTo(typeof(ElectronicIssueReturnPage));
+        master.NavigateTo(typeof(SettingsPage));
+        var asked = Assert.IsType<PinEntryPage>(master.Detail);
+        ClientOnBackEnd.Type(asked, "PinNumberTextBox", "1111");
+        Assert.Same(asked, master.Detail);
+        Assert.Contains(ClientOnBackEnd.Descendants(asked).OfType<Label>(), m => m.Text == BraviTra.Resources.LocalizedText.PinEntryPage_IncorrectPin);
+        ClientOnBackEnd.Type(asked, "PinNumberTextBox", "2468");
+        Assert.IsType<SettingsPage>(master.Detail);
     }
 
     [Fact]

@@ -95,7 +95,7 @@ namespace BraviTra.Pages.DetailPages
 
             ViewModel.Dispose();
 
-            master.ViewModel.DeviceSelector.DetachPropertyChanged<ComPortDeviceSelector>(m => m.ComPortDevices, OnEpdReaderChanged);
+            master.ViewModel.DeviceSelector.DetachPropertyChanged<ComPortDeviceSelector>(m => m.ComPortDevices, OnEpdReaderChanged, false);
         }
 
         #endregion
