@@ -135,6 +135,9 @@ public class SyncChangeTracker
 
         var syncChangeEntry = syncableEntity.CreateSyncChangeEntry<T>(dbContext,
                                                                              syncEntryKeyBuilderFactory, changeType);
+        // Added after the context dated this save's entities, so it is dated here: preparing the
+        // queued sync drops only what was queued before the last periodic sync started.
+        syncChangeEntry.DateCreated = DateTimeOffset.UtcNow;
 
         // Only host history rows carry the originator id, taken from the options; client outbound
         // rows do not get it.

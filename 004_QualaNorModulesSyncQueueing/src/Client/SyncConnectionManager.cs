@@ -105,13 +105,6 @@ public class SyncConnectionManager : IDisposable
                     syncStateTracker.PersistSyncConnectionState(syncConfig, connectionManager.Connection.State);
                 };
 
-                log.Debug(m => m("Sending client statistics to '{0}'...", syncConfig.SyncHostUrl));
-
-                await new SignalRSyncClientService(connectionManager.Connection).SendClientStatistics(await ClientStatistics.CreateAsync(syncConfig.DomainId), cancellationToken)
-                    .ConfigureAwait(false);
-
-                log.Debug(m => m("Sent client statistics to '{0}'.", syncConfig.SyncHostUrl));
-
                 // Connect to the host but also setup an awaitable task that will only complete when the connection
                 // is closed. This will ensure this coroutine does not "end" until the connection is closed so the
                 // connection can be handled independently of the async calls.
@@ -254,6 +247,15 @@ public class SyncConnectionManager : IDisposable
                             updateProcessState(s => s.RemoveFlag(SyncProcessState.PausedByHost));
                         }
                     });
+
+                // Sent once the handlers listen: the host answers with its statistics, which start the
+                // processing.
+                log.Debug(m => m("Sending client statistics to '{0}'...", syncConfig.SyncHostUrl));
+
+                await new SignalRSyncClientService(connectionManager.Connection).SendClientStatistics(await ClientStatistics.CreateAsync(syncConfig.DomainId), cancellationToken)
+                    .ConfigureAwait(false);
+
+                log.Debug(m => m("Sent client statistics to '{0}'.", syncConfig.SyncHostUrl));
 
                 // Blocking and persistent call. This will halt until the connection to the host is lost.
                 log.Debug(m => m("Waiting for connection to '{0}' to be closed...", syncConfig.SyncHostUrl));

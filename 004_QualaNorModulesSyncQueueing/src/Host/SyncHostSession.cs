@@ -132,13 +132,13 @@ namespace QualaNor.Modules.SyncQueueing.Host
                 using var dbContext = new CoreDbContext(AuthContext.GetFullDomainAccess(domainId));
                 dbContext.ChangeTracker.QueryTrackingBehavior = QueryTrackingBehavior.NoTracking;
 
-                // Entities are looked up once per entry and grouped by CLR type, so the later loop
-                // only reads from dictionaries.
+                // Entities are looked up once per record and grouped by CLR type, so the later loop
+                // only reads from dictionaries; a record changed twice is pending twice.
                 var entities = nextChangesResult
                     .GroupBy(changeEntry => dbContext.Model.FindEntityType(changeEntry).ClrType)
                     .ToDictionary(
                         group => group.Key,
-                        group => group.ToDictionary(
+                        group => group.DistinctBy(changeEntry => changeEntry.EntityId).ToDictionary(
                             changeEntry => changeEntry.EntityId,
                             changeEntry => dbContext.Model.FindEntityType(changeEntry).ClrType.GetAll<DbEntity>(dbContext)
                                 .Where(entity => entity.ID == changeEntry.EntityId)

@@ -67,6 +67,10 @@ namespace QualaNor.Core.NewSyncConcept
             using (var db = new CoreDbContext(AuthContext))
             {
                 new HostSyncManager(db).CheckCanSync(new DbContextSyncRequest { ClientInfo = Request.ClientInfo });
+                // The occurrence refers to the client, so a client seen for the first time is
+                // registered first, as the host's other sync paths do.
+                if (!db.SyncClients.Any(m => m.ID == Request.ClientInfo.ID))
+                    db.SyncClients.Add(Request.ClientInfo);
 
                 var syncOccurrence = new SyncOccurrence
                 {

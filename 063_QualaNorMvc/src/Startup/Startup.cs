@@ -257,7 +257,11 @@ public class Startup
         services.AddLicenceFilter();
         services.AddReportViewPaths();
         services.AddSinglePageApplication(Environment, Environment.GetFileProviders(["QualaNor"], typeof(Startup).Assembly));
-        services.AddSignalR().AddSignalRJsonSerializer();
+        // The sync hubs carry whole summaries and batches of records, far above SignalR's 32 KB default.
+        services.AddSignalR()
+            .AddHubOptions<DbSyncHub>(options => options.MaximumReceiveMessageSize = null)
+            .AddHubOptions<QualaNor.Modules.SyncQueueing.Host.SyncQueueHub>(options => options.MaximumReceiveMessageSize = null)
+            .AddSignalRJsonSerializer();
         services.AddSingleton<SensorEventSubscriptions>();
         services.AddSingleton<DbSetUpdatedHubManager>();
         services.AddSingleton<Sylenix.SignalR.MvcServer.Hubs.Interfaces.IDbSetUpdatedHub, DbSetUpdatedHub>();

@@ -1,6 +1,9 @@
+using Backend.Tests.Client;
+using Backend.Tests.Web;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Options;
+using QualaNor.Core.DbModels;
 using QualaNor.Module.Sync.Options;
 using QualaNor.Modules.Sync;
 using QualaNor.Modules.Sync.BackgroundServices;
@@ -25,5 +28,44 @@ public class SyncModuleTests
         var options = services.BuildServiceProvider().GetRequiredService<IOptionsMonitor<SyncFailurePurgerOptions>>().CurrentValue;
         Assert.True(options.BatchSize > 0);
         Assert.True(options.PurgeInterval > TimeSpan.Zero);
+    }
+}
+
+[Collection(nameof(StartTests))]
+public class SyncBetweenBackEndsTests
+{
+    private static async Task Save(HttpClient admin, Guid id, string name)
+        => Assert.Contains("\"Successful\":true", await (await admin.PostAsync("/Companies/Save", BackEndHost.Form(("ID", id.ToString()), ("Name", name)))).Content.ReadAsStringAsync());
+
+    [Fact]
+    public async Task After_offline_set_up_each_side_gets_the_others_records_through_the_periodic_and_the_queued_sync()
+    {
+        string[] modules = ["QualaNor.Modules.Sync", "QualaNor.Modules.SyncQueueing"];
+        using var host = new LicensedBackEndHost();
+        host.UseKestrel(0);
+        host.StartServer();
+        var hostAdmin = await host.AdminClient();
+        await host.AddModules(hostAdmin, modules);
+        using var client = SeparateBackEnd.Start("client@example.com", modules);
+
+        // The first periodic sync runs at once; the next would be due an hour later.
+        var setUp = await client.Admin.PostAsync("/SyncClients/SetupOfflineSync", BackEndHost.Form(("SyncHostUri", host.ClientOptions.BaseAddress.ToString()),
+            ("Username", "admin@example.com"), ("Password", LicensedBackEndHost.AdminPassword), ("SyncInterval", "01:00:00")));
+        Assert.Contains("\"Successful\":true", await setUp.Content.ReadAsStringAsync());
+        await ClientOnBackEnd.Until(() => { using var db = host.Db(); return db.SyncOccurrences.Any(m => m.SyncState == SyncState.RanToCompletion); });
+
+        // The queued sync then finds the company the host created and renamed as two pending changes.
+        await Save(hostAdmin, Guid.Empty, "Made on host");
+        await Save(client.Admin, Guid.Empty, "Made on client");
+        await Save(hostAdmin, Guid.Empty, "Created on host");
+        using (var db = host.Db())
+        {
+            await Save(hostAdmin, db.Companies.Single(m => m.Name == "Created on host").ID, "Renamed on host");
+            var upgraded = await client.Admin.PostAsync("/Domains/UpgradeSyncConfiguration", BackEndHost.Form(("domainId", db.Auth.DomainId.ToString())));
+            Assert.Contains("\"Successful\":true", await upgraded.Content.ReadAsStringAsync());
+        }
+
+        await ClientOnBackEnd.Until(() => client.CompanyNames().Order().SequenceEqual(["Made on client", "Made on host", "Renamed on host"]));
+        await ClientOnBackEnd.Until(() => { using var db = host.Db(); return db.Companies.Any(m => m.Name == "Made on client"); });
     }
 }

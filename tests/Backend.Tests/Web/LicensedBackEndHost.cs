@@ -41,11 +41,11 @@ public class LicensedBackEndHost : BackEndHost
     }
 
     /// <summary>A client signed in as the first administrator (created on first use).</summary>
-    public async Task<HttpClient> AdminClient()
+    public async Task<HttpClient> AdminClient(string username = "admin@example.com")
     {
         var client = CreateClient();
-        await CreateAdmin(client, AdminPassword);
-        await client.PostAsync("/Account/Login", Form(("Username", "admin@example.com"), ("Password", AdminPassword)));
+        await CreateAdmin(client, AdminPassword, username);
+        await client.PostAsync("/Account/Login", Form(("Username", username), ("Password", AdminPassword)));
         return client;
     }
 

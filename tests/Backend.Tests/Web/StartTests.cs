@@ -52,8 +52,8 @@ public class BackEndHost : WebApplicationFactory<QualaNor.Mvc.Program>
         => new(fields.Select(f => new KeyValuePair<string, string>(f.Key, f.Value)));
 
     /// <summary>Creates the first administrator, which logs the client in.</summary>
-    public static async Task<string> CreateAdmin(HttpClient client, string password = "Admin-Pa55word!")
-        => await (await client.PostAsync("/Account/CreateAdminUser", Form(("Username", "admin@example.com"), ("Password", password)))).Content.ReadAsStringAsync();
+    public static async Task<string> CreateAdmin(HttpClient client, string password = "Admin-Pa55word!", string username = "admin@example.com")
+        => await (await client.PostAsync("/Account/CreateAdminUser", Form(("Username", username), ("Password", password)))).Content.ReadAsStringAsync();
 }
 
 [CollectionDefinition(nameof(StartTests), DisableParallelization = true)]

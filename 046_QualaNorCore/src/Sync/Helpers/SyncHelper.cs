@@ -18,6 +18,10 @@ public class SyncHelper : ISyncHelper
     public Task InitiateSync(ISyncConfig syncConfig, bool isFirstRun = false)
         => new DbSyncClientSession(syncConfig).RunAsync(isFirstRun, CancellationToken.None);
 
+    /// <summary>
+    /// Runs off the caller's thread: a periodic sync starts when a domain is saved, which may be
+    /// inside the saver's transaction.
+    /// </summary>
     public Task RunSync(ISyncConfig syncConfig, CancellationToken cancellationToken)
-        => new DbSyncClientSession(syncConfig).Run(cancellationToken);
+        => Task.Run(() => new DbSyncClientSession(syncConfig).Run(cancellationToken));
 }
