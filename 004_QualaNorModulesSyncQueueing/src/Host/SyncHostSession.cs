@@ -140,9 +140,10 @@ namespace QualaNor.Modules.SyncQueueing.Host
                         group => group.Key,
                         group => group.DistinctBy(changeEntry => changeEntry.EntityId).ToDictionary(
                             changeEntry => changeEntry.EntityId,
-                            changeEntry => dbContext.Model.FindEntityType(changeEntry).ClrType.GetAll<DbEntity>(dbContext)
+                            changeEntry => dbContext.Model.FindEntityType(changeEntry).ClrType.GetAll<ISyncableEntity>(dbContext)
                                 .Where(entity => entity.ID == changeEntry.EntityId)
-                                .FirstOrDefault(m => m.IsDeleted == (changeEntry.ChangeType == ChangeType.Delete))));
+                                .AsEnumerable()
+                                .FirstOrDefault(m => m is not DbEntity dbEntity || dbEntity.IsDeleted == (changeEntry.ChangeType == ChangeType.Delete))));
 
                 // The loop follows the reader's order rather than the grouping, so payloads keep
                 // the queue order.

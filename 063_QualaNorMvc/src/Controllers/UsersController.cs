@@ -174,6 +174,19 @@ namespace QualaNor.Mvc.Controllers
         {
             return ApiResponseBuilder.Create<Guid?>(async () =>
             {
+                // A refused password refuses the whole save, so no user is stored without its login.
+                if (!string.IsNullOrEmpty(password))
+                {
+                    foreach (var validator in userManager.PasswordValidators)
+                    {
+                        var result = await validator.ValidateAsync(userManager, null, password).ConfigureAwait(false);
+                        if (!result.Succeeded)
+                        {
+                            throw new InvalidOperationException(string.Join(" ", result.Errors.Select(m => m.Description)));
+                        }
+                    }
+                }
+
                 User dbEntity;
                 if (user.ID == Guid.Empty)
                 {
