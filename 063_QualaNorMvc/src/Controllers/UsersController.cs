@@ -179,11 +179,7 @@ namespace QualaNor.Mvc.Controllers
                 {
                     foreach (var validator in userManager.PasswordValidators)
                     {
-                        var result = await validator.ValidateAsync(userManager, null, password).ConfigureAwait(false);
-                        if (!result.Succeeded)
-                        {
-                            throw new InvalidOperationException(string.Join(" ", result.Errors.Select(m => m.Description)));
-                        }
+                        ThrowIfRefused(await validator.ValidateAsync(userManager, null, password).ConfigureAwait(false));
                     }
                 }
 
@@ -296,6 +292,11 @@ namespace QualaNor.Mvc.Controllers
                 result = await userManager.ResetPasswordAsync(identityUser, resetToken, password).ConfigureAwait(false);
             }
 
+            ThrowIfRefused(result);
+        }
+
+        private static void ThrowIfRefused(IdentityResult result)
+        {
             if (!result.Succeeded)
             {
                 throw new InvalidOperationException(string.Join(" ", result.Errors.Select(m => m.Description)));

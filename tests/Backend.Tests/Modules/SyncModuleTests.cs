@@ -4,7 +4,6 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Options;
 using QualaNor.Core.DbModels;
-using QualaNor.Core.DbModels.EventTriggers;
 using QualaNor.Module.Sync.Options;
 using QualaNor.Modules.Sync;
 using QualaNor.Modules.Sync.BackgroundServices;
@@ -70,10 +69,7 @@ public class SyncBetweenBackEndsTests
         await ClientOnBackEnd.Until(() => { using var db = host.Db(); return db.Companies.Any(m => m.Name == "Made on client"); });
 
         // An event trigger's criterion is synced without being a DbEntity; the queue keeps moving after it.
-        static string TypeName(Type type) => $"{type.FullName}, {type.Assembly.GetName().Name}";
-        var trigger = await hostAdmin.PostAsync("/EventTriggers/Save", BackEndHost.Form(("$type", TypeName(typeof(ThresholdEventTrigger))), ("ID", Guid.Empty.ToString()),
-            ("Name", "High dose rate"), ("SensorTypeId", "7D7D09D3-256A-4C15-9318-F86BEA6AE1F0"), ("EventTriggerCriteria[0].$type", TypeName(typeof(ThresholdEventTriggerCriterion))),
-            ("EventTriggerCriteria[0].PropertyName", "Hp10DoseRate"), ("EventTriggerCriteria[0].ComparisonType", "GreaterThan"), ("EventTriggerCriteria[0].ThresholdValue", "1")));
+        var trigger = await hostAdmin.PostAsync("/EventTriggers/Save", BackEndHost.Form(EventNotificationTests.HighDoseRateTrigger));
         Assert.Contains("\"Successful\":true", await trigger.Content.ReadAsStringAsync());
         using (var db = host.Db())
         {

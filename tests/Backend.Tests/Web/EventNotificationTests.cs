@@ -67,6 +67,21 @@ public class EventNotificationTests
         return message.ToString();
     }
 
+    private static string TypeName(Type type) => $"{type.FullName}, {type.Assembly.GetName().Name}";
+
+    /// <summary>The form of a threshold event trigger on every EPD above 1 µSv/h.</summary>
+    public static readonly (string, string)[] HighDoseRateTrigger =
+    [
+        ("$type", TypeName(typeof(ThresholdEventTrigger))),
+        ("ID", Guid.Empty.ToString()),
+        ("Name", "High dose rate"),
+        ("SensorTypeId", "7D7D09D3-256A-4C15-9318-F86BEA6AE1F0"),
+        ("EventTriggerCriteria[0].$type", TypeName(typeof(ThresholdEventTriggerCriterion))),
+        ("EventTriggerCriteria[0].PropertyName", "Hp10DoseRate"),
+        ("EventTriggerCriteria[0].ComparisonType", "GreaterThan"),
+        ("EventTriggerCriteria[0].ThresholdValue", "1"),
+    ];
+
     [Fact]
     public async Task A_threshold_event_ends_as_a_notification_sent_through_smtp()
     {
@@ -80,21 +95,12 @@ public class EventNotificationTests
             db.Assets.Add(sensor);
             db.SaveChanges();
         }
-        static string TypeName(Type type) => $"{type.FullName}, {type.Assembly.GetName().Name}";
 
         // A trigger on every EPD above 1 µSv/h, with an email target for new events.
-        var saved = await client.PostAsync("/EventTriggers/Save", BackEndHost.Form(
-            ("$type", TypeName(typeof(ThresholdEventTrigger))),
-            ("ID", Guid.Empty.ToString()),
-            ("Name", "High dose rate"),
-            ("SensorTypeId", "7D7D09D3-256A-4C15-9318-F86BEA6AE1F0"),
-            ("EventTriggerCriteria[0].$type", TypeName(typeof(ThresholdEventTriggerCriterion))),
-            ("EventTriggerCriteria[0].PropertyName", "Hp10DoseRate"),
-            ("EventTriggerCriteria[0].ComparisonType", "GreaterThan"),
-            ("EventTriggerCriteria[0].ThresholdValue", "1"),
+        var saved = await client.PostAsync("/EventTriggers/Save", BackEndHost.Form([.. HighDoseRateTrigger,
             ("NotificationTargets[0].$type", TypeName(typeof(EmailTarget))),
             ("NotificationTargets[0].EmailAddress", "rso@example.com"),
-            ("NotificationTargets[0].NotifyOnCreate", "true")));
+            ("NotificationTargets[0].NotifyOnCreate", "true")]));
         Assert.Contains("\"Successful\":true", await saved.Content.ReadAsStringAsync());
 
         var mail = ReceiveMail(listener);
