@@ -124,6 +124,8 @@ syncFailureHandler.OnSuccess(clientChangePayload.ChangeEntry);
 
 db.SaveChanges();
 
+outboundQueueWriter.Remove((OutboundClientChangeEntry)clientChangePayload.ChangeEntry);
+
 log.Trace(m => m("Removed {0} ({1}) change from the outbound queue. (changeNo: {2})", clientChangePayload.ChangeEntry.EntityClrTypeFullName, clientChangePayload.ChangeEntry.ChangeType, clientChangePayload.ChangeEntry.ChangeNo));
 }
 catch (Exception er)

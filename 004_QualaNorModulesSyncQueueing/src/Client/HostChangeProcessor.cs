@@ -49,11 +49,13 @@ public class HostChangeProcessor : SyncChangeProcessor
             //We failed to process the batch. Try to reprocess each individually so we process as many as possible.
             log.Error(m => m("An error occurred when processing a batch of host changes. Falling back to processing changes individually."), er);
 
-            // Each change is retried in its own save, so one bad change cannot block the rest.
+            // Each change is retried in its own save, so one bad change cannot block the rest, and is
+            // acknowledged once applied or recorded as a failure, which then carries it.
             // Transient network failures skip this fallback and propagate.
             foreach (var hostChangePayload in hostChangePayloads)
             {
                 await TryProcessHostChange(hostChangePayload, cancellationToken).ConfigureAwait(false);
+                await signalRSyncClient.AcknowledgeChange(hostChangePayload, cancellationToken).ConfigureAwait(false);
             }
         }
     }

@@ -133,7 +133,7 @@ public class SyncConnectionManager : IDisposable
 
                 var signalRSyncClient = new SignalRSyncClientService(connectionManager.Connection);
                 using var hostChangeReader = new HostChangeReader(signalRSyncClient);
-                var processManager = new SyncProcessManager(signalRSyncClient,
+                using var processManager = new SyncProcessManager(signalRSyncClient,
                     new SyncClientOutboundQueueReader(syncConfig),
                     new SyncClientOutboundQueueWriter(syncConfig),
                     new ClientSyncConflictResolver(),

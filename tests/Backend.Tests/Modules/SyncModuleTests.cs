@@ -1,3 +1,4 @@
+using System.Text.Json;
 using Backend.Tests.Client;
 using Backend.Tests.Web;
 using Microsoft.Extensions.DependencyInjection;
@@ -34,8 +35,19 @@ public class SyncModuleTests
 [Collection(nameof(StartTests))]
 public class SyncBetweenBackEndsTests
 {
-    private static async Task Save(HttpClient admin, Guid id, string name)
-        => Assert.Contains("\"Successful\":true", await (await admin.PostAsync("/Companies/Save", BackEndHost.Form(("ID", id.ToString()), ("Name", name)))).Content.ReadAsStringAsync());
+    private static async Task Succeeds(HttpClient admin, string path, FormUrlEncodedContent form)
+        => Assert.Contains("\"Successful\":true", await (await admin.PostAsync(path, form)).Content.ReadAsStringAsync());
+
+    private static Task Save(HttpClient admin, Guid id, string name)
+        => Succeeds(admin, "/Companies/Save", BackEndHost.Form(("ID", id.ToString()), ("Name", name)));
+
+    /// <summary>The domain as read, to be saved back.</summary>
+    private static async Task<FormUrlEncodedContent> DomainForm(HttpClient admin, Guid domainId)
+    {
+        using var read = JsonDocument.Parse(await (await admin.PostAsync("/Domains/GetOne", BackEndHost.Form(("EntityId", domainId.ToString())))).Content.ReadAsStringAsync());
+        return BackEndHost.Form([.. read.RootElement.GetProperty("Data").GetProperty("Items")[0].EnumerateObject()
+            .Where(m => m.Value.ValueKind is not (JsonValueKind.Null or JsonValueKind.Object or JsonValueKind.Array)).Select(m => (m.Name, m.Value.ToString()))]);
+    }
 
     [Fact]
     public async Task After_offline_set_up_each_side_gets_the_others_records_through_the_periodic_and_the_queued_sync()
@@ -80,5 +92,23 @@ public class SyncBetweenBackEndsTests
         await Save(client.Admin, Guid.Empty, "After trigger on client");
         await ClientOnBackEnd.Until(() => client.CompanyNames().Contains("After trigger on host"));
         await ClientOnBackEnd.Until(() => { using var db = host.Db(); return db.Companies.Any(m => m.Name == "After trigger on client"); });
+        // That client change was pending alone; once pushed it leaves the outbound queue.
+        await ClientOnBackEnd.Until(() => client.SyncQueues().Outbound == 0);
+
+        // The same key saved on each side while the client's sync configuration is removed can't be applied on the
+        // client: it is recorded once, and later records still cross both ways.
+        Guid domainId;
+        using (var db = host.Db()) domainId = db.Auth.DomainId.Value;
+        var domain = await DomainForm(client.Admin, domainId);
+        await Succeeds(client.Admin, "/Domains/DeleteSyncConfiguration", BackEndHost.Form(("domainId", domainId.ToString())));
+        foreach (var (admin, value) in new[] { (hostAdmin, "On host"), (client.Admin, "On client") })
+            await Succeeds(admin, "/CustomResources/Save", BackEndHost.Form(("Key", "MenuItem_Dashboard_Title"), ("Value", value)));
+        await Succeeds(client.Admin, "/Domains/Save", domain);
+        await Save(hostAdmin, Guid.Empty, "After conflict on host");
+        await Save(client.Admin, Guid.Empty, "After conflict on client");
+        await ClientOnBackEnd.Until(() => client.CompanyNames().Contains("After conflict on host"));
+        await ClientOnBackEnd.Until(() => { using var db = host.Db(); return db.Companies.Any(m => m.Name == "After conflict on client"); });
+        await ClientOnBackEnd.Until(() => client.SyncQueues().Outbound == 0);
+        Assert.Equal(1, client.SyncQueues().Failures);
     }
 }

@@ -26,14 +26,18 @@ public sealed class SeparateBackEnd : IDisposable
 
     private readonly IDisposable host;
     private readonly Func<string[]> companyNames;
+    private readonly Func<(int, int)> syncQueues;
 
-    private SeparateBackEnd((IDisposable Host, HttpClient Admin, Func<string[]> CompanyNames) started)
-        => (host, Admin, companyNames) = started;
+    private SeparateBackEnd((IDisposable Host, HttpClient Admin, Func<string[]> CompanyNames, Func<(int, int)> SyncQueues) started)
+        => (host, Admin, companyNames, syncQueues) = started;
 
     /// <summary>A client signed in as the back end's first administrator.</summary>
     public HttpClient Admin { get; }
 
     public string[] CompanyNames() => companyNames();
+
+    /// <summary>The client's pending outbound changes and its recorded sync failures.</summary>
+    public (int Outbound, int Failures) SyncQueues() => syncQueues();
 
     /// <summary>Starts the back end, its first administrator named <paramref name="admin"/>, with the named modules added.</summary>
     public static SeparateBackEnd Start(string admin, params string[] modules)
@@ -44,12 +48,12 @@ public sealed class SeparateBackEnd : IDisposable
         using (context.EnterContextualReflection())
         {
             var start = context.LoadFromAssemblyPath(path).GetType(typeof(SeparateBackEnd).FullName).GetMethod(nameof(StartInContext));
-            return new((ValueTuple<IDisposable, HttpClient, Func<string[]>>)start.Invoke(null, [admin, modules]));
+            return new((ValueTuple<IDisposable, HttpClient, Func<string[]>, Func<(int, int)>>)start.Invoke(null, [admin, modules]));
         }
     }
 
     /// <summary>Runs in the back end's own load context.</summary>
-    public static (IDisposable, HttpClient, Func<string[]>) StartInContext(string admin, string[] modules)
+    public static (IDisposable, HttpClient, Func<string[]>, Func<(int, int)>) StartInContext(string admin, string[] modules)
     {
         var host = new LicensedBackEndHost();
         host.UseKestrel(0);
@@ -60,6 +64,10 @@ public sealed class SeparateBackEnd : IDisposable
         {
             using var db = host.Db();
             return db.Companies.Select(m => m.Name).ToArray();
+        }, () =>
+        {
+            using var db = host.Db();
+            return (db.SyncClientOutboundQueue.Count(), db.SyncEntryFailures.Count());
         });
     }
 
