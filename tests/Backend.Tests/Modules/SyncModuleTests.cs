@@ -61,28 +61,27 @@ public class SyncBetweenBackEndsTests
         using var client = SeparateBackEnd.Start("client@example.com", modules);
 
         // The first periodic sync runs at once; the next would be due an hour later.
-        var setUp = await client.Admin.PostAsync("/SyncClients/SetupOfflineSync", BackEndHost.Form(("SyncHostUri", host.ClientOptions.BaseAddress.ToString()),
+        await Succeeds(client.Admin, "/SyncClients/SetupOfflineSync", BackEndHost.Form(("SyncHostUri", host.ClientOptions.BaseAddress.ToString()),
             ("Username", "admin@example.com"), ("Password", LicensedBackEndHost.AdminPassword), ("SyncInterval", "01:00:00")));
-        Assert.Contains("\"Successful\":true", await setUp.Content.ReadAsStringAsync());
         await ClientOnBackEnd.Until(() => { using var db = host.Db(); return db.SyncOccurrences.Any(m => m.SyncState == SyncState.RanToCompletion); });
 
         // The queued sync then finds the company the host created and renamed as two pending changes.
         await Save(hostAdmin, Guid.Empty, "Made on host");
         await Save(client.Admin, Guid.Empty, "Made on client");
         await Save(hostAdmin, Guid.Empty, "Created on host");
+        Guid domainId;
         using (var db = host.Db())
         {
             await Save(hostAdmin, db.Companies.Single(m => m.Name == "Created on host").ID, "Renamed on host");
-            var upgraded = await client.Admin.PostAsync("/Domains/UpgradeSyncConfiguration", BackEndHost.Form(("domainId", db.Auth.DomainId.ToString())));
-            Assert.Contains("\"Successful\":true", await upgraded.Content.ReadAsStringAsync());
+            domainId = db.Auth.DomainId.Value;
         }
+        await Succeeds(client.Admin, "/Domains/UpgradeSyncConfiguration", BackEndHost.Form(("domainId", domainId.ToString())));
 
         await ClientOnBackEnd.Until(() => client.CompanyNames().Order().SequenceEqual(["Made on client", "Made on host", "Renamed on host"]));
         await ClientOnBackEnd.Until(() => { using var db = host.Db(); return db.Companies.Any(m => m.Name == "Made on client"); });
 
         // An event trigger's criterion is synced without being a DbEntity; the queue keeps moving after it.
-        var trigger = await hostAdmin.PostAsync("/EventTriggers/Save", BackEndHost.Form(EventNotificationTests.HighDoseRateTrigger));
-        Assert.Contains("\"Successful\":true", await trigger.Content.ReadAsStringAsync());
+        await Succeeds(hostAdmin, "/EventTriggers/Save", BackEndHost.Form(EventNotificationTests.HighDoseRateTrigger));
         using (var db = host.Db())
         {
             var criteria = BackEndHost.Form(("EntityId", db.EventTriggers.Single().ID.ToString()));
@@ -97,8 +96,6 @@ public class SyncBetweenBackEndsTests
 
         // The same key saved on each side while the client's sync configuration is removed can't be applied on the
         // client: it is recorded once, and later records still cross both ways.
-        Guid domainId;
-        using (var db = host.Db()) domainId = db.Auth.DomainId.Value;
         var domain = await DomainForm(client.Admin, domainId);
         await Succeeds(client.Admin, "/Domains/DeleteSyncConfiguration", BackEndHost.Form(("domainId", domainId.ToString())));
         foreach (var (admin, value) in new[] { (hostAdmin, "On host"), (client.Admin, "On client") })
