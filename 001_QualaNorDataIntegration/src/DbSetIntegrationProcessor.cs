@@ -57,7 +57,7 @@ namespace QualaNor.DataIntegration
             var currentOptions = transactionHistoryOptions.Value;
 
             var query = from entity in dbSet
-                        join importFailure in db.ImportFailures on entity.ID equals importFailure.EntityId into importFailures
+                        join importFailure in db.ImportFailures.Where(f => f.TableName == TableName) on entity.ID equals importFailure.EntityId into importFailures
                         from importFailure in importFailures.DefaultIfEmpty()
                         select new { Entity = entity, ImportFailure = importFailure };
 
