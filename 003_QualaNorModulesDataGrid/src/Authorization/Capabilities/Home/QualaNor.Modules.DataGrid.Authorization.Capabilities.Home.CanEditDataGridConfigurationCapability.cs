@@ -13,14 +13,18 @@ namespace QualaNor.Modules.DataGrid.Authorization.Capabilities.Home
 	public class CanEditDataGridConfigurationCapability : CanViewHomeCapability
 	{
 		/// <summary>
-		/// The base constructor runs first, so this right holds every view permission plus Save and
-		/// DeleteConfiguration.
+		/// The base constructor runs first, so this right holds every view permission plus Remove,
+		/// Save and DeleteConfiguration.
 		/// </summary>
 		public CanEditDataGridConfigurationCapability()
 		{
 			// This replaces the ID set by the base constructor. Keep the value unchanged, because
 			// it is this right's fixed identifier.
 			ID = new Guid( "696cf715-9051-4916-b9aa-a7e2b18f7c92" );
+
+			// Remove
+			//
+			permissionsBuilder.AddActionPermission<DataGridController>( "Remove" );
 
 			// Save
 			//

@@ -27,10 +27,6 @@ namespace QualaNor.Modules.DataGrid.Authorization.Capabilities.Home
 			//
 			permissionsBuilder.AddViewPermission( "DataGrid/Views/Home/Index.cshtml" );
 
-			// Remove
-			//
-			permissionsBuilder.AddActionPermission<DataGridController>( "Remove" );
-
 			// GetOne
 			//
 			permissionsBuilder.AddActionPermission<DataGridController>( "GetOne" );
