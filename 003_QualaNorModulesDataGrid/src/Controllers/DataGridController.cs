@@ -57,6 +57,8 @@ public class DataGridController : Select2OptionsApiController<DataGridConfigurat
 			var model = DbSet.Where(x => x.ID == configuration.ID).SingleOrDefault();
 			if (model is not null)
 			{
+				if (model.UserId is not null && model.UserId != db.Auth.Id)
+					throw new Exception(Resources.LocalizedText.DataGrid_Exception_UnauthorizedDelete);
 				if (!capabilityAuthorizationHandler.CanEdit(model))
 					throw new Exception(Resources.LocalizedText.DataGrid_Exception_UnauthorizedDelete);
 
@@ -77,6 +79,8 @@ public class DataGridController : Select2OptionsApiController<DataGridConfigurat
 		{
 			var model = DbSet.Single(x => x.ID == configuration.ID);
 
+			if (model.UserId is not null && model.UserId != db.Auth.Id)
+				throw new Exception(Resources.LocalizedText.DataGrid_Exception_UnauthorizedDuplicate);
 			if (!capabilityAuthorizationHandler.CanEdit(model))
 				throw new Exception(Resources.LocalizedText.DataGrid_Exception_UnauthorizedDuplicate);
 
@@ -140,8 +144,7 @@ public class DataGridController : Select2OptionsApiController<DataGridConfigurat
 		{
 			if (photoId != Guid.Empty)
 			{
-				var photo = db.Files.First(m => m.ID == photoId);
-				db.Files.Remove(photo);
+				RemoveUnusedPhotos([photoId]);
 				photoId = Guid.Empty;
 			}
 
@@ -175,6 +178,14 @@ public class DataGridController : Select2OptionsApiController<DataGridConfigurat
 		return base.GetOptions(request, cancellationToken);
 	}
 
+	protected override void RemoveItem(DataGridConfiguration entity)
+	{
+		if ((entity.UserId is not null && entity.UserId != db.Auth.Id) || !capabilityAuthorizationHandler.CanEdit(entity))
+			throw new Exception(Resources.LocalizedText.DataGrid_Exception_UnauthorizedDelete);
+
+		base.RemoveItem(entity);
+	}
+
 	protected override Select2Option GetOption(DataGridConfiguration item)
 	{
 		return new Select2Option
@@ -190,6 +201,8 @@ public class DataGridController : Select2OptionsApiController<DataGridConfigurat
 			throw new Exception(Resources.LocalizedText.DataGrid_Exception_UnauthorizedSave);
 
 		var model = DbSet.Where(x => x.ID == viewModel.ID).SingleOrDefault();
+		if (model is not null && ((model.UserId is not null && model.UserId != db.Auth.Id) || !capabilityAuthorizationHandler.CanEdit(model)))
+			throw new Exception(Resources.LocalizedText.DataGrid_Exception_UnauthorizedSave);
 
 		if (viewModel.UserId is not null)
 			viewModel.UserId = db.Auth.Id;
