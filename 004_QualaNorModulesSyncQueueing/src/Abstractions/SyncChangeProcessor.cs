@@ -171,6 +171,7 @@ public abstract class SyncChangeProcessor : IDisposable
 		catch (Exception exception) when (!exception.IsTransientNetworkFailure())
 		{
 			syncEntryFailure.ExceptionInfo = ExceptionInfo.FromException(exception);
+			db.ChangeTracker.Clear();
 
 			// Example: on the third failed attempt RetryCount is 3, which is at least 3, so the
 			// failure is logged as abandoned.
