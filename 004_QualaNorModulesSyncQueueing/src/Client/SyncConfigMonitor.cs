@@ -50,6 +50,12 @@ public class SyncConfigMonitor : IDisposable
     public void Dispose()
     {
         EfObservableDbTracker.SavedChanges -= EfObservableDbTracker_SavedChanges;
+
+        foreach (var domainId in syncConnectionManagerCache.Keys.ToList())
+        {
+            syncConnectionManagerCache.Remove(domainId, out var syncConnectionManager);
+            syncConnectionManager?.Dispose();
+        }
     }
 
     #endregion
