@@ -291,12 +291,12 @@ public class SyncConnectionManager : IDisposable
 
                     // Transient failures wait 3 seconds, while other HTTP errors and failed logins
                     // wait 5 seconds.
-                    await Task.Delay(3000, cancellationToken).ConfigureAwait(false);
+                    await Task.Delay(3000, cancellationToken).ContinueWith(_ => { }, TaskScheduler.Default).ConfigureAwait(false);
                     continue;
                 }
 
                 log.Warn(m => m("An error occurred when attempting to connect to the sync host at '{0}'.", syncConfig.SyncHostUrl), er);
-                await Task.Delay(5000, cancellationToken).ConfigureAwait(false);
+                await Task.Delay(5000, cancellationToken).ContinueWith(_ => { }, TaskScheduler.Default).ConfigureAwait(false);
             }
             catch (Exception e)
             {
