@@ -35,9 +35,9 @@ public class IssueReturnRecordConflictResolver : SyncConflictResolver {
         }
 
         // GetIssueReturnState dereferences the record without a null check, so a Delete payload
-        // with no entity fails here before the switch is reached.
-        var clientState = GetIssueReturnState(clientEntity);
-        var hostState = GetIssueReturnState(hostEntity);
+        // with no entity is given the Invalid state here instead of being classified.
+        var clientState = clientEntity != null ? GetIssueReturnState(clientEntity) : IssueReturnState.Invalid;
+        var hostState = hostEntity != null ? GetIssueReturnState(hostEntity) : IssueReturnState.Invalid;
 
         // since issue/return records can download from all synced controllers, it is possible the save pipeline does not support
         // change tracking and might offline client changes created from host changes. But in order to be able to create additional
