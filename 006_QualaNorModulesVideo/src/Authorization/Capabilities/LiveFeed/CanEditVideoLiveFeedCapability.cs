@@ -23,6 +23,7 @@ public class CanEditVideoLiveFeedCapability : CanViewVideoLiveFeedCapability
             .AddActionPermission<LiveFeedsController>(nameof(LiveFeedsController.Save))
             .AddActionPermission<LiveFeedsController>(nameof(LiveFeedsController.Toggle))
             .AddActionPermission<LiveFeedsController>(nameof(LiveFeedsController.Delete))
+            .AddActionPermission<LiveFeedStatusesController>(nameof(LiveFeedStatusesController.Remove))
             .AddViewPermission("/Video/Views/LiveFeed/Edit.cshtml");
     }
 

@@ -25,7 +25,6 @@ public class CanViewVideoLiveFeedCapability : CanViewCapability
             .AddActionPermission<LiveFeedsController>(nameof(LiveFeedsController.GetOne))
             .AddActionPermission<LiveFeedStatusesController>(nameof(LiveFeedStatusesController.GetMany))
             .AddActionPermission<LiveFeedStatusesController>(nameof(LiveFeedStatusesController.GetOne))
-            .AddActionPermission<LiveFeedStatusesController>(nameof(LiveFeedStatusesController.Remove))
             .AddActionPermission<MediaServersController>(nameof(MediaServersController.GetOne))
             .AddViewPermission("/Video/Views/LiveFeed/Index.cshtml")
             .AddViewPermission("/Video/Views/LiveFeed/Overview.cshtml")
