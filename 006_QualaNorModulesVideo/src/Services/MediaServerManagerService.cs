@@ -110,6 +110,12 @@ namespace QualaNor.Modules.Video.Services
           catch (Exception ex)
           {
             log.Error(m => m("Unexpected error in sync loop."), ex);
+            if (!IsStopRequested)
+            {
+              await Task.Delay(TimeSpan.FromSeconds(10), cts.Token)
+                .ContinueWith(_ => { }, TaskScheduler.Default)
+                .ConfigureAwait(false);
+            }
           }
         }
       }
