@@ -55,7 +55,7 @@ public class MediaServerValidator() : EntityValidator<MediaServer>
                 mediaServers
                 .Union(dbContext.MediaServers.Where(m => m.Host == mediaServer.Host && m.Port == mediaServer.Port))
                 .Where(m => m.Host == mediaServer.Host && m.Port == mediaServer.Port)
-                .GroupBy(m => new { m.Host, m.Port, m.ContentPort })
+                .GroupBy(m => new { m.Host, m.Port })
                 .Any(m => m.Count() > 1, out _);
 
             if (exists)
