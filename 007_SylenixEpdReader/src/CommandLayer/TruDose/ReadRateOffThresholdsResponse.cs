@@ -6,11 +6,11 @@ namespace Sylenix.EpdReader.CommandLayer.TruDose
     public class ReadRateOffThresholdsResponse : CommandDataResponse
     {
         /// <summary>
-        /// Caps the payload size accepted for this response at 4 bytes.
+        /// Sizes this response as the count byte plus two bytes for each of the four measurands.
         /// </summary>
         public override int? GetMaxLength()
         {
-            return 4;
+            return 1 + 4 * 2;
         }
 
         [FieldOrder(2)]
