@@ -626,11 +626,13 @@ namespace Sylenix.EpdReader
             {
                 try
                 {
-                    // A null accessLevel on TruDose throws InvalidOperationException here. The
-                    // general catch logs and rethrows it, so the due date is not written. A
+                    // A null accessLevel on TruDose skips setting the access level. A
                     // DosemeterException only becomes a warning, and the write below still goes
                     // ahead.
-                    await this.SetAccessLevel((TruDoseAccessLevel)accessLevel.Value, password, token).ConfigureAwait(false);
+                    if (accessLevel.HasValue)
+                    {
+                        await this.SetAccessLevel((TruDoseAccessLevel)accessLevel.Value, password, token).ConfigureAwait(false);
+                    }
                 }
                 catch (DosemeterException e)
                 {
