@@ -90,7 +90,7 @@ public static class EpdDeviceProfileExtensions
                 processLoopComplete = false;
 
                 // We're done, so trim off the marker
-                this.history.RemoveRange(endMarkerIndex, MK2_PROFILE_MARKER_SIZE);
+                this.history.RemoveRange(endMarkerIndex, this.history.Count - endMarkerIndex);
             }
 
             // Returns false once the end marker is found and removed. The caller inverts this to
@@ -205,7 +205,7 @@ public static class EpdDeviceProfileExtensions
                     this.markerCount++;
                     if (this.markerCount >= MK2_PROFILE_MARKER_SIZE)
                     {
-                        result = i - MK2_PROFILE_MARKER_SIZE;
+                        result = i - MK2_PROFILE_MARKER_SIZE + 1;
                         break;
                     }
                 }

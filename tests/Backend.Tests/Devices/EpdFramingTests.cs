@@ -2,6 +2,7 @@ using Sylenix.EpdReader;
 using Sylenix.EpdReader.CommandLayer;
 using Sylenix.EpdReader.CommandLayer.Mk2;
 using Sylenix.EpdReader.CommandLayer.TruDose;
+using Sylenix.EpdReader.Extensions;
 using Sylenix.EpdReader.Framing;
 using Sylenix.EpdReader.SessionLayer;
 using Sylenix.EpdReader.SessionLayer.Models;
@@ -62,5 +63,14 @@ public class EpdFramingTests
         bytes[1] ^= 0x01; // first address byte, 0x40, which is no frame token either way
 
         await Assert.ThrowsAsync<InvalidOperationException>(() => Read(bytes, FrameType.Command));
+    }
+
+    [Fact]
+    public void A_Mk2_dose_profile_ends_where_its_end_marker_starts()
+    {
+        var processor = new EpdDeviceProfileExtensions.Mk2ProfileBlockProcessor(new Mk2ReadDoseProfileDetailsResponse { EpdClock = new EpochTimeStamp() }, TimeSpan.Zero);
+
+        Assert.False(processor.ProcessBlock(new Mk2ReadDoseProfileBlockResponse { Data = [0x05, 0x01, 0x02, .. Enumerable.Repeat((byte)0xFF, 16), 0x11] }));
+        Assert.Equal([0x05, 0x01, 0x02], processor.History);
     }
 }
