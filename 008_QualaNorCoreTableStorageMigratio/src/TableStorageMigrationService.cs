@@ -201,6 +201,7 @@ public class TableStorageMigrationService
 				this.log.Debug(m => m("Migrating data for sensor {0} of {1}...", i, totalSensors));
 
 				Status.SensorMigrationStatus sensorStatus = pendingSensorMigrations[i];
+				bool startedEarlier = sensorStatus.MigrationStartDate.HasValue;
 				if (!sensorStatus.MigrationStartDate.HasValue)
 				{
 					sensorStatus.MigrationStartDate = DateTime.UtcNow;
@@ -212,9 +213,9 @@ public class TableStorageMigrationService
 				SensorType sensorType = this.sensorTypeAccessor.SensorTypes.Single(m => m.ID == sensorStatus.SensorTypeId);
 
 				int entitiesMigrated = await this.MigrateSensor(sensorType, sensorStatus.SensorId).ConfigureAwait(false);
-				// Averages and state are rebuilt only when data was moved, using the saved start
-				// date as the recalculation start.
-				if (entitiesMigrated > 0)
+				// Averages and state are rebuilt when data was moved or an earlier start began this
+				// sensor, using the saved start date as the recalculation start.
+				if (entitiesMigrated > 0 || startedEarlier)
 				{
 					using IServiceScope scope = this.serviceScopeFactory.CreateAuthScope(AuthContext.FullSystemAccess);
 					foreach (IAverageHandler handler in scope.ServiceProvider.GetServices<IAverageHandler>())
