@@ -173,6 +173,7 @@ public class BluetoothPort : Port, IDisposable
             // The last subscriber leaving stops the adapter scan, including while paused.
             if (subscriptionCount == 0)
             {
+                isScanningPaused = false;
                 StopScanInternal();
             }
             else
