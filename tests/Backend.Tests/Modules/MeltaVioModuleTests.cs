@@ -1,4 +1,12 @@
+using Microsoft.Data.Sqlite;
+using Microsoft.EntityFrameworkCore;
+using Newtonsoft.Json.Linq;
+using QualaNor.Core.Authentication;
+using QualaNor.Core.Database;
 using QualaNor.Core.DbModels;
+using QualaNor.Modules.MeltaVio.Controllers;
+using QualaNor.Modules.MeltaVio.Models.Filters;
+using QualaNor.SensorTypes.Epd;
 using Xunit;
 
 namespace Backend.Tests.Modules;
@@ -23,5 +31,27 @@ public class MeltaVioModuleTests
         var issuedNotReturned = moves.AsQueryable().GetIssuedNotReturned().Select(m => m.AssetId).ToArray();
 
         Assert.Equal(new[] { outstanding, returnedElsewhere }, issuedNotReturned);
+    }
+
+    [Fact]
+    public void The_issued_report_names_the_facility_of_the_zone()
+    {
+        using var connection = new SqliteConnection("Data Source=:memory:;Foreign Keys=False");
+        connection.Open();
+        CoreDbContext Db() => new(AuthContext.FullSystemAccess, null, new DbContextOptionsBuilder<CoreDbContext>().UseSqlite(connection).Options, null, false, null) { SaveChangesOptions = { SuppressValidation = true } };
+        using (var db = Db())
+        {
+            db.Database.EnsureCreated();
+            var zone = new Zone { Name = "Store", Facility = new Facility { Name = "North site" } };
+            var issue = new BatchMoveRecord { BatchNo = "B1", MoveType = MoveType.Issue, Zone = zone, IssuePeriod = new DateTimeOffset(2025, 3, 1, 0, 0, 0, TimeSpan.Zero) };
+            db.Add(new InstrumentMoveRecord { BatchMoveRecord = issue, Asset = new Sensor { SerialNo = "EPD-1", AssetType = new EpdSensorType().SensorTypes.First() } });
+            db.SaveChanges();
+        }
+
+        using var check = Db();
+        var response = new MeltaVioReportsController(check).GetIssued(new BatchMoveRecordIndexFilter());
+
+        Assert.True(response.Successful, response.Message);
+        Assert.Equal("North site", (string)JObject.FromObject(response.Data)["Report"]![0]!["Rows"]![0]!["FacilityName"]);
     }
 }

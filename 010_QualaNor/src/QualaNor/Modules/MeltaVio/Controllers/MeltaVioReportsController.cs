@@ -56,6 +56,7 @@ public class MeltaVioReportsController : Controller
             .Include(m => m.Asset.AssetType)
             .Include(m => m.SensorResult)
             .Include(m => m.BatchMoveRecord.Zone.Customer)
+            .Include(m => m.BatchMoveRecord.Zone.Facility)
             .Where(filter.GetExpression<InstrumentMoveRecord>(m => m.BatchMoveRecord))
             .WithTranslations()
             .ToList();
