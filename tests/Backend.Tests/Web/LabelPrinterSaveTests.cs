@@ -1,3 +1,5 @@
+using System.Net.WebSockets;
+using System.Text;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using QualaNor.Core.Authentication;
@@ -39,5 +41,33 @@ public class LabelPrinterSaveTests
 
         Assert.Contains("\"Successful\":true", await Save(("ID", saved.ID.ToString()), ("Name", "Asset label"), ("Template", "^XA^FD{Name}^XZ")));
         Assert.Equal((saved.ID, "^XA^FD{Name}^XZ"), Templates().Select(m => (m.ID, m.Template)).Single());
+    }
+
+    [Fact]
+    public async Task A_printer_whose_connection_drops_is_marked_offline()
+    {
+        using var host = new LicensedBackEndHost();
+        var client = await host.AdminClient();
+        await host.AddModules(client, "QualaNor.Modules.MeltaVio");
+        var webSocketClient = host.Server.CreateWebSocketClient();
+        webSocketClient.SubProtocols.Add("v1.weblink.zebra.com");
+        var printerSocket = await webSocketClient.ConnectAsync(new Uri(host.Server.BaseAddress, "LabelPrinters/ws"), CancellationToken.None);
+        async Task<bool> Becomes(bool online)
+        {
+            for (var i = 0; i < 100; i++, await Task.Delay(50))
+            {
+                using var db = new CoreDbContext(AuthContext.FullSystemAccess);
+                if (db.LabelPrinters.AsNoTracking().SingleOrDefault(m => m.UniqueId == "ZD-9")?.IsOnline == online)
+                    return true;
+            }
+            return false;
+        }
+
+        await printerSocket.SendAsync(Encoding.UTF8.GetBytes("{\"unique_id\":\"ZD-9\"}"), WebSocketMessageType.Text, true, CancellationToken.None);
+        Assert.True(await Becomes(online: true));
+
+        // The printer goes away without a close handshake.
+        printerSocket.Abort();
+        Assert.True(await Becomes(online: false));
     }
 }

@@ -39,6 +39,12 @@ public class LabelPrinterManager
         catch (Exception e)
         {
             log.Debug(m => m("Websocket processing ending {0}", e.Message));
+
+            var uniqueId = clients.FirstOrDefault(c => c.Value == webSocket).Key;
+            if (uniqueId != null)
+            {
+                PrinterOffline(uniqueId);
+            }
         }
     }
 
