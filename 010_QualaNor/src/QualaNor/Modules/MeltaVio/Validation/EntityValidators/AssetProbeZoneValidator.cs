@@ -17,7 +17,8 @@ public class AssetProbeZoneValidator : EntityValidator<Asset>
     {
         IEnumerable<Asset> changedEntries = dbContext.ChangeTracker.Entries<Asset>()
             .Where(m => m.State != EntityState.Unchanged)
-            .Select(m => m.Entity);
+            .Select(m => m.Entity)
+            .ToList();
 
         foreach (Asset entity in changedEntries)
         {
