@@ -20,7 +20,7 @@ namespace QualaNor.Modules.MeltaVio.Validation.EntityValidators
         /// </summary>
         public override void Validate(CoreDbContext dbContext, DbValidationRequest validationRequest)
         {
-            var modelList = dbContext.ChangeTracker.Entries<RadioactiveSourceWorkingLifeExtension>().Where(m => m.State == EntityState.Added || m.State == EntityState.Modified);
+            var modelList = dbContext.ChangeTracker.Entries<RadioactiveSourceWorkingLifeExtension>().Where(m => m.State == EntityState.Added || m.State == EntityState.Modified).ToList();
 
             foreach (var workingLifeExtensionEntry in modelList)
             {
