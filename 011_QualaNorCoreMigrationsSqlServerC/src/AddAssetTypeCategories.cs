@@ -15,13 +15,13 @@ namespace QualaNor.Core.Migrations.SqlServer.CoreDb
         /// <inheritdoc />
         protected override void Up(MigrationBuilder migrationBuilder)
         {
-            // Adds the category reference as a required uniqueidentifier; this step creates no
+            // Adds the category reference as an optional uniqueidentifier; this step creates no
             // foreign key or index.
             migrationBuilder.AddColumn<Guid>(
                 name: "CategoryId",
                 table: "AssetTypes",
                 type: "uniqueidentifier",
-                nullable: false);
+                nullable: true);
         }
 
         /// <inheritdoc />
