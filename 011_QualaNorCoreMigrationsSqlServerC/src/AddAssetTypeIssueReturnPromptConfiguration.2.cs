@@ -7,8 +7,6 @@ using QualaNor.Core.Database;
 
 namespace QualaNor.Core.Migrations.SqlServer.CoreDb
 {
-    [DbContext(typeof(CoreDbContext))]
-    [Migration("20230314120114_AddAssetTypeIssueReturnPromptConfiguration")]
     public partial class AddAssetTypeIssueReturnPromptConfiguration : Migration
     {
     }

@@ -6,7 +6,7 @@ namespace QualaNor.Core.Migrations.SqlServer.CoreDb
     /// <inheritdoc />
     [DbContext(typeof(Database.CoreDbContext))]
     [Microsoft.EntityFrameworkCore.Migrations.Migration("20230314120114_AddAssetTypeIssueReturnPromptConfiguration")]
-    public class AddAssetTypeIssueReturnPromptConfiguration : Microsoft.EntityFrameworkCore.Migrations.Migration
+    public partial class AddAssetTypeIssueReturnPromptConfiguration : Microsoft.EntityFrameworkCore.Migrations.Migration
     {
         /// <inheritdoc />
         protected override void Up(Microsoft.EntityFrameworkCore.Migrations.MigrationBuilder migrationBuilder)
