@@ -7,7 +7,7 @@ namespace QualaNor.Core.Migrations.SqlServer.CoreDb;
 /// <inheritdoc />
 [DbContext(typeof(Database.CoreDbContext))]
 [Migration("20230127162456_AddAssetTypeIssueReturnPrompts")]
-public class AddAssetTypeIssueReturnPrompts : Migration
+public partial class AddAssetTypeIssueReturnPrompts : Migration
 {
     /// <inheritdoc />
     protected override void Up(MigrationBuilder migrationBuilder)
