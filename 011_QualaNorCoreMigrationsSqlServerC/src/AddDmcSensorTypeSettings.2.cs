@@ -5,8 +5,6 @@ namespace QualaNor.Core.Migrations.SqlServer.CoreDb
     using QualaNor.Core.Database;
     /// <inheritdoc />
     
-    [DbContext(typeof(CoreDbContext))]
-    [Migration("20251128145724_AddDmcSensorTypeSettings")]
     public partial class AddDmcSensorTypeSettings : Migration
     {
     }
