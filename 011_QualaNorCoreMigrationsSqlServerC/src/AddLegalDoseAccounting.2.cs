@@ -7,8 +7,6 @@ using QualaNor.Core.Database;
 
 namespace QualaNor.Core.Migrations.SqlServer.CoreDb
 {
-    [DbContext(typeof(CoreDbContext))]
-    [Migration("20260430090045_AddLegalDoseAccounting")]
     public partial class AddLegalDoseAccounting : Migration
     {
         /// <inheritdoc />
