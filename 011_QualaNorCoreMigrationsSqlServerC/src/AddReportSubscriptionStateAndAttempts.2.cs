@@ -44,6 +44,11 @@ namespace QualaNor.Core.Migrations.SqlServer.CoreDb
         /// <inheritdoc />
         protected override void Down(MigrationBuilder migrationBuilder)
         {
+            // Restore legacy statuses; the 2 → 1 update must run before the 5 → 2 update.
+            migrationBuilder.Sql("UPDATE [ReportSubscriptionEvent] SET [State] = 1 WHERE [State] = 2");
+            migrationBuilder.Sql("UPDATE [ReportSubscriptionEvent] SET [State] = 2 WHERE [State] = 5");
+            migrationBuilder.Sql("UPDATE [ReportSubscriptionEvent] SET [State] = 0 WHERE [State] = 7");
+
             migrationBuilder.DropColumn(
                 name: "SendAttempts",
                 table: "ReportSubscriptionEvent");
