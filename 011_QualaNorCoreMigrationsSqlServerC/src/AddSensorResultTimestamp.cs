@@ -37,8 +37,8 @@ namespace QualaNor.Core.Migrations.SqlServer.CoreDb
              */
             migrationBuilder.Sql(
                     @"UPDATE [SensorResults]
-SET [Timestamp] = (SELECT [DateReturned] FROM [issuereturn_Records] WHERE [ReturnResultId] = [SensorResults].[ID]) 
-WHERE EXISTS (SELECT [DateReturned] FROM [issuereturn_Records] WHERE [ReturnResultId] = [SensorResults].[ID])", false);
+SET [Timestamp] = (SELECT [DateReturned] FROM [issuereturn_Records] WHERE [ReturnResultId] = [SensorResults].[ID] AND [DateReturned] IS NOT NULL) 
+WHERE EXISTS (SELECT [DateReturned] FROM [issuereturn_Records] WHERE [ReturnResultId] = [SensorResults].[ID] AND [DateReturned] IS NOT NULL)", false);
             
             /*
              *   Set the timestamp for issue sensor results
@@ -53,8 +53,8 @@ WHERE EXISTS (SELECT [DateIssued] FROM [issuereturn_Records] WHERE [IssueResultI
              */
             migrationBuilder.Sql(
                 @"UPDATE [SensorResults]
-SET [Timestamp] = (SELECT [SensorResultDateUpdated] FROM [MoveRecords] WHERE [SensorResultId] = [SensorResults].[ID]) 
-WHERE EXISTS (SELECT [SensorResultDateUpdated] FROM [MoveRecords] WHERE [SensorResultId] = [SensorResults].[ID])", false);
+SET [Timestamp] = (SELECT [SensorResultDateUpdated] FROM [MoveRecords] WHERE [SensorResultId] = [SensorResults].[ID] AND [SensorResultDateUpdated] IS NOT NULL) 
+WHERE EXISTS (SELECT [SensorResultDateUpdated] FROM [MoveRecords] WHERE [SensorResultId] = [SensorResults].[ID] AND [SensorResultDateUpdated] IS NOT NULL)", false);
             
         }
 
@@ -747,8 +747,8 @@ WHERE EXISTS (SELECT [SensorResultDateUpdated] FROM [MoveRecords] WHERE [SensorR
 
                 b.Property<Guid>("SensorId");
 
-                // Up copies this value for every move record whose SensorResultId is set. A NULL
-                // here alongside a SensorResultId fails the back-fill the same way.
+                // Up copies this value for every move record whose SensorResultId is set and whose
+                // value here is not NULL. A NULL here leaves the result at the default Timestamp.
                 b.Property<DateTimeOffset?>("SensorResultDateUpdated");
 
                 // Optional. A move record without a result is never matched by Up's third UPDATE.
@@ -788,9 +788,8 @@ WHERE EXISTS (SELECT [SensorResultDateUpdated] FROM [MoveRecords] WHERE [SensorR
 
                 b.Property<DateTimeOffset>("DateIssued");
 
-                // Up expects DateReturned to be set on every record whose ReturnResultId is set. A
-                // NULL here would be copied into the NOT NULL Timestamp column and fail the
-                // migration.
+                // Up copies this value for every record whose ReturnResultId is set and whose value
+                // here is not NULL. A NULL here leaves the result at the default Timestamp.
                 b.Property<DateTimeOffset?>("DateReturned");
 
                 b.Property<Guid>("DomainId");
