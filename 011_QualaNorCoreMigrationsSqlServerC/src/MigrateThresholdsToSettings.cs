@@ -166,6 +166,7 @@ namespace QualaNor.Core.Migrations.SqlServer.CoreDb
                 RIGHT JOIN
                     (SELECT MAX(ID) AS ID, ActivityId
                     FROM [issuereturn_ActivityThresholds]
+                    WHERE ID IN (SELECT ID FROM [SensorSettings])
                     GROUP BY ActivityId) AS t ON a.ID = t.ActivityId");
 
             // Create relationship

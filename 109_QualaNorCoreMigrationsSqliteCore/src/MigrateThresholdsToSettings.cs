@@ -166,14 +166,15 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
                 column: "SensorSettingsId",
                 unique: true);
 
-            // Recomputes MAX(ID) per ActivityId in the same way the inserts did, so each activity
-            // points at the settings row built from its own thresholds. This must run before the
-            // thresholds table is dropped.
+            // Recomputes MAX(ID) per ActivityId over the thresholds the inserts turned into settings
+            // rows, so each activity points at the settings row built from its own thresholds. This
+            // must run before the thresholds table is dropped.
             migrationBuilder.Sql(@"UPDATE [issuereturn_Activities] as a
                 SET SensorSettingsId = t.ID
                 FROM 
                     (SELECT MAX(ID) AS ID, ActivityId
                     FROM [issuereturn_ActivityThresholds]
+                    WHERE ID IN (SELECT ID FROM [SensorSettings])
                     GROUP BY ActivityId ) as t
                 WHERE t.ActivityId = a.ID");
 

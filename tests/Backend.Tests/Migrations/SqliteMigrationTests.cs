@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data.Common;
 using System.IO;
 using System.Linq;
 using Microsoft.Data.Sqlite;
@@ -70,5 +71,61 @@ public class SqliteMigrationTests
             SqliteConnection.ClearAllPools();
             Directory.Delete(folder, true);
         }
+    }
+
+    // MigrateThresholdsToSettings makes settings rows from the thresholds of four sensor types only;
+    // an activity that also has thresholds of another type links to its settings row, and the
+    // migration does not stop on a link to a settings row that is not there.
+    [Fact]
+    public void ActivityLinksToTheSettingsMadeFromItsThresholds()
+    {
+        var folder = Directory.CreateTempSubdirectory("migtest").FullName;
+        Environment.SetEnvironmentVariable("StorageOptions__DefaultAppDataLocation", folder);
+        var locator = CallContextServiceLocator.Locator;
+        CallContextServiceLocator.Locator = null;
+        try
+        {
+            using var context = new CoreDbDesignTimeContextFactory().CreateDbContext([]);
+            context.Database.Migrate("20220630184511_AddChangeTracking");
+            var connection = context.Database.GetDbConnection();
+            connection.Open();
+            static byte[] Id(byte b) { var id = new byte[16]; id[0] = b; return id; }
+            Insert(connection, "SensorTypes", ("ID", Id(1)), ("FullName", "RadEye"));
+            Insert(connection, "SensorTypes", ("ID", Id(2)), ("FullName", "Other"));
+            Insert(connection, "issuereturn_Activities", ("ID", Id(3)), ("SensorTypeId", Id(1)));
+            Insert(connection, "issuereturn_ActivityThresholds", ("ID", Id(4)), ("ActivityId", Id(3)), ("SensorTypeId", Id(1)), ("Name", "Hp10DoseAlarmThreshold"), ("ThresholdValue", "5"));
+            Insert(connection, "issuereturn_ActivityThresholds", ("ID", Id(5)), ("ActivityId", Id(3)), ("SensorTypeId", Id(2)), ("Name", "Hp10DoseAlarmThreshold"), ("ThresholdValue", "6"));
+
+            context.Database.Migrate("20220701162652_MigrateThresholdsToSettings");
+
+            using var command = connection.CreateCommand();
+            command.CommandText = "select SensorSettingsId from issuereturn_Activities";
+            Assert.Equal(Id(4), command.ExecuteScalar());
+        }
+        finally
+        {
+            CallContextServiceLocator.Locator = locator;
+            Environment.SetEnvironmentVariable("StorageOptions__DefaultAppDataLocation", null);
+            SqliteConnection.ClearAllPools();
+            Directory.Delete(folder, true);
+        }
+    }
+
+    // Inserts a row with the given values; other columns that take no NULL and have no default get a plain value.
+    static void Insert(DbConnection connection, string table, params (string Name, object Value)[] values)
+    {
+        var columns = values.ToList();
+        using var command = connection.CreateCommand();
+        command.CommandText = "select name, type from pragma_table_info(@table) where \"notnull\" = 1 and dflt_value is null";
+        command.Parameters.Add(new SqliteParameter("@table", table));
+        using (var reader = command.ExecuteReader())
+            while (reader.Read())
+                if (!columns.Exists(c => c.Name == reader.GetString(0)))
+                    columns.Add((reader.GetString(0), reader.GetString(1) switch { "BLOB" => new byte[16], "TEXT" => "", _ => 0 }));
+        command.CommandText = $"insert into [{table}] ({string.Join(", ", columns.Select(c => $"[{c.Name}]"))}) values ({string.Join(", ", columns.Select((_, i) => "@p" + i))})";
+        command.Parameters.Clear();
+        for (var i = 0; i < columns.Count; i++)
+            command.Parameters.Add(new SqliteParameter("@p" + i, columns[i].Value));
+        command.ExecuteNonQuery();
     }
 }
