@@ -6,8 +6,6 @@ using QualaNor.Core.Database;
 
 namespace QualaNor.Core.Migrations.SqlServer.CoreDb;
 
-[DbContext(typeof(CoreDbContext))]
-[Migration("20230301155149_MoveDecayEmissionType")]
 public partial class MoveDecayEmissionType : Migration
 {
 }
