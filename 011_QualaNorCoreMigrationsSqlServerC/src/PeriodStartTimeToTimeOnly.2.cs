@@ -7,8 +7,6 @@ using QualaNor.Core.Database;
 namespace QualaNor.Core.Migrations.SqlServer.CoreDb
 {
     /// <inheritdoc />
-    [DbContext(typeof(CoreDbContext))]
-    [Migration("20221111151519_PeriodStartTimeToTimeOnly")]
     public partial class PeriodStartTimeToTimeOnly : Migration
     {
     }
