@@ -14,8 +14,6 @@ using Microsoft.EntityFrameworkCore.Metadata;
 using Microsoft.EntityFrameworkCore.Migrations;
 
 /// <inheritdoc />
-[DbContext(typeof(CoreDbContext))]
-[Migration("20250214095911_RemoveDisplaySettingsIsTransferTerminal")]
 public partial class RemoveDisplaySettingsIsTransferTerminal : Migration
 {
 }
