@@ -7,8 +7,6 @@ using QualaNor.Core.Database;
 namespace QualaNor.Core.Migrations.SqlServer.CoreDb;
 
 /// <inheritdoc />
-[DbContext(typeof(CoreDbContext))]
-[Migration("20260623140434_RenameQualificationTypeIsRequiredForAllIssue")]
 public partial class RenameQualificationTypeIsRequiredForAllIssue : Migration
 {
 }
