@@ -9,8 +9,6 @@ using QualaNor.Core.Database;
 namespace QualaNor.Core.Migrations.SqlServer.CoreDb
 {
     /// <inheritdoc />
-    [DbContext(typeof(CoreDbContext))]
-    [Migration("20251211112443_RenameSensorSettingsCapability")]
     public partial class RenameSensorSettingsCapability : Migration
     {
     }
