@@ -87,11 +87,18 @@ public class ReportSubscriptionBackgroundService : BackgroundService
                     var target = (PersonTarget)reportSubscription.Target;
                     // Processing runs under the target user's auth scope, so the report is
                     // generated with that user's access rather than full system access.
-                    using (var personScope = this.serviceScopeFactory.CreateUserAuthScope(target.UserId))
+                    try
                     {
-                        // Process in a scope for a user
-                        var processor = personScope.ServiceProvider.GetRequiredService<ReportSubscriptionProcessor>();
-                        await processor.ProcessAsync(reportSubscription, stoppingToken).ConfigureAwait(false);
+                        using (var personScope = this.serviceScopeFactory.CreateUserAuthScope(target.UserId))
+                        {
+                            // Process in a scope for a user
+                            var processor = personScope.ServiceProvider.GetRequiredService<ReportSubscriptionProcessor>();
+                            await processor.ProcessAsync(reportSubscription, stoppingToken).ConfigureAwait(false);
+                        }
+                    }
+                    catch (Exception ex) when (!stoppingToken.IsCancellationRequested)
+                    {
+                        log.Error(m => m("Processing a report subscription failed."), ex);
                     }
                     
                     // Give it a rest, since the mail part can easily fail.
@@ -101,9 +108,13 @@ public class ReportSubscriptionBackgroundService : BackgroundService
                 {
                     // Waking on either the signal or the delay lets a newly saved earlier
                     // ScheduledDate preempt this wait instead of waiting out the old one.
-                    var delay = reportSubscription.ScheduledDate - DateTimeOffset.UtcNow;
-                    await Task.WhenAny(signal.WaitAsync(stoppingToken), Task.Delay(delay, stoppingToken))
+                    // The delay is kept within what Task.Delay accepts: a date passed since the
+                    // check above gives zero, and one far ahead waits about 24 days and checks again.
+                    var delay = TimeSpan.FromMilliseconds(Math.Clamp((reportSubscription.ScheduledDate - DateTimeOffset.UtcNow).TotalMilliseconds, 0, int.MaxValue));
+                    using var waitCts = CancellationTokenSource.CreateLinkedTokenSource(stoppingToken);
+                    await Task.WhenAny(signal.WaitAsync(waitCts.Token), Task.Delay(delay, waitCts.Token))
                         .ConfigureAwait(false);
+                    waitCts.Cancel();
                 }
             }
 

@@ -124,6 +124,36 @@ public class ReportingModuleTests
     }
 
     [Fact]
+    public async Task A_subscription_due_after_some_months_does_not_stop_later_subscriptions()
+    {
+        using var host = new LicensedBackEndHost();
+        var client = await host.AdminClient();
+        await host.AddModules(client, "QualaNor.Modules.Reporting");
+        var report = Report("Issued Dosimeters");
+        using (var db = host.Db())
+        {
+            db.ReportDefinitions.Add(report);
+            db.SaveChanges();
+        }
+        async Task Subscribe(string name, DateTime startDate) => Assert.Contains("\"Successful\":true", await (await client.PostAsync("/ReportSubscriptions/Subscribe", BackEndHost.Form(
+            ("ReportUrl", JsonConvert.SerializeObject(new ReportRequest(report))), ("Name", name),
+            ("SubscriptionFrequency", nameof(SubscriptionFrequency.Day)), ("StartDate", startDate.ToString("o"))))).Content.ReadAsStringAsync());
+
+        // The service waits for the first one, three months ahead, before the second is saved.
+        await Subscribe("Later", DateTime.UtcNow.AddMonths(3));
+        await Task.Delay(1000);
+        await Subscribe("Due", DateTime.UtcNow.AddDays(-2));
+
+        using var check = new CoreDbContext(AuthContext.FullSystemAccess);
+        ReportSubscription Due() => check.ReportSubscriptions.AsNoTracking().Single(m => m.Name == "Due");
+        for (var i = 0; i < 300 && Due().LastRun == null && Due().Attempts == 0; i++)
+        {
+            await Task.Delay(100);
+        }
+        Assert.True(Due().LastRun != null || Due().Attempts > 0);
+    }
+
+    [Fact]
     public async Task A_built_in_layout_downloads_and_a_report_saved_without_a_layout_is_duplicated()
     {
         using var host = new LicensedBackEndHost();
