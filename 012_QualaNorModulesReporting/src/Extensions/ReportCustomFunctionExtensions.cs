@@ -77,7 +77,7 @@ public static class ReportCustomFunctionExtensions
         var propertyInfo = customFunction.GetPropertyInfo(propertyPath) ?? throw new Org.BouncyCastle.Security.InvalidParameterException($"Unable to find property using the path '{propertyPath}'. Property path must have a valid value.");
         using var scope = customFunction.ServiceScopeFactory.CreateScope();
 		var authContext = scope.ServiceProvider.GetService<IAuthContext>();
-        var cacheKey = $"{authContext.Id}_{propertyInfo}";
+        var cacheKey = $"{authContext.Id}_{propertyInfo.ReflectedType?.FullName}_{propertyInfo}";
 
         // An entry expires ten minutes after it is created, so a changed display setting can take
         // up to that long to show.
