@@ -25,7 +25,10 @@ public class ReportViewPath
     [JsonIgnore]
     public Type? FilterType
     {
-        get => Type.GetType(FilterTypeName);
+        get => FilterTypeName == null
+            ? null
+            : Type.GetType(FilterTypeName)
+              ?? AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(FilterTypeName)).FirstOrDefault(t => t != null);
         init
         {
             // Any filter type must implement IIndexFilter, checked when the value is set, so a
@@ -35,8 +38,8 @@ public class ReportViewPath
                 throw new InvalidOperationException($"The filter type must implement the {nameof(IIndexFilter)} interface.");
             }
 
-            // FullName without assembly name, so Type.GetType only finds types it can resolve from
-            // that name alone.
+            // FullName without assembly name; the getter searches the loaded assemblies when
+            // Type.GetType cannot resolve that name alone.
             FilterTypeName = value?.FullName;
         }
     }
