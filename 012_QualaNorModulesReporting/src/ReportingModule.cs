@@ -77,12 +77,14 @@ namespace QualaNor.Modules.Reporting
 
             services.ConfigureReportingServices(configurator =>
             {
+#if DEBUG
                 configurator.UseDevelopmentMode(development =>
                 {
                     development.CheckClientLibraryVersions = false;
                     development.Enabled = true;
                     development.EnableClientSideDevelopmentMode = true;
                 });
+#endif
 
                 configurator.ConfigureReportDesigner(designerConfigurator =>
                 {
