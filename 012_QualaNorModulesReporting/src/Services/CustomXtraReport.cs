@@ -4,6 +4,7 @@ using DevExpress.Data.Filtering;
 using DevExpress.XtraReports.UI;
 using Microsoft.Extensions.DependencyInjection;
 using System.Linq;
+using System.Collections.Generic;
 using Sylenix.Mvc.Antipattern;
 
 namespace QualaNor.Modules.Reporting.Services;
@@ -15,6 +16,8 @@ namespace QualaNor.Modules.Reporting.Services;
 public class CustomXtraReport : XtraReport {
     readonly IServiceScope serviceScope;
     readonly IServiceProvider serviceProvider;
+    static readonly object registrationLock = new object();
+    static readonly Dictionary<string, int> registrationCounts = new Dictionary<string, int>();
 
     public CustomXtraReport() : this(CallContextServiceLocator.Locator.ServiceProvider.CreateScope()) {}
     CustomXtraReport(IServiceScope serviceScope) : this(serviceScope.ServiceProvider) {
@@ -33,13 +36,25 @@ public class CustomXtraReport : XtraReport {
     public override void CreateDocument(bool buildForInstantPreview) {
         var fns = serviceProvider.GetServices<ICustomFunctionOperator>().ToArray();
         try {
-            CustomFunctions.Register(fns);
+            lock(registrationLock) {
+                foreach(var f in fns)
+                    registrationCounts[f.Name] = registrationCounts.GetValueOrDefault(f.Name) + 1;
+                CustomFunctions.Register(fns);
+            }
             base.CreateDocument(buildForInstantPreview);
         } finally {
             // Runs even if building fails, so functions registered for this document are removed
-            // by name afterwards.
-            foreach(var f in fns)
-                CriteriaOperator.UnregisterCustomFunction(f.Name);
+            // by name afterwards once no other document build still uses them.
+            lock(registrationLock) {
+                foreach(var f in fns) {
+                    if(registrationCounts.TryGetValue(f.Name, out var count) && count > 1) {
+                        registrationCounts[f.Name] = count - 1;
+                    } else {
+                        registrationCounts.Remove(f.Name);
+                        CriteriaOperator.UnregisterCustomFunction(f.Name);
+                    }
+                }
+            }
         }
     }
 }
