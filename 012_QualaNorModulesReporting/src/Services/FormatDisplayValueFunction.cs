@@ -32,13 +32,13 @@ namespace QualaNor.Modules.Reporting.Services
         public override bool IsValidOperandType(int operandIndex, int operandCount, Type type)
         {
             return operandCount == 2 &&
-                   operandIndex == 1 &&
-                   type == typeof(string);
+                   (operandIndex == 0 ||
+                    operandIndex == 1 && type == typeof(string));
         }
 
-        public override int MaxOperandCount => 3;
+        public override int MaxOperandCount => 2;
 
-        public override int MinOperandCount => 3;
+        public override int MinOperandCount => 2;
 
         public override object Evaluate(params object[] operands)
         {
