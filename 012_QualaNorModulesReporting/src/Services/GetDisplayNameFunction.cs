@@ -25,7 +25,7 @@ namespace QualaNor.Modules.Reporting.Services
 
         public override bool IsValidOperandCount(int count)
         {
-            return count == 2;
+            return count == 1;
         }
 
         public override bool IsValidOperandType(int operandIndex, int operandCount, Type type)
@@ -35,9 +35,9 @@ namespace QualaNor.Modules.Reporting.Services
                    type == typeof(string);
         }
 
-        public override int MaxOperandCount => 2;
+        public override int MaxOperandCount => 1;
 
-        public override int MinOperandCount => 2;
+        public override int MinOperandCount => 1;
 
         public override object Evaluate(params object[] operands)
         {
