@@ -31,7 +31,7 @@ namespace QualaNor.Modules.Reporting.Services
 
         public override bool IsValidOperandType(int operandIndex, int operandCount, Type type)
         {
-            return operandCount == 2 && ((operandIndex == 0 && type == typeof(string)) || (operandIndex == 1 && type == typeof(string)));
+            return operandCount == 2 && (operandIndex == 0 || (operandIndex == 1 && type == typeof(string)));
         }
 
         public override int MaxOperandCount => 2;
