@@ -24,7 +24,7 @@ namespace QualaNor.Modules.Reporting.Services
 
         public override bool IsValidOperandCount(int count)
         {
-            return count == 2;
+            return count == 1;
         }
 
         public override bool IsValidOperandType(int operandIndex, int operandCount, Type type)
