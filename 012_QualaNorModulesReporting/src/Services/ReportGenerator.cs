@@ -113,11 +113,12 @@ namespace QualaNor.Modules.Reporting.Services
             }
 
             // The report is rendered twice, once to HTML and once to text; both passes fire
-            // BeforePrint, so rows may be counted for each pass.
+            // BeforePrint, so the row count is taken after the first pass only.
             var htmlContent = await report.ToHtmlAsync(cancellationToken).ConfigureAwait(false);
+            var printedRowCount = rowCount;
             var textContent = await report.ToTextAsync(cancellationToken).ConfigureAwait(false);
 
-            return new ReportResult { HtmlContent = htmlContent, TextContent = textContent, RowCount = rowCount };
+            return new ReportResult { HtmlContent = htmlContent, TextContent = textContent, RowCount = printedRowCount };
         }
 
         /// <summary>
