@@ -15,6 +15,7 @@ namespace QualaNor.Providers.Xml
     {
         #region Loging
         static ILogger log { get => LogHelper.GetLogger<XmlProvider>(); }
+        private static readonly ConcurrentDictionary<Type, XmlSerializer> serializers = new ConcurrentDictionary<Type, XmlSerializer>();
         #endregion
 
         public override string Name => "XML";
@@ -28,15 +29,16 @@ namespace QualaNor.Providers.Xml
             // type, so each document is read as an array of that type. A null sensorType throws
             // here despite the default.
             var xmlTypes = Array.CreateInstance(sensorType.MeasurementType, 1);
-            var serializer = new XmlSerializer(xmlTypes.GetType(), new Type[] { typeof(GpsLocation) });
+            var serializer = serializers.GetOrAdd(xmlTypes.GetType(), t => new XmlSerializer(t, new Type[] { typeof(GpsLocation) }));
             using (var reader = new StreamReader(stream))
+            using (var xmlReader = XmlReader.Create(reader, new XmlReaderSettings { ConformanceLevel = ConformanceLevel.Fragment }))
             {
                 // Cancellation is checked between documents only, not inside one.
-                while (!reader.EndOfStream && !cancellationToken.IsCancellationRequested)
+                while (!cancellationToken.IsCancellationRequested && xmlReader.MoveToContent() == XmlNodeType.Element)
                 {
                     // The cast to Measurement[] holds only if the measurement type derives from
                     // Measurement; a document of another shape makes Deserialize throw.
-                    var result = (Measurement[])serializer.Deserialize(reader);
+                    var result = (Measurement[])serializer.Deserialize(xmlReader);
 
                     var measurementReceivedEventArgs = new MeasurementReceivedEventArgs(null, sensorType, result);
 
