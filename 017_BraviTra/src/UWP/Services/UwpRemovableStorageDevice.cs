@@ -27,7 +27,7 @@ namespace BraviTra.UWP.Services
             var stream = await file.OpenAsync(FileAccessMode.ReadWrite, StorageOpenOptions.AllowReadersAndWriters);
             // Writing starts at offset zero of a freshly replaced file; the caller owns and must
             // dispose the returned stream.
-            return stream.GetOutputStreamAt(0).AsStreamForWrite();
+            return stream.AsStreamForWrite();
         }
     }
 }
