@@ -200,8 +200,8 @@ namespace BraviTra.UWP.Services
 
                 bool success = false;
                 int retries = 0;
-                // Stops early once the caller cancels. In that case success stays false, so the
-                // light is still disabled below.
+                // Stops early once the caller cancels. In that case success stays false, but the
+                // light is not disabled below.
                 while (!success && retries < MAX_FAILURES && !cancellationToken.IsCancellationRequested)
                 {
                     using (var timeoutCts = new CancellationTokenSource(CONNECTION_TIMEOUT))
@@ -256,7 +256,7 @@ namespace BraviTra.UWP.Services
                 }
 
 
-                if (!success)
+                if (!success && !cancellationToken.IsCancellationRequested)
                 {
                     log.Error(m => m("Disabling LED control after {0} failures", MAX_FAILURES), null);
                     // Overwrites the cached probe result, so GetIsSupported and every later
