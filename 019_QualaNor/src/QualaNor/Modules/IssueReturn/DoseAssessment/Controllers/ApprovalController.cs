@@ -211,6 +211,7 @@ namespace QualaNor.Modules.IssueReturn.DoseAssessment.Controllers
                         // one request per batch.
                         var groups = dbContext.IssueReturnRecords
                                .Where(m => m.ApprovalStatus == ApprovalStatus.PendingApproval && m.ApprovalBatchNo > 0)
+                               .ToList()
                                .GroupBy(m => m.ApprovalBatchNo);
                         foreach (var group in groups)
                         {
