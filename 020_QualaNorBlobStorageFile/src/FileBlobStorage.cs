@@ -35,14 +35,14 @@ namespace QualaNor.BlobStorage.File
 
             FileInfo fileInfo = new(filePath);
             DirectoryInfo directoryInfo = fileInfo.Directory;
-            // Creates the blob directory on first write so that File.OpenWrite does not throw for
+            // Creates the blob directory on first write so that opening the file does not throw for
             // a missing folder.
             if (!directoryInfo.Exists)
             {
                 directoryInfo.Create();
             }
 
-            var stream = System.IO.File.OpenWrite(filePath);
+            var stream = new FileStream(filePath, FileMode.Create, FileAccess.Write, FileShare.None);
             return Task.FromResult((Stream)stream);
         }
 

@@ -28,9 +28,7 @@ namespace BraviTra.Wpf.Services
 
         public Task<Stream> OpenWrite()
         {
-            // OpenWrite does not truncate, so writing fewer bytes than the file holds leaves the
-            // old tail in place.
-            return Task.FromResult(this.file.OpenWrite() as Stream);
+            return Task.FromResult(this.file.Open(FileMode.Create, FileAccess.Write) as Stream);
         }
 
         public Task Delete()

@@ -28,11 +28,11 @@ namespace BraviTra.UWP.Services
             return file.OpenStreamForReadAsync();
         }
 
-        public Task<Stream> OpenWrite()
+        public async Task<Stream> OpenWrite()
         {
-            // The stream starts at position zero over existing content, so writing fewer bytes
-            // than the file holds leaves the old tail in place.
-            return file.OpenStreamForWriteAsync();
+            var stream = await file.OpenStreamForWriteAsync();
+            stream.SetLength(0);
+            return stream;
         }
 
         public Task Delete()
