@@ -248,6 +248,13 @@ namespace QualaNor.TableStorage.Azure
                         }
                     }
                     while (continuationToken != null);
+
+                    // The service returns the newest records first, so every page is read and
+                    // take keeps the oldest ones, from the start key on, as the other storages do.
+                    if (take.HasValue)
+                    {
+                        entities = entities.Take(take.Value).ToList();
+                    }
                 }
 
                 return entities;
