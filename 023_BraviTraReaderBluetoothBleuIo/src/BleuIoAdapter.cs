@@ -563,7 +563,9 @@ namespace BraviTra.Reader.Bluetooth.BleuIo
                 {
                     byte[] writeBuffer;
                     while (serialPortToWrite.IsOpen && !cts.IsCancellationRequested &&
-                           (writeBuffer = await transmitStream.Reader.ReadAsync(cts.Token).ConfigureAwait(false)).Length > 0)
+                           await transmitStream.Reader.WaitToReadAsync(cts.Token).ConfigureAwait(false) &&
+                           serialPortToWrite.IsOpen && ReferenceEquals(serialPortToWrite, currentSerialPortController) &&
+                           transmitStream.Reader.TryRead(out writeBuffer) && writeBuffer.Length > 0)
                     {
                         log.Debug(m => m("Writing bytes to serial: {0}", ASCIIEncoding.ASCII.GetString(writeBuffer).Trim()));
                         serialPortToWrite.Write(writeBuffer, 0, writeBuffer.Length);

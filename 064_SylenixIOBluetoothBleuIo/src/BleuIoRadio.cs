@@ -350,9 +350,11 @@ public class BleuIoRadio : IBluetoothConnectability, IDisposable
 	{
 		try
 		{
-			while (port.IsOpen && !cts.IsCancellationRequested)
+			// A loop whose port was closed or replaced leaves the next command to the current port's loop.
+			while (port.IsOpen && !cts.IsCancellationRequested
+				&& await transmitChannel.Reader.WaitToReadAsync(cts.Token).ConfigureAwait(false)
+				&& port.IsOpen && port == serialPortController && transmitChannel.Reader.TryRead(out var bytes))
 			{
-				var bytes = await transmitChannel.Reader.ReadAsync(cts.Token).ConfigureAwait(false);
 				port.Write(bytes, 0, bytes.Length);
 				// A short gap, so commands do not run into each other on the dongle.
 				await Task.Delay(5).ConfigureAwait(false);
