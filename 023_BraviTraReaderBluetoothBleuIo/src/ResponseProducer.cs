@@ -125,6 +125,11 @@ public class ResponseProducer
             catch (OperationCanceledException) when (token.IsCancellationRequested)
             {
             }
+            catch (ChannelClosedException)
+            {
+                log.Debug(m => m("Source channel closed; stopping response production."));
+                break;
+            }
             catch (Exception ex)
             {
                 log.Error(m => m("An error occurred when producing responses."), ex);

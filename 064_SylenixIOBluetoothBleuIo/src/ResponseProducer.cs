@@ -122,6 +122,10 @@ public class ResponseProducer
 			{
 				// The while condition then ends the loop.
 				continue;
+			} catch (ChannelClosedException)
+			{
+				// The source was completed, so no more bytes can arrive.
+				break;
 			} catch (Exception ex)
 			{
 				// The loop keeps reading after any other error.
