@@ -20,9 +20,9 @@ namespace QualaNor.Modules.Paging
                     throw new ArgumentException($"'{selector.PropertyName}' is not a property of {typeof(TEntity).Name}.");
 
             var sourceOrderBy = ToOrdering();
-            // With an empty collection the ordering string is empty; how OrderBy treats that
-            // depends on the dynamic LINQ library.
-            var orderedSource = source.OrderBy(sourceOrderBy);
+            // With an empty collection the ordering string is empty, so a constant key is used
+            // and the rows keep their source order.
+            var orderedSource = Count == 0 ? source.OrderBy(e => 0) : source.OrderBy(sourceOrderBy);
 
             return orderedSource;
         }
