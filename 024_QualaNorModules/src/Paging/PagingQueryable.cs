@@ -66,7 +66,7 @@ public class PagingQueryable<TEntity>
                 var tmp = timestamps.OrderBy(m => m).Take(1).ToArray();
                 if (tmp.Length>0)
                 {
-                    expiresAt = tmp[0];
+                    expiresAt = tmp[0] + rollingFilter.RollingPeriod.Value;
                 }
             }
         }

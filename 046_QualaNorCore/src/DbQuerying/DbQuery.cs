@@ -118,8 +118,9 @@ namespace QualaNor.Core.DbQuerying
             var expressiveQuery = rowSelector.WithTranslations();
 
             DateTimeOffset? expiresAt = null;
-            // For rolling filters, the earliest timestamp on the current page is when the page
-            // next goes stale. It stays null when the page is empty or there is no rolling period.
+            // For rolling filters, the earliest timestamp on the current page plus the rolling period
+            // is when the page next goes stale. It stays null when the page is empty or there is no
+            // rolling period.
             if (Request.Filter is IRollingFilter<TEntity> filter)
             {
                 if (filter.RollingPeriod != null)
@@ -131,7 +132,7 @@ namespace QualaNor.Core.DbQuerying
                     DateTimeOffset[] expiresAtArray = expressiveListTable.Select(compiled).OrderBy(m => m).Take(1).ToArray();
                     if (expiresAtArray.Length > 0)
                     {
-                        expiresAt = expiresAtArray[0];
+                        expiresAt = expiresAtArray[0] + filter.RollingPeriod.Value;
                     }
                 }
             }
