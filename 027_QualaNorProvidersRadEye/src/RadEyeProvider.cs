@@ -95,9 +95,8 @@ namespace QualaNor.Providers.RadEye
                                     break;
                                 default:
                                     log.Error(m => m("Unsupported unit value: {0} for G-10. Update will be ignored", unit));
-                                    // An unknown unit ends the whole read loop, not just this
-                                    // message.
-                                    return;
+                                    // An unknown unit skips just this message.
+                                    continue;
                             }
                         }
                         else
