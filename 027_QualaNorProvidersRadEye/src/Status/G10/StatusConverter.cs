@@ -39,6 +39,9 @@ namespace QualaNor.Providers.RadEye.Status.G10
             measurement.EepromErrorAlarm = status.HasFlag(FullStatus.EepromChecksumError);
             measurement.DoseRateThreshold1Alarm = status.HasFlag(FullStatus.DoseRateThresholdAlarm1);
             measurement.DoseRateThreshold2Alarm = status.HasFlag(FullStatus.DoseRateThresholdAlarm2);
+            measurement.DoseThreshold1Alarm = status.HasFlag(FullStatus.DoseThresholdAlarm1);
+            measurement.DoseThreshold2Alarm = status.HasFlag(FullStatus.DoseThresholdAlarm2);
+            measurement.DoseAlarm = status.HasFlag(FullStatus.DoseOrRateAlarm);
         }
 
         /// <summary>
@@ -73,7 +76,7 @@ namespace QualaNor.Providers.RadEye.Status.G10
                 (measurement.WatchdogErrorAlarm ? (int)FullStatus.WatchdogError : 0) |
                 (measurement.EepromErrorAlarm ? (int)FullStatus.EepromChecksumError : 0) |
                 (measurement.DoseAlarm ? (int)FullStatus.DoseOrRateAlarm : 0) |
-                (measurement.DoseThreshold1Alarm ? (int)FullStatus.DoseOrRateAlarm : 0) |
+                (measurement.RateAlarm ? (int)FullStatus.DoseOrRateAlarm : 0) |
                 (measurement.DoseRateThreshold1Alarm ? (int)FullStatus.DoseRateThresholdAlarm1 : 0) |
                 (measurement.DoseRateThreshold2Alarm ? (int)FullStatus.DoseRateThresholdAlarm2 : 0) |
                 (measurement.DoseThreshold1Alarm ? (int)FullStatus.DoseThresholdAlarm1 : 0) |
