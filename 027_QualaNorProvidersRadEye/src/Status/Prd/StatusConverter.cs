@@ -45,6 +45,8 @@ namespace QualaNor.Providers.RadEye.Status.Prd
             measurement.SafetyAlarm = status.HasFlag(FullStatus.SafetyAlarm);
             measurement.DoseRateThreshold1Alarm = status.HasFlag(FullStatus.DoseRateThresholdAlarm1);
             measurement.DoseRateThreshold2Alarm = status.HasFlag(FullStatus.DoseRateThresholdAlarm2);
+            measurement.DoseThreshold1Alarm = status.HasFlag(FullStatus.DoseThresholdAlarm1);
+            measurement.DoseThreshold2Alarm = status.HasFlag(FullStatus.DoseThresholdAlarm2);
             measurement.LowEnergyAlarm = status.HasFlag(FullStatus.LowEnergyAlarm);
             measurement.HighEnergyAlarm = status.HasFlag(FullStatus.HighEnergyAlarm);
         }
@@ -84,8 +86,8 @@ namespace QualaNor.Providers.RadEye.Status.Prd
                 (measurement.BatteryLowAlarm ? (int)FullStatus.LowBatteryVoltage : 0) |
                 (measurement.WatchdogErrorAlarm ? (int)FullStatus.WatchdogError : 0) |
                 (measurement.EepromErrorAlarm ? (int)FullStatus.EepromChecksumError : 0) |
-                (measurement.DoseAlarm ? (int)FullStatus.RateAlarm : 0) |
-                (measurement.DoseThreshold1Alarm ? (int)FullStatus.DoseAlarm : 0) |
+                (measurement.RateAlarm ? (int)FullStatus.RateAlarm : 0) |
+                (measurement.DoseAlarm ? (int)FullStatus.DoseAlarm : 0) |
                 (measurement.SafetyAlarm ? (int)FullStatus.SafetyAlarm : 0) |
                 (measurement.DoseRateThreshold1Alarm ? (int)FullStatus.DoseRateThresholdAlarm1 : 0) | 
                 (measurement.DoseRateThreshold2Alarm ? (int)FullStatus.DoseRateThresholdAlarm2 : 0) |
