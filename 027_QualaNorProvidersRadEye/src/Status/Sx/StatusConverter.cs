@@ -47,6 +47,8 @@ namespace QualaNor.Providers.RadEye.Status.Sx
             measurement.EepromErrorAlarm = status.HasFlag(FullStatus.EepromChecksumError);
             measurement.DoseRateThreshold1Alarm = status.HasFlag(FullStatus.DoseRateThresholdAlarm1);
             measurement.DoseRateThreshold2Alarm = status.HasFlag(FullStatus.DoseRateThresholdAlarm2);
+            measurement.DoseThreshold1Alarm = status.HasFlag(FullStatus.DoseThresholdAlarm1);
+            measurement.DoseThreshold2Alarm = status.HasFlag(FullStatus.DoseThresholdAlarm2);
         }
 
         /// <summary>
@@ -69,7 +71,7 @@ namespace QualaNor.Providers.RadEye.Status.Sx
         }
 
         /// <summary>
-        /// Dose threshold 1 and 2 alarms are written here, but Update never reads them back.
+        /// Dose threshold 1 and 2 alarms are written here and read back by Update.
         /// </summary>
         public uint FullStatusFromMeasurement(RadEyeMeasurement measurement)
         {
