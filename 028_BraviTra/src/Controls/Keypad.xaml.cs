@@ -185,9 +185,11 @@ namespace BraviTra.Controls
 
 				if (selectionLength > 0)
 				{
-					// Remove the selected number of characters from the start of the text
-					string newText = (selectionLength < text.Length) ? text.Remove(0, selectionLength) : string.Empty;
+					// Remove the selected characters at the cursor when the selection lies within the text
+					bool inRange = cursorPosition >= 0 && cursorPosition + selectionLength <= text.Length;
+					string newText = inRange ? text.Remove(cursorPosition, selectionLength) : ((selectionLength < text.Length) ? text.Remove(0, selectionLength) : string.Empty);
 					Entry.SetValue(Entry.TextProperty, newText);
+					Entry.SetValue(Entry.CursorPositionProperty, inRange ? cursorPosition : 0);
 					// No selection anymore
 					Entry.SetValue(Entry.SelectionLengthProperty, 0);
 				}
