@@ -13,6 +13,8 @@ namespace BraviTra.Controls
     {
         private static ILogger log => LogHelper.GetLogger<ThresholdBar>();
 
+        private readonly System.ComponentModel.PropertyChangedEventHandler settingsHandler;
+
         public static readonly BindableProperty MinimumProperty = BindableProperty.Create(
             propertyName: nameof(Minimum),
             returnType: typeof(double),
@@ -86,19 +88,34 @@ namespace BraviTra.Controls
             InitializeComponent();
             // Switching to or from the log scale moves the zone boundaries, so the bar has to be
             // redrawn.
-            Settings.Instance.PropertyChanged += Settings_PropertyChanged;
+            settingsHandler = CreateWeakSettingsHandler(this);
+            Settings.Instance.PropertyChanged += settingsHandler;
             Redraw();
+        }
+
+        private static System.ComponentModel.PropertyChangedEventHandler CreateWeakSettingsHandler(ThresholdBar bar)
+        {
+            var weakBar = new WeakReference<ThresholdBar>(bar);
+            System.ComponentModel.PropertyChangedEventHandler handler = null;
+            handler = (sender, e) =>
+            {
+                if (weakBar.TryGetTarget(out ThresholdBar target))
+                    target.Settings_PropertyChanged(sender, e);
+                else
+                    Settings.Instance.PropertyChanged -= handler;
+            };
+            return handler;
         }
 
         protected override void OnBindingContextChanged()
         {
             base.OnBindingContextChanged();
             // A null binding context is taken as the point where the control is dropped. The
-            // Settings singleton would otherwise keep this control reachable.
+            // Settings singleton holds this control only weakly, so this just stops further redraws.
             if (BindingContext == null)
             {
                 // Deregister from the event to avoid leaks
-                Settings.Instance.PropertyChanged -= Settings_PropertyChanged;
+                Settings.Instance.PropertyChanged -= settingsHandler;
             }
         }
 
