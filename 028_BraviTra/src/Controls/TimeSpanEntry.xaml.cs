@@ -93,7 +93,7 @@ namespace BraviTra.Controls
             // looked up.
             instance.UpdateOptions();
 
-            if (instance.Options.Any(m => m.Value == selectedValue, out var match))
+            if (instance.Options != null && instance.Options.Any(m => m.Value == selectedValue, out var match))
             {
                 // Compares durations, not labels, so an option with the same duration is not
                 // replaced. The check also keeps the two change handlers from setting each other
@@ -133,6 +133,11 @@ namespace BraviTra.Controls
         private void UpdateOptions()
         {
             var selectedValue = this.SelectedValue;
+            if (this.Options == null)
+            {
+                return;
+            }
+
             if (!this.Options.Select(m => m.Value).Contains(selectedValue))
             {
                 // Works on a copy and assigns a new array, so the caller's array is left
