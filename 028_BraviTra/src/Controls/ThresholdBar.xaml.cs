@@ -110,13 +110,12 @@ namespace BraviTra.Controls
         protected override void OnBindingContextChanged()
         {
             base.OnBindingContextChanged();
-            // A null binding context is taken as the point where the control is dropped. The
-            // Settings singleton holds this control only weakly, so this just stops further redraws.
-            if (BindingContext == null)
-            {
-                // Deregister from the event to avoid leaks
-                Settings.Instance.PropertyChanged -= settingsHandler;
-            }
+            // A null binding context is taken as the point where the control is dropped, and a new
+            // one as the point where it is used again. The Settings singleton holds this control
+            // only weakly, so this just stops or restarts the redraws.
+            Settings.Instance.PropertyChanged -= settingsHandler;
+            if (BindingContext != null)
+                Settings.Instance.PropertyChanged += settingsHandler;
         }
 
         public double Minimum

@@ -16,9 +16,10 @@ public partial class ValueBar : ContentView
 	{
 		InitializeComponent();
 
-		// The settings singleton holds this handler until the binding context is cleared, so the
-		// bar redraws when the log-scale setting changes.
-		BraviTra.Core.Settings.Instance.PropertyChanged += Settings_PropertyChanged;
+		// The settings singleton holds a handler that references this bar only weakly, until the
+		// binding context is cleared, so the bar redraws when the log-scale setting changes.
+		settingsHandler = CreateSettingsHandler(new WeakReference<ValueBar>(this));
+		BraviTra.Core.Settings.Instance.PropertyChanged += settingsHandler;
 
 		// Sets the column widths from the default limits before any binding applies.
 		Redraw();
@@ -28,9 +29,25 @@ public partial class ValueBar : ContentView
 	{
 		base.OnBindingContextChanged();
 
-		// A null binding context is the only point where the settings handler is removed.
-		if (BindingContext is null)
-			BraviTra.Core.Settings.Instance.PropertyChanged -= Settings_PropertyChanged;
+		// The settings handler is removed for a null binding context and added again for a new one.
+		BraviTra.Core.Settings.Instance.PropertyChanged -= settingsHandler;
+		if (BindingContext is not null)
+			BraviTra.Core.Settings.Instance.PropertyChanged += settingsHandler;
+	}
+
+	private readonly PropertyChangedEventHandler settingsHandler;
+
+	private static PropertyChangedEventHandler CreateSettingsHandler(WeakReference<ValueBar> reference)
+	{
+		PropertyChangedEventHandler handler = null;
+		handler = (sender, e) =>
+		{
+			if (reference.TryGetTarget(out var bar))
+				bar.Settings_PropertyChanged(sender, e);
+			else
+				BraviTra.Core.Settings.Instance.PropertyChanged -= handler;
+		};
+		return handler;
 	}
 
 	public double Value
