@@ -131,7 +131,7 @@ namespace BraviTra.Controls.WizardPages
                         // HpNScalar. A zero or negative scalar therefore fails validation even
                         // when every HpG value is positive.
                         neutronEpdSettings.HpGPlusNDoseAlarmThreshold = neutronEpdSettings.HpGDoseAlarmThreshold
-                            * FormViewModel.HpNScalar;
+                            + neutronEpdSettings.HpGDoseAlarmThreshold * FormViewModel.HpNScalar;
                         neutronEpdSettings.HpNDoseAlarmThreshold = neutronEpdSettings.HpGDoseAlarmThreshold
                             * FormViewModel.HpNScalar;
                         neutronEpdSettings.HpNDoseRateAlarmThreshold = neutronEpdSettings.HpGDoseRateAlarmThreshold
