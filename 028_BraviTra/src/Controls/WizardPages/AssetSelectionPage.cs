@@ -108,7 +108,7 @@ namespace BraviTra.Controls.WizardPages
                     else if (ViewModel.ReturnViewModel.Sensor != null)
                     {
 
-                        if (asset.ID != issuedAsset.ID)
+                        if (asset != null && asset.ID != issuedAsset.ID)
                         {
                             log.Warn(m => m(
                                 "The selected asset ({0}) does not match issued asset ({1}). (asset.ID: {2}, issuedAsset.ID: {3})",
@@ -172,7 +172,7 @@ namespace BraviTra.Controls.WizardPages
             var pageStack = new System.Collections.Generic.List<IssueReturnWizardPage>();
             if (asset != null)
             {
-                var assetTypePromptPages = await GetAssetTypePromptPages(asset, issueReturnPromptConfiguration).ConfigureAwait(false);
+                var assetTypePromptPages = await GetAssetTypePromptPages(asset, issueReturnPromptConfiguration);
                 pageStack.AddRange(assetTypePromptPages);
             }
 
