@@ -102,7 +102,7 @@ public partial class EnterActivityPage : ActivityWizardPage
                 try
                 {
                     SetIsBusy(true);
-                    IReadOnlyCollection<Activity> activities = await GetActivities().ConfigureAwait(false);
+                    IReadOnlyCollection<Activity> activities = await GetActivities().ConfigureAwait(true);
                     IReadOnlyCollection<IssueReturnPrompt> prompts = await ViewModel.GetIssueReturnPrompts(new()
                     {
                         IsShownToAllElectronicIssue = true
@@ -124,7 +124,7 @@ public partial class EnterActivityPage : ActivityWizardPage
                         // the inline list will show.
                         foreach (Activity activity in ValidActivities)
                         {
-                            activity.SensorSettings = await ViewModel.GetActivityThresholds(activity).ConfigureAwait(false);
+                            activity.SensorSettings = await ViewModel.GetActivityThresholds(activity).ConfigureAwait(true);
                         }
                     }
                     IsActivitySelectionVisible = isActivitySelectionVisible;
@@ -238,14 +238,14 @@ public partial class EnterActivityPage : ActivityWizardPage
                     .Where(m => !string.IsNullOrEmpty(m))
                     .ToArray();
 
-                IReadOnlyCollection<Activity> activityCodeSearch = await GetActivities(activityCode, Core.Settings.Instance.IsExactMatchSearchingEnabled).ConfigureAwait(false);
+                IReadOnlyCollection<Activity> activityCodeSearch = await GetActivities(activityCode, Core.Settings.Instance.IsExactMatchSearchingEnabled).ConfigureAwait(true);
 
                 // Auto-select needs exactly one result whose code equals the typed text, compared
                 // ordinally and case-sensitively. A single partial match still goes to the list.
                 if (activityCodeSearch.Count == 1 && activityCodeSearch.Any(m => activityCode.Equals(m.ActivityCode), out Activity activity))
                 {
                     // Its thresholds are what the EPD is issued with, as when it is picked from a list.
-                    activity.SensorSettings = await ViewModel.GetActivityThresholds(activity).ConfigureAwait(false);
+                    activity.SensorSettings = await ViewModel.GetActivityThresholds(activity).ConfigureAwait(true);
                     await OnActivitySelected(activity).ConfigureAwait(true);
                     return;
                 }
