@@ -77,7 +77,7 @@ namespace BraviTra.Controls.WizardPages
                         FacilityId = scope.FacilityId,
                     };
                     
-                    var zones = await ViewModel.GetZones(criteria).ConfigureAwait(false);
+                    var zones = await ViewModel.GetZones(criteria);
 
                     ValidZones = zones.ToList();
                     // The list is shown only for at most MAX_VISIBLE_ZONES zones and when pointer
