@@ -110,7 +110,7 @@ namespace BraviTra.Controls.WizardPages {
 
             // A null SerialNo on the event counts as a different device unless the stored one is
             // null too, so it resets the wizard at once.
-            if (discoveredEpd.SerialNo != e?.SerialNo) {
+            if (discoveredEpd?.SerialNo != e?.SerialNo) {
                 log.Debug(
                     m => m($"Device found. Different to previous. Elapsing timeout"));
                 PageTimeoutSlidingTask_Elapsed();
