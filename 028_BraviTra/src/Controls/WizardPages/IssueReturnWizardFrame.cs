@@ -115,7 +115,10 @@ public class IssueReturnWizardFrame : WizardFrame<IssueReturnWizardPage>
                 finally
                 {
                     //Set reference null so the CancellationTokenSource can be disposed.
-                    bluetoothTimeoutCts = null;
+                    if ( bluetoothTimeoutCts == cts )
+                    {
+                        bluetoothTimeoutCts = null;
+                    }
                 }
             }
         }
