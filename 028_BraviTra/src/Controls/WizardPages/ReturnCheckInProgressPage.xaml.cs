@@ -46,10 +46,10 @@ namespace BraviTra.Controls.WizardPages
                     }
                     else if (ViewModel.Info != null)
                     {
-                        // ConfigureAwait(false) means the rest of this method, navigation
-                        // included, may resume off the UI thread.
-                        var request = await ViewModel.PrepareReturnRequest().ConfigureAwait(false);
-                        var results = await ViewModel.CheckCanReturn(request).ConfigureAwait(false);
+                        // Awaiting on the captured context means the rest of this method,
+                        // navigation included, resumes on the UI thread.
+                        var request = await ViewModel.PrepareReturnRequest();
+                        var results = await ViewModel.CheckCanReturn(request);
                         var pages = new List<IssueReturnWizardPage>();
                         // With no results the next step still runs, given an empty results array.
                         if (results.Any())
