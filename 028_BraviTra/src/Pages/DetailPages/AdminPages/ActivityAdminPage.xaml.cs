@@ -21,6 +21,8 @@ public partial class ActivityAdminPage : AdminDetailsPage
 	protected override void OnParentSet()
 	{
 		base.OnParentSet();
+		if ( ViewModel == null )
+			return;
 		var pageIndex = ViewModel.ActivityAdminPageViewModel.Paginator.CurrentIndex;
 		// Reloads the index already shown rather than the first page, so coming back to this page
 		// keeps the admin's position.

@@ -24,6 +24,10 @@ namespace BraviTra.Pages.DetailPages.AdminPages
         protected override void OnParentSet()
         {
             base.OnParentSet();
+            if (ViewModel == null)
+            {
+                return;
+            }
 
             int index = ViewModel.UserAdminPageViewModel.Paginator.CurrentIndex;
             // Reloads the page already shown rather than the first, so the list refreshes in place
