@@ -20,6 +20,10 @@ namespace BraviTra.Pages.DetailPages.AdminPages
         protected override void OnParentSet()
         {
             base.OnParentSet();
+            if (ViewModel == null)
+            {
+                return;
+            }
             int currentIndex = ViewModel.AssetAdminPageViewModel.Paginator.CurrentIndex;
             // Reloads the page already shown, so reopening the screen refreshes its rows without
             // moving to another page.
