@@ -17,6 +17,9 @@ namespace BraviTra.Pages
 	public partial class OnboardingPage : ContentPage
 	{
 		private readonly Func<Task> onDoneOrSkip;
+		private readonly string onboardingUrl;
+		private readonly string applicationNameAndVersion;
+		private bool viewModelDisposed;
 		private CancellationTokenSource retryCancellationTokenSource;
 		private static readonly TimeSpan RETRY_INTERVAL = TimeSpan.FromSeconds(5);
 
@@ -25,6 +28,8 @@ namespace BraviTra.Pages
 		public OnboardingPage(string onboardingUrl, string applicationNameAndVersion, Func<Task> onDoneOrSkip)
 		{
 			this.onDoneOrSkip = onDoneOrSkip;
+			this.onboardingUrl = onboardingUrl;
+			this.applicationNameAndVersion = applicationNameAndVersion;
 			this.retryCancellationTokenSource = new CancellationTokenSource();
 			InitializeComponent();
 			BindingContext = new OnboardingViewModel(onboardingUrl, applicationNameAndVersion);
@@ -34,6 +39,12 @@ namespace BraviTra.Pages
 
 		protected override void OnAppearing()
 		{
+			if (viewModelDisposed)
+			{
+				BindingContext = new OnboardingViewModel(onboardingUrl, applicationNameAndVersion);
+				retryCancellationTokenSource = new CancellationTokenSource();
+				viewModelDisposed = false;
+			}
 			ViewModel.LoadOnboardingContent();
 			base.OnAppearing();
 		}
@@ -43,6 +54,7 @@ namespace BraviTra.Pages
 			// Clearing the error makes the web view visible again the next time the page appears.
 			ErrorMessage.Text = null;
 			ViewModel.Dispose();
+			viewModelDisposed = true;
 			retryCancellationTokenSource?.Cancel();
 			retryCancellationTokenSource?.Dispose();
 			base.OnDisappearing();
@@ -65,6 +77,7 @@ namespace BraviTra.Pages
 			catch (Exception exception)
 			{
 				log.Error(m => m("An error occurred when attempting to acknowledge onboarding content."), exception);
+				ViewModel.IsLoading = false;
 				IEnumerable<string> messages = exception.GetInnerExceptionTree().Select(m => m.Message);
 				ErrorMessage.Text = string.Join(Environment.NewLine, messages);
 			}
@@ -92,9 +105,9 @@ namespace BraviTra.Pages
 					log.Debug(m => m("Onboarding page failed to load. Retrying in {0} seconds.", RETRY_INTERVAL.TotalSeconds));
 					retryCancellationTokenSource = new CancellationTokenSource();
 					// Five seconds pass before the next load attempt.
-					await Task.Delay(RETRY_INTERVAL, retryCancellationTokenSource.Token).ConfigureAwait(false);
-					// With ConfigureAwait(false) the code may resume off the UI thread, so the
-					// label is updated on the main thread.
+					await Task.Delay(RETRY_INTERVAL, retryCancellationTokenSource.Token).ConfigureAwait(true);
+					// The code resumes on the UI context; the label is updated on the main
+					// thread.
 					Device.BeginInvokeOnMainThread(() =>
 					{
 						// Clearing the text makes the web view visible again for the reload.

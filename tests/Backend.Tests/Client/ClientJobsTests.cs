@@ -291,4 +291,23 @@ public class ClientJobsTests(ClientOnBackEnd client) : IClassFixture<ClientOnBac
         Assert.NotNull(Exported("Dose Records"));
         Assert.NotNull(Exported("Session Records"));
     }
+
+    [Fact]
+    public async Task The_onboarding_page_gone_back_to_goes_on_again()
+    {
+        var master = await client.Onboarded;
+        var navigation = ((NavigationPage)Xamarin.Forms.Application.Current.MainPage).Navigation;
+        var onboarding = new OnboardingPage(client.Address, "BraviTra", () => navigation.PushAsync(new ContentPage()));
+        await navigation.PushAsync(onboarding);
+
+        // Done, back from the next page, and Done again: the next page is shown again, with no error.
+        ClientOnBackEnd.Tap(onboarding, "DoneButton_Click");
+        await ClientOnBackEnd.Until(() => navigation.NavigationStack.Last() != onboarding);
+        await navigation.PopAsync();
+        ClientOnBackEnd.Tap(onboarding, "DoneButton_Click");
+        await ClientOnBackEnd.Until(() => navigation.NavigationStack.Last() != onboarding);
+        Assert.Null(ClientOnBackEnd.Named<Label>(onboarding, "ErrorMessage").Text);
+        await navigation.PopToRootAsync();
+        Assert.Same(master, navigation.NavigationStack.Last());
+    }
 }
