@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Xml;
 using QualaNor.Providers.RadHaloBinary.Classes;
 using N42 = Sylenix.N42.N42;
@@ -173,8 +174,8 @@ public static class N42Generator
 
             var confidenceNode = doc.CreateElement("NuclideIDConfidenceValue");
             // Confidence arrives as a whole percentage and is written as a fraction, e.g. 85
-            // becomes 0.85. ToString uses the current culture, so the decimal separator can vary.
-            confidenceNode.InnerText = (nuclideAnalysis.IsotopeConf / 100f).ToString();
+            // becomes 0.85. ToString uses the invariant culture, so the decimal separator is always a dot.
+            confidenceNode.InnerText = (nuclideAnalysis.IsotopeConf / 100f).ToString(CultureInfo.InvariantCulture);
             nNode.AppendChild(confidenceNode);
 
             var categoryNode = doc.CreateElement("NuclideCategoryDescription");
@@ -203,9 +204,9 @@ public static class N42Generator
         radMeasurementR.AppendChild(startDateTime);
 
         var realTimeDuration = doc.CreateElement("RealTimeDuration");
-        // Builds an ISO 8601 duration, e.g. 120.5 seconds gives "PT120.5S"; culture-dependent
-        // formatting affects the separator.
-        realTimeDuration.InnerText = "PT" + radMeasurement.RealTimeDuration.ToString() + "S";
+        // Builds an ISO 8601 duration, e.g. 120.5 seconds gives "PT120.5S"; invariant
+        // formatting keeps the dot separator.
+        realTimeDuration.InnerText = "PT" + radMeasurement.RealTimeDuration.ToString(CultureInfo.InvariantCulture) + "S";
         radMeasurementR.AppendChild(realTimeDuration);
 
         // Write Spectrum node
@@ -219,7 +220,7 @@ public static class N42Generator
         radMeasurementR.AppendChild(spectrum);
 
         var spectrumLiveTime = doc.CreateElement("LiveTimeDuration");
-        spectrumLiveTime.InnerText = "PT" + radMeasurement.LiveTime.ToString() + "S";
+        spectrumLiveTime.InnerText = "PT" + radMeasurement.LiveTime.ToString(CultureInfo.InvariantCulture) + "S";
         spectrum.AppendChild(spectrumLiveTime);
         
         var channelData = doc.CreateElement("ChannelData");
@@ -240,7 +241,7 @@ public static class N42Generator
             doseRate.SetAttribute("radDetectorInformationReference", "NaI-Detector");
 
             var doseRateValue = doc.CreateElement("DoseRateValue");
-            doseRateValue.InnerText = radMeasurement.DoseRate.ToString();
+            doseRateValue.InnerText = radMeasurement.DoseRate.ToString(CultureInfo.InvariantCulture);
             doseRate.AppendChild(doseRateValue);
 
             radMeasurementR.AppendChild(doseRate);
@@ -259,15 +260,15 @@ public static class N42Generator
                 stateVector.AppendChild(geographicPoint);
 
                 var latitude = doc.CreateElement("LatitudeValue");
-                latitude.InnerText = radMeasurement.Latitude.ToString();
+                latitude.InnerText = radMeasurement.Latitude.ToString(CultureInfo.InvariantCulture);
                 geographicPoint.AppendChild(latitude);
 
                 var longitude = doc.CreateElement("LongitudeValue");
-                longitude.InnerText = radMeasurement.Longitude.ToString();
+                longitude.InnerText = radMeasurement.Longitude.ToString(CultureInfo.InvariantCulture);
                 geographicPoint.AppendChild(longitude);
 
                 var elevation = doc.CreateElement("ElevationValue");
-                elevation.InnerText = radMeasurement.Altitude.ToString();
+                elevation.InnerText = radMeasurement.Altitude.ToString(CultureInfo.InvariantCulture);
                 geographicPoint.AppendChild(elevation);
 
                 radMeasurementR.AppendChild(instrumentState);
@@ -290,11 +291,11 @@ public static class N42Generator
         neutronNode.SetAttribute("radDetectorInformationReference", detector);
 
         var liveTime = doc.CreateElement("LiveTimeDuration");
-        liveTime.InnerText = "PT" + time.ToString() + "S";
+        liveTime.InnerText = "PT" + time.ToString(CultureInfo.InvariantCulture) + "S";
         neutronNode.AppendChild(liveTime);
 
         var countData = doc.CreateElement("CountData");
-        countData.InnerText = counts.ToString();
+        countData.InnerText = counts.ToString(CultureInfo.InvariantCulture);
         neutronNode.AppendChild(countData);
 
         groupNode.AppendChild(neutronNode);
@@ -349,7 +350,7 @@ public static class N42Generator
         chara.AppendChild(charName);
 
         var charValue = doc.CreateElement("CharacteristicValue");
-        charValue.InnerText = rate.ToString();
+        charValue.InnerText = rate.ToString(CultureInfo.InvariantCulture);
         chara.AppendChild(charValue);
 
         var charUnit = doc.CreateElement("CharacteristicValueUnits");
