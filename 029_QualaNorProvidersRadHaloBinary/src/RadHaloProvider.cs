@@ -63,7 +63,7 @@ namespace QualaNor.Providers.RadHaloBinary
         /// Reads one byte at a time until the stream ends or the token is cancelled. Any error in
         /// one packet is logged by the catch below and the loop carries on with the next byte. The
         /// only exceptions that escape are the null-stream check, the no-header timeout (which is
-        /// caught and logged too), and cancellation or failure of the outer read.
+        /// logged, then rethrown), and cancellation or failure of the outer read.
         /// </summary>
         public override async Task Deserialize(Stream stream,
             Func<MeasurementReceivedEventArgs, Task> onMeasurementReceived, CancellationToken cancellationToken,
@@ -96,6 +96,7 @@ namespace QualaNor.Providers.RadHaloBinary
                                 headerCount++;
                                 if (headerCount == 6)
                                 {
+                                    headerCount = 0;
                                     dataState = BinaryPacketState.encryption;
                                 }
                                 // Any header byte counts as valid data, so the bad-data log and
@@ -106,9 +107,9 @@ namespace QualaNor.Providers.RadHaloBinary
                             }
 
                             headerCount = 0;
-                            if (badDataLog.Length == MAX_BADDATALOG_BYTES)
+                            if (badDataLog.Length >= MAX_BADDATALOG_BYTES)
                             {
-                                badDataLog.Remove(0, 1);
+                                badDataLog.Remove(0, 2);
                             }
                             badDataLog.Append(buffer[0].ToString("X2"));
 
@@ -320,6 +321,10 @@ namespace QualaNor.Providers.RadHaloBinary
                     // dataState is already back to header after the compression step, so the next
                     // byte starts a new header search.
                     log.Warn(m => m("An error occurred when getting a message using the RadHalo provider. The data state at the time of the error was '{0}'.", dataState.ToDisplayString()), ex);
+                    if (ex is TaskCanceledException && (validDataTimeout?.IsCancellationRequested ?? false))
+                    {
+                        throw;
+                    }
                 }
             }
         }
