@@ -64,16 +64,18 @@ namespace Sylenix.N42
                 for (int i = 0; i < Data.Count; i += averageAmount)
                 {
                     double? y = null;
+                    var n = 0;
                     for (int j = 0; j < averageAmount; j++)
                     {
                         if (i + j < Data.Count)
                         {
                             var currY = Data[i + j];
-                            y = y.HasValue ? ((y + currY) / 2.0) : currY;
+                            y = (y ?? 0) + currY;
+                            n++;
                         }
                     }
 
-                    if (y.HasValue) avgedData.Add(new PointXY(p, y.Value));
+                    if (y.HasValue) avgedData.Add(new PointXY(p, y.Value / n));
                     p++;
                 }
 
