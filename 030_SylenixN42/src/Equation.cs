@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Xml;
 
@@ -28,12 +29,12 @@ namespace Sylenix.N42
 
                 out_Equation.Form = xml.GetAttribute("Form");
 
-                if (double.TryParse(xml.GetAttribute("LowerLimit"), out double lowLimit))
+                if (double.TryParse(xml.GetAttribute("LowerLimit"), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double lowLimit))
                 {
                     out_Equation.LowerLimit = lowLimit;
                 }
 
-                if (double.TryParse(xml.GetAttribute("UpperLimit"), out double upperLimit))
+                if (double.TryParse(xml.GetAttribute("UpperLimit"), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double upperLimit))
                 {
                     out_Equation.UpperLimit = upperLimit;
                 }
