@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 
 namespace Sylenix.N42
@@ -26,12 +27,12 @@ namespace Sylenix.N42
                 out_GrossCountMeasurement = new GrossCountMeasurement();
 
                 // Attributes
-                if (double.TryParse(xml.GetAttribute("WindowStart"), out double winStart))
+                if (double.TryParse(xml.GetAttribute("WindowStart"), NumberStyles.Float, CultureInfo.InvariantCulture, out double winStart))
                 {
                     out_GrossCountMeasurement.WindowStart = winStart;
                 }
 
-                if (double.TryParse(xml.GetAttribute("WindowEnd"), out double winEnd))
+                if (double.TryParse(xml.GetAttribute("WindowEnd"), NumberStyles.Float, CultureInfo.InvariantCulture, out double winEnd))
                 {
                     out_GrossCountMeasurement.WindowEnd = winEnd;
                 }
