@@ -28,15 +28,17 @@ namespace Sylenix.N42
                 // When XML is null the loader returns null and the list stays empty.
                 if (calibrations == null)
                 {
-                    calibrations = new List<Calibration>();
+                    var loadedCalibrations = new List<Calibration>();
 
                     // Each of the three list properties loads and parses the whole document
                     // separately.
                     var calibratonXml = XmlLoader.LoadElement(this.XML, "RadInstrumentData");
                     foreach (XmlElement element in calibratonXml.GetChildNodesByTagName("RadCalibration"))
                     {
-                        calibrations.Add(Calibration.FromXml(element));
+                        loadedCalibrations.Add(Calibration.FromXml(element));
                     }
+
+                    calibrations = loadedCalibrations;
                 }
 
                 return calibrations;
@@ -50,13 +52,15 @@ namespace Sylenix.N42
             {
                 if (energyCalibrations == null)
                 {
-                    energyCalibrations = new List<EnergyCalibration>();
+                    var loadedEnergyCalibrations = new List<EnergyCalibration>();
 
                     var calibratonXml = XmlLoader.LoadElement(this.XML, "RadInstrumentData");
                     foreach (XmlElement element in calibratonXml.GetChildNodesByTagName("EnergyCalibration"))
                     {
-                        energyCalibrations.Add(EnergyCalibration.FromXml(element));
+                        loadedEnergyCalibrations.Add(EnergyCalibration.FromXml(element));
                     }
+
+                    energyCalibrations = loadedEnergyCalibrations;
                 }
 
                 return energyCalibrations;
@@ -73,13 +77,15 @@ namespace Sylenix.N42
             {
                 if (measurements == null)
                 {
-                    measurements = new List<Measurement>();
+                    var loadedMeasurements = new List<Measurement>();
 
                     var measurementsXml = XmlLoader.LoadElement(this.XML, "RadInstrumentData");
                     foreach (System.Xml.XmlElement element in measurementsXml.GetChildNodesByTagName("RadMeasurement"))
                     {
-                        measurements.Add(Measurement.FromXml(element));
+                        loadedMeasurements.Add(Measurement.FromXml(element));
                     }
+
+                    measurements = loadedMeasurements;
                 }
 
                 return measurements;
