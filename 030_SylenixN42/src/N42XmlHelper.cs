@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 
 namespace Sylenix.N42
@@ -68,7 +69,7 @@ namespace Sylenix.N42
         public static IEnumerable<double> GetData(this XmlElement xml)
         {
             // Some NDS1 samples have \n around the spectrum data.
-            foreach (string s1 in xml.InnerText.Split(' '))
+            foreach (string s1 in xml.InnerText.Split(new[] { ' ', '\t', '\n', '\r' }))
             {
                 // Same as above.
                 string s2 = s1.Replace("\n", string.Empty);
@@ -77,7 +78,7 @@ namespace Sylenix.N42
                 // yields 1 and 2.
                 if (!string.IsNullOrWhiteSpace(s2))
                 {
-                    yield return double.Parse(s2);
+                    yield return double.Parse(s2, CultureInfo.InvariantCulture);
                 }
             }
         }
@@ -110,7 +111,7 @@ namespace Sylenix.N42
 
             if (xml != null && xml[name] != null && string.IsNullOrEmpty(xml[name].InnerText) == false)
             {
-                value = double.Parse(xml[name].InnerText);
+                value = double.Parse(xml[name].InnerText, CultureInfo.InvariantCulture);
             }
 
             return value;
@@ -121,7 +122,7 @@ namespace Sylenix.N42
             var elements = xml.GetChildNodesByTagName(name);
             foreach (var element in elements)
             {
-                yield return double.Parse(element.InnerText);
+                yield return double.Parse(element.InnerText, CultureInfo.InvariantCulture);
             }
         }
 
