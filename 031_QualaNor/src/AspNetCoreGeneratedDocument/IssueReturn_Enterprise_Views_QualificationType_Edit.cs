@@ -560,7 +560,7 @@ Write(Html.Display("", "MiscTemplates"));
                                             displayName: '");
 #nullable restore
 #line 122 "/IssueReturn.Enterprise/Views/QualificationType/Edit.cshtml"
-                                                     Write(QualaNor.Core.Resources.LocalizedText.QualificationType_IsClassified);
+                                                     Write(System.Security.SecurityElement.Escape(QualaNor.Core.Resources.LocalizedText.QualificationType_IsClassified));
 
 #line default
 #line hidden
@@ -597,7 +597,7 @@ Write(Html.Display("", "MiscTemplates"));
                 WriteLiteral("\' },\r\n                                            ]\r\n                                        }\r\n                                    }\"></div>\r\n\r\n                                <div data-bind=\"template: {\r\n                                         name: \'formRadio-template\',\r\n                                         data: {\r\n                                            value: \'WorkerType\',\r\n                                            displayName: \'");
 #nullable restore
 #line 133 "/IssueReturn.Enterprise/Views/QualificationType/Edit.cshtml"
-                                                     Write(QualaNor.Core.Resources.LocalizedText.QualificationType_WorkerType);
+                                                     Write(System.Security.SecurityElement.Escape(QualaNor.Core.Resources.LocalizedText.QualificationType_WorkerType));
 
 #line default
 #line hidden
