@@ -346,8 +346,8 @@ public class RocksDbStorage : TableStorageBase, IPurgableTableStorage
                 long fromTicks = fromCorrectedDateTime.Ticks;
                 long toTicks = toCorrectedDateTime.Ticks;
 
-                // Try metadata-based counting first
-                count = CountWithMetadata(db, collectionPrefix, collectionPrefixBytes, sensorId, fromTicks, toTicks, includeStartKey, includeStopKey);
+                // Count by iterating the range so memtable entries and overwrites are reflected exactly
+                count = CountByIteration(db, collectionPrefix, collectionPrefixBytes, sensorId, fromTicks, toTicks, includeStartKey, includeStopKey);
             }
 
             return Task.FromResult(count);
