@@ -23,7 +23,7 @@ internal static class ManagementBaseObjectExtensions
     /// </summary>
     public static bool IsSerialPnpEntity(this ManagementBaseObject pnpEntity)
     {
-        var result = pnpEntity.Properties.Cast<PropertyData>().Any(m => m.Name == "ClassGuid" && new Guid(m.Value.ToString()).Equals(SERIAL_CLASS_ID));
+        var result = pnpEntity.Properties.Cast<PropertyData>().Any(m => m.Name == "ClassGuid" && m.Value != null && new Guid(m.Value.ToString()).Equals(SERIAL_CLASS_ID));
         return result;
     }
 
