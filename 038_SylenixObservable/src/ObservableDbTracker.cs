@@ -155,10 +155,10 @@ namespace Sylenix.Observable
 
                     observableCache.Add(key, observable);
                 }
-            }
 
-            // This read happens after the lock is released.
-            return (ObservableRelationship<TParent, TChild>)observableCache[key];
+                // This read happens while the lock is still held.
+                return (ObservableRelationship<TParent, TChild>)observableCache[key];
+            }
         }
     }
 
@@ -167,12 +167,14 @@ namespace Sylenix.Observable
         where TChild : class
     {
         public readonly PropertyInfo DbSetPropertyInfo;
+        private readonly TParent parent;
         private bool disposedValue;
 
 
         public ObservableRelationship(PropertyInfo dbSetPropertyInfo, TParent parent, Func<TParent, object> idSelector)
         {
             this.DbSetPropertyInfo = dbSetPropertyInfo;
+            this.parent = parent;
             this.IdSelector = idSelector;
             this.ParentId = idSelector(parent);
             this.SubscriptionID = Guid.NewGuid();
@@ -193,9 +195,8 @@ namespace Sylenix.Observable
 
         public Sylenix.CS.Universal.Models.ObservableResponse<TChild> ToObservableResponse()
         {
-            // TParent needs a public parameterless constructor, or Activator throws.
-            var context = Activator.CreateInstance<TParent>();
-            return ToObservableResponse(context);
+            // Reads the collection of the parent this subscription was created for.
+            return ToObservableResponse(parent);
         }
 
         public Sylenix.CS.Universal.Models.ObservableResponse<TChild> ToObservableResponse(TParent context)
