@@ -242,22 +242,31 @@ public class ThrottleTask : IDisposable
                     }
 
                     var actualDelay = this.elapsed - delayStart;
-                    log.Trace(m => m("Invoking queued action after delay of {0:0.00}ms... (request: {1}, desiredDelay: {2:0.00ms})", actualDelay.TotalMilliseconds, currentRequestCount, delay.Value.TotalMilliseconds));
-                    this.action.Invoke();
-                    log.Trace(m => m("Invoked queued action after delay of {0:0.00}ms. (request: {1}, desiredDelay: {2:0.00ms})", actualDelay.TotalMilliseconds, currentRequestCount, delay.Value.TotalMilliseconds));
 
                     lock (lockObj)
                     {
                         if (!isDisposed)
                         {
-                            // Set after the action ran, so the next window counts from the end of
-                            // the delayed run rather than from when it was scheduled. Clearing the
-                            // queued flag here is what lets later requests schedule again; until
-                            // then every request is dropped.
+                            // Set before the action runs, so the next window counts from the start
+                            // of the delayed run rather than from when it was scheduled. Clearing the
+                            // queued flag here is what lets later requests, including those arriving
+                            // while the action runs, schedule again; until then every request is dropped.
                             lastInvokeTime = elapsed;
                             isActionQueued = false;
                         }
                     }
+
+                    log.Trace(m => m("Invoking queued action after delay of {0:0.00}ms... (request: {1}, desiredDelay: {2:0.00ms})", actualDelay.TotalMilliseconds, currentRequestCount, delay.Value.TotalMilliseconds));
+                    try
+                    {
+                        this.action.Invoke();
+                    }
+                    catch (Exception ex)
+                    {
+                        log.LogError(ex, "Queued action threw an exception.");
+                        return;
+                    }
+                    log.Trace(m => m("Invoked queued action after delay of {0:0.00}ms. (request: {1}, desiredDelay: {2:0.00ms})", actualDelay.TotalMilliseconds, currentRequestCount, delay.Value.TotalMilliseconds));
                 }, CancellationToken.None, TaskContinuationOptions.ExecuteSynchronously, TaskScheduler.Default);
         }
     }
