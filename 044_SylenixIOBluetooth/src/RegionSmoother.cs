@@ -45,7 +45,7 @@ namespace Sylenix.IO.Bluetooth
         {
             updateBuffer.Add(newRegion);
 
-            // Adverts matching the current region change nothing, but they still enter the buffer
+            // Adverts matching the current region only cancel a pending change, but they still enter the buffer
             // and dilute later decisions.
             if (newRegion != CurrentRegion)
             {
@@ -78,6 +78,10 @@ namespace Sylenix.IO.Bluetooth
                         }
                     });
                 }
+            }
+            else
+            {
+                changeRegionTask?.Cancel();
             }
         }
 
