@@ -62,16 +62,16 @@ public class DmcResult : SensorResult, IEpdResult, ISensorResult, IGammaThreshol
    public double Hp10DoseAlarmThreshold { get; set; }
 
    /// <summary>
-   /// This is marked as a Dose unit and tied to Hp10Dose even though it is a rate threshold.
+   /// This is a rate threshold, marked as a DoseRate unit and tied to Hp10PeakRate.
    /// </summary>
-   [UnitType(typeof(Dose))]
+   [UnitType(typeof(DoseRate))]
    [Display(nameof(LocalizedText.Hp10DoseRateAlarmThreshold), typeof(LocalizedText))]
-   [ThresholdProperty(typeof(DmcResult), nameof(Hp10Dose))]
+   [ThresholdProperty(typeof(DmcResult), nameof(Hp10PeakRate))]
    public double Hp10DoseRateAlarmThreshold { get; set; }
 
-   [UnitType(typeof(Dose))]
+   [UnitType(typeof(DoseRate))]
    [Display(nameof(LocalizedText.Hp10DoseRateWarningThreshold), typeof(LocalizedText))]
-   [ThresholdProperty(typeof(DmcResult), nameof(Hp10Dose))]
+   [ThresholdProperty(typeof(DmcResult), nameof(Hp10PeakRate))]
    public double Hp10DoseRateWarningThreshold { get; set; }
 
    [Display(nameof(LocalizedText.ErrorStatus), typeof(LocalizedText))]
