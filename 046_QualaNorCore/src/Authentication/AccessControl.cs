@@ -117,7 +117,7 @@ namespace QualaNor.Core.Authentication
                 //External User Id is used when no user matches the email.
                 if (user == null && externalUserId != Guid.Empty)
                 {
-                    user = db.Users.FirstOrDefault(m => m.ID == externalUserId);
+                    user = (isSysAdmin ? db.Users.AsNoTracking() : db.Users).FirstOrDefault(m => m.ID == externalUserId);
                 }
 
                 if (user != null && !isSysAdmin)
@@ -163,6 +163,9 @@ namespace QualaNor.Core.Authentication
                         // above are saved.
                         user = JsonConvert.DeserializeObject<Users.SystemAdminUser>(JsonConvert.SerializeObject(user));
                         db.Attach(user);
+                        db.Entry(user).Property(m => m.FirstName).IsModified = true;
+                        db.Entry(user).Property(m => m.LastName).IsModified = true;
+                        db.Entry(user).Property(m => m.EmailAddress).IsModified = true;
                         db.Auth = AuthContext.GetFullDomainAccess(Guid.Empty);
                         // System admins are moved to the empty domain, which IsDomainLoginAllowed
                         // always accepts.
@@ -197,10 +200,14 @@ namespace QualaNor.Core.Authentication
 
                     // Domain changes are saved only when the identity account was created or
                     // updated successfully, keeping both stores in step; on failure nothing is
-                    // saved and sign-in still proceeds.
+                    // saved and sign-in is refused.
                     if (result.Succeeded)
                     { 
                         db.SaveChanges();
+                    }
+                    else
+                    {
+                        throw new InvalidOperationException(string.Join("; ", result.Errors.Select(e => e.Description)));
                     }
                 }
                 else
@@ -212,6 +219,10 @@ namespace QualaNor.Core.Authentication
                         if (result.Succeeded)
                         {
                             db.SaveChanges();
+                        }
+                        else
+                        {
+                            throw new InvalidOperationException(string.Join("; ", result.Errors.Select(e => e.Description)));
                         }
                     }
                     else
