@@ -3,6 +3,8 @@ using Microsoft.EntityFrameworkCore;
 using Newtonsoft.Json.Linq;
 using QualaNor.Core.Authentication;
 using QualaNor.Core.Database;
+using QualaNor.Core.Database.Sanitization.EntitySanitizers;
+using QualaNor.Core.Database.Sanitization.EntitySanitizers.Interfaces;
 using QualaNor.Core.DbModels;
 using QualaNor.Modules.MeltaVio.Controllers;
 using QualaNor.Modules.MeltaVio.Models.Filters;
@@ -31,6 +33,27 @@ public class MeltaVioModuleTests
         var issuedNotReturned = moves.AsQueryable().GetIssuedNotReturned().Select(m => m.AssetId).ToArray();
 
         Assert.Equal(new[] { outstanding, returnedElsewhere }, issuedNotReturned);
+    }
+
+    [Fact]
+    public void Removing_the_latest_move_of_an_asset_puts_it_back_in_the_zone_of_the_move_before()
+    {
+        using var connection = new SqliteConnection("Data Source=:memory:;Foreign Keys=False");
+        connection.Open();
+        using var db = new CoreDbContext(AuthContext.FullSystemAccess, null, new DbContextOptionsBuilder<CoreDbContext>().UseSqlite(connection).Options, null, false, null);
+        db.Database.EnsureCreated();
+        db.SaveChangesOptions.SuppressValidation = true;
+        var asset = new CustomAsset { SerialNo = "A-1" };
+        var earlier = new BatchMoveRecord { BatchNo = "B1", ZoneId = Guid.NewGuid(), IssuePeriod = new DateTimeOffset(2024, 1, 1, 0, 0, 0, TimeSpan.Zero) };
+        var later = new BatchMoveRecord { BatchNo = "B2", ZoneId = Guid.NewGuid(), IssuePeriod = new DateTimeOffset(2024, 2, 1, 0, 0, 0, TimeSpan.Zero) };
+        var latest = Move(later, asset.ID);
+        db.AddRange(asset, earlier, later, Move(earlier, asset.ID), latest);
+        db.SaveChanges();
+
+        db.InstrumentMoveRecords.Remove(latest);
+        new AssetCurrentMoveZoneSanitizer().Sanitize(db, new SaveRequest());
+
+        Assert.Equal(earlier.ZoneId, asset.CurrentMoveZoneId);
     }
 
     [Fact]

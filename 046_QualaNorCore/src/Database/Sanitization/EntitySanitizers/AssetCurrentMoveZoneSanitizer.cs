@@ -39,8 +39,9 @@ namespace QualaNor.Core.Database.Sanitization.EntitySanitizers
                 // A record wins when its issue period is later, or equal with a creation time no
                 // earlier. Example: periods 5 and 5 with times 10:00 and 09:00 give this record
                 // the zone.
-                if (lastInstrumentMoveRecord == null || instrumentMoveRecord.BatchMoveRecord.IssuePeriod > lastInstrumentMoveRecord.IssuePeriod
-               || (instrumentMoveRecord.BatchMoveRecord.IssuePeriod == lastInstrumentMoveRecord.IssuePeriod && currentInstrumentDateCreated >= lastInstrumentMoveRecord.DateCreated))
+                var isDeleted = dbContext.Entry(instrumentMoveRecord).State == EntityState.Deleted;
+                if (!isDeleted && (lastInstrumentMoveRecord == null || instrumentMoveRecord.BatchMoveRecord.IssuePeriod > lastInstrumentMoveRecord.IssuePeriod
+               || (instrumentMoveRecord.BatchMoveRecord.IssuePeriod == lastInstrumentMoveRecord.IssuePeriod && currentInstrumentDateCreated >= lastInstrumentMoveRecord.DateCreated)))
                 {
                     // An asset and its probe share one zone: a probe asset sets its probe, while
                     // an asset without a probe sets the asset that lists it as probe.
@@ -58,7 +59,7 @@ namespace QualaNor.Core.Database.Sanitization.EntitySanitizers
                     asset.CurrentMoveZoneId = instrumentMoveRecord.BatchMoveRecord.ZoneId;
                 }
                 else
-                    asset.CurrentMoveZoneId = lastInstrumentMoveRecord.ZoneId;
+                    asset.CurrentMoveZoneId = lastInstrumentMoveRecord?.ZoneId;
             }
         }
     }
