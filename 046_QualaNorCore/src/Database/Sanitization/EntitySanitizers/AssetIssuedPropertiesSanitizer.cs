@@ -38,12 +38,13 @@ namespace QualaNor.Core.Database.Sanitization.EntitySanitizers
 
             bool isIssued;
             IssueReturnRecord lastInstrumentMoveRecord;
+            bool isDeleted = dbContext.Entry(issueReturnRecord).State == EntityState.Deleted;
 
             // With no other open record, the asset counts as issued only while this record is
-            // itself unreturned, and a returned record clears the holder fields.
+            // itself unreturned and not deleted, and a returned or deleted record clears the holder fields.
             if (lastIssuedReturnRecord == null)
             {
-               if (issueReturnRecord.DateReturned == null)
+               if (issueReturnRecord.DateReturned == null && !isDeleted)
                {
                   isIssued = true;
                   lastInstrumentMoveRecord = issueReturnRecord;
@@ -60,7 +61,7 @@ namespace QualaNor.Core.Database.Sanitization.EntitySanitizers
                // unreturned record takes over only with a strictly later issue date; on equal
                // dates the stored one stays.
                isIssued = true;
-               if (issueReturnRecord.DateReturned == null)
+               if (issueReturnRecord.DateReturned == null && !isDeleted)
                {
                   //Since this return is either not returned or if it is returned, the last issued row is actualy returned
                   if (issueReturnRecord.DateIssued.Value > lastIssuedReturnRecord.DateIssued.Value)
