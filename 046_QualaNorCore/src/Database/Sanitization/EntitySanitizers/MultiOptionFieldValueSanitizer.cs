@@ -9,7 +9,7 @@ public class MultiOptionFieldValueSanitizer : EntitySanitizer<MultiOptionFieldVa
   {
     // Uses the loaded navigation if present, otherwise queries by ID; a definition of another
     // field type yields null and the value is left untouched.
-    var definition = (MultiOptionFieldDefinition)entity.CustomFieldDefinition
+    var definition = entity.CustomFieldDefinition as MultiOptionFieldDefinition
       ?? dbContext.CustomFieldDefinitions.Where(m => m.ID == entity.CustomFieldDefinitionId)
         .OfType<MultiOptionFieldDefinition>().FirstOrDefault();
     if (definition != null)
