@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Security;
@@ -449,10 +450,11 @@ namespace QualaNor.Core.Database.Validation
 
             #region Unique ZoneParent Validation
             // The parent chain is walked from each changed zone, and the check fails if the walk
-            // returns to that zone.
+            // returns to that zone or to any zone it has already visited.
             foreach (var zone in validationRequest.Entries.Where(m => m.State == EntityState.Added || m.IsModified()).Select(m => m.Entity).OfType<Zone>())
             {
                 var parent = zone;
+                var visitedZoneIds = new HashSet<Guid> { zone.ID };
 
                 while (parent.ParentId.HasValue)
                 {
@@ -460,7 +462,7 @@ namespace QualaNor.Core.Database.Validation
                     // before stored ones.
                     parent = parent.Parent ?? db.Zones.First(m => (Guid?)m.ID == parent.ParentId);
 
-                    if (parent.ID == zone.ID)
+                    if (!visitedZoneIds.Add(parent.ID))
                         throw new ValidationException(LocalizedText.CoreDbContext_Exception_ZoneParentRecursion);
                 }
             }
@@ -533,10 +535,10 @@ namespace QualaNor.Core.Database.Validation
             //Entities cannot add, modify or delete entities that do not have a facility the entity has access to.
             if (db.Auth.FacilityId.HasValue)
                 if (validationRequest.Entries.Any(m => 
-                        m.State != EntityState.Unchanged && m.Entity is IScopeManagedEntity && ((m.State == EntityState.Added
-                                                                                             || db.Auth.FacilityId != (Guid?)m.OriginalValues[nameof(IScopeManagedEntity.FacilityId)])
-                                                                                            && (m.State == EntityState.Deleted
-                                                                                                || db.Auth.FacilityId != (Guid?)m.CurrentValues[nameof(IScopeManagedEntity.FacilityId)]))))
+                        m.State != EntityState.Unchanged && m.Entity is IScopeManagedEntity && ((m.State != EntityState.Added
+                                                                                             && db.Auth.FacilityId != (Guid?)m.OriginalValues[nameof(IScopeManagedEntity.FacilityId)])
+                                                                                            || (m.State != EntityState.Deleted
+                                                                                                && db.Auth.FacilityId != (Guid?)m.CurrentValues[nameof(IScopeManagedEntity.FacilityId)]))))
                     throw new SecurityException(LocalizedText.CoreDbContext_Exception_NoPermissionToModifyEntitiesForFacility);
             
             #endregion
@@ -551,10 +553,10 @@ namespace QualaNor.Core.Database.Validation
             //Entities cannot add, modify or delete entities that do not have a customer the entity has access to.
             if (db.Auth.CustomerId.HasValue)
                 if (validationRequest.Entries.Any(m => 
-                        m.State != EntityState.Unchanged && m.Entity is IScopeManagedEntity && ((m.State == EntityState.Added
-                                                                                             || db.Auth.CustomerId !=  (Guid?) m.OriginalValues[nameof(IScopeManagedEntity.CustomerId)])
-                                                                                            && (m.State == EntityState.Deleted
-                                                                                                || db.Auth.CustomerId != (Guid?)m.CurrentValues[nameof(IScopeManagedEntity.CustomerId)]))))
+                        m.State != EntityState.Unchanged && m.Entity is IScopeManagedEntity && ((m.State != EntityState.Added
+                                                                                             && db.Auth.CustomerId !=  (Guid?) m.OriginalValues[nameof(IScopeManagedEntity.CustomerId)])
+                                                                                            || (m.State != EntityState.Deleted
+                                                                                                && db.Auth.CustomerId != (Guid?)m.CurrentValues[nameof(IScopeManagedEntity.CustomerId)]))))
                     throw new SecurityException(LocalizedText.CoreDbContext_Exception_NoPermissionToModifyEntitiesForCustomer);
 
             #endregion
