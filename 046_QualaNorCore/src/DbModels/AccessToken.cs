@@ -57,9 +57,8 @@ namespace QualaNor.Core.DbModels
         /// </summary>
         public override string ToString()
         {
-            // The token value itself appears in this text, so anywhere it is written out also
-            // exposes the token.
-            return $"{Name} ({Token})";
+            // The token value itself is left out of this text, so it can be written out freely.
+            return $"{Name}";
         }
 
         /// <summary>
