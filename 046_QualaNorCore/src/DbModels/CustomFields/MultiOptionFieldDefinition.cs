@@ -67,7 +67,7 @@ public class MultiOptionFieldDefinition : CustomFieldDefinition
 	{
 		var fieldValue = new MultiOptionFieldValue
 		{
-			SelectedOptions = cellValue.StringValue.Split(',')
+			SelectedOptions = cellValue.StringValue.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)
 		};
 
 		return fieldValue;
