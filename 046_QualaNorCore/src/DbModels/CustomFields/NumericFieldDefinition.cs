@@ -16,11 +16,16 @@ public class NumericFieldDefinition : CustomFieldDefinition
 
 	public override CustomFieldValue NewFieldValue(XlsCellValue cellValue)
 	{
-		double value;
+		double? value;
 
+		// An empty cell yields no value.
+		if (string.IsNullOrWhiteSpace(cellValue.StringValue))
+		{
+			value = null;
+		}
 		// When the cell already holds a double, its string form is reparsed with the current
 		// culture.
-		if (cellValue.Value is double)
+		else if (cellValue.Value is double)
 		{
 			value = Convert.ToDouble(cellValue.StringValue);
 		}
