@@ -2,6 +2,7 @@ using System;
 using Sylenix.CS.Attributes;
 using Sylenix.Observable.Validation;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
 using QualaNor.Core.Resources;
 
 namespace QualaNor.Core.DbModels
@@ -20,8 +21,54 @@ namespace QualaNor.Core.DbModels
         /// </summary>
         private static readonly JsonSerializerSettings JSON_SERIALIZER_SETTINGS = new JsonSerializerSettings()
         {
-            TypeNameHandling = TypeNameHandling.Objects
+            TypeNameHandling = TypeNameHandling.Objects,
+            SerializationBinder = new EntityTypeBinder()
         };
+
+        /// <summary>
+        /// Binds embedded type names only to application types and plain data types.
+        /// </summary>
+        private sealed class EntityTypeBinder : DefaultSerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = base.BindToType(assemblyName, typeName);
+                if (type == null || !IsAllowed(type))
+                {
+                    throw new JsonSerializationException($"Type '{typeName}' is not allowed.");
+                }
+                return type;
+            }
+
+            private static bool IsAllowed(Type type)
+            {
+                if (type.IsArray)
+                {
+                    return IsAllowed(type.GetElementType());
+                }
+                if (type.IsGenericType && !type.IsGenericTypeDefinition)
+                {
+                    foreach (Type arg in type.GetGenericArguments())
+                    {
+                        if (!IsAllowed(arg))
+                        {
+                            return false;
+                        }
+                    }
+                    type = type.GetGenericTypeDefinition();
+                    if (type == typeof(Nullable<>)
+                        || type.Namespace == "System.Collections.Generic"
+                        || type.Namespace == "System.Collections.ObjectModel")
+                    {
+                        return true;
+                    }
+                }
+                return type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal)
+                    || type == typeof(Guid) || type == typeof(DateTime) || type == typeof(DateTimeOffset) || type == typeof(TimeSpan)
+                    || type.Assembly == typeof(EntityInfo).Assembly
+                    || (type.Namespace != null && (type.Namespace == "QualaNor" || type.Namespace.StartsWith("QualaNor.", StringComparison.Ordinal)));
+            }
+        }
 
         #endregion Fields
 
