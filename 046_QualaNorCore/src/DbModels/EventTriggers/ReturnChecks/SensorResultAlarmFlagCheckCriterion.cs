@@ -19,9 +19,9 @@ public class SensorResultAlarmFlagCheckCriterion : SensorResultCheckCriterion
 	{
 		// A name missing from the results type throws instead of returning false.
 		PropertyInfo property = SensorResultCheck.SensorType.ResultsType.GetProperty(PropertyName) ?? throw new NullReferenceException();
-		// The non-nullable cast throws on a null value, so a missing flag throws rather than
-		// failing the check.
-		bool? value = (bool)property.GetValue(sensorResult);
+		// A null value never equals the alarm value, so a missing flag fails
+		// the check.
+		bool? value = (bool?)property.GetValue(sensorResult);
 		bool result = value == AlarmValue;
 		return result;
 	}
