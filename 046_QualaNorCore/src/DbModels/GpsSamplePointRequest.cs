@@ -50,8 +50,8 @@ namespace QualaNor.Core.DbModels
             }
             set
             {
-                longitude = value?.Longitude ?? 0;
-                latitude = value?.Latitude ?? 0;
+                longitude = value?.Longitude;
+                latitude = value?.Latitude;
             }
         }
 
