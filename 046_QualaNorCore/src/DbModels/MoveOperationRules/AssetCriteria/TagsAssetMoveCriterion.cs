@@ -24,9 +24,9 @@ public class TagsAssetMoveCriterion : AssetMoveCriterion<ICollection<DbEntityTag
 
     protected override bool Evaluate(ICollection<DbEntityTag> value)
     {
-        // Split keeps surrounding spaces, so "a, b" looks for " b"; matching is exact and case
+        // Split trims surrounding spaces, so "a, b" looks for "b"; matching is exact and case
         // sensitive.
-        var comparisonValues = Value.Split(",");
+        var comparisonValues = Value.Split(",", StringSplitOptions.TrimEntries);
         var entityTagsValues = value.Select(m => m.Tag.Value);
 
         var result = this.ComparisonType switch
