@@ -100,7 +100,7 @@ namespace QualaNor.Core.DbModels.Reporting
 					break;
 				case SubscriptionFrequency.Year:
 					// Runs yearly on the day and month of StartDateTime.
-					nextRun = new DateTimeOffset(((RecurrenceType)recurrence.Years().OnDay(StartDateTime.Day).OnMonth(StartDateTime.UtcDateTime).Build()).Next(lastRun)!.Value, TimeSpan.Zero);
+					nextRun = new DateTimeOffset(((RecurrenceType)recurrence.Years().OnDay(StartDateTime.Day).OnMonth(StartDateTime.DateTime).Build()).Next(lastRun)!.Value, TimeSpan.Zero);
 					break;											
 			}
 			return nextRun;
