@@ -237,10 +237,10 @@ namespace QualaNor.Core.DbModels
             if (IsClassified && !DateClassified.HasValue)
                 throw new ValidationException(LocalizedText.User_Exception_DateClassifiedRequired); // DbSync-tolerated: Client-side Data Annotation
             
-            // Only reached with DateClassified set, because IsClassified is false without it.
+            // Applies whenever DateClassified is set.
             // Whole UTC dates are compared, so a classification dated today passes even when its
             // time of day is later than now.
-            if (IsClassified && DateClassified.Value.Date > DateTime.UtcNow.Date)
+            if (DateClassified.HasValue && DateClassified.Value.Date > DateTime.UtcNow.Date)
                 throw new ValidationException(LocalizedText.User_Exception_DateClassifiedCannotBeInFuture); // DbSync-tolerated: Client-side Data Annotation
 
             // If a date is being passed for the classification date, and a date for declassifying the user, the classified date cannot
