@@ -167,9 +167,9 @@ namespace QualaNor.Core.DbQuerying
 
             if (result.ExpiresAt.HasValue)
             {
-                // Computed as now minus expiry. Interval 10 ms is the floor: with now 12:00:00 and
-                // expiry 12:00:05, the raw value is -5 s, so the timer waits 10 ms.
-                TimeSpan interval = DateTimeOffset.UtcNow - result.ExpiresAt.Value;
+                // Computed as expiry minus now. Interval 10 ms is the floor: with now 12:00:00 and
+                // expiry 12:00:05, the raw value is 5 s, so the timer waits 5 s.
+                TimeSpan interval = result.ExpiresAt.Value - DateTimeOffset.UtcNow;
                 interval = interval < MINIMUM_INTERVAL ? MINIMUM_INTERVAL : interval;
 
                 log.Info(m => m($"Waiting {interval.ToFriendlyString("0")} for next item to expire."));
