@@ -52,17 +52,19 @@ namespace QualaNor.Core.Endpoints
         /// </summary>
         public void StartAsync()
         {
+            #pragma warning disable CA2000
+            var source = new CancellationTokenSource();
+            #pragma warning restore CA2000
+            cts = source;
             backgroundTask = Task.Run(async () =>
             {
                 try
                 {
-                    #pragma warning disable CA2000
-                    using var cancellationTokenSource = new CancellationTokenSource();
-                    #pragma warning restore CA2000
+                    using var cancellationTokenSource = source;
                     try
                     {
-                        // cts is exposed only while the loop runs. Dispose before that point, or
-                        // after it, does not cancel anything.
+                        // cts is set before the task starts, so a Dispose at any point before the
+                        // loop ends cancels it.
                         cts = cancellationTokenSource;
                         await StartListening(cancellationTokenSource.Token).ConfigureAwait(false);
                     }

@@ -52,13 +52,15 @@ namespace QualaNor.Core.Endpoints
         /// </summary>
         public void StartAsync()
         {
+            #pragma warning disable CA2000
+            var source = new CancellationTokenSource();
+            #pragma warning restore CA2000
+            cts = source;
             backgroundTask = Task.Run(async () =>
             {
                 try
                 {
-                    #pragma warning disable CA2000
-                    using var cancellationTokenSource = new CancellationTokenSource();
-                    #pragma warning restore CA2000
+                    using var cancellationTokenSource = source;
                     try
                     {
                         cts = cancellationTokenSource;
