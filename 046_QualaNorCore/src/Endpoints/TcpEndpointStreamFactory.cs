@@ -28,7 +28,7 @@ internal static class TcpEndpointStreamFactory
         var keyBytes = encryptionKeyBytes
             .Concat(Enumerable.Repeat((byte)0x0, keyLength - encryptionKeyBytes.Count()))
             .ToArray();
-        var ivBytes = Enumerable.Repeat((byte)0x0, keyLength).ToArray();
+        var ivBytes = Enumerable.Repeat((byte)0x0, 16).ToArray();
         var cipherParameters = new ParametersWithIV(new KeyParameter(keyBytes), ivBytes);
         cipher.Init(false, cipherParameters);
 

@@ -105,4 +105,16 @@ public class SensorInterfaceTests
 
         Assert.Equal(48.1173, (double)Assert.Single(await History(client, "NMEA", "GPS-1"))["Location"]["Latitude"], 4);
     }
+
+    [Fact]
+    public void A_tcp_endpoint_with_aes_256_cbc_decrypts_what_it_receives()
+    {
+        using var aes = System.Security.Cryptography.Aes.Create();
+        aes.Key = Encoding.UTF8.GetBytes("secret").Concat(new byte[26]).ToArray();
+        var received = new MemoryStream(aes.EncryptCbc(Encoding.UTF8.GetBytes("7,1,100,5"), new byte[16]));
+        var endpoint = new QualaNor.Core.DbModels.Endpoints.TcpEndpoint { EncryptionType = QualaNor.Core.DbModels.Endpoints.EncryptionType.AesCbc256, EncryptionKey = "secret" };
+
+        using var reader = new StreamReader(QualaNor.Core.Endpoints.TcpEndpointStreamFactory.GetStreamForEndpoint(received, endpoint));
+        Assert.Equal("7,1,100,5", reader.ReadToEnd());
+    }
 }
