@@ -511,9 +511,9 @@ public static class DbContextExtensions
     public static async System.Threading.Tasks.Task ExecuteTransaction(this DbContext dbContext, Func<System.Threading.Tasks.Task> operation)
     {
         var executionStrategy = dbContext.Database.CreateExecutionStrategy();
-        // Execute, not ExecuteAsync, is used with an async lambda; the strategy only observes the
-        // returned Task, so faults after the first await are not retried.
-        await executionStrategy.Execute(async () =>
+        // ExecuteAsync is used with an async lambda so the strategy awaits the whole operation and
+        // can retry faults raised after the first await.
+        await executionStrategy.ExecuteAsync(async () =>
         {
             // BeginTransaction is synchronous here even though the operation is awaited.
             using var transaction = dbContext.Database.BeginTransaction();
