@@ -9,6 +9,5 @@ namespace QualaNor.Core.Filters;
 public enum FilterMode
 {
     Normal,
-    ExactMatch,
-    StartsWith
+    ExactMatch
 }

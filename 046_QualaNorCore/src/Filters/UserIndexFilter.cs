@@ -80,9 +80,9 @@ namespace QualaNor.Core.Filters
                     case FilterMode.ExactMatch:
                         result.Add(m => m.UserNumber == this.UserNumber);
                         break;
-                    case FilterMode.StartsWith:
-                    // Any mode other than ExactMatch falls through to here. Despite the StartsWith
-                    // label, this is a case-insensitive substring match.
+                    case FilterMode.Normal:
+                    // Any mode other than ExactMatch falls through to here. This is a
+                    // case-insensitive substring match.
                     default:
                         result.Add(m => m.UserNumber != null && m.UserNumber.ToUpper().Contains(UserNumber.ToUpper()));
                         break;
@@ -96,7 +96,7 @@ namespace QualaNor.Core.Filters
                     case FilterMode.ExactMatch:
                         result.Add(m => m.FirstName == this.FirstName);
                         break;
-                    case FilterMode.StartsWith:
+                    case FilterMode.Normal:
                     default:
                         result.Add(m => m.FirstName != null && m.FirstName.ToUpper().Contains(FirstName.ToUpper()));
                         break;
@@ -110,7 +110,7 @@ namespace QualaNor.Core.Filters
                     case FilterMode.ExactMatch:
                         result.Add(m => m.LastName == this.LastName);
                         break;
-                    case FilterMode.StartsWith:
+                    case FilterMode.Normal:
                     default:
                         result.Add(m => m.LastName != null && m.LastName.ToUpper().Contains(LastName.ToUpper()));
                         break;
@@ -124,7 +124,7 @@ namespace QualaNor.Core.Filters
                     case FilterMode.ExactMatch:
                         result.Add(m => m.FullName == this.FullName);
                         break;
-                    case FilterMode.StartsWith:
+                    case FilterMode.Normal:
                     default:
                         // Each word of FullName must appear somewhere in the stored full name, in
                         // any order.
@@ -144,7 +144,7 @@ namespace QualaNor.Core.Filters
                     case FilterMode.ExactMatch:
                         result.Add(m => m.SecondaryId == this.SecondaryId);
                         break;
-                    case FilterMode.StartsWith:
+                    case FilterMode.Normal:
                     default:
                         result.Add(m => m.SecondaryId != null && m.SecondaryId.ToUpper().Contains(SecondaryId.ToUpper()));
                         break;
