@@ -300,6 +300,7 @@ namespace QualaNor.Core.Handlers
                                 while (!success && attemptCount < MAX_ATTEMPTS)
                                 {
                                     attemptCount += 1;
+                                    failedDueToNetwork = false;
 
                                     try
                                     {
@@ -334,7 +335,7 @@ namespace QualaNor.Core.Handlers
                                 }
 
                                 // The batch is deleted after a successful send, or after it was
-                                // copied to the failed queue. If any attempt failed on the
+                                // copied to the failed queue. If the last attempt failed on the
                                 // network, it is kept in its source queue.
                                 if (!failedDueToNetwork)
                                     await readerWriter.DeleteRange(queueItems, cancellationToken).ConfigureAwait(false);
