@@ -59,4 +59,22 @@ public class ImportApiTests
         Assert.Equal(LocalizedText.DoseLimit_Exception_NameRequired, (string)failure["Reason"]);
         Assert.Equal(["Visitor", "Worker"], DoseLimitsOf(host).Select(m => m.Name));
     }
+
+    [Fact]
+    public async Task Of_two_revisions_of_an_activity_only_the_one_whose_name_sorts_last_stays_enabled()
+    {
+        using var host = new LicensedBackEndHost();
+        var client = await host.AdminClient();
+
+        foreach (var revision in new[] { "B", "A" })
+        {
+            var body = $"{{\"Options\":{{}},\"Models\":[{{\"ActivityCode\":\"J-1\",\"Name\":\"Job\",\"Revision\":\"{revision}\",\"SensorType\":\"EPD\"}}]}}";
+            var answer = JObject.Parse(await (await client.PostAsync("/api/BetaGammaActivity/ImportFromJson", new StringContent(body, Encoding.UTF8, "application/json"))).Content.ReadAsStringAsync());
+            Assert.True((bool)answer["Successful"], (string)answer["Message"]);
+            Assert.Equal(1, (int)answer["Data"]["AddedCount"] + (int)answer["Data"]["UpdatedCount"]);
+        }
+
+        using var db = host.Db();
+        Assert.Equal(["Job (B)"], db.Activities.Where(m => m.ActivityCode == "J-1" && m.IsEnabled).Select(m => m.Name));
+    }
 }

@@ -112,7 +112,7 @@ public abstract class ActivityImporter<TActivityImportModel>
             .OrderBy(m => m.Name)
             .LastOrDefault();
 
-        foreach (var existingActivity in existingActivities)
+        foreach (var existingActivity in existingActivities.Concat([dbEntity]))
         {
             if (existingActivity != activityWithLastName)
             {
