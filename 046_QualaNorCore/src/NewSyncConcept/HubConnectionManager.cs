@@ -175,7 +175,7 @@ public class HubConnectionManager<THub> : System.IAsyncDisposable where THub : M
                 }
                 else
                 {
-                    // Covers Connecting and Reconnecting; it waits for Connected or for
+                    // Covers Connecting and Reconnecting; it waits for Connected, Disconnected or
                     // cancellation, with no timeout of its own.
                     await WaitForConnect(token).ConfigureAwait(false);
                 }
@@ -283,7 +283,8 @@ public class HubConnectionManager<THub> : System.IAsyncDisposable where THub : M
 
         var sw = Stopwatch.StartNew();
 
-        await WaitForConnectionStateChange(() => Connection.State == HubConnectionState.Connected, token).ConfigureAwait(false);
+        await WaitForConnectionStateChange(() => Connection.State == HubConnectionState.Connected
+            || Connection.State == HubConnectionState.Disconnected, token).ConfigureAwait(false);
 
         log.Debug(m =>
             m("{0}: Finished waiting for SignalR connection to '{1}' after {2:N2}ms. (connectionState: {3})",

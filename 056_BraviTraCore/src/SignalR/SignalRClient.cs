@@ -364,7 +364,8 @@ namespace BraviTra.Core.SignalR
         {
             log.Debug(m => m("{0}: Waiting for SignalR connection to '{1}'...", HubName, serverUri));
             var stopwatch = Stopwatch.StartNew();
-            await WaitForConnectionStateChange(() => connection.State == HubConnectionState.Connected, token).ConfigureAwait(false);
+            await WaitForConnectionStateChange(() => connection.State == HubConnectionState.Connected
+                || connection.State == HubConnectionState.Disconnected, token).ConfigureAwait(false);
             log.Debug(m => m("{0}: Finished waiting for SignalR connection to '{1}' after {2:N2}ms. (connectionState: {3})", HubName, serverUri, stopwatch.Elapsed.TotalMilliseconds, connection.State));
         }
 
