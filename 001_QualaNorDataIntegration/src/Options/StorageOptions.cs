@@ -12,7 +12,7 @@ namespace QualaNor.DataIntegration.Options
 
 		/// <summary>
 		/// An empty value or "CurrentDirectory" (any case) gives an App_Data folder under the
-		/// working directory. An existing rooted path is used as it stands.
+		/// working directory. A rooted path is used as it stands.
 		/// </summary>
 		public static string ResolveAppDataLocation(IConfiguration configuration)
 		{
@@ -27,7 +27,7 @@ namespace QualaNor.DataIntegration.Options
 			{
 				location = System.IO.Path.Combine(Environment.CurrentDirectory, CURRENTDIRECTORY_SUBFOLDER);
 			}
-			else if (System.IO.Path.IsPathRooted(folder) && System.IO.Directory.Exists(folder))
+			else if (System.IO.Path.IsPathRooted(folder))
 			{
 				location = folder;
 			}

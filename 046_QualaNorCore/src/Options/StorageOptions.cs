@@ -30,14 +30,14 @@ namespace QualaNor.Core.Options
                 // necessarily where the executable lives.
                 appDataLocation = Path.Combine(Environment.CurrentDirectory, CURRENTDIRECTORY_SUBFOLDER);
             }
-            else if (Path.IsPathRooted(defaultSetting) && Directory.Exists(defaultSetting))
+            else if (Path.IsPathRooted(defaultSetting))
             {
                 appDataLocation = defaultSetting;
             }
             else
             {
                 // Parses into Environment.SpecialFolder, not AppDataLocation, so any SpecialFolder
-                // name or number is accepted, while an unknown name, such as a missing directory
+                // name or number is accepted, while an unknown name, such as a relative
                 // path, throws ArgumentException.
                 var specialFolder = (Environment.SpecialFolder) Enum.Parse(typeof(Environment.SpecialFolder), defaultSetting);
                 // Special folders get the QualaNor subfolder appended, unlike an explicit rooted

@@ -107,4 +107,13 @@ public class StartTests
         Assert.Equal(HttpStatusCode.Unauthorized, posted.StatusCode);
         Assert.Equal(LocalizedText.RootHandler_Exception_TelemetryNotEnabled, await MessageOf(posted));
     }
+
+    [Fact]
+    public void A_rooted_data_folder_that_does_not_exist_yet_is_used_as_configured()
+    {
+        var folder = Path.Combine(Path.GetTempPath(), "qualanor-" + Guid.NewGuid());
+        var configuration = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string> { ["StorageOptions:DefaultAppDataLocation"] = folder }).Build();
+
+        Assert.Equal(folder, QualaNor.Core.Options.StorageOptions.ResolveAppDataLocation(configuration));
+    }
 }
