@@ -112,6 +112,9 @@ public class SamplePointMonitor : IDisposable
                 // Log debug
                 log.Debug(m => m("Attempting to process {0} sample point(s)...", samplePointCount));
 
+                // Targets created in this batch, so points of the same domain share one
+                var newTargets = new List<RadResponderTarget>();
+
                 // Get recipients
                 foreach (var samplePoint in samplePoints)
                 {
@@ -128,7 +131,13 @@ public class SamplePointMonitor : IDisposable
                     {
                         // One target is shared per domain; an unsaved new one is attached through
                         // the notification and inserted with it.
-                        notificationTarget = new RadResponderTarget() { DomainId = sensor.DomainId };
+                        var newTarget = newTargets.FirstOrDefault(m => m.DomainId == sensor.DomainId);
+                        if (newTarget == null)
+                        {
+                            newTarget = new RadResponderTarget() { DomainId = sensor.DomainId };
+                            newTargets.Add(newTarget);
+                        }
+                        notificationTarget = newTarget;
                     }
 
                     // Create a new notification record
