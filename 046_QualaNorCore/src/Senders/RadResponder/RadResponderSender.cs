@@ -84,11 +84,19 @@ namespace QualaNor.Core.Senders.RadResponder
             {
                 // On a non-success status, only the error message is kept, and Successful is set
                 // to false.
-                var failureResponse = JsonConvert.DeserializeObject<RadResponderFailureResponse>(responseContent);
+                RadResponderFailureResponse failureResponse = null;
+                try
+                {
+                    failureResponse = JsonConvert.DeserializeObject<RadResponderFailureResponse>(responseContent);
+                }
+                catch (JsonException)
+                {
+                    // The body is not JSON; no error message is taken from it.
+                }
                 result.Response = new RadResponderResponse()
                 {
                     Successful = false,
-                    ErrorMessage = failureResponse.Message
+                    ErrorMessage = failureResponse?.Message
                 };
             }
 
