@@ -41,6 +41,11 @@ namespace QualaNor.Core.SignalR.Hubs
         /// instance.
         /// </summary>
         private static readonly ThreadSafeDictionary<string, SettingsSubscription> subscriptions;
+
+        /// <summary>
+        /// Lets only one push pass run at a time over the shared subscriptions.
+        /// </summary>
+        private static readonly SemaphoreSlim sendLock = new SemaphoreSlim(1, 1);
         #endregion
 
         #region Constructors
@@ -80,6 +85,7 @@ namespace QualaNor.Core.SignalR.Hubs
             // than propagated.
             Task.Run(async () =>
             {
+                await sendLock.WaitAsync().ConfigureAwait(false);
                 try
                 {
                     await SendPropertyChangesAsync().ConfigureAwait(false);
@@ -87,6 +93,10 @@ namespace QualaNor.Core.SignalR.Hubs
                 catch (Exception ex)
                 {
                     log.Error("An error occurred when sending property changed notifications to subscribed clients.",ex);
+                }
+                finally
+                {
+                    sendLock.Release();
                 }
             });
         }

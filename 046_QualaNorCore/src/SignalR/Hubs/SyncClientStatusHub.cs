@@ -45,6 +45,11 @@ public class SyncClientStatusHub : SignalRHub
 	private static readonly ThreadSafeDictionary<string, SyncClientStatusSubscription> subscriptions;
 
 	/// <summary>
+	/// Lets only one push pass run at a time over the shared subscriptions.
+	/// </summary>
+	private static readonly SemaphoreSlim sendLock = new SemaphoreSlim(1, 1);
+
+	/// <summary>
 	/// Runs once per process, so the save handler is attached once, not once per hub instance.
 	/// </summary>
 	static SyncClientStatusHub()
@@ -71,6 +76,7 @@ public class SyncClientStatusHub : SignalRHub
 	{
 		_ = Task.Run(async () =>
 		{
+			await sendLock.WaitAsync().ConfigureAwait(false);
 			try // We need to wrap all of the code in a try-catch because this method is executed asynchronously.
 			{
 				await SendPropertyChangesAsync().ConfigureAwait(false);
@@ -78,6 +84,10 @@ public class SyncClientStatusHub : SignalRHub
 			catch (Exception ex)
 			{
 				log.Error("An error occurred when sending property changed notifications to subscribed clients.", ex);
+			}
+			finally
+			{
+				sendLock.Release();
 			}
 		});
 	}
