@@ -193,7 +193,6 @@ public static class DbSetSyncProcessorFactory
             new LiveFeedSyncProcessor(dbContext),
             new LiveFeedStatusSyncProcessor(dbContext),
             new GridLayerSyncProcessor(dbContext),
-            new SimulationRunSyncProcessor(dbContext),
         };
 
         // The check runs first so that a referenced entity type with no processor fails here.
