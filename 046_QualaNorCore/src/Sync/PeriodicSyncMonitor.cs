@@ -20,6 +20,8 @@ namespace QualaNor.Core.Sync
     {
         private readonly ThreadSafeDictionary<Guid, PeriodicSyncManager> periodicSyncManagerCache = new ThreadSafeDictionary<Guid, PeriodicSyncManager>();
 
+        private readonly object syncLock = new object();
+
         public PeriodicSyncMonitor(IServiceScopeFactory serviceScopeFactory)
         {
             // Subscribed before the initial load so that domains saved during start-up are not
@@ -41,6 +43,14 @@ namespace QualaNor.Core.Sync
         public void Dispose()
         {
             ObservableDbTracker.SavedChanges -= ObservableDbTracker_SavedChanges;
+
+            lock (syncLock)
+            {
+                foreach (PeriodicSyncManager? periodicSyncManager in periodicSyncManagerCache.Values.ToList())
+                {
+                    periodicSyncManager?.Dispose();
+                }
+            }
         }
 
         public IReadOnlyCollection<PeriodicSyncManager> SyncManagers => this.periodicSyncManagerCache.Values.ToArray();
@@ -72,8 +82,11 @@ namespace QualaNor.Core.Sync
                 // manager.
                 foreach (Domain modifiedDomain in (IEnumerable<object>)e.ModifiedItems.Select(m => m.Entity).OfType<Domain>())
                 {
-                    RemoveSyncManager(modifiedDomain);
-                    AddSyncManager(modifiedDomain);
+                    lock (syncLock)
+                    {
+                        RemoveSyncManager(modifiedDomain);
+                        AddSyncManager(modifiedDomain);
+                    }
                 }
 
                 foreach (Domain addedDomain in (IEnumerable<object>)e.NewItems.OfType<Domain>())
@@ -88,8 +101,11 @@ namespace QualaNor.Core.Sync
         private void RemoveSyncManager(ISyncConfig syncConfig)
         {
             // Removing a domain that has no manager does nothing.
-            periodicSyncManagerCache.Remove(syncConfig.DomainId, out PeriodicSyncManager periodicSyncManager);
-            periodicSyncManager?.Dispose();
+            lock (syncLock)
+            {
+                periodicSyncManagerCache.Remove(syncConfig.DomainId, out PeriodicSyncManager periodicSyncManager);
+                periodicSyncManager?.Dispose();
+            }
         }
 
         private void AddSyncManager(ISyncConfig syncConfig)
@@ -100,9 +116,14 @@ namespace QualaNor.Core.Sync
                 return;
             }
 
-            var periodicSyncManager = CreatePeriodicSyncManagerForDomain(syncConfig);
-            // A periodic domain without an interval is stored with a null manager.
-            periodicSyncManagerCache.Add(syncConfig.DomainId, periodicSyncManager);
+            lock (syncLock)
+            {
+                // A domain already held has its manager replaced.
+                RemoveSyncManager(syncConfig);
+                var periodicSyncManager = CreatePeriodicSyncManagerForDomain(syncConfig);
+                // A periodic domain without an interval is stored with a null manager.
+                periodicSyncManagerCache.Add(syncConfig.DomainId, periodicSyncManager);
+            }
         }
     }
 }
