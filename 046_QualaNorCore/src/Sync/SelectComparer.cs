@@ -5,8 +5,7 @@ using System.Diagnostics.CodeAnalysis;
 namespace QualaNor.Core.Sync
 {
     /// <summary>
-    /// Equality is decided by hash alone, so two items whose selected values collide on the hash
-    /// count as equal.
+    /// Equality is decided by comparing the selected values with the inner comparer.
     /// </summary>
     public class SelectComparer<TItem, TCompare> : IEqualityComparer<TItem>
     {
@@ -21,9 +20,7 @@ namespace QualaNor.Core.Sync
 
         public bool Equals(TItem? x, TItem? y)
         {
-            int xHash = GetHashCode(x);
-            int yHash = GetHashCode(y);
-            var equal = xHash == yHash;
+            var equal = innerComparer.Equals(selector(x!), selector(y!));
             return equal;
         }
 
