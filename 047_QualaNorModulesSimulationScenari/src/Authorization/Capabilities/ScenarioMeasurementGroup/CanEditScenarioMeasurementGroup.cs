@@ -14,6 +14,8 @@ namespace QualaNor.Modules.Simulation.Scenario.Authorization.Capabilities.Scenar
 
       permissionsBuilder
         .AddActionPermission<ScenarioMeasurementGroupsController>(nameof(ScenarioMeasurementGroupsController.Save))
+        .AddActionPermission<ScenarioMeasurementGroupsController>(nameof(ScenarioMeasurementGroupsController.Remove))
+        .AddActionPermission<ScenarioMeasurementGroupMeasurandsController>(nameof(ScenarioMeasurementGroupMeasurandsController.Remove))
         .AddActionPermission<ScenarioMeasurementGroupMeasurandsController>(nameof(ScenarioMeasurementGroupMeasurandsController.Create))
         .AddActionPermission<ScenarioMeasurementGroupMeasurandsController>(nameof(ScenarioMeasurementGroupMeasurandsController.Delete))
         .AddActionPermission<ScenarioMeasurementGroupSensorReferencesController>(nameof(ScenarioMeasurementGroupMeasurandsController.Delete))
