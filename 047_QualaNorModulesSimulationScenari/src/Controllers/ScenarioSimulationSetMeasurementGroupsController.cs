@@ -23,8 +23,8 @@ namespace QualaNor.Modules.Simulation.Scenario.Controllers
             {
                 var group = db.ScenarioSimulationSetMeasurementGroups.SingleOrDefault(x => x.ID == scenarioSimulationSetMeasurementGroup.ID);
 
-                // Only a new link seeds values; changing the group of an existing link leaves its
-                // values untouched.
+                // A new link seeds values; changing the group of an existing link replaces its
+                // values with seeded values for the new group.
                 if (group == null)
                 {
                     db.ScenarioSimulationSetMeasurementGroups.Add(scenarioSimulationSetMeasurementGroup);
@@ -49,8 +49,32 @@ namespace QualaNor.Modules.Simulation.Scenario.Controllers
                 }
                 else
                 {
-                    // The old group's value rows remain under their previous group ID.
+                    // The old group's value rows are replaced by zero values for the new group.
+                    var oldGroupId = group.ScenarioMeasurementGroupId;
                     group.ScenarioMeasurementGroupId = scenarioSimulationSetMeasurementGroup.ScenarioMeasurementGroupId;
+
+                    if (oldGroupId != group.ScenarioMeasurementGroupId)
+                    {
+                        var setPositions = db.ScenarioTimelinePoints
+                            .Where(x => x.ScenarioSimulationSetId == group.ScenarioSimulationSetId)
+                            .SelectMany(x => x.ScenarioPointPositions);
+
+                        var oldValues = db.ScenarioPointPositionMeasurmentGroupValues
+                            .Where(v => v.ScenarioMeasurementGroupId == oldGroupId && setPositions.Any(p => p.ID == v.ScenarioPointPositionId))
+                            .ToList();
+
+                        db.ScenarioPointPositionMeasurmentGroupValues.RemoveRange(oldValues);
+
+                        foreach (var position in setPositions.ToList())
+                        {
+                            db.ScenarioPointPositionMeasurmentGroupValues.Add(new ScenarioPointPositionMeasurmentGroupValue()
+                            {
+                                ScenarioMeasurementGroupId = group.ScenarioMeasurementGroupId,
+                                ScenarioPointPositionId = position.ID,
+                                Value = 0
+                            });
+                        }
+                    }
                 }
 
                 db.SaveChanges();

@@ -68,6 +68,28 @@ public class SimulationScenarioModuleTests
         Assert.Equal(1, db.ScenarioPointPositionMeasurmentGroupValues.Count());
     }
 
+    [Fact]
+    public void A_set_whose_group_is_changed_gets_values_for_the_new_group_so_a_later_timeline_point_can_be_added()
+    {
+        using var connection = new SqliteConnection("Data Source=:memory:;Foreign Keys=False");
+        using var db = Db(connection);
+        var (set, _, _, _) = Scenario(db);
+        var other = new ScenarioMeasurementGroup { Name = "Contamination" };
+        db.Add(other);
+        db.SaveChanges();
+        var link = db.ScenarioSimulationSetMeasurementGroups.Single();
+        db.ChangeTracker.Clear();
+
+        var changed = new ScenarioSimulationSetMeasurementGroupsController(db).Save(
+            new ScenarioSimulationSetMeasurementGroup { ID = link.ID, ScenarioSimulationSetId = set.ID, ScenarioMeasurementGroupId = other.ID });
+        Assert.True(changed.Successful, changed.Message);
+        db.ChangeTracker.Clear();
+        Assert.Equal(other.ID, db.ScenarioPointPositionMeasurmentGroupValues.Single().ScenarioMeasurementGroupId);
+
+        var saved = new ScenarioTimelinePointsController(db).Save(new ScenarioTimelinePoint { ScenarioSimulationSetId = set.ID, Timestamp = TimeSpan.FromMinutes(10) });
+        Assert.True(saved.Successful, saved.Message);
+    }
+
     [Theory]
     [InlineData("another sensor in the group", true)]
     [InlineData("a sensor twice in the group", false)]
