@@ -29,9 +29,10 @@ public class ScenarioSimulationSetMeasurementGroupValidator : EntityValidator<Sc
         for (var i = 0; i < simulationSetMeasurementGroups.Length; i++)
         {
             var scenarioSimulationSetMeasurementGroup = simulationSetMeasurementGroups[i];
-            // Unlike the other validators, this query does not exclude the entry's own ID. A
-            // modified row that is already stored therefore matches itself and is rejected.
+            // Like the other validators, this query excludes the entry's own ID, so a
+            // modified row that is already stored does not match itself.
             var alreadyExists = dbContext.ScenarioSimulationSetMeasurementGroups.Where(x =>
+                    x.ID != scenarioSimulationSetMeasurementGroup.ID &&
                     x.ScenarioSimulationSetId == scenarioSimulationSetMeasurementGroup.ScenarioSimulationSetId &&
                     x.ScenarioMeasurementGroupId == scenarioSimulationSetMeasurementGroup.ScenarioMeasurementGroupId)
                 .Any();
