@@ -96,6 +96,7 @@ public class SimulationScenarioModuleTests
     [InlineData("a group twice in the set", false)]
     [InlineData("an infinite value", false)]
     [InlineData("the last timeline point deleted", false)]
+    [InlineData("both timeline points deleted", false)]
     public void Scenario_changes_are_checked_for_duplicates_finite_values_and_a_remaining_timeline_point(string change, bool accepted)
     {
         using var connection = new SqliteConnection("Data Source=:memory:;Foreign Keys=False");
@@ -112,6 +113,11 @@ public class SimulationScenarioModuleTests
             case "a group twice in the set": db.Add(new ScenarioSimulationSetMeasurementGroup { ScenarioSimulationSetId = set.ID, ScenarioMeasurementGroupId = group.ID }); break;
             case "an infinite value": db.ScenarioPointPositionMeasurmentGroupValues.Single().Value = double.PositiveInfinity; break;
             case "the last timeline point deleted": db.Remove(db.ScenarioTimelinePoints.Single(m => m.ID == start.ID)); break;
+            case "both timeline points deleted":
+                db.Add(new ScenarioTimelinePoint { ScenarioSimulationSetId = set.ID, Timestamp = TimeSpan.FromMinutes(5) });
+                db.SaveChanges();
+                db.RemoveRange(db.ScenarioTimelinePoints.ToList());
+                break;
         }
         var request = new DbValidationRequest(db.ChangeTracker.Entries().ToArray());
         var validate = () =>

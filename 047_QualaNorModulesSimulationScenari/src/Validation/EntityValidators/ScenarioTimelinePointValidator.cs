@@ -36,10 +36,13 @@ public class ScenarioTimelinePointValidator : EntityValidator<ScenarioTimelinePo
 
         foreach (var deletedTimelinePoint in deletedTimelinePoints.Where(x => !deletedSimulationSets.Any(ss => ss.ID == x.ScenarioSimulationSetId)))
         {
-            // The count reads the database and only excludes this point. If two points of the same
-            // set are deleted in one save, each still counts the other, so the set can end up
-            // empty.
-            if(dbContext.ScenarioTimelinePoints.Count(x => x.ScenarioSimulationSetId == deletedTimelinePoint.ScenarioSimulationSetId && x.ID != deletedTimelinePoint.ID) < 1)
+            // The count reads the database and excludes every point of the same set that is
+            // deleted in this save, so the set cannot end up empty.
+            var deletedIdsOfSet = deletedTimelinePoints
+                .Where(p => p.ScenarioSimulationSetId == deletedTimelinePoint.ScenarioSimulationSetId)
+                .Select(p => p.ID)
+                .ToList();
+            if(dbContext.ScenarioTimelinePoints.Count(x => x.ScenarioSimulationSetId == deletedTimelinePoint.ScenarioSimulationSetId && !deletedIdsOfSet.Contains(x.ID)) < 1)
             {
                 throw new ValidationException(LocalizedText.ScenarioTimelinePoint_Exception_NoTimelinePointsOnScenario);
             }
