@@ -337,8 +337,8 @@ public class SerialEpdReader : EpdReader, IComPortDevice
 
     private void SerialPort_DataReceived(object sender, SerialDataReceivedEventArgs e)
     {
-        // Ignores EOF-character notifications; only ordinary character arrivals trigger a read.
-        if (e.EventType != SerialData.Chars)
+        // Both ordinary character arrivals and EOF-character notifications trigger a read.
+        if (e.EventType != SerialData.Chars && e.EventType != SerialData.Eof)
         {
             return;
         }

@@ -140,7 +140,7 @@ namespace BraviTra.Telemetry.Uwp
             {
                 var serial = (SerialPort)sender;
 
-                if (e.EventType == SerialData.Chars)
+                if (e.EventType == SerialData.Chars || e.EventType == SerialData.Eof)
                 {
                     byte[] buffer = null;
 
