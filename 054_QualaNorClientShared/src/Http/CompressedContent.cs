@@ -41,6 +41,8 @@ namespace QualaNor.Client.Shared.Http
 				{
 					compressedStream.Dispose();
 				}
+
+				t.GetAwaiter().GetResult();
 			});
 		}
 	}
