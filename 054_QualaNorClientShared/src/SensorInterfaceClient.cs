@@ -157,14 +157,14 @@ namespace QualaNor.Client.Shared
                         Sylenix.CS.Universal.Classes.ApiResponse<Uri> loginApiResponse = JsonConvert.DeserializeObject<Sylenix.CS.Universal.Classes.ApiResponse<Uri>>(loginResponseContent);
                         // An HTTP success can still be turned into a failure when the API body
                         // reports Successful as false.
-                        if (loginApiResponse.Successful)
+                        if (loginApiResponse != null && loginApiResponse.Successful)
                         {
                             response.Location = loginApiResponse.Data;
                         }
                         else
                         {
                             response.Successful = false;
-                            response.Message = loginApiResponse.Message;
+                            response.Message = loginApiResponse?.Message;
                         }
                     }
                     else
@@ -173,6 +173,11 @@ namespace QualaNor.Client.Shared
                     }
                 }
                 catch (HttpRequestException ex)
+                {
+                    response.Successful = false;
+                    response.Message = ex.Message;
+                }
+                catch (JsonException ex)
                 {
                     response.Successful = false;
                     response.Message = ex.Message;
