@@ -61,10 +61,11 @@ namespace QualaNor.BlobStorage.Azure
             var exists = await container.ExistsAsync().ConfigureAwait(false);
             if (exists)
             {
-                // The prefix has no leading delimiter but a trailing one, so "docs/a" lists under
-                // "a/". Blobs stored by GetCloudBlockBlob start with the delimiter, so they don't
+                // The prefix has a leading and a trailing delimiter, so "docs/a" lists under
+                // "/a/". Blobs stored by GetCloudBlockBlob start with the delimiter, so they
                 // share this prefix.
-                var prefix = $"{string.Join(BlobPath.DELIMITER, parts.Skip(1))}{BlobPath.DELIMITER}";
+                var folder = string.Join(BlobPath.DELIMITER, parts.Skip(1));
+                var prefix = folder.Length == 0 ? $"{BlobPath.DELIMITER}" : $"{BlobPath.DELIMITER}{folder}{BlobPath.DELIMITER}";
                 var list = await container.ListBlobsAsync(prefix).ConfigureAwait(false);
 
                 result = list
