@@ -38,18 +38,17 @@ namespace BraviTra.Core.Extensions
                     var epdReaderPort = portInfos.Select((m) => m.Port).FirstOrDefault((m) => m.Descriptor == epdReaderSelection.PortNo);
                     var telemetryReaderPort = portsSelected.FirstOrDefault((m) => m.Descriptor == telemetrySelection.PortNo);
 
-                    // The EPD reader port is dropped only when both selections are manual, it was
-                    // found among the ports, and the telemetry port cannot be shared; a missing
-                    // telemetry port counts as not shareable.
+                    // The telemetry port is dropped only when both selections are manual, it was
+                    // found among the selected ports, and it cannot be shared.
                     var removeEpdReaderPortFromTelemetryPorts = epdReaderSelection.Mode == telemetrySelection.Mode
-                                                                && epdReaderPort != null
+                                                                && telemetryReaderPort != null
                                                                 && !(telemetryReaderPort?.IsMultiUseSupported ?? false);
 
                     if (removeEpdReaderPortFromTelemetryPorts)
                     {
                         // Except compares by reference unless Port overrides equality, so this
                         // relies on both lists holding the same Port instances from portInfos.
-                        ports = portsSelected.Except(new[] { epdReaderPort! });
+                        ports = portsSelected.Except(new[] { telemetryReaderPort! });
                     }
                     else
                     {
