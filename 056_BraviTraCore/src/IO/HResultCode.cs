@@ -54,7 +54,7 @@ namespace BraviTra.Core.IO
         ServerUnavailable = unchecked((int)0x800706BA),
 
         [Display(nameof(LocalizedText.HResultCode_DeviceNotConnected), typeof(LocalizedText))]
-        DeviceNotConnected = unchecked((int)0x80070715),
+        DeviceNotConnected = unchecked((int)0x8007048F),
 
         /// <summary>
         /// These two are generic COM failure codes rather than wrapped Win32 errors.
