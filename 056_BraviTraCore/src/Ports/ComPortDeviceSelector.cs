@@ -87,6 +87,15 @@ public class ComPortDeviceSelector : NotifyPropertyChanged, IDisposable
         this.DetachPropertyChanged<ComPortDeviceSelector>(
             m => m.ComPortDevices,
             this.OnComPortDevicesChanged);
+
+        this.TelemetryWrapper?.Dispose();
+
+        foreach (IComPortDevice device in this.activeComPortDevices.ToList())
+        {
+            device.Dispose();
+        }
+
+        this.activeComPortDevices.Clear();
     }
 
     public IElectronicDosemeterReader EpdReader
@@ -454,6 +463,8 @@ public class ComPortDeviceSelector : NotifyPropertyChanged, IDisposable
                     catch (Exception e)
                     {
                         log.Error(m => m("An error occurred when creating the new telemetry receiver. (port: {0})", newTelemetryReceiverPort), e);
+
+                        this.TelemetryWrapper = null;
                     }
                 }
 
