@@ -60,6 +60,9 @@ namespace BraviTra.Core.Services
             {
                 if (this.isBrightnessControlEnabled)
                 {
+                    UserActivityService.UserActivity -= HandleUserActivityService;
+                    UserActivityService.UserActivity += HandleUserActivityService;
+
                     // An idle monitor that is already running is rebuilt so the new timeout and
                     // brightness take effect.
                     if (isMonitoringUserIdle)
