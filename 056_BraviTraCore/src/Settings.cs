@@ -76,12 +76,14 @@ namespace BraviTra.Core
             if (GetValueOrDefault<bool>(nameof(IsTransferTerminal), false))
             {
                 TerminalMode = TerminalMode.Transfer;
+                AddOrUpdateValue(nameof(TerminalMode), (int)TerminalMode.Transfer);
                 AddOrUpdateValue(nameof(IsTransferTerminal), false);
             }
 
             if (GetValueOrDefault<bool>("IsLiveDoseTerminal", false))
             {
                 TerminalMode = TerminalMode.ClearDose;
+                AddOrUpdateValue(nameof(TerminalMode), (int)TerminalMode.ClearDose);
                 AddOrUpdateValue("IsLiveDoseTerminal", false);
             }
 

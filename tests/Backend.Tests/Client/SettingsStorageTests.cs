@@ -58,4 +58,25 @@ public class SettingsStorageTests
         Assert.False(store.Values.ContainsKey("TelemetryReceiverSelection"));
         Assert.Contains("\"Mode\":2", (string)store.Values["DataForwardSelection"]);
     }
+
+    /// <summary>Settings as a terminal set up before TerminalMode existed loads them: flagged as a transfer terminal.</summary>
+    private class LegacyTransferTerminalSettings : Settings
+    {
+        public LegacyTransferTerminalSettings()
+        {
+            AddOrUpdateValue("IsTransferTerminal", true);
+            LoadFromStorage();
+        }
+    }
+
+    [Fact]
+    public void A_legacy_transfer_terminal_is_loaded_and_stored_in_the_transfer_mode()
+    {
+        var store = new MemorySettings();
+        ServiceLocator.ServiceProvider = new ServiceCollection().AddSingleton<ISettings>(store).BuildServiceProvider();
+
+        Assert.Equal(TerminalMode.Transfer, new LegacyTransferTerminalSettings().TerminalMode);
+        Assert.Equal((int)TerminalMode.Transfer, store.Values["TerminalMode"]);
+        Assert.False((bool)store.Values["IsTransferTerminal"]);
+    }
 }
