@@ -44,7 +44,7 @@ namespace BraviTra.Core.SignalR
         {
             // With no current zone ID there is nothing to load, so callers get a disposable that
             // does nothing.
-            if (!AppState.Instance.Zone.ID.HasValue)
+            if (AppState.Instance.Zone?.ID == null)
                 return new NoOpDisposable();
 
             var d = new ZoneObservable();
