@@ -116,9 +116,9 @@ namespace Sylenix.CS.Models
 					var newValue = args.NewValue as Guid?;
 					// The old ID releases its share of the subscription. The last user removes it
 					// from the cache and unsubscribes from the server.
-					if (oldValue != null && oldValue != Guid.Empty)
+					if ((oldValue != null && oldValue != Guid.Empty) || (entityIdPropertyExpression == null && oldValue == Guid.Empty))
 					{
-						var key = $"{requestPath}/{oldValue}";
+						var key = entityIdPropertyExpression == null ? $"{requestPath}/" : $"{requestPath}/{oldValue}";
 						var subscription = cache[key];
 						await subscription.RemoveReference(entity, entityProperty).ConfigureAwait(false);
 						if (subscription.ReferenceCount == 0)
@@ -130,7 +130,7 @@ namespace Sylenix.CS.Models
 
 					// Without an ID expression the subscription is path-only. NewValue is null, so
 					// the key becomes "requestPath/".
-					if ((newValue != null && newValue != Guid.Empty) || entityIdPropertyExpression == null)
+					if ((newValue != null && newValue != Guid.Empty) || (entityIdPropertyExpression == null && oldValue == null))
 					{
 						var key = $"{requestPath}/{newValue}";
 						// GetOrAdd shares one creation task per key. Concurrent loads for the same
@@ -161,9 +161,20 @@ namespace Sylenix.CS.Models
 				}
 			};
 
+			// Repeated loads of the same entity/property keep the first handler and only raise the
+			// count, so a single delegate serves every load.
+			var reference = loadedPropertiesCache.AddOrUpdate(Tuple.Create((object)entity, entityProperty), r => new ObjectReference<Delegate>(onEntityIdChanging), (key, value) =>
+			{
+				value.ReferenceCount++;
+				return value;
+			});
+
 			if (entityIdPropertyExpression != null)
 			{
-				entity.AttachPropertyChanging(entityIdPropertyExpression, onEntityIdChanging, true);
+				if (reference.ReferenceCount == 1)
+				{
+					entity.AttachPropertyChanging(entityIdPropertyExpression, onEntityIdChanging, true);
+				}
 			}
 			else
 			{
@@ -174,13 +185,6 @@ namespace Sylenix.CS.Models
 					new PropertyChangingEventArgs(entityProperty.Name) { OldValue = null, NewValue = entityIdPropertyExpression?.GetPropertyInfo().GetValue(entity) as Guid? });
 			}
 
-			// Repeated loads of the same entity/property keep the first handler and only raise the
-			// count, so a single delegate serves every load.
-			loadedPropertiesCache.AddOrUpdate(Tuple.Create((object)entity, entityProperty), r => new ObjectReference<Delegate>(onEntityIdChanging), (key, value) =>
-			{
-				value.ReferenceCount++;
-				return value;
-			});
 		}
 
 		public static void UnloadProperty<TEntity, TProperty>(this TEntity entity, Expression<Func<TEntity, TProperty>> entityPropertyExpression, Expression<Func<TEntity, object>> entityIdPropertyExpression) where TEntity : NotifyPropertyChanged
@@ -218,15 +222,23 @@ namespace Sylenix.CS.Models
 
 			if (entityIdPropertyExpression != null)
 			{
-				entity.DetachPropertyChanging(entityIdPropertyExpression, onEntityIdChanging);
+				if (reference.ReferenceCount == 0)
+				{
+					entity.DetachPropertyChanging(entityIdPropertyExpression, onEntityIdChanging);
+					onEntityIdChanging(entity, new PropertyChangingEventArgs(entityProperty.Name)
+					{
+						OldValue = entityIdPropertyExpression.GetPropertyInfo().GetValue(entity) as Guid?,
+						NewValue = null
+					});
+				}
 			}
 			else
 			{
-				// Without an ID property, passing a null NewValue with a null OldValue performs no
-				// server work here.
+				// Without an ID property, passing a null NewValue with an empty OldValue releases
+				// the path-only subscription.
 				onEntityIdChanging(entity, new PropertyChangingEventArgs(entityProperty.Name)
 				{
-					OldValue = (entityIdPropertyExpression?.GetPropertyInfo().GetValue(entity)) as Guid?,
+					OldValue = (entityIdPropertyExpression?.GetPropertyInfo().GetValue(entity)) as Guid? ?? Guid.Empty,
 					NewValue = null
 				});
 			}
