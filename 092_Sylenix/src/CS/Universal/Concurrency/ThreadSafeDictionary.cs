@@ -251,7 +251,7 @@ namespace Sylenix.CS.Universal.Concurrency {
             }
 
             // Forcing the Lazy here may run the factory on this thread; an exception from the
-            // factory is cached by Lazy and rethrown on each read.
+            // factory is rethrown until the writer that stored it removes the failed entry.
             value = lazyValue.Value;
             return true;
         }
@@ -323,7 +323,7 @@ namespace Sylenix.CS.Universal.Concurrency {
             Lazy<TValue> resultingValue = inner.AddOrUpdate(key, k => new Lazy<TValue>(() => addValueFactory(k)), (k, existingValue) => new Lazy<TValue>(() => updateValueFactory(k, existingValue.Value)));
             // Forcing here runs the factory on the caller's thread; if another thread updated the
             // key first, its Lazy is the one stored and returned.
-            return resultingValue.Value;
+            return ValueOrRemove(key, resultingValue);
         }
 
         /// <summary>
@@ -340,7 +340,19 @@ namespace Sylenix.CS.Universal.Concurrency {
             // If two threads race, ConcurrentDictionary may build two Lazy objects but stores only
             // one, so valueFactory runs once for the stored entry.
             Lazy<TValue> resultingValue = inner.GetOrAdd(key, k => new Lazy<TValue>(() => valueFactory(k)));
-            return resultingValue.Value;
+            return ValueOrRemove(key, resultingValue);
+        }
+
+        /// <summary>
+        /// A factory that throws leaves no entry behind, so later reads and updates of the key do not rethrow.
+        /// </summary>
+        private TValue ValueOrRemove(TKey key, Lazy<TValue> lazy) {
+            try {
+                return lazy.Value;
+            } catch {
+                ((ICollection<KeyValuePair<TKey, Lazy<TValue>>>)inner).Remove(new KeyValuePair<TKey, Lazy<TValue>>(key, lazy));
+                throw;
+            }
         }
 
         #endregion

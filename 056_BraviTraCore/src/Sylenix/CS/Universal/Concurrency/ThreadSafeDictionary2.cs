@@ -278,8 +278,16 @@ namespace Sylenix.CS.Universal.Concurrency
 			// new one. That computation is deferred until the new entry is read on the next line.
 			var lazy = inner.AddOrUpdate(key, k => new Lazy<TValue>(() => addValueFactory(k)), (k, existingValue) => new Lazy<TValue>(() => updateValueFactory(k, existingValue.Value)));
 			// Forcing here means an exception thrown by a factory surfaces to the caller. The
-			// failed entry is still stored.
-			return lazy.Value;
+			// failed entry is then removed.
+			try
+			{
+				return lazy.Value;
+			}
+			catch
+			{
+				((ICollection<KeyValuePair<TKey, Lazy<TValue>>>)inner).Remove(new KeyValuePair<TKey, Lazy<TValue>>(key, lazy));
+				throw;
+			}
 		}
 
 		public TValue GetOrAdd(TKey key, TValue value)
@@ -291,7 +299,15 @@ namespace Sylenix.CS.Universal.Concurrency
 		{
 			var lazy = inner.GetOrAdd(key, k => new Lazy<TValue>(() => valueFactory(k)));
 
-			return lazy.Value;
+			try
+			{
+				return lazy.Value;
+			}
+			catch
+			{
+				((ICollection<KeyValuePair<TKey, Lazy<TValue>>>)inner).Remove(new KeyValuePair<TKey, Lazy<TValue>>(key, lazy));
+				throw;
+			}
 		}
 	}
 }
