@@ -68,12 +68,35 @@ public class SimulationScenarioModuleTests
         Assert.Equal(1, db.ScenarioPointPositionMeasurmentGroupValues.Count());
     }
 
+    [Fact]
+    public void A_set_whose_group_is_changed_gets_values_for_the_new_group_so_a_later_timeline_point_can_be_added()
+    {
+        using var connection = new SqliteConnection("Data Source=:memory:;Foreign Keys=False");
+        using var db = Db(connection);
+        var (set, _, _, _) = Scenario(db);
+        var other = new ScenarioMeasurementGroup { Name = "Contamination" };
+        db.Add(other);
+        db.SaveChanges();
+        var link = db.ScenarioSimulationSetMeasurementGroups.Single();
+        db.ChangeTracker.Clear();
+
+        var changed = new ScenarioSimulationSetMeasurementGroupsController(db).Save(
+            new ScenarioSimulationSetMeasurementGroup { ID = link.ID, ScenarioSimulationSetId = set.ID, ScenarioMeasurementGroupId = other.ID });
+        Assert.True(changed.Successful, changed.Message);
+        db.ChangeTracker.Clear();
+        Assert.Equal(other.ID, db.ScenarioPointPositionMeasurmentGroupValues.Single().ScenarioMeasurementGroupId);
+
+        var saved = new ScenarioTimelinePointsController(db).Save(new ScenarioTimelinePoint { ScenarioSimulationSetId = set.ID, Timestamp = TimeSpan.FromMinutes(10) });
+        Assert.True(saved.Successful, saved.Message);
+    }
+
     [Theory]
     [InlineData("another sensor in the group", true)]
     [InlineData("a sensor twice in the group", false)]
     [InlineData("a group twice in the set", false)]
     [InlineData("an infinite value", false)]
     [InlineData("the last timeline point deleted", false)]
+    [InlineData("both timeline points deleted", false)]
     public void Scenario_changes_are_checked_for_duplicates_finite_values_and_a_remaining_timeline_point(string change, bool accepted)
     {
         using var connection = new SqliteConnection("Data Source=:memory:;Foreign Keys=False");
@@ -90,6 +113,11 @@ public class SimulationScenarioModuleTests
             case "a group twice in the set": db.Add(new ScenarioSimulationSetMeasurementGroup { ScenarioSimulationSetId = set.ID, ScenarioMeasurementGroupId = group.ID }); break;
             case "an infinite value": db.ScenarioPointPositionMeasurmentGroupValues.Single().Value = double.PositiveInfinity; break;
             case "the last timeline point deleted": db.Remove(db.ScenarioTimelinePoints.Single(m => m.ID == start.ID)); break;
+            case "both timeline points deleted":
+                db.Add(new ScenarioTimelinePoint { ScenarioSimulationSetId = set.ID, Timestamp = TimeSpan.FromMinutes(5) });
+                db.SaveChanges();
+                db.RemoveRange(db.ScenarioTimelinePoints.ToList());
+                break;
         }
         var request = new DbValidationRequest(db.ChangeTracker.Entries().ToArray());
         var validate = () =>
