@@ -55,6 +55,8 @@ namespace QualaNor.Core.Endpoints
             #pragma warning disable CA2000
             var source = new CancellationTokenSource();
             #pragma warning restore CA2000
+            // cts is set before the task starts, so a Dispose at any point before the loop ends
+            // cancels it.
             cts = source;
             backgroundTask = Task.Run(async () =>
             {
@@ -63,9 +65,6 @@ namespace QualaNor.Core.Endpoints
                     using var cancellationTokenSource = source;
                     try
                     {
-                        // cts is set before the task starts, so a Dispose at any point before the
-                        // loop ends cancels it.
-                        cts = cancellationTokenSource;
                         await StartListening(cancellationTokenSource.Token).ConfigureAwait(false);
                     }
                     finally

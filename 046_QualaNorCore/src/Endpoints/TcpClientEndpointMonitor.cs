@@ -63,7 +63,6 @@ namespace QualaNor.Core.Endpoints
                     using var cancellationTokenSource = source;
                     try
                     {
-                        cts = cancellationTokenSource;
                         await StartConnecting(cancellationTokenSource.Token).ConfigureAwait(false);
                     }
                     finally

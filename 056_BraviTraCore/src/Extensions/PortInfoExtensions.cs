@@ -35,16 +35,15 @@ namespace BraviTra.Core.Extensions
                                        .Where((m) => epdReaderSelection.PortNos.Contains(m.Descriptor))
                                        .ToList();
 
-                    var epdReaderPort = portInfos.Select((m) => m.Port).FirstOrDefault((m) => m.Descriptor == epdReaderSelection.PortNo);
                     var telemetryReaderPort = portsSelected.FirstOrDefault((m) => m.Descriptor == telemetrySelection.PortNo);
 
                     // The telemetry port is dropped only when both selections are manual, it was
                     // found among the selected ports, and it cannot be shared.
-                    var removeEpdReaderPortFromTelemetryPorts = epdReaderSelection.Mode == telemetrySelection.Mode
-                                                                && telemetryReaderPort != null
-                                                                && !(telemetryReaderPort?.IsMultiUseSupported ?? false);
+                    var removeTelemetryPortFromReaderPorts = epdReaderSelection.Mode == telemetrySelection.Mode
+                                                             && telemetryReaderPort != null
+                                                             && !telemetryReaderPort.IsMultiUseSupported;
 
-                    if (removeEpdReaderPortFromTelemetryPorts)
+                    if (removeTelemetryPortFromReaderPorts)
                     {
                         // Except compares by reference unless Port overrides equality, so this
                         // relies on both lists holding the same Port instances from portInfos.

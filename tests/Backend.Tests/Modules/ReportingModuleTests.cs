@@ -1,5 +1,6 @@
 using System.Text;
 using System.Xml.Linq;
+using Backend.Tests.Client;
 using Backend.Tests.Web;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
@@ -146,11 +147,7 @@ public class ReportingModuleTests
 
         using var check = new CoreDbContext(AuthContext.FullSystemAccess);
         ReportSubscription Due() => check.ReportSubscriptions.AsNoTracking().Single(m => m.Name == "Due");
-        for (var i = 0; i < 300 && Due().LastRun == null && Due().Attempts == 0; i++)
-        {
-            await Task.Delay(100);
-        }
-        Assert.True(Due().LastRun != null || Due().Attempts > 0);
+        await ClientOnBackEnd.Until(() => Due().LastRun != null || Due().Attempts > 0);
     }
 
     [Fact]

@@ -1,5 +1,6 @@
 using System.Net.WebSockets;
 using System.Text;
+using Backend.Tests.Client;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using QualaNor.Core.Authentication;
@@ -52,22 +53,17 @@ public class LabelPrinterSaveTests
         var webSocketClient = host.Server.CreateWebSocketClient();
         webSocketClient.SubProtocols.Add("v1.weblink.zebra.com");
         var printerSocket = await webSocketClient.ConnectAsync(new Uri(host.Server.BaseAddress, "LabelPrinters/ws"), CancellationToken.None);
-        async Task<bool> Becomes(bool online)
+        Task Becomes(bool online) => ClientOnBackEnd.Until(() =>
         {
-            for (var i = 0; i < 100; i++, await Task.Delay(50))
-            {
-                using var db = new CoreDbContext(AuthContext.FullSystemAccess);
-                if (db.LabelPrinters.AsNoTracking().SingleOrDefault(m => m.UniqueId == "ZD-9")?.IsOnline == online)
-                    return true;
-            }
-            return false;
-        }
+            using var db = new CoreDbContext(AuthContext.FullSystemAccess);
+            return db.LabelPrinters.AsNoTracking().SingleOrDefault(m => m.UniqueId == "ZD-9")?.IsOnline == online;
+        }, 5);
 
         await printerSocket.SendAsync(Encoding.UTF8.GetBytes("{\"unique_id\":\"ZD-9\"}"), WebSocketMessageType.Text, true, CancellationToken.None);
-        Assert.True(await Becomes(online: true));
+        await Becomes(online: true);
 
         // The printer goes away without a close handshake.
         printerSocket.Abort();
-        Assert.True(await Becomes(online: false));
+        await Becomes(online: false);
     }
 }

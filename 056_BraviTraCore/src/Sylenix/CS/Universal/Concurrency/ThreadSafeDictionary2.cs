@@ -279,15 +279,7 @@ namespace Sylenix.CS.Universal.Concurrency
 			var lazy = inner.AddOrUpdate(key, k => new Lazy<TValue>(() => addValueFactory(k)), (k, existingValue) => new Lazy<TValue>(() => updateValueFactory(k, existingValue.Value)));
 			// Forcing here means an exception thrown by a factory surfaces to the caller. The
 			// failed entry is then removed.
-			try
-			{
-				return lazy.Value;
-			}
-			catch
-			{
-				((ICollection<KeyValuePair<TKey, Lazy<TValue>>>)inner).Remove(new KeyValuePair<TKey, Lazy<TValue>>(key, lazy));
-				throw;
-			}
+			return ValueOrRemove(key, lazy);
 		}
 
 		public TValue GetOrAdd(TKey key, TValue value)
@@ -299,6 +291,14 @@ namespace Sylenix.CS.Universal.Concurrency
 		{
 			var lazy = inner.GetOrAdd(key, k => new Lazy<TValue>(() => valueFactory(k)));
 
+			return ValueOrRemove(key, lazy);
+		}
+
+		/// <summary>
+		/// A factory that throws leaves no entry behind, so later reads and updates of the key do not rethrow.
+		/// </summary>
+		private TValue ValueOrRemove(TKey key, Lazy<TValue> lazy)
+		{
 			try
 			{
 				return lazy.Value;
