@@ -113,6 +113,7 @@ namespace BraviTra.Core.ViewModels
                 // Resets the wizard before the old session is replaced, so state from the previous
                 // dosimeter is cleared first.
                 OnDiscoveredEpdChanging();
+                DisposeSession();
 
                 var newSession = new IssueReturnSession(reader, args);
                 Session = newSession;
