@@ -1,6 +1,7 @@
 using System.Data.HashFunction.CRC;
 using System.Text;
 using Sylenix.ElectronicDosemeter;
+using Sylenix.ElectronicDosemeter.Dmc.Dmc2000.Extensions;
 using Sylenix.ElectronicDosemeter.Dmc.Dmc2000.Serialization;
 using Sylenix.ElectronicDosemeter.RadFlash;
 using Sylenix.IO.Bluetooth.Interfaces;
@@ -48,4 +49,15 @@ public class DosemeterFrameTests
         public Task<bool> Connect(CancellationToken cancellationToken) => Task.FromResult(true);
         public void Dispose() { }
     }
+
+    [Fact]
+    public void A_DMC2000_value_above_the_largest_four_digit_value_is_clamped_to_999000()
+    {
+        var writer = new StringWriter();
+
+        writer.WriteUInt32(1_000_000);
+
+        Assert.Equal("9993", writer.ToString());
+    }
+
 }

@@ -12,10 +12,10 @@ public static class StringWriterExtensions
     /// </summary>
     public static void WriteUInt32(this StringWriter writer, uint value)
     {
-        // The largest value that fits is 999 * 10^3, so anything above that is clamped to "9995".
+        // The largest value that fits is 999 * 10^3, so anything above that is clamped to "9993".
         if (value > 999000)
         {
-            writer.Write("9995");
+            writer.Write("9993");
             return;
         }
 
