@@ -45,8 +45,8 @@ class Dmc2000SubAreaMeasurementsData : IDmc2000ResponseData
             var frames = data.ReadBcdByte();
             _ = data.ReadBcdByte(); // Status
 
-            // The three BCD values go into TimeSpan as hours, minutes and seconds, in that order.
-            sub.ElapsedTime = new TimeSpan(minutes, seconds, frames);
+            // The minutes and seconds BCD values go into TimeSpan; frames are not included.
+            sub.ElapsedTime = new TimeSpan(0, minutes, seconds);
             SubAreas.Add(sub);
         }
     }
