@@ -305,9 +305,8 @@ public class DmcDevice : DmcDeviceBase
     {
         var result = new EpdIssueReturnResponse();
 
-        // The due date is first converted to UTC, so a local date near midnight can move to the
-        // neighbouring calendar day.
-        var dateOnlyDueDate = DateOnly.FromDateTime(calibrationDueDate.ToUniversalTime());
+        // The calendar date of the due date is taken as passed, with no time zone conversion.
+        var dateOnlyDueDate = DateOnly.FromDateTime(calibrationDueDate);
         // The last calibration date is set one year before the due date, plus one day. Example: a
         // due date of 2025-03-10 gives 2024-03-11.
         DateOnly lastCalibrationDate = dateOnlyDueDate.AddYears(-1)
@@ -428,9 +427,9 @@ public class DmcDevice : DmcDeviceBase
             var dataHistoryPageBytes = new List<byte>();
 
             // The loop walks a page in chunks of at most 128 bytes. Example: a page from 0x0100 to
-            // 0x0250 is 336 bytes, read as 128, 128 and 80. A ushort chunkOffset would wrap past
-            // 0xFFFF, so an end address near the top of the range could keep the loop from ending.
-            for (ushort chunkOffset = offset; chunkOffset < endAddress; chunkOffset += DOSE_PROFILE_BATCH_SIZE)
+            // 0x0250 is 336 bytes, read as 128, 128 and 80. The chunkOffset is an int so that it
+            // cannot wrap past 0xFFFF when the end address is near the top of the range.
+            for (int chunkOffset = offset; chunkOffset < endAddress; chunkOffset += DOSE_PROFILE_BATCH_SIZE)
             {
                 // The cast to byte is safe only because the chunk size is capped at 128, which is
                 // below 256.
@@ -440,16 +439,16 @@ public class DmcDevice : DmcDeviceBase
 
                 var dataHistoryItemResponse = await this
                     .SendRequest<DmcDataHistoryItemResponse>(
-                        new DmcReadDataHistoryRequestData(chunkOffset, chunkSize),
+                        new DmcReadDataHistoryRequestData((ushort)chunkOffset, chunkSize),
                         cancellationToken).ConfigureAwait(false);
 
-                // A chunk shorter than the 4-byte header is skipped and the page carries on
-                // without its bytes, so the processed page can have a gap in it.
+                // A chunk shorter than the 4-byte header stops the read, so a page is never
+                // decoded with a gap in it.
                 if (dataHistoryItemResponse is null || dataHistoryItemResponse.Data.Length < 4)
                 {
                     log.Warn(m => m("Invalid response for page #{0} at data length: {1}",
                         pageNumber, dataHistoryItemResponse?.Data.Length));
-                    continue;
+                    throw new DosemeterException(DosemeterExceptionMessage.GenericError);
                 }
 
                 // The first 4 bytes of each chunk response are a header, and only the bytes after
