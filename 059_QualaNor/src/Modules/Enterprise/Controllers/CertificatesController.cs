@@ -109,7 +109,7 @@ namespace QualaNor.Modules.Enterprise.Controllers
                              )
                 )
                 .OrderBy(m => m.GetSimpleName())
-                .ThenBy(m => m.Verify())
+                .ThenByDescending(m => m.Verify())
                 .ThenByDescending(m => m.NotBefore)
                 .AsQueryable();
 
