@@ -108,4 +108,28 @@ public class SyncBetweenBackEndsTests
         await ClientOnBackEnd.Until(() => client.SyncQueues().Outbound == 0);
         Assert.Equal(1, client.SyncQueues().Failures);
     }
+
+    [Fact]
+    public async Task Removing_the_sync_configuration_clears_the_host_connection_date_and_state()
+    {
+        using var host = new LicensedBackEndHost();
+        var admin = await host.AdminClient();
+        Guid domainId;
+        using (var scope = host.Services.CreateScope())
+        {
+            var domains = scope.ServiceProvider.GetRequiredService<QualaNor.Core.Database.DomainDbContext>();
+            var domain = domains.Domains.Single(m => m.ID == scope.ServiceProvider.GetRequiredService<Domain>().ID);
+            domain.HostDateConnected = DateTimeOffset.UtcNow;
+            domain.ClientToHostConnectionState = Microsoft.AspNetCore.SignalR.Client.HubConnectionState.Connected;
+            domains.SaveChanges();
+            domainId = domain.ID;
+        }
+
+        await Succeeds(admin, "/Domains/DeleteSyncConfiguration", BackEndHost.Form(("domainId", domainId.ToString())));
+
+        using var check = host.Services.CreateScope();
+        var saved = check.ServiceProvider.GetRequiredService<QualaNor.Core.Database.DomainDbContext>().Domains.Single(m => m.ID == domainId);
+        Assert.Null(saved.HostDateConnected);
+        Assert.Null(saved.ClientToHostConnectionState);
+    }
 }

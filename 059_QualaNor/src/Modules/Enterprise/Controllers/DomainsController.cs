@@ -134,7 +134,10 @@ public class DomainsController : ApiController<DomainDbContext, Domain>
         domain.HostDateConnected = null;
         domain.ClientToHostConnectionState = null;
         domain.IsClientOffline = false;
-        return Save(domain);
+        var response = Save(domain);
+        if (response.Successful)
+            db.SaveChanges();
+        return response;
     }
 
     [HttpPost]
