@@ -78,10 +78,13 @@ public class EndpointsController(
                     using var cts = new CancellationTokenSource();
                     try
                     {
-                        if (!endpointReplayCancellationTokens.TryAdd(endpointId, cts))
+                        lock (endpointReplayCancellationTokens)
                         {
-                            throw new InvalidOperationException(
-                                LocalizedText.ReplayLogFile_ReplayAlreadyRunning_Exception);
+                            if (!endpointReplayCancellationTokens.TryAdd(endpointId, cts))
+                            {
+                                throw new InvalidOperationException(
+                                    LocalizedText.ReplayLogFile_ReplayAlreadyRunning_Exception);
+                            }
                         }
 
                         try
@@ -100,7 +103,8 @@ public class EndpointsController(
                         }
                         finally
                         {
-                            endpointReplayCancellationTokens.Remove(endpointId);
+                            lock (endpointReplayCancellationTokens)
+                                endpointReplayCancellationTokens.Remove(endpointId);
                         }
                     }
                     catch (OperationCanceledException) when (cts.IsCancellationRequested)
@@ -133,7 +137,11 @@ public class EndpointsController(
     [HttpPost]
     public ApiResponse CheckEndpointReplayStatus(Guid endpointId)
     {
-        return ApiResponseBuilder.Create(() => endpointReplayCancellationTokens.ContainsKey(endpointId));
+        return ApiResponseBuilder.Create(() =>
+        {
+            lock (endpointReplayCancellationTokens)
+                return endpointReplayCancellationTokens.ContainsKey(endpointId);
+        });
     }
 
     [HttpPost]
@@ -141,9 +149,12 @@ public class EndpointsController(
     {
         return ApiResponseBuilder.Create(() =>
         {
-            if (endpointReplayCancellationTokens.TryGetValue(endpointId, out var cts))
+            lock (endpointReplayCancellationTokens)
             {
-                cts.Cancel();
+                if (endpointReplayCancellationTokens.TryGetValue(endpointId, out var cts))
+                {
+                    cts.Cancel();
+                }
             }
         });
     }
