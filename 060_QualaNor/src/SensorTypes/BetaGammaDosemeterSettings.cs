@@ -21,7 +21,7 @@ namespace QualaNor.SensorTypes
 
             // With the Hp10 dose alarm default of 10, this gives 50.
             this.Hp07DoseAlarmThreshold = this.Hp10DoseAlarmThreshold * hp07ToHp10ThresholdMultiplier;
-            this.Hp07DoseWarningThreshold = this.Hp07DoseAlarmThreshold * hp07ToHp10ThresholdMultiplier;
+            this.Hp07DoseWarningThreshold = this.Hp10DoseWarningThreshold * hp07ToHp10ThresholdMultiplier;
             // With both Hp10 dose rate defaults at 20, both Hp07 dose rate thresholds start at
             // 100.
             this.Hp07DoseRateWarningThreshold = this.Hp10DoseRateWarningThreshold * hp07ToHp10ThresholdMultiplier;
