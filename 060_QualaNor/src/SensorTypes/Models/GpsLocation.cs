@@ -45,8 +45,8 @@ namespace QualaNor.SensorTypes.Models
             if (cartesianCoords.Any())
             {
                 // Averaging unit vectors on the sphere rather than raw degrees keeps latitudes
-                // near the poles meaningful; the mean vector is not renormalised, which Asin and
-                // Atan2 tolerate as long as Z stays within [-1, 1].
+                // near the poles meaningful; the mean vector is not renormalised, so the
+                // conversion back uses Atan2 for both angles, which does not depend on its length.
                 average = new CartesianCoordinate
                           {
                               X = AverageMath.Average(cartesianCoords.Select(m => m.X)),
@@ -158,7 +158,7 @@ namespace QualaNor.SensorTypes.Models
         /// </summary>
         private static GpsLocation ToGpsLocation(this CartesianCoordinate coord)
         {
-            double lat = Math.Asin(coord.Z).ToDegrees();
+            double lat = Math.Atan2(coord.Z, Math.Sqrt(coord.X * coord.X + coord.Y * coord.Y)).ToDegrees();
             // Atan2 returns a longitude between -180 and 180, which the setter then keeps in that
             // same range.
             double lon = Math.Atan2(coord.Y, coord.X).ToDegrees();
@@ -193,9 +193,9 @@ namespace QualaNor.SensorTypes.Models
         public double Latitude
         {
             get => lat;
-            // The latitude is wrapped into [-90, 90) instead of being clamped, so 95 is stored as
-            // -85; this depends on Mod returning a non-negative result.
-            set => lat = (value + 90).Mod(180) - 90;
+            // The latitude is clamped into [-90, 90], so 95 is stored as 90 and the poles keep
+            // their hemisphere.
+            set => lat = Math.Max(-90d, Math.Min(90d, value));
         }
 
         [Display("GpsLocation_Longitude", typeof(LocalizedText))]
@@ -304,11 +304,10 @@ namespace QualaNor.SensorTypes.Models
                     {
                         case GpsStringFormat.Decimal:
 
-                            // double.Parse uses the current culture here, while ToString() writes
-                            // invariant text, so a decimal-comma culture can fail to read
-                            // "lat,lon" back.
-                            double latitudeDecimal = double.Parse(parts[0]);
-                            double longitudeDecimal = double.Parse(parts[1]);
+                            // double.Parse reads invariant text here, matching what ToString()
+                            // writes, so "lat,lon" reads back under any current culture.
+                            double latitudeDecimal = double.Parse(parts[0], CultureInfo.InvariantCulture);
+                            double longitudeDecimal = double.Parse(parts[1], CultureInfo.InvariantCulture);
 
                             location = new GpsLocation(latitudeDecimal, longitudeDecimal);
                             break;
@@ -365,7 +364,7 @@ namespace QualaNor.SensorTypes.Models
             offset = Math.Max(0, offset);
 
             int degrees = int.Parse(coordinate.Substring(0, offset));
-            double minutes = double.Parse(coordinate.Substring(offset));
+            double minutes = double.Parse(coordinate.Substring(offset), CultureInfo.InvariantCulture);
 
             if (!coordinate.StartsWith("-"))
             {
