@@ -73,7 +73,7 @@ namespace AspNetCoreGeneratedDocument
             WriteLiteral("\r\n\r\n<div id=\"companyedit\" class=\"container\">\r\n    <div class=\"row\" data-bind=\"with: Company\">\r\n        <div class=\"col-sm-12\" data-bind=\"if: IsLoaded\">\r\n            <div class=\"page-header\">\r\n                <div data-bind=\"template: { name: 'IsDeleted-template', data: { displayName: '");
             WriteEscaped(CoreText.Company);
             WriteLiteral("' } }\"></div>\r\n\r\n                <h3>\r\n                    <span data-bind=\"title: guid.isNullOrEmpty($data.ID()) ? '");
-            Write(MvcText.Company_Edit_NewCompany);
+            WriteEscaped(MvcText.Company_Edit_NewCompany);
             WriteLiteral("' : $data\"></span>\r\n                </h3>\r\n\r\n            </div>\r\n\r\n            <div class=\"page-container\">\r\n                <div class=\"panel panel-primary\">\r\n                    <div class=\"panel-body\">\r\n                        <div class=\"row\">\r\n                            ");
             await WriteFormAsync(CompanyFormId, WriteCompanyFields);
             WriteLiteral("\r\n                        </div>\r\n                    </div>\r\n                </div>\r\n\r\n                <div class=\"panel panel-primary\" data-bind=\"visible: Address\">\r\n                    <div class=\"panel-body\" data-bind=\"with: Address\">\r\n                        <div class=\"row\">\r\n                            ");
