@@ -72,7 +72,6 @@ namespace QualaNor.Mvc.Controllers
                 AccessToken accessToken = this.db.AccessTokens.First(m => m.ID == viewModel.ID);
                 accessToken.DateExpires = viewModel.DateExpires;
                 accessToken.Name = viewModel.Name;
-                accessToken.Token = viewModel.Token;
                 accessToken.RoleId = viewModel.RoleId;
                 accessToken.CustomerId = viewModel.CustomerId;
                 accessToken.FacilityId = viewModel.CustomerId == null ? null : viewModel.FacilityId;

@@ -66,4 +66,23 @@ public class AccessTokenTests
         using var db = host.Db();
         Assert.Equal(clientRoleId, db.Users.Single(m => m.ID == Guid.Parse(bobId)).RoleId);
     }
+
+    [Fact]
+    public async Task An_access_token_saved_again_without_its_token_value_keeps_it()
+    {
+        using var host = new LicensedBackEndHost();
+        var admin = await host.AdminClient();
+        var roleId = FixedRoleProvider.Instance.BraviTraClientRole.ID.ToString();
+        var made = await admin.PostAsync("/AccessTokens/Save", BackEndHost.Form(("ID", Guid.Empty.ToString()), ("Name", "reader"), ("RoleId", roleId)));
+        var token = (string)JObject.Parse(await made.Content.ReadAsStringAsync())["Data"];
+        Guid id;
+        using (var db = host.Db())
+            id = db.AccessTokens.Single(m => m.Token == token).ID;
+
+        var renamed = await admin.PostAsync("/AccessTokens/Save", BackEndHost.Form(("ID", id.ToString()), ("Name", "renamed"), ("RoleId", roleId)));
+
+        Assert.Contains("\"Successful\":true", await renamed.Content.ReadAsStringAsync());
+        using var after = host.Db();
+        Assert.Equal("renamed", after.AccessTokens.Single(m => m.ID == id && m.Token == token).Name);
+    }
 }
