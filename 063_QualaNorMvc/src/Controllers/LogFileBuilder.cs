@@ -427,7 +427,7 @@ namespace QualaNor.Mvc.Controllers
                     if (s.Exists())
                     {
                         var entries = s.GetChildren()
-                            .Select(c => $"{c.Key}={Redact(c.Value)}")
+                            .Select(c => $"{c.Key}={(IsSecretKey(c.Key) && !string.IsNullOrEmpty(c.Value) ? "***" : Redact(c.Value))}")
                             .OrderBy(x => x)
                             .ToList();
 
@@ -442,6 +442,14 @@ namespace QualaNor.Mvc.Controllers
 
             return string.Empty;
         }
+
+        /// <summary>
+        /// Returns true when a configuration key name indicates that its value is a secret.
+        /// </summary>
+        private static bool IsSecretKey(string? key)
+            => !string.IsNullOrEmpty(key)
+               && new[] { "password", "pwd", "token", "key", "secret" }
+                   .Any(k => key.Contains(k, StringComparison.OrdinalIgnoreCase));
 
         /// <summary>
         /// Redacts sensitive values in a string by masking obvious secrets, while preserving non-sensitive context.
@@ -500,7 +508,7 @@ namespace QualaNor.Mvc.Controllers
                 // The Uri constructor throws on anything that is not an absolute URI. The catch
                 // turns that into "no URL credentials", so plain strings go on to the key=value
                 // result.
-                var uri = new Uri(value);
+                var uri = new Uri(redacted);
                 if (!string.IsNullOrWhiteSpace(uri.UserInfo))
                 {
                     var redactedUrl = uri.Scheme + "://***@" + uri.Host + uri.PathAndQuery;

@@ -116,4 +116,23 @@ public class StartTests
 
         Assert.Equal(folder, QualaNor.Core.Options.StorageOptions.ResolveAppDataLocation(configuration));
     }
+
+    [Fact]
+    public void The_log_file_header_masks_a_secret_setting_and_the_query_secret_of_a_url_with_credentials()
+    {
+        using var host = new BackEndHost();
+        using var scope = host.Services.CreateScope();
+        var configuration = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string>
+        {
+            ["External:ApiKey"] = "s3cret-value",
+            ["External:Feed"] = "https://user:pw@feed.example/data?token=t0ken-value",
+        }).Build();
+
+        var header = ActivatorUtilities.CreateInstance<LogFileBuilder>(scope.ServiceProvider, configuration).GetHeaderContents();
+
+        Assert.Contains("ApiKey=***", header);
+        Assert.Contains("Feed=https://***@feed.example/data?token=***", header);
+        Assert.DoesNotContain("s3cret-value", header);
+        Assert.DoesNotContain("t0ken-value", header);
+    }
 }
