@@ -49,8 +49,7 @@ namespace QualaNor.Mvc.Controllers
                 if (viewModel.ID.Equals(Guid.Empty))
                 {
                     viewModel.ID = Guid.NewGuid();
-                    // The token is made only on create; an update never changes the token,
-                    // customer or facility.
+                    // The token is made only on create; an update never changes the token.
                     viewModel.AccessToken = tokenControl.GenerateAccessToken(db);
                     // A token needs a name: the reader's token is named after the reader.
                     viewModel.AccessToken.Name = viewModel.Name;
@@ -66,6 +65,8 @@ namespace QualaNor.Mvc.Controllers
                     sensorReader.Name = viewModel.Name;
                     sensorReader.SerialNo = viewModel.SerialNo;
                     sensorReader.ZoneId = viewModel.ZoneId;
+                    sensorReader.CustomerId = zone.CustomerId;
+                    sensorReader.FacilityId = zone.FacilityId;
                 }
 
                 db.SaveChanges();
