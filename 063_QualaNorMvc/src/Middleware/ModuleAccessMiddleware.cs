@@ -77,8 +77,9 @@ public class ModuleAccessMiddleware : IDisposable
 				{
 					m("Access denied trying to access a page without the correct module being added to the account, Page: ", context.Request);
 				});
-				// The rest of the pipeline still runs after the redirect.
+				// The rest of the pipeline is skipped after the redirect.
 				context.Response.Redirect("/Account/AccessDenied");
+				return;
 			}
 		}
 		await requestDelegate.Invoke(context).ConfigureAwait(continueOnCapturedContext: false);
