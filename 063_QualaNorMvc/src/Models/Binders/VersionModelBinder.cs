@@ -22,6 +22,9 @@ namespace QualaNor.Mvc.Models.Binders
                 throw new ArgumentNullException(nameof(bindingContext));
             }
             
+            if (!bindingContext.HttpContext.Request.HasFormContentType)
+                return;
+
             var formCollection = await bindingContext.HttpContext.Request.ReadFormAsync().ConfigureAwait(false);
             Version version;
 
