@@ -17,7 +17,6 @@ namespace QualaNor.Core.Authorization.Capabilities.ColorBandConfiguration
 			permissionsBuilder
 				.AddActionPermission<ColorBandConfigurationController>("GetFilteredColorBandConfigurations")
 				.AddActionPermission<ColorBandConfigurationController>("GetOption")
-				.AddActionPermission<ColorBandConfigurationController>("Remove")
 				.AddActionPermission<ColorBandConfigurationController>("GetOptions")
 				.AddActionPermission<ColorBandConfigurationController>("GetMany")
 				.AddActionPermission<ColorBandConfigurationController>("GetOne")
@@ -25,7 +24,6 @@ namespace QualaNor.Core.Authorization.Capabilities.ColorBandConfiguration
 				.AddActionPermission<ColorBandConfigurationController>("GetSensorTypeConfigs")
 				.AddActionPermission("/ColorBandConfiguration/GetFilteredColorBandConfigurations")
 				.AddActionPermission("/ColorBandConfiguration/GetOption")
-				.AddActionPermission("/ColorBandConfiguration/Remove")
 				.AddActionPermission("/ColorBandConfiguration/GetOptions")
 				.AddActionPermission("/ColorBandConfiguration/GetMany")
 				.AddActionPermission("/ColorBandConfiguration/GetColorBandConfigurations")
