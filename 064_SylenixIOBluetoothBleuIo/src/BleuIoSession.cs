@@ -295,7 +295,7 @@ internal class BleuIoSession : IBluetoothSession
                             .SendCommandWithTimeout(interruptCommand, default, true, responseHandler, linkedCts.Token)
                             .ConfigureAwait(false);
 
-                        if (value != null)
+                        if (value != null && response.Success)
                         {
                             var serializedBytes = HexConverter.ToString(value);
                             var writeCommand = $"AT+GATTCWRITEB={index:X4} {serializedBytes}";
