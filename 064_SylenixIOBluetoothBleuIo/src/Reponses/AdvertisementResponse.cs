@@ -17,7 +17,7 @@ public class AdvertisementResponse
 	{
 		// Decodes the hex string again on every access.
 		get => HexConverter.FromString(data).ToArray();
-		set => HexConverter.ToString(value);
+		set => data = HexConverter.ToString(value);
 	}
 
 	/// <summary>
