@@ -538,7 +538,8 @@ public partial class RadFlashDevice : IBluetoothDosemeter
         // Estimates progress from the recording interval, because the device gives no record
         // count. Alarm events are latched across records, and only the first message for each
         // distinct event time becomes a measurement.
-        var _ = await ReadFromHistory(message, async historyMessage =>
+        var pending = Task.CompletedTask;
+        Func<HistoryMessage, Task> processHistoryMessage = async historyMessage =>
         {
             log.Debug(m => m("Received history message from {0}: {1}", SerialNumber, JsonConvert.SerializeObject(historyMessage)));
             // Messages are filtered on the same whole Unix seconds that were requested, so an
@@ -613,7 +614,10 @@ public partial class RadFlashDevice : IBluetoothDosemeter
             {
                 log.Debug(m => m("Skipping history message as event time {0} is outside range {1}-{2}", historyMessage.EventTime, message.TimeFrom, message.TimeTo));
             }
-        }, linkedCts.Token).ConfigureAwait(false);
+        };
+
+        var _ = await ReadFromHistory(message, historyMessage => pending = ContinueAfter(pending, processHistoryMessage, historyMessage), linkedCts.Token).ConfigureAwait(false);
+        await pending.ConfigureAwait(false);
 
         if(onProgressPercent is not null)
             await onProgressPercent(100);
@@ -652,6 +656,16 @@ public partial class RadFlashDevice : IBluetoothDosemeter
     #endregion
 
     #region Helper methods
+
+    /// <summary>
+    /// Runs the handler for one history message after the previous one has completed, so the
+    /// messages are handled one at a time and in order.
+    /// </summary>
+    private static async Task ContinueAfter(Task previous, Func<HistoryMessage, Task> next, HistoryMessage historyMessage)
+    {
+        await previous.ConfigureAwait(false);
+        await next(historyMessage).ConfigureAwait(false);
+    }
 
     private async Task<bool> Connect(CancellationToken cancellationToken)
     {

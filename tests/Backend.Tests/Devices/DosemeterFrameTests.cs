@@ -60,4 +60,36 @@ public class DosemeterFrameTests
         Assert.Equal("9993", writer.ToString());
     }
 
+    [Fact]
+    public async Task A_RadFlash_dose_profile_hands_over_every_measurement_before_it_reports_100_percent()
+    {
+        var eventTime = (uint)DateTimeOffset.UtcNow.AddMinutes(-5).ToUnixTimeSeconds();
+        byte[] record = [0, 0x50, 0x46, 0, .. BitConverter.GetBytes(eventTime), .. BitConverter.GetBytes(0f), .. BitConverter.GetBytes(0f), .. BitConverter.GetBytes(60u)];
+        var device = new RadFlashDevice(new HistorySession([record, [0, 0x50, 0xFF, 0, .. new byte[16]]])) { IsConnected = true };
+        var seen = new List<string>();
+
+        await device.ReadDoseProfile(DateTime.UtcNow.AddHours(-1), DateTime.UtcNow, DateTime.UtcNow, TimeSpan.Zero,
+            async _ => { await Task.Delay(200); seen.Add("measurement"); },
+            percent => { seen.Add(percent.ToString()); return Task.CompletedTask; }, CancellationToken.None);
+
+        Assert.Equal(["0", "measurement", "100"], seen);
+    }
+
+    /// <summary>
+    /// Answers the history request with the given history records, one after another.
+    /// </summary>
+    private sealed class HistorySession(byte[][] records) : IBluetoothSession
+    {
+        public Guid ReaderId { get; } = Guid.NewGuid();
+        public string SerialNumber => "123456";
+        public ulong BluetoothAddress => 0x0102030405;
+        public Task<byte[]> ReadCharacteristicData(Guid serviceId, Guid characteristicId, CancellationToken cancellationToken) => Task.FromResult<byte[]>(null);
+        public Task<bool> WriteCharacteristicData(Guid serviceId, Guid characteristicId, byte[] value, CancellationToken cancellationToken) => Task.FromResult(true);
+        public Task<bool> SubscribeToCharacteristic(Guid serviceId, Guid characteristicId, Func<byte[], bool> onDataReceived, CancellationToken cancellationToken) => Task.FromResult(false);
+        public Task<bool> SubscribeAndWriteToCharacteristic(Guid serviceId, Guid characteristicId, byte[] message, Func<byte[], bool> onDataReceived, CancellationToken cancellationToken) =>
+            Task.FromResult(records.Any(onDataReceived));
+        public Task<bool> PairAsync(string pin, CancellationToken cancellationToken) => Task.FromResult(true);
+        public Task<bool> Connect(CancellationToken cancellationToken) => Task.FromResult(true);
+        public void Dispose() { }
+    }
 }
