@@ -90,6 +90,7 @@ namespace BraviTra.Wpf.Effects
         void OnPointerReleased(object sender, System.Windows.Input.MouseEventArgs args)
         {
             CommonMouseHandler(sender, TouchActionType.Released, args);
+            (sender as Native.FrameworkElement).ReleaseMouseCapture();
         }
 
         void OnPointerExited(object sender, System.Windows.Input.MouseEventArgs args)
