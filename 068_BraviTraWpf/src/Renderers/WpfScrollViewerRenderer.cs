@@ -65,10 +65,10 @@ namespace BraviTra.Wpf.Renderers
                 var diffX = previousPoint.X - pos.X;
                 var diffY = previousPoint.Y - pos.Y;
 
-                // Only movement left or up releases the capture. Example: wheel at (100, 50),
+                // Movement in any direction releases the capture. Example: wheel at (100, 50),
                 // pointer then at (98, 60) gives diffX 2, so capture ends; at (104, 60) both
-                // differences are negative and capture stays.
-                if (diffX > 0 || diffY > 0)
+                // differences are nonzero and capture ends as well.
+                if (diffX != 0 || diffY != 0)
                 {
 #pragma warning disable CA1416 // This call site is reachable on all platforms. 'UIElement.ReleaseMouseCapture()' is unsupported on: 'iOS', 'maccatalyst'
                     Control.ReleaseMouseCapture();
