@@ -73,7 +73,7 @@ namespace Sylenix.Observable.Logging.Db
 			Filter = filter;
 			IncludeScopes = includeScopes;
 			// Only the first non-null provider sticks; later loggers cannot replace it.
-			if (_serviceProvider == null)
+			if ((_serviceProvider == null || ReferenceEquals(_serviceProvider, NoOpServiceProvider.Instance)) && serviceProvider != null)
 				_serviceProvider = serviceProvider;
 		}
 
