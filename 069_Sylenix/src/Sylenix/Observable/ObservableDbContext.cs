@@ -29,7 +29,7 @@ namespace Sylenix.Observable
 		/// </summary>
 		public int DirectSave()
 		{
-			return base.SaveChanges();
+			return base.SaveChanges(true);
 		}
 
 		public override async Task<int> SaveChangesAsync(bool acceptAllChangesOnSuccess, CancellationToken cancellationToken = default(CancellationToken))
