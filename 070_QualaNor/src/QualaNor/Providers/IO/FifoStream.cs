@@ -137,7 +137,7 @@ namespace QualaNor.Providers.IO
 		/// <inheritdoc cref="StrictStream.Flush"/>
 		public override void Flush()
 		{
-			throw new NotSupportedException("Flushing is not supported by FIFO streams.");
+			innerStream?.Flush();
 		}
 
 		/// <inheritdoc cref="StrictStream.ReadAsync(byte[], int, int, CancellationToken)"/>
