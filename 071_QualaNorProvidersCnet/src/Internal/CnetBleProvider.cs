@@ -86,7 +86,7 @@ namespace QualaNor.Providers.Cnet.Internal
 
             //loop till no data is received
             int streamBytesStatus = 0;
-            while ((streamBytesStatus = await stream.ReadAsync(buffer, 0, 135).ConfigureAwait(false)) != 0)
+            while ((streamBytesStatus = await stream.ReadAsync(buffer, 0, 135, cancellationToken).ConfigureAwait(false)) != 0)
             {
                 // Only the bytes read this time are used, so leftover bytes from a longer earlier
                 // read never get into the payload.
