@@ -94,9 +94,12 @@ namespace QualaNor.Providers.Cnet.Internal
 						// XOR starts at "C," (the '$' is skipped) and runs through the payload
 						// minus its last three bytes, the end marker and two CRC characters.
 						byte calculatedCrc = "$C,".Skip(1).Select(m => (byte)m).Concat(payload.Take(payload.Length - 3)).Aggregate((byte)0, (m, crc) => (byte)(m ^ crc));
-						byte receivedCrc = HexConverter.FromString(packet.Crc).First();
+						// CRC text that is not two hex digits counts as a mismatch, so a garbled line
+						// does not end the read loop.
+						byte receivedCrc = 0;
+						bool hasCrc = packet.Crc?.Length == 2 && byte.TryParse(packet.Crc, NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture, out receivedCrc);
 
-						if (calculatedCrc != receivedCrc)
+						if (!hasCrc || calculatedCrc != receivedCrc)
 						{
 							log.Warn(m => m("CRC failed. Received CRC was {0:X2}, calculated CRC was {1:X2}. Message: {2}", receivedCrc, calculatedCrc, payload));
 						}

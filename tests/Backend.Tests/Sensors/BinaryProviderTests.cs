@@ -178,4 +178,29 @@ public class BinaryProviderTests
 
         await Assert.ThrowsAsync<NotSupportedException>(() => Feed(PortalProvider("9999"), body));
     }
+
+    [Fact]
+    public async Task Cnet_gps_provider_skips_a_line_whose_crc_is_not_hex_and_reads_the_next_fix()
+    {
+        var body = Bytes(writer =>
+        {
+            writer.Write(93015u);
+            writer.Write(150623u);
+            writer.Write((ushort)5130);
+            writer.Write(15000u);
+            writer.Write(130u);
+            writer.Write(12500u);
+            writer.Write(new byte[6]);
+            writer.Write(new byte[] { 0, 0, 0, 0, 0, 2 });
+            writer.Write((byte)'*');
+        });
+        var crc = "C,"u8.ToArray().Concat(body[..^1]).Aggregate((byte)0, (x, b) => (byte)(x ^ b));
+        byte[] line = [.. "$C,"u8, .. body, .. System.Text.Encoding.ASCII.GetBytes($"{crc:X2}\r\n")];
+
+        var args = Assert.Single(await Feed(new QualaNor.Providers.Cnet.Internal.CnetGpsProvider(), [.. "$C,"u8, .. body, .. "ZZ\r\n"u8, .. line]));
+
+        var location = args.Measurements.Single().Location;
+        Assert.Equal(51.508333, location.Latitude, 5);
+        Assert.Equal(new DateTime(2023, 6, 15, 9, 30, 15, DateTimeKind.Utc), location.Timestamp);
+    }
 }
