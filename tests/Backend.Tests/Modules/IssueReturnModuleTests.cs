@@ -2,6 +2,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using QualaNor.Core.Database.Validation;
 using QualaNor.Core.DbModels;
+using QualaNor.Core.DbModels.EventTriggers.ReturnChecks;
 using QualaNor.Modules.IssueReturn;
 using QualaNor.Modules.IssueReturn.Helpers;
 using QualaNor.Modules.IssueReturn.Validation.EntityValidators;
@@ -68,5 +69,17 @@ public class IssueReturnModuleTests
             validate();
         else
             Assert.Throws<ValidationException>(validate);
+    }
+
+    [Theory]
+    [InlineData(-1, PassOrFail.Fail)]
+    [InlineData(0, PassOrFail.Pass)]
+    public void A_user_with_only_an_end_date_is_not_issued_equipment_after_it(int endDayFromToday, PassOrFail expected)
+    {
+        var user = new User { FirstName = "Ada", LastName = "Ward", EndDate = DateTimeOffset.UtcNow.AddDays(endDayFromToday) };
+
+        var result = new UserStartEndDatesCheck().CheckCanIssue(null, new IssueCheckParameters { User = user });
+
+        Assert.Equal(expected, result.Result);
     }
 }

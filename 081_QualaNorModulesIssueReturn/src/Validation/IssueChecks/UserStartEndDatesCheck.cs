@@ -77,7 +77,20 @@ public class UserStartEndDatesCheck : IIssueCheck
             }
             else
             {
-                result = new CheckPassResult();
+                if (now <= user.EndDate.Value.Date)
+                {
+                    result = new CheckPassResult();
+                }
+                else
+                {
+                    var errorMessage = string.Format(
+                        CustomResourceManager.GetCustomResourceOrDefault(
+                            "IssueReturnRecordsController_Exception_UserAfterEndDate",
+                            typeof(BraviTraResources.LocalizedText)),
+                        user.FullName,
+                        user.EndDate.Value.ToString("yyyy-MM-dd"));
+                    result = new CheckFailResult(errorMessage);
+                }
             }
         }
         else
