@@ -75,7 +75,9 @@ namespace BraviTra.Telemetry {
                 cts.Cancel();
                 cts.Dispose();
             }
-            client.Progress -= Client_Progress;
+            if (client != null) {
+                client.Progress -= Client_Progress;
+            }
             // A null client makes IsForwarding false, which stops new writes and ends the send
             // loop.
             client = null;
@@ -85,6 +87,9 @@ namespace BraviTra.Telemetry {
         public string ServerHostUrl => client?.ServerHostUrl;
 
         public async Task ProcessMeasurements(MeasurementReceivedEventArgs e, CancellationToken token) {
+            if (cts.IsCancellationRequested) {
+                return;
+            }
             using var linkedToken = CancellationTokenSource.CreateLinkedTokenSource(cts.Token, token);
             if (!linkedToken.IsCancellationRequested
                     && IsForwarding
