@@ -177,7 +177,7 @@ namespace Sylenix.IO.Bluetooth.Nrf52.Internal
                             log.Error(m => m("CRC Mismatch when processing bytes: {0}. Expected: {1}, Actual: {2}", crcData, unescapedData[unescapedData.Length - 1], crc));
                             continue;
                         }
-                        byte[] messageData = unescapedData.Skip(1).Take(rawBytes.Length - 3).ToArray();
+                        byte[] messageData = unescapedData.Skip(1).Take(unescapedData.Length - 2).ToArray();
                         log.Trace(m => m("Received message: {0} of type {1}", messageData, messageType));
                         // Any frame that passes the CRC check counts as a keep-alive, whatever its
                         // message type.
@@ -228,7 +228,13 @@ namespace Sylenix.IO.Bluetooth.Nrf52.Internal
 
                                     // Response ids are matched as a single byte, the same width as
                                     // requestId.
-                                    if (pendingRequests.TryGetValue((byte)response.Id, out var pendingRequest))
+                                    PendingRequest pendingRequest;
+                                    bool isPending;
+                                    lock (pendingRequests)
+                                    {
+                                        isPending = pendingRequests.TryGetValue((byte)response.Id, out pendingRequest);
+                                    }
+                                    if (isPending)
                                     {
                                         log.Debug(m => m("Received response for request {0}: {1}", response.Id, response.MessageText));
 
@@ -240,7 +246,10 @@ namespace Sylenix.IO.Bluetooth.Nrf52.Internal
 
                                         if(handled)
                                         {
-                                            pendingRequests.Remove((byte)response.Id);
+                                            lock (pendingRequests)
+                                            {
+                                                pendingRequests.Remove((byte)response.Id);
+                                            }
                                         }
                                     }
                                     else
@@ -262,10 +271,10 @@ namespace Sylenix.IO.Bluetooth.Nrf52.Internal
                 catch (Exception ex)
                 {
                     log.Error(m => m("Failed to deserialize message"), ex);
+                    // The pause runs only after a failed read or frame.
+                    await Task.Delay(100).ConfigureAwait(false);
                 }
-                // The pause runs after every frame, including dropped or failed ones. The loop
-                // ends once Dispose is called or the port reports closed.
-                await Task.Delay(100).ConfigureAwait(false);
+                // The loop ends once Dispose is called or the port reports closed.
             }
         }
 
@@ -377,7 +386,10 @@ namespace Sylenix.IO.Bluetooth.Nrf52.Internal
                     using var hooks = useCts.Token.Register(() => tcs.TrySetCanceled());
                     // The entry is registered before writing, so a fast response cannot arrive
                     // before it is looked up.
-                    pendingRequests[id] = new PendingRequest(tcs, responseCallback);
+                    lock (pendingRequests)
+                    {
+                        pendingRequests[id] = new PendingRequest(tcs, responseCallback);
+                    }
                     var requestData = new RpcRequest() { Method = method, Params = parameters.ToList(), Id = id };
                     var data = MessagePackSerializer.Serialize(requestData, MESSAGE_PACK_OPTIONS);
                     // Message type 0x05 is the request type. It is part of the checksummed data
@@ -478,7 +490,7 @@ namespace Sylenix.IO.Bluetooth.Nrf52.Internal
             log.Info(m => m("ReadCharacteristic: address {0}", address));
             var result = await CallMethod(nameof(ReadCharacteristic), true, [address.ToList(), serviceId, characteristicId], cancellationToken);
             log.Info(m => m("ReadCharacteristic: result {0}, message: {1}", result.Success, result.MessageText));
-            return result.Data.ToArray();
+            return result.Data?.ToArray();
         }
 
         public async Task<bool> WriteCharacteristic(List<byte> address, string serviceId, string characteristicId, ImmutableArray<byte> message, CancellationToken cancellationToken)

@@ -105,4 +105,29 @@ public class BluetoothProtocolTests
 
         public void Push(byte[] frame) => pipe.Writer.WriteAsync(frame).AsTask().Wait();
     }
+
+    [Fact]
+    public async Task An_nRF52_command_response_behind_a_burst_of_scan_results_comes_within_the_command_timeout()
+    {
+        var crc8 = CRCFactory.Instance.Create(CRCConfig.CRC8);
+        byte[] Framed(MessageType type, object message)
+        {
+            byte[] body = [(byte)type, .. MessagePackSerializer.Serialize(message.GetType(), message, Nrf52Options)];
+            return [0xC1, .. MessagingInterop.EscapeMessageBytes([.. body, crc8.ComputeHash(body).Hash.Single()]), 0xF7];
+        }
+        var port = new Nrf52Port(written =>
+        {
+            var request = MessagePackSerializer.Deserialize<RpcRequest>(MessagingInterop.UnescapeMessageBytes(written[1..^1])[1..^1], Nrf52Options);
+            return Framed(MessageType.COMMAND_RESPONSE, new RpcResponse { Id = request.Id, Success = true });
+        });
+        using var interop = new MessagingInterop(port);
+        var scanResult = Framed(MessageType.DISCOVERY, new DiscoveryInfo
+        {
+            BluetoothAddress = [0xAA, 0xBB, 0xCC, 0xDD, 0xEE, 0x01], LocalName = "RF#1234", ManufacturerData = [0xFF, 0x02, 0x00, 0x50, 0x01, 0x02]
+        });
+        for (var i = 0; i < 40; i++)
+            port.Push(scanResult);
+
+        Assert.True(await interop.Connect([1, 2, 3, 4, 5, 6], CancellationToken.None));
+    }
 }
