@@ -70,6 +70,7 @@ namespace Sylenix.IO.Bluetooth.Nrf52
                 // not restarted as it is disposed.
                 this.disposalState = DisposalState.Disposing;
 
+                this.cts.Cancel();
                 DisposeConnection();
 
                 this.outOfCommandSlidingTask.Dispose();
@@ -288,10 +289,10 @@ namespace Sylenix.IO.Bluetooth.Nrf52
         {
             if (inCommandState)
             {
-                // The flag is set after the await, so an idle event arriving during AddState can
-                // be overwritten with true.
-                await AddState(BluetoothReaderState.InCommand, cancellationToken).ConfigureAwait(false);
+                // The flag is set before the await, so an idle event arriving during AddState is
+                // not overwritten with true.
                 this.isInCommand = true;
+                await AddState(BluetoothReaderState.InCommand, cancellationToken).ConfigureAwait(false);
             }
             else
             {
