@@ -94,19 +94,24 @@ namespace Sylenix.CS.Models
             {
                 lock (_syncRoot)
                 {
-                    // The reported index assumes the removed items were the last ones; 3 items
-                    // removed from 8 reports index 5 wherever they actually sat.
-                    var startingIndex = Count - items.Count();
+                    // Removed items may sit anywhere and need not be contiguous, so index -1 is
+                    // reported instead of a single starting index.
+                    var removedItems = new List<T>();
                     _suppressNotification = true;
                     foreach (var item in items)
                     {
-                        // Items that are not present are skipped silently but still appear in the
-                        // event's removed list.
-                        base.Remove(item);
+                        // Items that are not present are skipped silently and left out of the event.
+                        if (base.Remove(item))
+                        {
+                            removedItems.Add(item);
+                        }
                     }
                     _suppressNotification = false;
-                    var e = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, items.ToList(), startingIndex);
-                    OnCollectionChanged(e);
+                    if (removedItems.Any())
+                    {
+                        var e = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, removedItems, -1);
+                        OnCollectionChanged(e);
+                    }
                 }
             }
         }
