@@ -17,7 +17,7 @@ namespace Sylenix.CS.Universal.Logging
         private readonly ConcurrentDictionary<string, T> _loggers = new ConcurrentDictionary<string, T>();
         
         /// <summary>
-        /// Set only by the filter constructor and not read by the code shown.
+        /// Set only by the filter constructor and applied to each logger when it is created.
         /// </summary>
         private readonly Func<string, LogLevel, bool> _filter;
         
@@ -42,7 +42,17 @@ namespace Sylenix.CS.Universal.Logging
         /// GetOrAdd can call the factory more than once under contention, but only one logger per
         /// name is kept.
         /// </summary>
-        public ILogger CreateLogger(string name) => _loggers.GetOrAdd(name, CreateLoggerImplementation);
+        public ILogger CreateLogger(string name) => _loggers.GetOrAdd(name, CreateLoggerWithFilter);
+
+        private T CreateLoggerWithFilter(string name)
+        {
+            var logger = CreateLoggerImplementation(name);
+            if (_filter != null)
+            {
+                logger.Filter = _filter;
+            }
+            return logger;
+        }
 
         public void Dispose() { }
 
