@@ -181,16 +181,14 @@ namespace Sylenix.CS.Universal.Policies
 
                             try
                             {
-                                // Cancellation during the wait throws from Task.Delay instead of
-                                // returning false.
+                                // Cancellation during the wait ends the policy with false.
                                 await Task.Delay(delay, cancellationToken).ConfigureAwait(false);
                             }
-                            catch (Exception cancelDelayEx)
+                            catch (OperationCanceledException)
                             {
                                 log.Trace(m => m("Retry cancelled."));
-                                // throw with a variable resets the exception's stack trace to this
-                                // point.
-                                throw cancelDelayEx;
+                                // return false instead of throwing an TaskCanceledException
+                                return false;
                             }
 
                             // Covers cancellation that arrives just as the delay finishes.
