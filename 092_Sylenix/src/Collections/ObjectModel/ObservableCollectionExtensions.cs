@@ -55,7 +55,7 @@ namespace Sylenix.Collections.ObjectModel
         {
             var propertyInfo = expression.GetPropertyInfo();
             collection.AttachToItemAdded(item => propertyInfo.SetValue(item, entity), true);
-            collection.AttachToItemRemoved(item => propertyInfo.SetValue(item, null), true);
+            collection.AttachToItemRemoved(item => propertyInfo.SetValue(item, null), false);
         }
 
         public static void AttachToItemAdded<T>(this ObservableCollection<T> collection, Action<T> action, bool invokeOnAttach = true)
@@ -153,8 +153,8 @@ namespace Sylenix.Collections.ObjectModel
                 }
             };
             
-            // Passing true subscribes current items here; the loop at the end subscribes them
-            // again, so existing items get the handler twice.
+            // Passing true subscribes current items here; the loop at the end resubscribes them,
+            // so each existing item holds the handler once.
             collection.AttachToItemAdded(item =>
             {
                 if (invokeOnAdd)
@@ -178,6 +178,7 @@ namespace Sylenix.Collections.ObjectModel
             
             foreach (var item in collection.ToList())
             {
+                item.PropertyChanged -= handler;
                 item.PropertyChanged += handler;
             }
         }
@@ -210,23 +211,31 @@ namespace Sylenix.Collections.ObjectModel
             {
                 var list = collection.ToList();
 
-                // Starts from default(TOrderBy), so for a reference key, CompareTo is given null
-                // first.
+                // The first item has no predecessor, so it is never compared.
+                bool hasPrevious = false;
                 TOrderBy previous = default(TOrderBy);
                 foreach (var item in list)
                 {
                     var value = (TOrderBy)propertyInfo.GetValue(item);
-                    var comparison = value.CompareTo(previous);
+                    var comparison = hasPrevious ? value.CompareTo(previous) : 0;
                     if (isAscending && comparison < 0 || !isAscending && comparison > 0)
                     {
+                        var target = item;
+                        if (ReferenceEquals(item, toResort))
+                        {
+                            target = list.First(other => isAscending
+                                ? value.CompareTo(propertyInfo.GetValue(other)) < 0
+                                : value.CompareTo(propertyInfo.GetValue(other)) > 0);
+                        }
                         collection.Remove(toResort);
                         // Takes the index after the removal, so the item is inserted directly
-                        // before the out-of-order item.
-                        collection.Insert(collection.IndexOf(item), toResort);
+                        // before the target item.
+                        collection.Insert(collection.IndexOf(target), toResort);
                         break;
                     }
 
                     previous = value;
+                    hasPrevious = true;
                 }
             };
 
