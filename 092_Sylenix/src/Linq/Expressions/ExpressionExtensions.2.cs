@@ -39,10 +39,10 @@ namespace Sylenix.Linq.Expressions
             }
             else if (lambda.Body.NodeType == ExpressionType.Coalesce)
             {
-                // Both branches take Left; the left and right cast can throw if that side is not a
+                // Both branches take Left; the left cast can throw if that side is not a
                 // member access.
                 var body = (BinaryExpression)lambda.Body;
-                if (((MemberExpression)body.Right).Expression != null)
+                if ((body.Right as MemberExpression)?.Expression != null)
                 {
                     memberExpression = (MemberExpression)body.Left;
                 }
