@@ -36,9 +36,17 @@ namespace Sylenix.Linq
 
                         if (e.NewItems != null)
                         {
+                            int index = e.NewStartingIndex;
                             foreach (TSource item in e.NewItems)
                             {
-                                enumerable.Add(selector(item));
+                                if (index >= 0 && index <= enumerable.Count)
+                                {
+                                    enumerable.Insert(index++, selector(item));
+                                }
+                                else
+                                {
+                                    enumerable.Add(selector(item));
+                                }
                             }
                         }
                         break;
