@@ -229,9 +229,9 @@ namespace QualaNor.TableStorage.CouchbaseLite
                     {
                         // All IDs are read into an array before any purge, so the query results
                         // are not enumerated while documents are being removed.
-                        long[] ids = query.Execute().Select(m => m.GetLong(0)).ToArray();
+                        string[] ids = query.Execute().Select(m => m.GetString(0)).ToArray();
 
-                        foreach(long id in ids)
+                        foreach(string id in ids)
                         {
                             try
                             {
