@@ -22,9 +22,8 @@ public class DatabaseCache
     public Database GetOrCreateDatabase(BucketInfo bucketInfo)
     {
         string directory = bucketInfo.GetBucketDirectory();
-        // Cached by bucket directory, so buckets that share a directory reuse the same open
-        // database.
-        return _databases.GetOrCreate(directory, (entry) =>
+        // Cached by database file path, so each bucket reuses its own open database.
+        return _databases.GetOrCreate(bucketInfo.GetDatabaseFilePath(), (entry) =>
         {
             // Configure and create database
             var config = new DatabaseConfiguration { Directory = directory };
