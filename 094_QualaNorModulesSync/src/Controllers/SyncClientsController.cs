@@ -326,11 +326,16 @@ namespace QualaNor.Modules.Sync.Controllers
 
 			string accessToken;
 			string lastServerThumbprint;
+			UserDetails syncHostUserDetails;
 			using (var qualaNorClient = new QualaNorClient(request.SyncHostUri, HttpHelper.ALLOW_ALL_CERTIFICATES))
 			{
 				var syncHostUri = new Uri(request.SyncHostUri, UriKind.Absolute);
 
-				var syncHostUserDetails = await qualaNorClient.Login(request).ConfigureAwait(false);
+				syncHostUserDetails = await qualaNorClient.Login(request).ConfigureAwait(false);
+				if (syncHostUserDetails == null)
+				{
+					throw new Exception("The username or password is incorrect.");
+				}
 				var clientName = $"{packageInfo.DisplayName} ({typeof(SyncClient).GetDisplayName()}) - {ClientSyncManager.MachineName}";
 
 				accessToken = await qualaNorClient.GetSyncAccessToken(clientName).ConfigureAwait(false);
@@ -357,7 +362,7 @@ namespace QualaNor.Modules.Sync.Controllers
 						//Generate a new client sync id
 						domain.ClientSyncId = Guid.NewGuid();
 
-						var serverDomainId = request.SyncHostUserDetails.DomainId.Value;
+						var serverDomainId = syncHostUserDetails.DomainId.Value;
 						if (domain.ID != serverDomainId)
 						{
 							domainDb.ChangeDomainId(coreDb, domain.ID, serverDomainId);
