@@ -62,7 +62,11 @@ namespace QualaNor.TableStorage
             // Two separately built instances with the same Name, StorageType,
             // ProviderMeasurementType and InnerHandler compare equal, so each
             // LogMessage.HandlerInfo read yields an equal handler.
-            return obj != null && GetHashCode().Equals(obj.GetHashCode());
+            return obj is HandlerInfo other
+                && string.Equals(Name, other.Name)
+                && Equals(StorageType, other.StorageType)
+                && Equals(ProviderMeasurementType, other.ProviderMeasurementType)
+                && Equals(InnerHandler, other.InnerHandler);
         }
 
         public override int GetHashCode()
