@@ -169,7 +169,7 @@ $@"Database size {GetDirectorySize(storageFolder) - initialFolderSize}kb");
 
             var tasks = Enumerable.Range(0, taskCount).Select(i =>
             {
-                return Task.Run(() => {
+                return Task.Run(async () => {
                     // Integer division: 1,000 records over 10 tasks is 100 each, and 100 /
                     // batchSize 100 gives 1 batch per task.
                     var recordsPerThread = numberOfRecords / taskCount;
@@ -179,13 +179,13 @@ $@"Database size {GetDirectorySize(storageFolder) - initialFolderSize}kb");
                     // apart while a task has fewer than 3,600,000 records; 1,000,000 over 10 tasks
                     // spans 100 s.
                     var taskTimeStamp = initialTimeStamp.AddHours(i);
-                    Enumerable.Range(0, recordsPerThread / batchSize).ToList().ForEach(async j =>
+                    foreach (var j in Enumerable.Range(0, (recordsPerThread + batchSize - 1) / batchSize))
                     {
                         var packet = new MeasurementPacket
                         {
                             HandlerInfo = handlerInfo,
                             SensorID = sensorGuid,
-                            Measurements = Enumerable.Range(0, batchSize).Select(k => new LogMessage
+                            Measurements = Enumerable.Range(0, Math.Min(batchSize, recordsPerThread - j * batchSize)).Select(k => new LogMessage
                                 {
                                     Timestamp = taskTimeStamp.AddMilliseconds(j * batchSize + k),
                                     Message = messageData
@@ -201,7 +201,7 @@ $@"Database size {GetDirectorySize(storageFolder) - initialFolderSize}kb");
                             log.Debug(m => m($"Task {i}: Inserted {j * batchSize}/{recordsPerThread} in {insertStopWatch.Elapsed.TotalSeconds}s..."));
                             insertStopWatch.Restart();
                         }
-                    });
+                    }
                 });
             });
 
