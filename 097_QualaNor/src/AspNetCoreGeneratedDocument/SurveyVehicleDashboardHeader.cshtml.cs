@@ -87,7 +87,7 @@ __Sylenix_Mvc_Bundles_BundleTagHelper.Name = (string)__tagHelperAttribute_1.Valu
 #nullable restore
 #line (29,7)-(29,34) "Views/SurveyVehicleDashboardHeader.cshtml"
 // Each tag sets its ResourceType separately, so changing one does not change the other.
-__Sylenix_Mvc_Bundles_BundleTagHelper.ResourceType = global::Sylenix.Mvc.Bundles.BundleResourceType.Debug;
+__Sylenix_Mvc_Bundles_BundleTagHelper.ResourceType = global::Sylenix.Mvc.Bundles.BundleResourceType.Release;
 
 #line default
 #line hidden
