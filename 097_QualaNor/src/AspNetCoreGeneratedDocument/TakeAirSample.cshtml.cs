@@ -56,7 +56,7 @@ Write((int)type);
             WriteLiteral(", text: \'");
 #nullable restore
 #line (9,66)-(9,87) "Shared/TakeAirSample.cshtml"
-Write(Html.Raw(((Enum)type).ToDisplayString()));
+Write(Html.Raw(global::System.Text.Encodings.Web.JavaScriptEncoder.Default.Encode(((Enum)type).ToDisplayString())));
 
 #line default
 #line hidden
