@@ -1,4 +1,5 @@
 using System.Net;
+using Microsoft.Extensions.DependencyInjection;
 using QualaNor.Core.DbModels.SamplePoints;
 using QualaNor.Modules.Survey.VehicleDashboard.Controllers;
 using QualaNor.Modules.Survey.VehicleDashboard.NetworkSwitching;
@@ -90,5 +91,22 @@ public class SurveyVehicleDashboardModuleTests
 
         Assert.False(response.Successful);
         Assert.Equal(expected, response.Message);
+    }
+
+    [Fact]
+    public async Task An_air_sample_on_a_switch_that_cannot_be_reached_is_reported_as_faulted()
+    {
+        var request = new AirSampleRequest
+        {
+            IpAddress = "127.0.0.3", Types = TakeAirSampleType.Tritium, FlowRate = 50, Duration = TimeSpan.FromMinutes(5),
+            TritiumSamplerId = Guid.NewGuid(), DefaultPoint = new GpsSamplePoint { UserId = Guid.NewGuid() },
+        };
+        var controller = new NetworkSwitchController(null, new ServiceCollection().BuildServiceProvider().GetRequiredService<IServiceScopeFactory>());
+
+        var response = await controller.TakeAirSample(request);
+        var status = controller.GetAirSampleStatus(request).Data;
+
+        Assert.False(response.Successful);
+        Assert.Equal((false, true, true), (status.IsRunning, status.IsFaulted, status.IsCompleted));
     }
 }

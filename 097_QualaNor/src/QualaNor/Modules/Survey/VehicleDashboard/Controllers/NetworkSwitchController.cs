@@ -84,8 +84,9 @@ public class NetworkSwitchController(
                 await networkSwitch.TurnOn(airSampleStatus.CancellationToken).ConfigureAwait(false);
                 await Task.WhenAny(Task.Delay(TimeSpan.FromSeconds(1)), tcs.Task).ConfigureAwait(false);
             }
-            catch (HttpRequestException)
+            catch (HttpRequestException e)
             {
+                airSampleStatus.OnFaulted(e);
                 throw new Exception(string.Format(LocalizedText.NetworkSwitchController_NoConnection,
                     request.IpAddress));
             }
