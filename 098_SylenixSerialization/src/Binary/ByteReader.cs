@@ -99,7 +99,7 @@ namespace Sylenix.Serialization.Binary
         /// <returns></returns>
         public byte PeekByte()
         {
-            return this.bytes[this.Position + 1];
+            return this.bytes[this.Position];
         }
 
         public bool Read(Type propertyType, out object result)
@@ -156,6 +156,7 @@ namespace Sylenix.Serialization.Binary
                 {
                     builder.Append(this.ReadChar());
                 }
+                this.ReadByte();
                 result = builder.ToString();
             }
             else

@@ -32,4 +32,22 @@ public class BinarySerializerTests
         Assert.Equal(0x12, frame.Command);
         Assert.Equal(new ushort[] { 0x0102, 0x0304 }, frame.Values);
     }
+
+    public class Labelled
+    {
+        [FieldOrder(0)]
+        public string Label { get; set; }
+
+        [FieldOrder(1)]
+        public byte After { get; set; }
+    }
+
+    [Fact]
+    public void A_zero_terminated_string_is_read_whole_and_the_next_field_follows_it()
+    {
+        var labelled = BinarySerializer.Deserialize<Labelled>([0x41, 0x42, 0x00, 0x07]);
+
+        Assert.Equal("AB", labelled.Label);
+        Assert.Equal(7, labelled.After);
+    }
 }
