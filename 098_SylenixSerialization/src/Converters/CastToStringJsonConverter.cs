@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using Sylenix.Serialization.Extensions;
 using Newtonsoft.Json;
 
@@ -26,9 +27,26 @@ namespace Sylenix.Serialization.Converters
 		/// </summary>
 		public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
 		{
-			// Writes ToString rather than calling the string operator, so ToString must produce
-			// text that the operator from string accepts back.
-			writer.WriteValue(value.ToString());
+			// Calls the type's conversion operator to string, falling back to ToString when none exists.
+			writer.WriteValue(CastToString(value));
+		}
+
+		private static string CastToString(object value)
+		{
+			var type = value.GetType();
+			foreach (var method in type.GetMethods(BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy))
+			{
+				if ((method.Name == "op_Implicit" || method.Name == "op_Explicit") && method.ReturnType == typeof(string))
+				{
+					var parameters = method.GetParameters();
+					if (parameters.Length == 1 && parameters[0].ParameterType.IsAssignableFrom(type))
+					{
+						return (string)method.Invoke(null, new[] { value });
+					}
+				}
+			}
+
+			return value.ToString();
 		}
 
 		public override bool CanRead => true;
