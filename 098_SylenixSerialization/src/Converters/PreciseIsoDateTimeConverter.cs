@@ -28,9 +28,9 @@ namespace Sylenix.Serialization.Converters
 			object result = base.ReadJson(reader, objectType, existingValue, serializer);
 
 			// Convert deserialized DateTime values to UTC.
-			if (objectType == typeof(DateTime))
+			if (result is DateTime)
 			{
-				// Only plain DateTime is normalized. A DateTime? result is returned as parsed.
+				// Both DateTime and non-null DateTime? results are normalized.
 				result = ((DateTime)result).ToUniversalTime();
 			}
 			return result;
