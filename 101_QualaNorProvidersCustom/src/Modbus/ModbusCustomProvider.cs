@@ -102,10 +102,15 @@ public class ModbusCustomProvider : CustomProvider
     /// <summary>
     /// Returns the time left to the next whole multiple of pollInterval after elapsed, skipping
     /// missed slots. Example: interval 1s, elapsed 2.3s gives delay 3s - 2.3s = 0.7s. A zero or
-    /// negative interval never ends the loop.
+    /// negative interval gives no delay.
     /// </summary>
     private static TimeSpan GetDelayUntilNextPoll(TimeSpan elapsed, TimeSpan pollInterval)
     {
+        if (pollInterval <= TimeSpan.Zero)
+        {
+            return TimeSpan.Zero;
+        }
+
         var delay = pollInterval;
         while (delay <= elapsed)
         {
