@@ -146,7 +146,7 @@ public class ModbusMeasurementMapper
 
         return registerMapping.DataType switch
         {
-            ModbusDataType.Int16 => unchecked((short)byteOrderedRegisters[0]),
+            ModbusDataType.Int16 => (object)unchecked((short)byteOrderedRegisters[0]),
             ModbusDataType.UInt16 => byteOrderedRegisters[0],
             ModbusDataType.Int32 => unchecked((int)(((uint)byteOrderedRegisters[0] << 16) | byteOrderedRegisters[1])),
             ModbusDataType.UInt32 => ((uint)byteOrderedRegisters[0] << 16) | byteOrderedRegisters[1],

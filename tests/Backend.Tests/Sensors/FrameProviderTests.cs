@@ -139,4 +139,32 @@ public class FrameProviderTests
         Assert.Equal(72.0, Assert.IsType<HeartRateMonitorMeasurement>(received.Measurements.Single()).HeartRate);
         Assert.Equal(new byte[] { 3, 3, 0, 4, 0, 1 }, Assert.Single(slave.Requests).Take(6));
     }
+
+    [Fact]
+    public async Task Modbus_provider_keeps_every_digit_of_a_32_bit_register_pair()
+    {
+        var sensorType = new HeartRateMonitorSensorType().SensorTypes.Single();
+        var provider = new ModbusCustomProvider
+        {
+            Configuration = new Definition
+            {
+                Name = "Monitor",
+                SensorType = sensorType,
+                SensorTypeId = sensorType.ID,
+                PollInterval = TimeSpan.FromMilliseconds(10),
+                Json = """{"Protocol":"Rtu","SlaveAddress":3,"RegisterMappings":[{"RegisterAddress":0,"RegisterType":"HoldingRegister","DataType":"UInt32","MeasurementPropertyName":"HeartRate"}]}""",
+            },
+        };
+        using var cts = new CancellationTokenSource();
+        MeasurementReceivedEventArgs received = null;
+
+        await Assert.ThrowsAnyAsync<OperationCanceledException>(() => provider.Deserialize(new RtuSlave(3, new ushort[] { 0x0100, 0x0001 }), args =>
+        {
+            received = args;
+            cts.Cancel();
+            return Task.CompletedTask;
+        }, cts.Token));
+
+        Assert.Equal(16777217.0, Assert.IsType<HeartRateMonitorMeasurement>(received.Measurements.Single()).HeartRate);
+    }
 }
