@@ -69,6 +69,10 @@ namespace Sylenix.Mvc.Responses
                             {
                                 foreach (var property in properties)
                                 {
+                                    if (!FixedWidth && property != properties[0])
+                                    {
+                                        sw.Write(",");
+                                    }
                                     WriteValue(sw, property.Header);
                                 }
 
@@ -78,6 +82,10 @@ namespace Sylenix.Mvc.Responses
 
                         foreach (var property in properties)
                         {
+                            if (!FixedWidth && property != properties[0])
+                            {
+                                sw.Write(",");
+                            }
                             string literal = property.GetValueString(item, cultureInfo);
                             WriteValue(sw, literal, property.Length);
                         }
@@ -107,11 +115,6 @@ namespace Sylenix.Mvc.Responses
                 writer.Write(v);
             }
             writer.Write(this.QuotedIdentifier);
-
-            if (!FixedWidth)
-            {
-                writer.Write(",");
-            }
         }
 
         CsvProperty<T> CreateCsvProperty(PropertyInfo property)

@@ -16,8 +16,7 @@ namespace Sylenix.Mvc.Responses
     {
         public CsvResult2(Dictionary<string, IEnumerable<string>> data, string fileName, bool fixedWidth = false, bool hideHeaderRow = false)
         {
-            // Fixed-width output uses no quoting at all, and WriteValue also leaves out the comma
-            // separator in that mode.
+            // Fixed-width output uses no quoting at all, and no comma separator in that mode.
             QuotedIdentifier = fixedWidth ? "" : "\"";
             FixedWidth = fixedWidth;
             HideHeaderRow = hideHeaderRow;
@@ -57,7 +56,11 @@ namespace Sylenix.Mvc.Responses
                 if (!HideHeaderRow)
                 {
                     foreach (var item in Data.Keys)
+                    {
+                        if (!FixedWidth && item != Data.Keys.First())
+                            writer.Write(",");
                         WriteValue(writer, item);
+                    }
                     writer.WriteLine();
                 }
 
@@ -70,6 +73,8 @@ namespace Sylenix.Mvc.Responses
                 {
                     foreach (var column in Data.Keys)
                     {
+                        if (!FixedWidth && column != Data.Keys.First())
+                            writer.Write(",");
                         var stringValue = Data[column].ElementAt(i);
                         WriteValue(writer, stringValue);
                     }
@@ -97,10 +102,6 @@ namespace Sylenix.Mvc.Responses
             else
                 writer.Write(stringValue);
             writer.Write(QuotedIdentifier);
-
-            // The comma follows every value, so each row ends with a comma before the line break.
-            if (!FixedWidth)
-                writer.Write(",");
         }
     }
 }
