@@ -7,6 +7,7 @@ using System.Text;
 using Newtonsoft.Json.Serialization;
 using System.Runtime.Serialization.Formatters;
 using System.IO;
+using System.Threading.Tasks;
 
 #endregion
 
@@ -52,6 +53,24 @@ namespace Sylenix.Mvc.Responses
                 using var writer = new JsonTextWriter(new StreamWriter(response.Body)) { Formatting = Formatting };
                 var serializer = JsonSerializer.Create((JsonSerializerSettings)SerializerSettings);
                 serializer.Serialize(writer, Value);
+            }
+        }
+
+        public override async Task ExecuteResultAsync(ActionContext context)
+        {
+            ArgumentNullException.ThrowIfNull(context);
+            var response = context.HttpContext.Response;
+            response.ContentType = ContentType ?? "application/json";
+            // A null Value sends only the content type, with an empty body.
+            if (Value != null)
+            {
+                using var buffer = new MemoryStream();
+                using (var writer = new JsonTextWriter(new StreamWriter(buffer, new UTF8Encoding(false), 1024, true)) { Formatting = Formatting })
+                {
+                    JsonSerializer.Create((JsonSerializerSettings)SerializerSettings).Serialize(writer, Value);
+                }
+                buffer.Position = 0;
+                await buffer.CopyToAsync(response.Body);
             }
         }
 
