@@ -48,6 +48,7 @@ public class AssetStateMonitor : IDisposable {
 
     public void Dispose() {
         EfObservableDbTracker.SavedChanges -= ObservableDbTracker_SavedChanges;
+        cts.Cancel();
         cts.Dispose();
     }
 
