@@ -130,11 +130,11 @@ namespace QualaNor.Modules.RoutineTesting.Utils
                 .Select(m => new { FailureStateId = m.FailureStateId, AssetId = m.AssetId })
                 .Distinct()
                 .ToArray();
-            // Keeps one entry per failure state, so if the asset and its linked asset both fail
-            // the same state, the first one kept decides which asset it is attributed to.
+            // Keeps one entry per failure state and asset, so if the asset and its linked asset
+            // both fail the same state, each keeps its own entry.
             var failedStates = newIntervalBasedFailedStates
                 .Union(newLatestNonIntervalBasedFailedStates)
-                .DistinctBy(m => m.FailureStateId);
+                .DistinctBy(m => new { m.FailureStateId, m.AssetId });
 
             var newFailedStateIds = relevantSchedule
                 .Select(m => m.FailureStateId)

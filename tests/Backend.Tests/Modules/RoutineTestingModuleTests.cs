@@ -7,6 +7,7 @@ using QualaNor.Core.DbModels.OwnedTypes;
 using QualaNor.Core.DbModels.RoutineTesting;
 using QualaNor.Core.DbModels.RoutineTesting.Abstractions;
 using QualaNor.Modules.RoutineTesting.Utils;
+using QualaNor.SensorTypes;
 using QualaNor.SensorTypes.Epd;
 using Xunit;
 
@@ -45,5 +46,28 @@ public class RoutineTestingModuleTests
         Assert.Equal(Day(2026, 4, 1), Expiry(Day(2025, 4, 1)));
         Assert.Equal(Day(2026, 6, 1), Expiry(Day(2025, 5, 20)));
         Assert.Null(Expiry(Day(2025, 5, 20), RoutineTestResultState.Failed));
+    }
+
+    [Fact]
+    public void A_probe_keeps_its_own_failed_state_when_its_linked_asset_fails_the_same_state()
+    {
+        using var connection = new SqliteConnection("Data Source=:memory:;Foreign Keys=False");
+        using var db = Db(connection);
+        var overdue = new AssetState { Name = "Overdue" };
+        var calibration = new CalibrationDefinition { Name = "Annual", Code = "CAL", IsEnabled = true, FailureStateId = overdue.ID,
+            Interval = new DateTimeInterval(1, DateTimeIntervalUnit.Year) };
+        var hostType = new CustomAssetType { Name = "Meter" };
+        var probeType = new CustomAssetType { Name = "Probe", IsProbe = true };
+        // The host's schedule rows come first (lower id), ahead of the probe's own.
+        var probe = new CustomAsset { ID = new Guid("20000000-0000-0000-0000-000000000000"), Name = "P-1", AssetType = probeType };
+        var host = new CustomAsset { ID = new Guid("10000000-0000-0000-0000-000000000000"), Name = "M-1", AssetType = hostType, ProbeId = probe.ID };
+        db.AddRange(overdue, calibration, hostType, probeType, host, probe,
+            new AssetTypeRoutineTestDefinitionRelationship { AssetTypeId = hostType.ID, RoutineTestDefinitionId = calibration.ID },
+            new AssetTypeRoutineTestDefinitionRelationship { AssetTypeId = probeType.ID, RoutineTestDefinitionId = calibration.ID });
+        db.SaveChanges();
+
+        new AssetStateManager(db).UpdateAssetState(probe.ID);
+
+        Assert.Contains(db.AssetStateRelationships.Local, m => m.AssetId == probe.ID && m.StateId == overdue.ID);
     }
 }
