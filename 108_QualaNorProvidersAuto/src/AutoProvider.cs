@@ -123,8 +123,9 @@ namespace QualaNor.Providers.Auto
 								{
 									// Only the first measurement from any provider sets the
 									// detected provider and closes every other child stream; later
-									// measurements skip this and are only passed on.
-									if (detectedProvider == null)
+									// measurements from that provider are only passed on, and those
+									// from other providers are dropped.
+									if (Interlocked.CompareExchange(ref detectedProvider, item.Provider, null) == null)
 									{
 										detectedProvider = item.Provider;
 										log.Debug(_ => _("Auto provider has detected that the {0} provider is the one to use.", detectedProvider.DisplayName));
@@ -135,7 +136,12 @@ namespace QualaNor.Providers.Auto
 											childProviderTask.Stream.Close();
 										}
 									}
+									else if (detectedProvider != item.Provider)
+									{
+										return Task.CompletedTask;
+									}
 
+									taskResult.Error = null;
 									return onMeasurementReceived(args);
 								}, cancellationToken, sensorType).ConfigureAwait(false);
 							}
