@@ -23,7 +23,7 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
         /// Up adds fourteen columns to two existing tables: three to SensorSettings and eleven to
         /// SensorResults. Both tables hold rows of several types in one table per hierarchy, and
         /// only rows of the owning type give a column a value. That is why every column is
-        /// nullable. Nothing is backfilled.
+        /// nullable. Only the EpdResult wearer columns are backfilled.
         /// </summary>
         protected override void Up(MigrationBuilder migrationBuilder)
         {
@@ -70,7 +70,7 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
             // EpdResult and RadEyeResult both declare WearerId and WearerName. In the target
             // model, RadEyeResult's pair maps to the plain "WearerId" and "WearerName" columns,
             // which Up does not add. EpdResult's pair maps to this column and the next. Up copies
-            // no values into either new column, so both start null on every existing row.
+            // existing EpdResult rows' plain wearer values into them; other rows start null here.
             migrationBuilder.AddColumn<string>(
                 name: "EpdResult_WearerId",
                 table: "SensorResults",
@@ -85,6 +85,9 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
                 table: "SensorResults",
                 type: "TEXT",
                 nullable: true);
+
+            migrationBuilder.Sql(
+                "UPDATE \"SensorResults\" SET \"EpdResult_WearerId\" = \"WearerId\", \"EpdResult_WearerName\" = \"WearerName\" WHERE \"SensorResultType\" = 'EpdResult';");
 
             // The "RadEyeResult_" prefix is part of the column name, not of the property. In the
             // target model, RadFlashResult maps a BatteryLowAlarm property to the plain

@@ -111,6 +111,51 @@ public class SqliteMigrationTests
         }
     }
 
+    // AddRadEyeResult moves EpdResult's wearer to EpdResult_WearerId/EpdResult_WearerName; an EPD result
+    // stored before keeps its wearer.
+    [Fact]
+    public void EpdResultKeepsItsWearerAfterAddRadEyeResult()
+    {
+        WithCoreDatabase((context, connection) =>
+        {
+            context.Database.Migrate("20220107133947_ChangeLocalPeakTimesToUtc");
+            Insert(connection, "SensorResults", ("ID", new byte[16]), ("SensorResultType", "EpdResult"), ("WearerId", "W1"), ("WearerName", "Ann"));
+
+            context.Database.Migrate("20220210105114_AddRadEyeResult");
+
+            using var command = connection.CreateCommand();
+            command.CommandText = "select EpdResult_WearerId || '/' || EpdResult_WearerName from SensorResults";
+            Assert.Equal("W1/Ann", command.ExecuteScalar());
+        });
+    }
+
+    // A new Core database in a folder of its own, with the service locator the start sets up.
+    static void WithCoreDatabase(Action<DbContext, DbConnection> body)
+    {
+        var folder = Directory.CreateTempSubdirectory("migtest").FullName;
+        Environment.SetEnvironmentVariable("StorageOptions__DefaultAppDataLocation", folder);
+        var locator = CallContextServiceLocator.Locator;
+        try
+        {
+            var options = new DbContextOptionsBuilder<CoreDbContext>();
+            options.ConfigureDatabaseConnection(new ConfigurationBuilder().AddEnvironmentVariables().Build());
+            var services = new ServiceCollection().AddSingleton(options.Options);
+            foreach (var type in typeof(Capability).Assembly.GetTypes().Where(t => !t.IsAbstract && typeof(Capability).IsAssignableFrom(t)))
+                services.AddSingleton(typeof(Capability), type);
+            CallContextServiceLocator.Locator = new ServiceProviderLocator { ServiceProvider = services.BuildServiceProvider() };
+            using var context = new CoreDbDesignTimeContextFactory().CreateDbContext([]);
+            context.Database.OpenConnection();
+            body(context, context.Database.GetDbConnection());
+        }
+        finally
+        {
+            CallContextServiceLocator.Locator = locator;
+            Environment.SetEnvironmentVariable("StorageOptions__DefaultAppDataLocation", null);
+            SqliteConnection.ClearAllPools();
+            Directory.Delete(folder, true);
+        }
+    }
+
     // Inserts a row with the given values; other columns that take no NULL and have no default get a plain value.
     static void Insert(DbConnection connection, string table, params (string Name, object Value)[] values)
     {
