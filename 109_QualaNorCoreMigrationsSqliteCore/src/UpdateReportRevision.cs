@@ -67,39 +67,45 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
         /// <inheritdoc />
         protected override void Down(MigrationBuilder migrationBuilder)
         {
-            // Dropped first because it covers columns that are removed below.
+            // Dropped first because it covers columns that are renamed below.
             migrationBuilder.DropIndex(
                 name: "IX_ReportDefinitions_Revision_GroupId_Revision_Version",
-                table: "ReportDefinitions");
-
-            migrationBuilder.DropColumn(
-                name: "Revision_GroupId",
                 table: "ReportDefinitions");
 
             migrationBuilder.DropColumn(
                 name: "Revision_ID",
                 table: "ReportDefinitions");
 
-            migrationBuilder.DropColumn(
-                name: "Revision_Version",
-                table: "ReportDefinitions");
+            // Down renames the columns back, so group and version values are carried over. Rows
+            // without a value get an empty ReportId and a Revision of 0.
+            migrationBuilder.Sql("UPDATE ReportDefinitions SET Revision_GroupId = X'' WHERE Revision_GroupId IS NULL");
+            migrationBuilder.Sql("UPDATE ReportDefinitions SET Revision_Version = 0 WHERE Revision_Version IS NULL");
 
-            // Down drops and re-adds the columns rather than renaming them back, so group and
-            // version values are not carried over. Every existing row gets an empty ReportId and a
-            // Revision of 0.
-            migrationBuilder.AddColumn<byte[]>(
+            migrationBuilder.RenameColumn(
+                name: "Revision_GroupId",
+                table: "ReportDefinitions",
+                newName: "ReportId");
+
+            migrationBuilder.AlterColumn<byte[]>(
                 name: "ReportId",
                 table: "ReportDefinitions",
                 type: "BLOB",
                 nullable: false,
-                defaultValue: new byte[0]);
+                oldType: "BLOB",
+                oldNullable: true);
 
-            migrationBuilder.AddColumn<int>(
+            migrationBuilder.RenameColumn(
+                name: "Revision_Version",
+                table: "ReportDefinitions",
+                newName: "Revision");
+
+            migrationBuilder.AlterColumn<int>(
                 name: "Revision",
                 table: "ReportDefinitions",
                 type: "INTEGER",
                 nullable: false,
-                defaultValue: 0);
+                oldType: "INTEGER",
+                oldNullable: true);
 
             migrationBuilder.CreateIndex(
                 name: "IX_ReportDefinitions_ReportId_Revision_DateDeleted",

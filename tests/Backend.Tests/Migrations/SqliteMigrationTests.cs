@@ -129,6 +129,29 @@ public class SqliteMigrationTests
         });
     }
 
+    // Going back from UpdateReportRevision, a report definition keeps its group and version as
+    // ReportId and Revision.
+    [Fact]
+    public void ReportDefinitionKeepsItsRevisionWhenUpdateReportRevisionIsUndone()
+    {
+        WithCoreDatabase((context, connection) =>
+        {
+            context.Database.Migrate("20220913141030_UpdateReportRevision");
+            var group = new byte[16];
+            group[0] = 7;
+            Insert(connection, "ReportDefinitions", ("ID", new byte[16]), ("Revision_GroupId", group), ("Revision_Version", 3));
+
+            context.Database.Migrate("20220907083715_UpdateReportDefinition");
+
+            using var command = connection.CreateCommand();
+            command.CommandText = "select ReportId, Revision from ReportDefinitions";
+            using var reader = command.ExecuteReader();
+            Assert.True(reader.Read());
+            Assert.Equal(group, reader.GetFieldValue<byte[]>(0));
+            Assert.Equal(3, reader.GetInt32(1));
+        });
+    }
+
     // A new Core database in a folder of its own, with the service locator the start sets up.
     static void WithCoreDatabase(Action<DbContext, DbConnection> body)
     {
