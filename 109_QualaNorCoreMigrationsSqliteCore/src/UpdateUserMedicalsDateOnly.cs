@@ -27,8 +27,8 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
                 oldType: "TEXT",
                 oldDefaultValue: "0001-01-01 00:00:00+00:00");
 
-            // Existing rows keep their stored text, so values written in the old date-and-offset
-            // form are not rewritten to a plain date by this step.
+            // Existing rows written in the old date-and-offset form are cut down to their plain
+            // date part at the end of Up.
             migrationBuilder.AlterColumn<DateOnly>(
                 name: "ExaminationDate",
                 table: "UserMedicals",
@@ -46,6 +46,12 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
                 oldClrType: typeof(string),
                 oldType: "TEXT",
                 oldDefaultValue: "0001-01-01 00:00:00+00:00");
+
+            migrationBuilder.Sql(
+                "UPDATE \"UserMedicals\" SET " +
+                "\"ExaminationExpiryDate\" = substr(\"ExaminationExpiryDate\", 1, 10), " +
+                "\"ExaminationDate\" = substr(\"ExaminationDate\", 1, 10), " +
+                "\"DeemedDate\" = substr(\"DeemedDate\", 1, 10);");
         }
 
         /// <inheritdoc />

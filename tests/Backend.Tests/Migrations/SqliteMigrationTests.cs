@@ -152,6 +152,30 @@ public class SqliteMigrationTests
         });
     }
 
+    // UpdateUserMedicalsDateOnly maps the medical dates to DateOnly; a row stored before in the
+    // date-and-offset form still reads.
+    [Fact]
+    public void UserMedicalDatesReadAsDateOnlyAfterUpdateUserMedicalsDateOnly()
+    {
+        WithCoreDatabase((context, connection) =>
+        {
+            context.Database.Migrate("20260425111540_AddIssueReturnRecordIsTaskTransfer");
+            context.Database.ExecuteSqlRaw("pragma foreign_keys = 0");
+            Insert(connection, "UserMedicals", ("ID", new byte[16]), ("ExaminationDate", "2024-05-01 00:00:00+00:00"),
+                ("ExaminationExpiryDate", "2025-05-01 00:00:00+00:00"), ("DeemedDate", "2024-05-02 00:00:00+00:00"));
+
+            context.Database.Migrate("20260426101827_UpdateUserMedicalsDateOnly");
+
+            using var command = connection.CreateCommand();
+            command.CommandText = "select ExaminationDate, ExaminationExpiryDate, DeemedDate from UserMedicals";
+            using var reader = command.ExecuteReader();
+            Assert.True(reader.Read());
+            Assert.Equal(new DateOnly(2024, 5, 1), reader.GetFieldValue<DateOnly>(0));
+            Assert.Equal(new DateOnly(2025, 5, 1), reader.GetFieldValue<DateOnly>(1));
+            Assert.Equal(new DateOnly(2024, 5, 2), reader.GetFieldValue<DateOnly>(2));
+        });
+    }
+
     // A new Core database in a folder of its own, with the service locator the start sets up.
     static void WithCoreDatabase(Action<DbContext, DbConnection> body)
     {
