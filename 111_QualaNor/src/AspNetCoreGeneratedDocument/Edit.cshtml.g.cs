@@ -69,7 +69,7 @@ Write((int)value);
             WriteLiteral(", text: \'");
 #nullable restore
 #line (83,67)-(83,98) "/TldDose/Views/PassiveDosimetryRecord/Edit.cshtml"
-Write(Html.Raw(value.ToDisplayString()));
+Write(Html.Raw(Html.ForJs(value.ToDisplayString())));
 
 #line default
 #line hidden
@@ -87,7 +87,7 @@ Write(Html.Raw(value.ToDisplayString()));
     isLegalOptions.push({ id: true, text: '");
 #nullable restore
 #line (88,44)-(88,100) "/TldDose/Views/PassiveDosimetryRecord/Edit.cshtml"
-Write(QualaNor.Modules.TldDose.Resources.LocalizedText.PassiveDosimetryRecord_IsLegal_True);
+Write(Html.Raw(Html.ForJs(QualaNor.Modules.TldDose.Resources.LocalizedText.PassiveDosimetryRecord_IsLegal_True)));
 
 #line default
 #line hidden
@@ -95,7 +95,7 @@ Write(QualaNor.Modules.TldDose.Resources.LocalizedText.PassiveDosimetryRecord_Is
             WriteLiteral("' });\r\n    isLegalOptions.push({ id: false, text: \'");
 #nullable restore
 #line (89,44)-(89,101) "/TldDose/Views/PassiveDosimetryRecord/Edit.cshtml"
-Write(QualaNor.Modules.TldDose.Resources.LocalizedText.PassiveDosimetryRecord_IsLegal_False);
+Write(Html.Raw(Html.ForJs(QualaNor.Modules.TldDose.Resources.LocalizedText.PassiveDosimetryRecord_IsLegal_False)));
 
 #line default
 #line hidden
