@@ -141,8 +141,8 @@ public class AzureServiceBusMessageBus : MessageBusBase<AzureServiceBusMessageBu
             catch (Exception ex)
             {
                 _logger.LogWarning(ex, "OnMessageAsync({0}) Error deserializing messsage: {1}", eventData.SystemProperties.SequenceNumber, ex.Message);
-                // Returning here skips the rest of the batch, not just the bad event.
-                return;
+                // Skips only the bad event; the rest of the batch is still delivered.
+                continue;
             }
 
             await SendMessageToSubscribersAsync(message, _serializer).ConfigureAwait(false);
