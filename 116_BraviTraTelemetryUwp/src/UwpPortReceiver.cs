@@ -156,7 +156,8 @@ namespace BraviTra.Telemetry.Uwp
                             // BytesToRead can be zero when the event races a previous read; the
                             // zero-length buffer is then not enqueued.
                             buffer = new byte[serial.BytesToRead];
-                            serial.Read(buffer, 0, buffer.Length);
+                            var read = serial.Read(buffer, 0, buffer.Length);
+                            Array.Resize(ref buffer, read);
 
                             if (buffer.Length > 0)
                             {
