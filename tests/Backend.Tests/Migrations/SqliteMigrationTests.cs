@@ -111,6 +111,98 @@ public class SqliteMigrationTests
         }
     }
 
+    // AddRadEyeResult moves EpdResult's wearer to EpdResult_WearerId/EpdResult_WearerName; an EPD result
+    // stored before keeps its wearer.
+    [Fact]
+    public void EpdResultKeepsItsWearerAfterAddRadEyeResult()
+    {
+        WithCoreDatabase((context, connection) =>
+        {
+            context.Database.Migrate("20220107133947_ChangeLocalPeakTimesToUtc");
+            Insert(connection, "SensorResults", ("ID", new byte[16]), ("SensorResultType", "EpdResult"), ("WearerId", "W1"), ("WearerName", "Ann"));
+
+            context.Database.Migrate("20220210105114_AddRadEyeResult");
+
+            using var command = connection.CreateCommand();
+            command.CommandText = "select EpdResult_WearerId || '/' || EpdResult_WearerName from SensorResults";
+            Assert.Equal("W1/Ann", command.ExecuteScalar());
+        });
+    }
+
+    // Going back from UpdateReportRevision, a report definition keeps its group and version as
+    // ReportId and Revision.
+    [Fact]
+    public void ReportDefinitionKeepsItsRevisionWhenUpdateReportRevisionIsUndone()
+    {
+        WithCoreDatabase((context, connection) =>
+        {
+            context.Database.Migrate("20220913141030_UpdateReportRevision");
+            var group = new byte[16];
+            group[0] = 7;
+            Insert(connection, "ReportDefinitions", ("ID", new byte[16]), ("Revision_GroupId", group), ("Revision_Version", 3));
+
+            context.Database.Migrate("20220907083715_UpdateReportDefinition");
+
+            using var command = connection.CreateCommand();
+            command.CommandText = "select ReportId, Revision from ReportDefinitions";
+            using var reader = command.ExecuteReader();
+            Assert.True(reader.Read());
+            Assert.Equal(group, reader.GetFieldValue<byte[]>(0));
+            Assert.Equal(3, reader.GetInt32(1));
+        });
+    }
+
+    // UpdateUserMedicalsDateOnly maps the medical dates to DateOnly; a row stored before in the
+    // date-and-offset form still reads.
+    [Fact]
+    public void UserMedicalDatesReadAsDateOnlyAfterUpdateUserMedicalsDateOnly()
+    {
+        WithCoreDatabase((context, connection) =>
+        {
+            context.Database.Migrate("20260425111540_AddIssueReturnRecordIsTaskTransfer");
+            context.Database.ExecuteSqlRaw("pragma foreign_keys = 0");
+            Insert(connection, "UserMedicals", ("ID", new byte[16]), ("ExaminationDate", "2024-05-01 00:00:00+00:00"),
+                ("ExaminationExpiryDate", "2025-05-01 00:00:00+00:00"), ("DeemedDate", "2024-05-02 00:00:00+00:00"));
+
+            context.Database.Migrate("20260426101827_UpdateUserMedicalsDateOnly");
+
+            using var command = connection.CreateCommand();
+            command.CommandText = "select ExaminationDate, ExaminationExpiryDate, DeemedDate from UserMedicals";
+            using var reader = command.ExecuteReader();
+            Assert.True(reader.Read());
+            Assert.Equal(new DateOnly(2024, 5, 1), reader.GetFieldValue<DateOnly>(0));
+            Assert.Equal(new DateOnly(2025, 5, 1), reader.GetFieldValue<DateOnly>(1));
+            Assert.Equal(new DateOnly(2024, 5, 2), reader.GetFieldValue<DateOnly>(2));
+        });
+    }
+
+    // A new Core database in a folder of its own, with the service locator the start sets up.
+    static void WithCoreDatabase(Action<DbContext, DbConnection> body)
+    {
+        var folder = Directory.CreateTempSubdirectory("migtest").FullName;
+        Environment.SetEnvironmentVariable("StorageOptions__DefaultAppDataLocation", folder);
+        var locator = CallContextServiceLocator.Locator;
+        try
+        {
+            var options = new DbContextOptionsBuilder<CoreDbContext>();
+            options.ConfigureDatabaseConnection(new ConfigurationBuilder().AddEnvironmentVariables().Build());
+            var services = new ServiceCollection().AddSingleton(options.Options);
+            foreach (var type in typeof(Capability).Assembly.GetTypes().Where(t => !t.IsAbstract && typeof(Capability).IsAssignableFrom(t)))
+                services.AddSingleton(typeof(Capability), type);
+            CallContextServiceLocator.Locator = new ServiceProviderLocator { ServiceProvider = services.BuildServiceProvider() };
+            using var context = new CoreDbDesignTimeContextFactory().CreateDbContext([]);
+            context.Database.OpenConnection();
+            body(context, context.Database.GetDbConnection());
+        }
+        finally
+        {
+            CallContextServiceLocator.Locator = locator;
+            Environment.SetEnvironmentVariable("StorageOptions__DefaultAppDataLocation", null);
+            SqliteConnection.ClearAllPools();
+            Directory.Delete(folder, true);
+        }
+    }
+
     // Inserts a row with the given values; other columns that take no NULL and have no default get a plain value.
     static void Insert(DbConnection connection, string table, params (string Name, object Value)[] values)
     {
