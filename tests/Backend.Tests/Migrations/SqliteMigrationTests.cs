@@ -31,46 +31,24 @@ public class SqliteMigrationTests
     [MemberData(nameof(Contexts))]
     public void NewDatabaseMigratesToTheModel(string which)
     {
-        var folder = Directory.CreateTempSubdirectory("migtest").FullName;
-        Environment.SetEnvironmentVariable("StorageOptions__DefaultAppDataLocation", folder);
-        var locator = CallContextServiceLocator.Locator;
-        try
+        WithDatabase(() => which switch
         {
-            // As in the start, the service locator serves the context that a migration reading the
-            // live database (AddOptionalUniqueConstraints) makes for itself.
-            var options = new DbContextOptionsBuilder<CoreDbContext>();
-            options.ConfigureDatabaseConnection(new ConfigurationBuilder().AddEnvironmentVariables().Build());
-            var services = new ServiceCollection().AddSingleton(options.Options);
-            foreach (var type in typeof(Capability).Assembly.GetTypes().Where(t => !t.IsAbstract && typeof(Capability).IsAssignableFrom(t)))
-                services.AddSingleton(typeof(Capability), type);
-            CallContextServiceLocator.Locator = new ServiceProviderLocator { ServiceProvider = services.BuildServiceProvider() };
-
-            using DbContext context = which switch
-            {
-                "Core" => new CoreDbDesignTimeContextFactory().CreateDbContext([]),
-                "Domain" => new DomainDbDesignTimeContextFactory().CreateDbContext([]),
-                _ => new IdentityDbDesignTimeContextFactory().CreateDbContext([]),
-            };
+            "Core" => new CoreDbDesignTimeContextFactory().CreateDbContext([]),
+            "Domain" => new DomainDbDesignTimeContextFactory().CreateDbContext([]),
+            _ => new IdentityDbDesignTimeContextFactory().CreateDbContext([]),
+        }, (context, connection) =>
+        {
             context.Database.Migrate();
 
             Assert.Empty(context.Database.GetPendingMigrations());
             Assert.False(context.Database.HasPendingModelChanges());
-            var connection = context.Database.GetDbConnection();
-            connection.Open();
             using var command = connection.CreateCommand();
             command.CommandText = "select name from sqlite_master where type = 'table'";
             var tables = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             using (var reader = command.ExecuteReader())
                 while (reader.Read()) tables.Add(reader.GetString(0));
             Assert.Empty(context.Model.GetEntityTypes().Select(e => e.GetTableName()).Where(t => t != null && !tables.Contains(t)).Distinct());
-        }
-        finally
-        {
-            CallContextServiceLocator.Locator = locator;
-            Environment.SetEnvironmentVariable("StorageOptions__DefaultAppDataLocation", null);
-            SqliteConnection.ClearAllPools();
-            Directory.Delete(folder, true);
-        }
+        });
     }
 
     // MigrateThresholdsToSettings makes settings rows from the thresholds of four sensor types only;
@@ -79,16 +57,9 @@ public class SqliteMigrationTests
     [Fact]
     public void ActivityLinksToTheSettingsMadeFromItsThresholds()
     {
-        var folder = Directory.CreateTempSubdirectory("migtest").FullName;
-        Environment.SetEnvironmentVariable("StorageOptions__DefaultAppDataLocation", folder);
-        var locator = CallContextServiceLocator.Locator;
-        CallContextServiceLocator.Locator = null;
-        try
+        WithCoreDatabase((context, connection) =>
         {
-            using var context = new CoreDbDesignTimeContextFactory().CreateDbContext([]);
             context.Database.Migrate("20220630184511_AddChangeTracking");
-            var connection = context.Database.GetDbConnection();
-            connection.Open();
             static byte[] Id(byte b) { var id = new byte[16]; id[0] = b; return id; }
             Insert(connection, "SensorTypes", ("ID", Id(1)), ("FullName", "RadEye"));
             Insert(connection, "SensorTypes", ("ID", Id(2)), ("FullName", "Other"));
@@ -101,14 +72,7 @@ public class SqliteMigrationTests
             using var command = connection.CreateCommand();
             command.CommandText = "select SensorSettingsId from issuereturn_Activities";
             Assert.Equal(Id(4), command.ExecuteScalar());
-        }
-        finally
-        {
-            CallContextServiceLocator.Locator = locator;
-            Environment.SetEnvironmentVariable("StorageOptions__DefaultAppDataLocation", null);
-            SqliteConnection.ClearAllPools();
-            Directory.Delete(folder, true);
-        }
+        });
     }
 
     // AddRadEyeResult moves EpdResult's wearer to EpdResult_WearerId/EpdResult_WearerName; an EPD result
@@ -176,8 +140,13 @@ public class SqliteMigrationTests
         });
     }
 
-    // A new Core database in a folder of its own, with the service locator the start sets up.
-    static void WithCoreDatabase(Action<DbContext, DbConnection> body)
+    static void WithCoreDatabase(Action<DbContext, DbConnection> body) =>
+        WithDatabase(() => new CoreDbDesignTimeContextFactory().CreateDbContext([]), body);
+
+    // A new database in a folder of its own, with the service locator the start sets up: it serves
+    // the context that a migration reading the live database (AddOptionalUniqueConstraints) makes
+    // for itself.
+    static void WithDatabase(Func<DbContext> create, Action<DbContext, DbConnection> body)
     {
         var folder = Directory.CreateTempSubdirectory("migtest").FullName;
         Environment.SetEnvironmentVariable("StorageOptions__DefaultAppDataLocation", folder);
@@ -190,7 +159,7 @@ public class SqliteMigrationTests
             foreach (var type in typeof(Capability).Assembly.GetTypes().Where(t => !t.IsAbstract && typeof(Capability).IsAssignableFrom(t)))
                 services.AddSingleton(typeof(Capability), type);
             CallContextServiceLocator.Locator = new ServiceProviderLocator { ServiceProvider = services.BuildServiceProvider() };
-            using var context = new CoreDbDesignTimeContextFactory().CreateDbContext([]);
+            using var context = create();
             context.Database.OpenConnection();
             body(context, context.Database.GetDbConnection());
         }

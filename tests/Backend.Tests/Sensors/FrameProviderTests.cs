@@ -113,28 +113,10 @@ public class FrameProviderTests
     [Fact]
     public async Task Modbus_provider_polls_the_mapped_registers_and_scales_them_into_the_measurement()
     {
-        var sensorType = new HeartRateMonitorSensorType().SensorTypes.Single();
-        var provider = new ModbusCustomProvider
-        {
-            Configuration = new Definition
-            {
-                Name = "Monitor",
-                SensorType = sensorType,
-                SensorTypeId = sensorType.ID,
-                PollInterval = TimeSpan.FromMilliseconds(10),
-                Json = """{"Protocol":"Rtu","SlaveAddress":3,"RegisterMappings":[{"RegisterAddress":4,"RegisterType":"HoldingRegister","DataType":"UInt16","Scale":0.5,"MeasurementPropertyName":"HeartRate"}]}""",
-            },
-        };
         var slave = new RtuSlave(3, new ushort[] { 0, 0, 0, 0, 144 });
-        using var cts = new CancellationTokenSource();
-        MeasurementReceivedEventArgs received = null;
 
-        await Assert.ThrowsAnyAsync<OperationCanceledException>(() => provider.Deserialize(slave, args =>
-        {
-            received = args;
-            cts.Cancel();
-            return Task.CompletedTask;
-        }, cts.Token));
+        var received = await FirstModbusMeasurement(
+            """{"RegisterAddress":4,"RegisterType":"HoldingRegister","DataType":"UInt16","Scale":0.5,"MeasurementPropertyName":"HeartRate"}""", slave);
 
         Assert.Equal(72.0, Assert.IsType<HeartRateMonitorMeasurement>(received.Measurements.Single()).HeartRate);
         Assert.Equal(new byte[] { 3, 3, 0, 4, 0, 1 }, Assert.Single(slave.Requests).Take(6));
@@ -142,6 +124,15 @@ public class FrameProviderTests
 
     [Fact]
     public async Task Modbus_provider_keeps_every_digit_of_a_32_bit_register_pair()
+    {
+        var received = await FirstModbusMeasurement(
+            """{"RegisterAddress":0,"RegisterType":"HoldingRegister","DataType":"UInt32","MeasurementPropertyName":"HeartRate"}""", new RtuSlave(3, new ushort[] { 0x0100, 0x0001 }));
+
+        Assert.Equal(16777217.0, Assert.IsType<HeartRateMonitorMeasurement>(received.Measurements.Single()).HeartRate);
+    }
+
+    // Polls the slave at address 3 with one register mapping until the first measurement arrives.
+    private static async Task<MeasurementReceivedEventArgs> FirstModbusMeasurement(string registerMapping, RtuSlave slave)
     {
         var sensorType = new HeartRateMonitorSensorType().SensorTypes.Single();
         var provider = new ModbusCustomProvider
@@ -152,19 +143,18 @@ public class FrameProviderTests
                 SensorType = sensorType,
                 SensorTypeId = sensorType.ID,
                 PollInterval = TimeSpan.FromMilliseconds(10),
-                Json = """{"Protocol":"Rtu","SlaveAddress":3,"RegisterMappings":[{"RegisterAddress":0,"RegisterType":"HoldingRegister","DataType":"UInt32","MeasurementPropertyName":"HeartRate"}]}""",
+                Json = $$"""{"Protocol":"Rtu","SlaveAddress":3,"RegisterMappings":[{{registerMapping}}]}""",
             },
         };
         using var cts = new CancellationTokenSource();
         MeasurementReceivedEventArgs received = null;
 
-        await Assert.ThrowsAnyAsync<OperationCanceledException>(() => provider.Deserialize(new RtuSlave(3, new ushort[] { 0x0100, 0x0001 }), args =>
+        await Assert.ThrowsAnyAsync<OperationCanceledException>(() => provider.Deserialize(slave, args =>
         {
             received = args;
             cts.Cancel();
             return Task.CompletedTask;
         }, cts.Token));
-
-        Assert.Equal(16777217.0, Assert.IsType<HeartRateMonitorMeasurement>(received.Measurements.Single()).HeartRate);
+        return received;
     }
 }

@@ -1,4 +1,5 @@
 using System.Net;
+using Microsoft.AspNetCore.Mvc.Testing;
 using Newtonsoft.Json.Linq;
 using QualaNor.Core.Resources;
 using Xunit;
@@ -42,5 +43,20 @@ public class PageTests
         var viewPaths = await Post("/ReportViewPaths/GetOptions", ("Skip", "0"), ("Take", "100"));
         Assert.True((bool)viewPaths["Successful"], (string)viewPaths["Message"]);
         Assert.Equal(16, viewPaths["Data"]["results"].Count());
+    }
+
+    [Fact]
+    public async Task A_page_of_a_module_not_added_is_redirected_to_access_denied_without_being_rendered()
+    {
+        using var host = new LicensedBackEndHost();
+        var admin = host.CreateClient(new WebApplicationFactoryClientOptions { AllowAutoRedirect = false });
+        await BackEndHost.CreateAdmin(admin, LicensedBackEndHost.AdminPassword);
+        await admin.PostAsync("/Account/Login", BackEndHost.Form(("Username", "admin@example.com"), ("Password", LicensedBackEndHost.AdminPassword)));
+
+        var response = await admin.GetAsync("/SinglePage/Index?page=~/TldDose/Views/PassiveDosimetryRecord/Edit.cshtml");
+
+        Assert.Equal(HttpStatusCode.Redirect, response.StatusCode);
+        Assert.Equal("/Account/AccessDenied", response.Headers.Location?.OriginalString);
+        Assert.Equal("", await response.Content.ReadAsStringAsync());
     }
 }

@@ -48,13 +48,13 @@ public class UserStartEndDatesCheck : IIssueCheck
                     result = new CheckFailResult(errorMessage);
                 }
             }
-            else if (user.StartDate.HasValue && user.EndDate.HasValue)
+            else
             {
-                if (now >= user.StartDate.Value.Date && now <= user.EndDate.Value.Date)
+                if ((!user.StartDate.HasValue || now >= user.StartDate.Value.Date) && now <= user.EndDate.Value.Date)
                 {
                     result = new CheckPassResult();
                 }
-                else if (now < user.StartDate.Value.Date)
+                else if (user.StartDate.HasValue && now < user.StartDate.Value.Date)
                 {
                     var errorMessage = string.Format(
                         CustomResourceManager.GetCustomResourceOrDefault(
@@ -63,23 +63,6 @@ public class UserStartEndDatesCheck : IIssueCheck
                         user.FullName,
                         user.StartDate.Value.ToString("yyyy-MM-dd"));
                     result = new CheckFailResult(errorMessage);
-                }
-                else
-                {
-                    var errorMessage = string.Format(
-                        CustomResourceManager.GetCustomResourceOrDefault(
-                            "IssueReturnRecordsController_Exception_UserAfterEndDate",
-                            typeof(BraviTraResources.LocalizedText)),
-                        user.FullName,
-                        user.EndDate.Value.ToString("yyyy-MM-dd"));
-                    result = new CheckFailResult(errorMessage);
-                }
-            }
-            else
-            {
-                if (now <= user.EndDate.Value.Date)
-                {
-                    result = new CheckPassResult();
                 }
                 else
                 {
