@@ -271,7 +271,7 @@ public class ClientJobsTests(ClientOnBackEnd client) : IClassFixture<ClientOnBac
             db.IssueReturnRecords.Add(new IssueReturnRecord
             {
                 ID = Guid.NewGuid(), AssetId = asset.ID, UserId = db.Users.Single(m => m.UserNumber == "U100").ID, Type = IssueReturnRecordType.Manual,
-                Reason = "Returned by hand", DateIssued = DateTimeOffset.UtcNow.AddHours(-2), DateReturned = DateTimeOffset.UtcNow.AddHours(-1)
+                Reason = "Returned by hand", DateIssued = DateTimeOffset.UtcNow.AddSeconds(-2), DateReturned = DateTimeOffset.UtcNow.AddSeconds(-1)
             });
             db.SaveChanges();
         }
