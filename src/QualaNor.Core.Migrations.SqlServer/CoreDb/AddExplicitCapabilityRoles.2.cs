@@ -1,9 +1,0 @@
-using Microsoft.EntityFrameworkCore.Migrations;
-#nullable disable
-
-namespace QualaNor.Core.Migrations.SqlServer.CoreDb
-{
-    public partial class AddExplicitCapabilityRoles : Migration
-    {
-    }
-}

@@ -1,8 +1,0 @@
-using Microsoft.EntityFrameworkCore.Migrations;
-
-namespace QualaNor.Core.Migrations.SqlServer.CoreDb
-{
-    public partial class AddRoutineTestResultScheduleIndex : Migration
-    {
-    }
-}
