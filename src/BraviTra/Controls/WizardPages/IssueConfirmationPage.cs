@@ -63,7 +63,7 @@ public partial class IssueConfirmationPage
     /// <summary>
     /// The item template of the equipment list: one line per asset, with its full name.
     /// </summary>
-    private class lb
+    private class AssetRowTemplate
     {
         public object[] parentValues;
         public IssueConfirmationPage root;

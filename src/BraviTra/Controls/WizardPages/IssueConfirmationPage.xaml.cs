@@ -152,7 +152,7 @@ public partial class IssueConfirmationPage : IssueReturnWizardPage
             ConverterParameter = "0"
         });
         var assetTemplate = new DataTemplate();
-        var assetTemplateLoader = new lb
+        var assetTemplateLoader = new AssetRowTemplate
         {
             parentValues = new object[] { assetTemplate, assetsList, fieldsGrid, detailsLayout, contentLayout, jumbotron, rootLayout, this },
             root = this

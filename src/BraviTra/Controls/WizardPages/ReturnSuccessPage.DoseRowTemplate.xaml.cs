@@ -8,7 +8,7 @@ namespace BraviTra.Controls.WizardPages;
 
 public partial class ReturnSuccessPage : HoldablePage
 {
-    private sealed partial class mq
+    private sealed partial class DoseRowTemplate
     {
         internal object[] parentValues;
 
@@ -174,7 +174,7 @@ public partial class ReturnSuccessPage : HoldablePage
             ___gtTmp_XmlNamespaceResolver.Add("sharedbravitraresources", "clr-namespace:QualaNor.Client.Shared.Resources.BraviTra;assembly=QualaNor.Client.Shared");
             ___gtTmp_XmlNamespaceResolver.Add("controls", "clr-namespace:BraviTra.Controls");
             // Types without an assembly name resolve against the assembly that contains this page.
-            ___gtTmp_XamlServiceProvider.Add(___gtTmp_Type, new global::Xamarin.Forms.Xaml.Internals.XamlTypeResolver(___gtTmp_XmlNamespaceResolver, typeof(ReturnSuccessPage.mq).GetTypeInfo().Assembly));
+            ___gtTmp_XamlServiceProvider.Add(___gtTmp_Type, new global::Xamarin.Forms.Xaml.Internals.XamlTypeResolver(___gtTmp_XmlNamespaceResolver, typeof(ReturnSuccessPage.DoseRowTemplate).GetTypeInfo().Assembly));
             // The markup position is attached so a failed lookup reports where in the markup the
             // failure happened.
             __gtTmp_XamlServiceProvider.Add(typeof(global::Xamarin.Forms.Xaml.IXmlLineInfoProvider), new global::Xamarin.Forms.Xaml.Internals.XmlLineInfoProvider(new global::Xamarin.Forms.Xaml.XmlLineInfo(58, 13)));
@@ -226,7 +226,7 @@ public partial class ReturnSuccessPage : HoldablePage
             ___gtTmp_XmlNamespaceResolver_1.Add("resources", "clr-namespace:BraviTra.Resources");
             ___gtTmp_XmlNamespaceResolver_1.Add("sharedbravitraresources", "clr-namespace:QualaNor.Client.Shared.Resources.BraviTra;assembly=QualaNor.Client.Shared");
             ___gtTmp_XmlNamespaceResolver_1.Add("controls", "clr-namespace:BraviTra.Controls");
-            ___gtTmp_XamlServiceProvider_1.Add(___gtTmp_Type_1, new global::Xamarin.Forms.Xaml.Internals.XamlTypeResolver(___gtTmp_XmlNamespaceResolver_1, typeof(ReturnSuccessPage.mq).GetTypeInfo().Assembly));
+            ___gtTmp_XamlServiceProvider_1.Add(___gtTmp_Type_1, new global::Xamarin.Forms.Xaml.Internals.XamlTypeResolver(___gtTmp_XmlNamespaceResolver_1, typeof(ReturnSuccessPage.DoseRowTemplate).GetTypeInfo().Assembly));
             __gtTmp_XamlServiceProvider_1.Add(typeof(global::Xamarin.Forms.Xaml.IXmlLineInfoProvider), new global::Xamarin.Forms.Xaml.Internals.XmlLineInfoProvider(new global::Xamarin.Forms.Xaml.XmlLineInfo(60, 50)));
             // The resolved converter is shared by every view that uses this key.
             var __gt___ = __gtTmp_StaticResourceExtension_1.ProvideValue(__gtTmp_XamlServiceProvider_1);
@@ -282,7 +282,7 @@ public partial class ReturnSuccessPage : HoldablePage
             ___gtTmp_XmlNamespaceResolver_2.Add("resources", "clr-namespace:BraviTra.Resources");
             ___gtTmp_XmlNamespaceResolver_2.Add("sharedbravitraresources", "clr-namespace:QualaNor.Client.Shared.Resources.BraviTra;assembly=QualaNor.Client.Shared");
             ___gtTmp_XmlNamespaceResolver_2.Add("controls", "clr-namespace:BraviTra.Controls");
-            ___gtTmp_XamlServiceProvider_2.Add(___gtTmp_Type_2, new global::Xamarin.Forms.Xaml.Internals.XamlTypeResolver(___gtTmp_XmlNamespaceResolver_2, typeof(ReturnSuccessPage.mq).GetTypeInfo().Assembly));
+            ___gtTmp_XamlServiceProvider_2.Add(___gtTmp_Type_2, new global::Xamarin.Forms.Xaml.Internals.XamlTypeResolver(___gtTmp_XmlNamespaceResolver_2, typeof(ReturnSuccessPage.DoseRowTemplate).GetTypeInfo().Assembly));
             __gtTmp_XamlServiceProvider_2.Add(typeof(global::Xamarin.Forms.Xaml.IXmlLineInfoProvider), new global::Xamarin.Forms.Xaml.Internals.XmlLineInfoProvider(new global::Xamarin.Forms.Xaml.XmlLineInfo(60, 170)));
             // If no scope in the chain holds the name, the reference cannot resolve and the colour
             // binding has no source element.
@@ -336,7 +336,7 @@ public partial class ReturnSuccessPage : HoldablePage
             ___gtTmp_XmlNamespaceResolver_3.Add("resources", "clr-namespace:BraviTra.Resources");
             ___gtTmp_XmlNamespaceResolver_3.Add("sharedbravitraresources", "clr-namespace:QualaNor.Client.Shared.Resources.BraviTra;assembly=QualaNor.Client.Shared");
             ___gtTmp_XmlNamespaceResolver_3.Add("controls", "clr-namespace:BraviTra.Controls");
-            ___gtTmp_XamlServiceProvider_3.Add(___gtTmp_Type_3, new global::Xamarin.Forms.Xaml.Internals.XamlTypeResolver(___gtTmp_XmlNamespaceResolver_3, typeof(ReturnSuccessPage.mq).GetTypeInfo().Assembly));
+            ___gtTmp_XamlServiceProvider_3.Add(___gtTmp_Type_3, new global::Xamarin.Forms.Xaml.Internals.XamlTypeResolver(___gtTmp_XmlNamespaceResolver_3, typeof(ReturnSuccessPage.DoseRowTemplate).GetTypeInfo().Assembly));
             __gtTmp_XamlServiceProvider_3.Add(typeof(global::Xamarin.Forms.Xaml.IXmlLineInfoProvider), new global::Xamarin.Forms.Xaml.Internals.XmlLineInfoProvider(new global::Xamarin.Forms.Xaml.XmlLineInfo(61, 50)));
             var __gt______ = __gtTmp_StaticResourceExtension_2.ProvideValue(__gtTmp_XamlServiceProvider_3);
             __gtTmp_BindingExtension_2.Converter = (global::Xamarin.Forms.IValueConverter)__gt______;
@@ -380,7 +380,7 @@ public partial class ReturnSuccessPage : HoldablePage
             ___gtTmp_XmlNamespaceResolver_4.Add("resources", "clr-namespace:BraviTra.Resources");
             ___gtTmp_XmlNamespaceResolver_4.Add("sharedbravitraresources", "clr-namespace:QualaNor.Client.Shared.Resources.BraviTra;assembly=QualaNor.Client.Shared");
             ___gtTmp_XmlNamespaceResolver_4.Add("controls", "clr-namespace:BraviTra.Controls");
-            ___gtTmp_XamlServiceProvider_4.Add(___gtTmp_Type_4, new global::Xamarin.Forms.Xaml.Internals.XamlTypeResolver(___gtTmp_XmlNamespaceResolver_4, typeof(ReturnSuccessPage.mq).GetTypeInfo().Assembly));
+            ___gtTmp_XamlServiceProvider_4.Add(___gtTmp_Type_4, new global::Xamarin.Forms.Xaml.Internals.XamlTypeResolver(___gtTmp_XmlNamespaceResolver_4, typeof(ReturnSuccessPage.DoseRowTemplate).GetTypeInfo().Assembly));
             __gtTmp_XamlServiceProvider_4.Add(typeof(global::Xamarin.Forms.Xaml.IXmlLineInfoProvider), new global::Xamarin.Forms.Xaml.Internals.XmlLineInfoProvider(new global::Xamarin.Forms.Xaml.XmlLineInfo(61, 174)));
             var __gt________ = __gtTmp_ReferenceExtension_1.ProvideValue(__gtTmp_XamlServiceProvider_4);
             // Source is set before ProvideValue, as in the other colour bindings.
@@ -434,7 +434,7 @@ public partial class ReturnSuccessPage : HoldablePage
             ___gtTmp_XmlNamespaceResolver_5.Add("resources", "clr-namespace:BraviTra.Resources");
             ___gtTmp_XmlNamespaceResolver_5.Add("sharedbravitraresources", "clr-namespace:QualaNor.Client.Shared.Resources.BraviTra;assembly=QualaNor.Client.Shared");
             ___gtTmp_XmlNamespaceResolver_5.Add("controls", "clr-namespace:BraviTra.Controls");
-            ___gtTmp_XamlServiceProvider_5.Add(___gtTmp_Type_5, new global::Xamarin.Forms.Xaml.Internals.XamlTypeResolver(___gtTmp_XmlNamespaceResolver_5, typeof(ReturnSuccessPage.mq).GetTypeInfo().Assembly));
+            ___gtTmp_XamlServiceProvider_5.Add(___gtTmp_Type_5, new global::Xamarin.Forms.Xaml.Internals.XamlTypeResolver(___gtTmp_XmlNamespaceResolver_5, typeof(ReturnSuccessPage.DoseRowTemplate).GetTypeInfo().Assembly));
             __gtTmp_XamlServiceProvider_5.Add(typeof(global::Xamarin.Forms.Xaml.IXmlLineInfoProvider), new global::Xamarin.Forms.Xaml.Internals.XmlLineInfoProvider(new global::Xamarin.Forms.Xaml.XmlLineInfo(63, 65)));
             // The resolved frame becomes the binding source. Its OutlineColor drives the divider's
             // colour.
@@ -483,7 +483,7 @@ public partial class ReturnSuccessPage : HoldablePage
             ___gtTmp_XmlNamespaceResolver_6.Add("resources", "clr-namespace:BraviTra.Resources");
             ___gtTmp_XmlNamespaceResolver_6.Add("sharedbravitraresources", "clr-namespace:QualaNor.Client.Shared.Resources.BraviTra;assembly=QualaNor.Client.Shared");
             ___gtTmp_XmlNamespaceResolver_6.Add("controls", "clr-namespace:BraviTra.Controls");
-            ___gtTmp_XamlServiceProvider_6.Add(___gtTmp_Type_6, new global::Xamarin.Forms.Xaml.Internals.XamlTypeResolver(___gtTmp_XmlNamespaceResolver_6, typeof(ReturnSuccessPage.mq).GetTypeInfo().Assembly));
+            ___gtTmp_XamlServiceProvider_6.Add(___gtTmp_Type_6, new global::Xamarin.Forms.Xaml.Internals.XamlTypeResolver(___gtTmp_XmlNamespaceResolver_6, typeof(ReturnSuccessPage.DoseRowTemplate).GetTypeInfo().Assembly));
             __gtTmp_XamlServiceProvider_6.Add(typeof(global::Xamarin.Forms.Xaml.IXmlLineInfoProvider), new global::Xamarin.Forms.Xaml.Internals.XmlLineInfoProvider(new global::Xamarin.Forms.Xaml.XmlLineInfo(65, 50)));
             var __gt____________ = __gtTmp_StaticResourceExtension_3.ProvideValue(__gtTmp_XamlServiceProvider_6);
             __gtTmp_BindingExtension_5.Converter = (global::Xamarin.Forms.IValueConverter)__gt____________;
@@ -527,7 +527,7 @@ public partial class ReturnSuccessPage : HoldablePage
             ___gtTmp_XmlNamespaceResolver_7.Add("resources", "clr-namespace:BraviTra.Resources");
             ___gtTmp_XmlNamespaceResolver_7.Add("sharedbravitraresources", "clr-namespace:QualaNor.Client.Shared.Resources.BraviTra;assembly=QualaNor.Client.Shared");
             ___gtTmp_XmlNamespaceResolver_7.Add("controls", "clr-namespace:BraviTra.Controls");
-            ___gtTmp_XamlServiceProvider_7.Add(___gtTmp_Type_7, new global::Xamarin.Forms.Xaml.Internals.XamlTypeResolver(___gtTmp_XmlNamespaceResolver_7, typeof(ReturnSuccessPage.mq).GetTypeInfo().Assembly));
+            ___gtTmp_XamlServiceProvider_7.Add(___gtTmp_Type_7, new global::Xamarin.Forms.Xaml.Internals.XamlTypeResolver(___gtTmp_XmlNamespaceResolver_7, typeof(ReturnSuccessPage.DoseRowTemplate).GetTypeInfo().Assembly));
             __gtTmp_XamlServiceProvider_7.Add(typeof(global::Xamarin.Forms.Xaml.IXmlLineInfoProvider), new global::Xamarin.Forms.Xaml.Internals.XmlLineInfoProvider(new global::Xamarin.Forms.Xaml.XmlLineInfo(65, 170)));
             var __gt_____________1 = __gtTmp_ReferenceExtension_3.ProvideValue(__gtTmp_XamlServiceProvider_7);
             // Source is set before ProvideValue, so the colour binding targets the label and not
@@ -572,7 +572,7 @@ public partial class ReturnSuccessPage : HoldablePage
             ___gtTmp_XmlNamespaceResolver_8.Add("resources", "clr-namespace:BraviTra.Resources");
             ___gtTmp_XmlNamespaceResolver_8.Add("sharedbravitraresources", "clr-namespace:QualaNor.Client.Shared.Resources.BraviTra;assembly=QualaNor.Client.Shared");
             ___gtTmp_XmlNamespaceResolver_8.Add("controls", "clr-namespace:BraviTra.Controls");
-            ___gtTmp_XamlServiceProvider_8.Add(___gtTmp_Type_8, new global::Xamarin.Forms.Xaml.Internals.XamlTypeResolver(___gtTmp_XmlNamespaceResolver_8, typeof(ReturnSuccessPage.mq).GetTypeInfo().Assembly));
+            ___gtTmp_XamlServiceProvider_8.Add(___gtTmp_Type_8, new global::Xamarin.Forms.Xaml.Internals.XamlTypeResolver(___gtTmp_XmlNamespaceResolver_8, typeof(ReturnSuccessPage.DoseRowTemplate).GetTypeInfo().Assembly));
             __gtTmp_XamlServiceProvider_8.Add(typeof(global::Xamarin.Forms.Xaml.IXmlLineInfoProvider), new global::Xamarin.Forms.Xaml.Internals.XmlLineInfoProvider(new global::Xamarin.Forms.Xaml.XmlLineInfo(66, 50)));
             var __gt_______________ = __gtTmp_StaticResourceExtension_4.ProvideValue(__gtTmp_XamlServiceProvider_8);
             __gtTmp_BindingExtension_7.Converter = (global::Xamarin.Forms.IValueConverter)__gt_______________;
@@ -614,7 +614,7 @@ public partial class ReturnSuccessPage : HoldablePage
             ___gtTmp_XmlNamespaceResolver_9.Add("resources", "clr-namespace:BraviTra.Resources");
             ___gtTmp_XmlNamespaceResolver_9.Add("sharedbravitraresources", "clr-namespace:QualaNor.Client.Shared.Resources.BraviTra;assembly=QualaNor.Client.Shared");
             ___gtTmp_XmlNamespaceResolver_9.Add("controls", "clr-namespace:BraviTra.Controls");
-            ___gtTmp_XamlServiceProvider_9.Add(___gtTmp_Type_9, new global::Xamarin.Forms.Xaml.Internals.XamlTypeResolver(___gtTmp_XmlNamespaceResolver_9, typeof(ReturnSuccessPage.mq).GetTypeInfo().Assembly));
+            ___gtTmp_XamlServiceProvider_9.Add(___gtTmp_Type_9, new global::Xamarin.Forms.Xaml.Internals.XamlTypeResolver(___gtTmp_XmlNamespaceResolver_9, typeof(ReturnSuccessPage.DoseRowTemplate).GetTypeInfo().Assembly));
             __gtTmp_XamlServiceProvider_9.Add(typeof(global::Xamarin.Forms.Xaml.IXmlLineInfoProvider), new global::Xamarin.Forms.Xaml.Internals.XmlLineInfoProvider(new global::Xamarin.Forms.Xaml.XmlLineInfo(66, 174)));
             var __gt_________________ = __gtTmp_ReferenceExtension_4.ProvideValue(__gtTmp_XamlServiceProvider_9);
             // This is the last colour binding, and it uses the same source as the others.

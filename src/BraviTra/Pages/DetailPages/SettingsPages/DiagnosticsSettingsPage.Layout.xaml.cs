@@ -100,7 +100,7 @@ public partial class DiagnosticsSettingsPage : SettingsDetailsPage
 		var emptyDiagnosticsLabel = CreateLabel("FieldValueStyle", LocalizedText.BasicSettingsWindow_Diagnostics_Telemetry_EmptyMessage);
 		emptyDiagnosticsLabel.SetBinding(IsVisibleProperty, new Binding("TelemetryDiagnostics.IsEmpty"));
 
-		var templateLoader = new fc { root = this };
+		var templateLoader = new DiagnosticsRowTemplate { root = this };
 		var diagnosticsTemplate = new DataTemplate(templateLoader.LoadDataTemplate);
 		var diagnosticsItems = new ItemsControl();
 		diagnosticsItems.SetBinding(ItemsControl.ItemsSourceProperty, new Binding("TelemetryDiagnostics"));
@@ -251,7 +251,7 @@ public partial class DiagnosticsSettingsPage : SettingsDetailsPage
 	/// The row template of the telemetry diagnostics list: the sensor's full name and the time of
 	/// its last measurement, beside the list's empty and "Timestamp" headers.
 	/// </summary>
-	private class fc
+	private class DiagnosticsRowTemplate
 	{
 		public object[] parentValues;
 		public DiagnosticsSettingsPage root;

@@ -1,9 +1,0 @@
-using Xamarin.Forms;
-
-namespace BraviTra.Controls
-{
-    public partial class TeamRow : ContentView
-    {       
-        
-    }
-}
