@@ -10,7 +10,7 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb;
 public partial class AddIsDetachedState : Migration
 {
 	/// <summary>
-	/// Empty constructor; the attributes above bind this migration to CoreDbContext and its
+	/// Empty constructor; the attributes in AddIsDetachedState.cs bind this migration to CoreDbContext and its
 	/// ordering identifier.
 	/// </summary>
 	public AddIsDetachedState()
