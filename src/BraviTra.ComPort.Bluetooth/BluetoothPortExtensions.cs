@@ -25,7 +25,7 @@ public static class BluetoothPortExtensions
     {
         // The advertised local name has its whitespace trimmed and is compared ignoring case; a
         // device with no advertised local name never matches.
-        var scanResult = await WaitForFirstOrDefault((BluetoothPort) adapter, scanResult => string.Equals(scanResult.AdvertisementData.LocalName?.Trim(), name, StringComparison.CurrentCultureIgnoreCase),
+        var scanResult = await WaitForFirstOrDefault(adapter, scanResult => string.Equals(scanResult.AdvertisementData.LocalName?.Trim(), name, StringComparison.CurrentCultureIgnoreCase),
             token);
         return scanResult;
     }

@@ -66,7 +66,7 @@ namespace BraviTra.Core
                 AddOrUpdateValue(nameof(DoseRateUnit), displaySettings.Value<string>(nameof(DoseRateUnit)));
                 // Clearing the old key makes the migration run only once. Later loads find null
                 // and skip this block.
-                AddOrUpdateValue("DisplaySettings", (string)null);
+                AddOrUpdateValue("DisplaySettings", null);
             }
 
 

@@ -89,9 +89,9 @@ namespace QualaNor.Providers.PackEye
                                 var measurement = new PackEyeMeasurement()
                                 {
                                     Timestamp = timestamp,
-                                    GammaDoseRate = (double)m.GammaDoseRate / 1000d,
-                                    GammaCountRate = (double)m.GammaCountRate,
-                                    NeutronCountRate = (double)m.NeutronCountRate / 1000d, // CPS*1000 => CPS
+                                    GammaDoseRate = m.GammaDoseRate / 1000d,
+                                    GammaCountRate = m.GammaCountRate,
+                                    NeutronCountRate = m.NeutronCountRate / 1000d, // CPS*1000 => CPS
                                     Temperature = m.Temperature,
                                     ArtificialHighNbrCoAlarm = m.DeviceStatus2.HasFlag(PackEyeDeviceStatus2.ArtificialHighNbrCo),
                                     ArtificialLowNbrCsAlarm = m.DeviceStatus2.HasFlag(PackEyeDeviceStatus2.ArtificialLowNbrCs),

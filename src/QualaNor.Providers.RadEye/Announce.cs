@@ -263,7 +263,7 @@ namespace QualaNor.Providers.RadEye
 
         private void BinarySerializer_MemberDeserialized(object sender, MemberSerializedEventArgs e)
         {
-            log.Trace(m => m("BinarySerializer: {0} deserialized with value {1}.", e.MemberName, e.Value is System.Collections.IEnumerable ? string.Join(", ", ((System.Collections.IEnumerable)e.Value).Cast<object>()) : (object)e.Value));
+            log.Trace(m => m("BinarySerializer: {0} deserialized with value {1}.", e.MemberName, e.Value is System.Collections.IEnumerable ? string.Join(", ", ((System.Collections.IEnumerable)e.Value).Cast<object>()) : e.Value));
         }
 
         /// <summary>

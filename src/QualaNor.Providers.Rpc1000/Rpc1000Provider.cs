@@ -29,7 +29,7 @@ public class Rpc1000Provider : Ams4.Ams4Provider
         {
             // Single throws if the registration lists no sensor type, or more than one, whose
             // measurement type is Rpc1000Measurement, so exactly one such entry must exist.
-            return ((SensorTypeRegistration)new Rpc1000SensorType()).SensorTypes.Single(m => m.MeasurementType == typeof(Rpc1000Measurement));
+            return new Rpc1000SensorType().SensorTypes.Single(m => m.MeasurementType == typeof(Rpc1000Measurement));
         }
     }
 

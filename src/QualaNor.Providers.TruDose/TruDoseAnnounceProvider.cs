@@ -322,7 +322,7 @@ namespace QualaNor.Providers.TruDose
 
                         // An identifier of all 0xFF bytes is treated as unwritten and skipped, so
                         // thresholds and display unit keep their previous values.
-                        if (!wearerMessage.WearerIdentifier.All(m => m == (byte)255))
+                        if (!wearerMessage.WearerIdentifier.All(m => m == 255))
                         {
                             try
                             {

@@ -120,7 +120,7 @@ namespace QualaNor.Providers.Wam500
                         ExternalDoseRate = (double)DoseRate.Microsievert_h.ToStorageUnit(uint.Parse(parts[5])),
                         ExternalCountRate = uint.Parse(parts[6]),
                         BatteryVoltage = (double)uint.Parse(parts[7]) / 1000,
-                        Temperature = (double)Temperature.Fahrenheit.ToStorageUnit(((double)uint.Parse(parts[8]) / (double)1000)),
+                        Temperature = (double)Temperature.Fahrenheit.ToStorageUnit((uint.Parse(parts[8]) / (double)1000)),
                         UnitStatus = uint.Parse(parts[9]),
                         DetectorStatus = uint.Parse(parts[10]),
 

@@ -72,13 +72,13 @@ public class ActivitySeedProvider : DbEntitySeedProvider<Activity>
             .RuleFor(a => a.DoseProfileConfiguration, faker =>
                 faker.PickRandom<DoseProfileConfiguration>())
             .RuleFor(a => a.StartDate, faker =>
-                faker.Random.Bool(0.5f) ? faker.Date.PastOffset(2) : (DateTimeOffset?)null)
+                faker.Random.Bool(0.5f) ? faker.Date.PastOffset(2) : null)
             .RuleFor(a => a.EndDate, (faker, activity) =>
-                activity.StartDate.HasValue && faker.Random.Bool(0.5f) ? faker.Date.FutureOffset(2) : (DateTimeOffset?)null)
+                activity.StartDate.HasValue && faker.Random.Bool(0.5f) ? faker.Date.FutureOffset(2) : null)
             .RuleFor(a => a.Hp10DoseLimit, faker =>
-                faker.Random.Bool(0.4f) ? faker.Random.Double(0.1d, 50) : (double?)null)
+                faker.Random.Bool(0.4f) ? faker.Random.Double(0.1d, 50) : null)
             .RuleFor(a => a.Hp07DoseLimit, faker =>
-                faker.Random.Bool(0.4f) ? faker.Random.Double(0.1d, 50) : (double?)null)
+                faker.Random.Bool(0.4f) ? faker.Random.Double(0.1d, 50) : null)
             .FinishWith((faker, activity) =>
             {
                 // Settings are only attached for types that declare them, and each activity gets

@@ -139,6 +139,6 @@ public class DepartmentSeedProvider : DbEntitySeedProvider<Department>
         return base.CreateFaker()
                 .RuleFor(d => d.Name, f => DEPARTMENT_NAMES[f.IndexFaker])
                 .RuleFor(d => d.Code, f => (1 + f.IndexFaker).ToString())
-                .RuleFor(d => d.CompanyId, f => f.Random.Bool(0.4f) ? f.PickRandom(companyIds) : (Guid?)null);
+                .RuleFor(d => d.CompanyId, f => f.Random.Bool(0.4f) ? f.PickRandom(companyIds) : null);
     }
 }

@@ -24,7 +24,7 @@ public class DoseLimitSeedProvider : DbEntitySeedProvider<DoseLimit>
             .RuleFor(limit => limit.Hp07DoseLimit, (faker, _) => faker.DoseLimits()[faker.IndexFaker].Hp07DoseLimit)
             .RuleFor(limit => limit.IsDefault, (faker, _) => faker.DoseLimits()[faker.IndexFaker].IsDefault)
             .RuleFor(limit => limit.IsClassified, (faker, _) => faker.DoseLimits()[faker.IndexFaker].IsClassified)
-            .RuleFor(limit => limit.PeriodStartTime, (_, _) => (TimeOnly?)null);
+            .RuleFor(limit => limit.PeriodStartTime, (_, _) => null);
     }
 
     private static IReadOnlyList<DoseLimitSeedData> DoseLimitData => DoseLimitDataSet.All;

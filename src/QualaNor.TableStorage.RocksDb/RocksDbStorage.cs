@@ -985,7 +985,7 @@ public class RocksDbStorage : TableStorageBase, IPurgableTableStorage
             }
             long smallestTicks = ExtractTimestampFromKey(smallestKeyBytes);
             long largestTicks = ExtractTimestampFromKey(largestKeyBytes);
-            fileRanges.Add(((long)Math.Min(smallestTicks, largestTicks), (long)Math.Max(smallestTicks, largestTicks), (long)file.FileMetadata.FileSize, file.FileMetadata.FileName));
+            fileRanges.Add((Math.Min(smallestTicks, largestTicks), Math.Max(smallestTicks, largestTicks), (long)file.FileMetadata.FileSize, file.FileMetadata.FileName));
         }
         fileRanges.Sort((a, b) => a.minTicks.CompareTo(b.minTicks));
         // For example, with currentSize 120 MB and maxSizeBytes 100 MB, files are counted until at

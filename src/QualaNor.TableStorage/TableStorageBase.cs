@@ -86,7 +86,7 @@ namespace QualaNor.TableStorage
             // A store handling LogMessage gets a DummyLogger instead of its own logger. Any other
             // type, including null, gets the logger for GetType(), which is the concrete subclass
             // rather than TableStorageBase.
-            var logger = (measurementType != null && measurementType == typeof(LogMessage)) ? (ILogger)new DummyLogger() : LogHelper.GetLogger(GetType());
+            var logger = (measurementType != null && measurementType == typeof(LogMessage)) ? new DummyLogger() : LogHelper.GetLogger(GetType());
             return logger;
         }
     }

@@ -102,7 +102,7 @@ namespace QualaNor.TableStorage
                 // settings.
                 if (dictionary.ContainsKey(strArray2[0]))
                 {
-                    throw new ArgumentException(string.Format((IFormatProvider)CultureInfo.InvariantCulture, "Duplicate setting '{0}' found.", strArray2[0]), "connectionString");
+                    throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, "Duplicate setting '{0}' found.", strArray2[0]), "connectionString");
                 }
                 dictionary.Add(strArray2[0], strArray2[1]);
             }

@@ -990,7 +990,7 @@ public partial class RadFlashDevice : IBluetoothDosemeter
             // conversion to the storage unit.
             result.Hp10Dose = Dose.Millisievert.ToStorageUnit(frame.Hp10DoseSv * 1000f);
             result.DoseTimeSeconds = (int)frame.DoseTimeSeconds;
-            result.BatteryLevel = (int)frame.BatteryPercent;
+            result.BatteryLevel = frame.BatteryPercent;
             result.BatteryLowAlarm = frame.Alarms.HasFlag(RadFlashAlarms.LowBatteryAlarmAlarm);
             result.Hp10DoseRateAlarm1 = frame.Alarms.HasFlag(RadFlashAlarms.Hp10DoseRateThresholdAlarm1);
             result.Hp10DoseRateAlarm2 = frame.Alarms.HasFlag(RadFlashAlarms.Hp10DoseRateThresholdAlarm2);

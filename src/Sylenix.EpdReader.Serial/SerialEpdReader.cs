@@ -290,7 +290,7 @@ public class SerialEpdReader : EpdReader, IComPortDevice
         return result;
     }
 
-    private static ISerialPort CreateSerialPort(string portName, int baudRate = 9600)
+    private static ISerialPort CreateSerialPort(string portName, int baudRate = INITIAL_BAUD)
     {
         var serialPort = new SerialPort(portName, baudRate)
         {

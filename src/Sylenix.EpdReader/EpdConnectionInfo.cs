@@ -14,10 +14,10 @@ namespace Sylenix.EpdReader
         /// Single throws when starting up if the registration holds no EpdMeasurement sensor type
         /// or more than one.
         /// </summary>
-        private static readonly SensorType EPD_SENSOR_TYPE = ((SensorTypeRegistration)new EpdSensorType()).SensorTypes
+        private static readonly SensorType EPD_SENSOR_TYPE = new EpdSensorType().SensorTypes
             .Single(m => m.MeasurementType == typeof(EpdMeasurement));
 
-        private static readonly SensorType NEUTRONEPD_SENSOR_TYPE = ((SensorTypeRegistration)new NeutronEpdSensorType()).SensorTypes
+        private static readonly SensorType NEUTRONEPD_SENSOR_TYPE = new NeutronEpdSensorType().SensorTypes
             .Single(m => m.MeasurementType == typeof(NeutronEpdMeasurement));
 
         /// <summary>

@@ -131,7 +131,7 @@ namespace Sylenix.N42
                 {
                     // Channels are numbered from 1. For channelData [5, 7] the result is [[E(1),
                     // 5], [E(2), 7]], where E is the equation.
-                    calibratedChannelData.Add(new object[] { em.Evaluate((double)(i + 1)), channelData[i] });
+                    calibratedChannelData.Add(new object[] { em.Evaluate(i + 1), channelData[i] });
                 }
             }
 

@@ -237,7 +237,7 @@ namespace BraviTra.Core.Abstract
         {
             // The null default means an absent key reads as null, and that is treated the same as
             // empty.
-            string json = GetValueOrDefault(key, (string)null);
+            string json = GetValueOrDefault(key, null);
 
             if (string.IsNullOrEmpty(json))
             {
@@ -323,7 +323,7 @@ namespace BraviTra.Core.Abstract
                     else if (value is null)
                     {
                         // A null value of any type is stored as a null string.
-                        AddOrUpdateValue(key, null as string);
+                        AddOrUpdateValue(key, null);
                     }
                     else
                     {

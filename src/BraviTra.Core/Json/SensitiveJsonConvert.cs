@@ -22,7 +22,7 @@ public static class SensitiveJsonConvert
 
     public static string SerializeObject(object value, Formatting formatting)
     {
-        return JsonConvert.SerializeObject(value, null as Type, formatting, sensitiveSerializerSettings);
+        return JsonConvert.SerializeObject(value, null, formatting, sensitiveSerializerSettings);
     }
 
     public static string SerializeObject(object value, Formatting formatting, params JsonConverter[] converters)
@@ -36,7 +36,7 @@ public static class SensitiveJsonConvert
             settings.Converters = converters;
         }
 
-        return JsonConvert.SerializeObject(value, null as Type, formatting, settings);
+        return JsonConvert.SerializeObject(value, null, formatting, settings);
     }
 
     public static string SerializeObject(object value, params JsonConverter[] converters)
@@ -48,7 +48,7 @@ public static class SensitiveJsonConvert
             settings.Converters = converters;
         }
 
-        return JsonConvert.SerializeObject(value, null as Type, settings);
+        return JsonConvert.SerializeObject(value, null, settings);
     }
 
     public static string SerializeObject(object? value, Type? type, Formatting formatting)

@@ -28,7 +28,7 @@ namespace BraviTra.Core.SignalR
                 try
                 {
                     log.Debug(m => m("A PropertyChanged event has been received for '{0}'.", propertyName));
-                    ((ISyncClientStatus)AppState.Instance).Update(propertyName, newValue);
+                    AppState.Instance.Update(propertyName, newValue);
                 }
                 catch (Exception ex)
                 {

@@ -561,7 +561,7 @@ namespace BraviTra.Core.ViewModels
                 epdData = record.ReturnResult;
                 epdData.Hp07Dose = epdData.Hp07Dose.HasValue && this.Info?.IssueResult?.Hp07Dose.HasValue == true
                     ? Math.Max(0, epdData.Hp07Dose.Value - this.Info.IssueResult.Hp07Dose.Value)
-                    : (double?)null;
+                    : null;
                 epdData.Hp10Dose = Math.Max(0, (epdData.Hp10Dose - this.Info?.IssueResult?.Hp10Dose) ?? 0);
             }
 

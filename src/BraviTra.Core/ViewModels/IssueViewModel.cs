@@ -109,7 +109,7 @@ namespace BraviTra.Core.ViewModels
             {
                 FacilityId = Asset?.FacilityId ?? User?.FacilityId ?? Activity?.FacilityId,
                 CustomerId = Asset?.CustomerId ?? User?.CustomerId ?? Activity?.CustomerId,
-                DomainId = (Guid?)(Asset?.DomainId ?? User?.DomainId ?? Activity?.DomainId),
+                DomainId = Asset?.DomainId ?? User?.DomainId ?? Activity?.DomainId,
             };
 
         /// <summary>

@@ -38,7 +38,7 @@ namespace BraviTra.Telemetry.RssiAveraging
         {
             var ah = GetHelper(sensorTypeId, serialNo);
             // Returns null until the helper holds at least six readings.
-            return ah.IsValid() ? ah.GetAverageRssi() : (double?)null;
+            return ah.IsValid() ? ah.GetAverageRssi() : null;
         }
 
         /// <summary>

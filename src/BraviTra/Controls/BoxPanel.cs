@@ -24,12 +24,12 @@ namespace BraviTra.Controls
             if ((size.Height == 0 ? 0m : (decimal)size.Width / (decimal)size.Height) < 4.0m / 3.0m)
             {
                 rowCount = childCount;
-                colCount = rowCount == 0 ? 0 : (int)Math.Ceiling((decimal)Children.Count / (decimal)rowCount);
+                colCount = rowCount == 0 ? 0 : (int)Math.Ceiling(Children.Count / (decimal)rowCount);
             }
             else
             {
                 colCount = childCount;
-                rowCount = colCount == 0 ? 0 : (int)Math.Ceiling((decimal)Children.Count / (decimal)colCount);
+                rowCount = colCount == 0 ? 0 : (int)Math.Ceiling(Children.Count / (decimal)colCount);
             }
 
             cellWidth = (int) Math.Floor(size.Width / colCount);

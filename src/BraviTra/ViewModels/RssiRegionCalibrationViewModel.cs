@@ -34,7 +34,7 @@ public class RssiRegionCalibrationViewModel : NotifyPropertyChanged
   /// if none have RSSI the average is null.
   /// </summary>
   public double? AverageRssi => measurements?.Where(m => m.Info.Rssi is not null)
-    .Average(m => (int?)m.Info.Rssi);
+    .Average(m => m.Info.Rssi);
 
   public void Reset()
   {

@@ -9,8 +9,8 @@ namespace QualaNor.Core.Database
     public class NullableTimeOnlyConverter : ValueConverter<TimeOnly?, TimeSpan?>
     {
         public NullableTimeOnlyConverter() : base(
-            timeOnly => timeOnly.HasValue ? timeOnly.Value.ToTimeSpan() : (TimeSpan?)null,
-            timeSpan => timeSpan.HasValue ? TimeOnly.FromTimeSpan(timeSpan.Value) : (TimeOnly?)null)
+            timeOnly => timeOnly.HasValue ? timeOnly.Value.ToTimeSpan() : null,
+            timeSpan => timeSpan.HasValue ? TimeOnly.FromTimeSpan(timeSpan.Value) : null)
         { }
     }
 }

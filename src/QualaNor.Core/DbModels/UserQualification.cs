@@ -105,7 +105,7 @@ public class UserQualification : DbEntity, IValidatableEntity
             : userQualification.Type != null &&
             userQualification.Type.PeriodType == QualificationPeriodType.Automatic &&
             userQualification.Type.ExpirationPeriod != null
-            ? userQualification.DateQualified.Add((TimeSpan)userQualification.Type.ExpirationPeriod.ToTimeSpan())
+            ? userQualification.DateQualified.Add(userQualification.Type.ExpirationPeriod.ToTimeSpan())
             : null);
 
     /// <summary>

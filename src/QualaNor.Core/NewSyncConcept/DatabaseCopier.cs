@@ -149,7 +149,7 @@ public class DatabaseCopier
     {
         // The copier is generic over the CLR type, so it is built by reflection from the runtime
         // entity type.
-        var entityClrType = ((IReadOnlyEntityType)entityType).ClrType;
+        var entityClrType = entityType.ClrType;
         var constructor = typeof(DbSetCopier<>).MakeGenericType(entityClrType)
             .GetConstructor([typeof(Func<CoreDbContext>)]);
         var copier = (IDbSetCopier) constructor.Invoke([dbContextFactory]);

@@ -151,7 +151,7 @@ namespace QualaNor.Modules.IssueReturn.Controllers
 
                 // Only interactive users are recorded as issuer and returner. Any other access
                 // type leaves both ids null.
-                var userId = (db.Auth.AccessType != AccessType.User) ? null : (Guid?)db.Auth.Id;
+                var userId = (db.Auth.AccessType != AccessType.User) ? null : db.Auth.Id;
 
                 // An empty ID means a new adjustment. The same caller is stamped as both issuer
                 // and returner, because an adjustment has no separate issue and return step.

@@ -506,7 +506,7 @@ namespace QualaNor.Modules.IssueReturn.Helpers
 
             if (issueCount != null)
             {
-                var exactElectronicCloseMatches = assetQuery.Where(m => (int)m.Type == (int)IssueReturnRecordType.Electronic
+                var exactElectronicCloseMatches = assetQuery.Where(m => m.Type == (int)IssueReturnRecordType.Electronic
                     && (m.ReturnResult is BaseEpdResult && ((BaseEpdResult)m.ReturnResult).IssueCount == issueCount)
                     && m.DateReturned != null
                     && m.DateIssued != null
@@ -600,7 +600,7 @@ namespace QualaNor.Modules.IssueReturn.Helpers
                     .Include(m => ((ReturnEventTrigger)m).Check)
                         .ThenInclude(m => ((SensorResultCheck)m).ReturnCheckCriteria)
                     .Include(m => ((ReturnEventTrigger)m).Check)
-                        .ThenInclude(m => ((ReturnCheck)m).SensorType)
+                        .ThenInclude(m => m.SensorType)
                     .ForSensor(sensor)
                     .OfType<ReturnEventTrigger>().Select(m => m.Check)
                     .Where(m => m != null).ToArray();
@@ -622,7 +622,7 @@ namespace QualaNor.Modules.IssueReturn.Helpers
                 .Include(m => ((ReturnEventTrigger)m).Check)
                     .ThenInclude(m => ((SensorResultCheck)m).ReturnCheckCriteria)
                 .Include(m => ((ReturnEventTrigger)m).Check)
-                    .ThenInclude(m => ((ReturnCheck)m).SensorType)
+                    .ThenInclude(m => m.SensorType)
                 .Where(m => m is ReturnEventTrigger)
                 .ForSensor(sensor);
 

@@ -166,7 +166,7 @@ public class AssetStateMonitor : IDisposable {
             //   1. From the original versions of modified items and the list of old items removed by this change, select all the objects that are a RoutineTestDefinition into `m` variables.
             //   2. Get the failure state id from each of these old routine test definitions where there is one.
             Guid[] oldFailureStateIdsWithoutNulls = e.ModifiedItems
-                .Select(m => (object)m.OriginalEntity)
+                .Select(m => m.OriginalEntity)
                 .Concat(e.OldItems.Cast<object>())
                 .OfType<RoutineTestDefinition>()
                 .Where(m => m.FailureStateId != null)
@@ -217,7 +217,7 @@ public class AssetStateMonitor : IDisposable {
             // Probe IDs from the original and removed assets are added as asset IDs, so the asset
             // a probe refers to is recalculated when that link changes.
             Guid[] deletedAssetProbeIds = [.. e.ModifiedItems
-                .Select(m => (object)m.OriginalEntity)
+                .Select(m => m.OriginalEntity)
                 .Concat(e.OldItems.Cast<object>())
                 .OfType<Asset>()
                 .Where(m => m.ProbeId != null)

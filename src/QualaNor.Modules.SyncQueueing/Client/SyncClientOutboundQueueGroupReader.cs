@@ -33,7 +33,7 @@ public class SyncClientOutboundQueueGroupReader : DatabaseQueueReader<OutboundCl
     {
         // Each read opens its own context with full access to the configured domain, so no tracked
         // state carries over between reads.
-        using (var syncClientDbContext = new CoreDbContext((IAuthContext)AuthContext.GetFullDomainAccess(syncConfig.DomainId)))
+        using (var syncClientDbContext = new CoreDbContext(AuthContext.GetFullDomainAccess(syncConfig.DomainId)))
         {
             syncClientDbContext.ChangeTracker.QueryTrackingBehavior = QueryTrackingBehavior.NoTracking;
 

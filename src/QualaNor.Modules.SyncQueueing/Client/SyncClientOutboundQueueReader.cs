@@ -30,7 +30,7 @@ public class SyncClientOutboundQueueReader : DatabaseQueueReader<OutboundClientC
     protected override IReadOnlyCollection<OutboundClientChangeEntry> ReadNext(int take)
     {
         // Each read uses a fresh context with full access to the configured domain.
-        using (var syncClientDbContext = new CoreDbContext((QualaNor.Authentication.IAuthContext)AuthContext.GetFullDomainAccess(syncConfig.DomainId)))
+        using (var syncClientDbContext = new CoreDbContext(AuthContext.GetFullDomainAccess(syncConfig.DomainId)))
         {
             syncClientDbContext.ChangeTracker.QueryTrackingBehavior = QueryTrackingBehavior.NoTracking;
 

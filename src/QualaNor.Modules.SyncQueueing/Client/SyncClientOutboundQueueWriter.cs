@@ -46,7 +46,7 @@ public class SyncClientOutboundQueueWriter : ISyncClientOutboundQueueWriter
     /// </summary>
     public void RemoveRange(IEnumerable<OutboundClientChangeEntry> syncChangeEntries)
     {
-        using (var syncClientDbContext = new CoreDbContext((IAuthContext)AuthContext.GetFullDomainAccess(syncConfig.DomainId)))
+        using (var syncClientDbContext = new CoreDbContext(AuthContext.GetFullDomainAccess(syncConfig.DomainId)))
         {
             syncClientDbContext.ChangeTracker.QueryTrackingBehavior = QueryTrackingBehavior.NoTracking;
             syncClientDbContext.SyncClientOutboundQueue.RemoveRange(syncChangeEntries);

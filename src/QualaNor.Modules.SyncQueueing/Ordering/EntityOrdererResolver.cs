@@ -29,7 +29,7 @@ public sealed class EntityOrdererResolver : IEntityOrdererResolver
 
 		orderer = null;
 
-		var type = entityClrType as Type;
+		var type = entityClrType;
 
 		// Walks base classes only, so the nearest registered ancestor wins and interfaces are
 		// never matched.

@@ -54,7 +54,7 @@ namespace QualaNor.Mvc.Controllers
 
                     // Subscribes under the response's ID so this connection receives change
                     // updates for the listed events; it is not cancellable.
-                    CollectionChangedHub.Subscribe(((ApiObservableGetter<Guid>)getter).ConnectionId, response.ID, CancellationToken.None);
+                    CollectionChangedHub.Subscribe(getter.ConnectionId, response.ID, CancellationToken.None);
 
                     return response;
                 });

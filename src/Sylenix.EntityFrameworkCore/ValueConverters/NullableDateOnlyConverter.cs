@@ -10,8 +10,8 @@ namespace Sylenix.EntityFrameworkCore.ValueConverters
     public class NullableDateOnlyConverter : ValueConverter<DateOnly?, DateTime?>
     {
         public NullableDateOnlyConverter() : base(
-            dateOnly => dateOnly.HasValue ? dateOnly.Value.ToDateTime(TimeOnly.MinValue) : (DateTime?)null,
-            dateTime => dateTime.HasValue ? DateOnly.FromDateTime(dateTime.Value) : (DateOnly?)null)
+            dateOnly => dateOnly.HasValue ? dateOnly.Value.ToDateTime(TimeOnly.MinValue) : null,
+            dateTime => dateTime.HasValue ? DateOnly.FromDateTime(dateTime.Value) : null)
         { }
     }
 }

@@ -15,8 +15,8 @@ namespace Sylenix.EntityFrameworkCore.ValueConverters
         static readonly DateTime EPOCH = new(1, 1, 1);
 
         public NullableTimeOnlyConverterOracle() : base(
-            timeOnly => timeOnly.HasValue ? EPOCH.Add(timeOnly.Value.ToTimeSpan()) : (DateTime?)null,
-            dateTime => dateTime.HasValue ? TimeOnly.FromTimeSpan(dateTime.Value.TimeOfDay) : (TimeOnly?)null)
+            timeOnly => timeOnly.HasValue ? EPOCH.Add(timeOnly.Value.ToTimeSpan()) : null,
+            dateTime => dateTime.HasValue ? TimeOnly.FromTimeSpan(dateTime.Value.TimeOfDay) : null)
         { }
     }
 }

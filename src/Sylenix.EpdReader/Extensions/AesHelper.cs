@@ -16,14 +16,14 @@ public class AesHelper
             aes.IV = new byte[16];
             aes.Key = key;
             aes.Padding = PaddingMode.None;
-            ICryptoTransform transform = aes.CreateDecryptor(aes.Key, (byte[]) null);
+            ICryptoTransform transform = aes.CreateDecryptor(aes.Key, null);
             using (MemoryStream inputStream = new MemoryStream(cipherText))
             {
-                using (CryptoStream cryptoStream = new CryptoStream((Stream) inputStream, transform, CryptoStreamMode.Read))
+                using (CryptoStream cryptoStream = new CryptoStream(inputStream, transform, CryptoStreamMode.Read))
                 {
                     using (MemoryStream destination = new MemoryStream())
                     {
-                        cryptoStream.CopyTo((Stream) destination);
+                        cryptoStream.CopyTo(destination);
                         return destination.ToArray();
                     }
                 }

@@ -57,7 +57,7 @@ public static class EpdDeviceProfileExtensions
         public Mk2ProfileBlockProcessor(Mk2ReadDoseProfileDetailsResponse detailsResponse, TimeSpan timeAdjustment)
         {
             this.details = detailsResponse;
-            this.history = new List<byte>((int)this.details.Length);
+            this.history = new List<byte>(details.Length);
             this.timeAdjust = timeAdjustment;
             this.currentEntry = new DoseProfileRecord();
             // The rebuild starts from the current totals reported by the device, with each delta
@@ -415,7 +415,7 @@ public static class EpdDeviceProfileExtensions
 
                 var byIndexRequest = new ReadDoseProfileByIndexRequest
                 {
-                    StartIndex = (UInt16)((startIndexResponse.StartIndex + offset) % (double)TRUDOSE_PROFILE_MAXINDEX),
+                    StartIndex = (UInt16)((startIndexResponse.StartIndex + offset) % TRUDOSE_PROFILE_MAXINDEX),
                     NumberOfRecords = numberOfRecords
                 };
 

@@ -553,7 +553,7 @@ public static class EpdDeviceWriteExtensions
         // BuildCustomWearerData apply.
         doseRateDisplayUnit = doseRateUnit == null ? null : Enum.GetValues<EpdDoseRateUnit>().Cast<EpdDoseRateUnit?>().FirstOrDefault(u => u?.ToDisplayString() == doseRateUnit.Name);
         // Precision is capped at 3, so a unit precision of 5 is written as 3.
-        doseRateDisplayPrecision = doseRateDisplayUnit == null ? null : (byte)Math.Min(doseRateUnit.Precision, (byte)3);
+        doseRateDisplayPrecision = doseRateDisplayUnit == null ? null : (byte)Math.Min(doseRateUnit.Precision, 3);
     }
 
     private static EpdCustomWearerData BuildCustomWearerData(EpdDevice epdDevice, SensorSettings settings,

@@ -166,7 +166,7 @@ namespace Sylenix.EpdReader.Framing
                     log.Trace(m => m("Detected beginning of frame "));
                     // Reads up to the end marker with a 255 limit. An empty result leaves
                     // foundFrame null even though the loop has already stopped.
-                    byte[] bytes = await stream.ReadFrameAsync((byte)0xC1, 255, cancellationToken).ConfigureAwait(false);
+                    byte[] bytes = await stream.ReadFrameAsync(0xC1, 255, cancellationToken).ConfigureAwait(false);
                     if (bytes.Length > 0)
                     {
                         log.Trace(m => m("Got frame: {0}", bytes));

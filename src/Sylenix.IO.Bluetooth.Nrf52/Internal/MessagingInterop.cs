@@ -232,7 +232,7 @@ namespace Sylenix.IO.Bluetooth.Nrf52.Internal
                                     bool isPending;
                                     lock (pendingRequests)
                                     {
-                                        isPending = pendingRequests.TryGetValue((byte)response.Id, out pendingRequest);
+                                        isPending = pendingRequests.TryGetValue(response.Id, out pendingRequest);
                                     }
                                     if (isPending)
                                     {
@@ -248,7 +248,7 @@ namespace Sylenix.IO.Bluetooth.Nrf52.Internal
                                         {
                                             lock (pendingRequests)
                                             {
-                                                pendingRequests.Remove((byte)response.Id);
+                                                pendingRequests.Remove(response.Id);
                                             }
                                         }
                                     }

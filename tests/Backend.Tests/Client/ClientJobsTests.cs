@@ -50,7 +50,7 @@ public sealed class ClientOnBackEnd : IDisposable
 
         using var admin = BackEnd.AdminClient().GetAwaiter().GetResult();
         BackEnd.AddModules(admin, "QualaNor.Modules.IssueReturn").GetAwaiter().GetResult();
-        var epd = ((SensorTypeRegistration)new EpdSensorType()).SensorTypes.Single(m => m.MeasurementType == typeof(EpdMeasurement));
+        var epd = new EpdSensorType().SensorTypes.Single(m => m.MeasurementType == typeof(EpdMeasurement));
         using var db = Db();
         db.Users.Add(new User { ID = Guid.NewGuid(), FirstName = "Ada", LastName = "Wearer", UserNumber = "U100", IsEnabled = true, RoleId = FixedRoleProvider.Instance.NoAccessRole.ID });
         db.Activities.Add(new Activity { ID = Guid.NewGuid(), Name = "Pump maintenance", ActivityCode = "T1", IsEnabled = true, AssetTypeId = epd.ID, SensorSettings = new EpdSettings { ID = Guid.NewGuid() } });
@@ -265,7 +265,7 @@ public class ClientJobsTests(ClientOnBackEnd client) : IClassFixture<ClientOnBac
         var master = await client.Onboarded;
         using (var db = client.Db())
         {
-            var epd = ((SensorTypeRegistration)new EpdSensorType()).SensorTypes.Single(m => m.MeasurementType == typeof(EpdMeasurement));
+            var epd = new EpdSensorType().SensorTypes.Single(m => m.MeasurementType == typeof(EpdMeasurement));
             var asset = new Sensor { ID = Guid.NewGuid(), AssetTypeId = epd.ID, SerialNo = "777777", IsEnabled = true };
             db.Assets.Add(asset);
             db.IssueReturnRecords.Add(new IssueReturnRecord

@@ -27,7 +27,7 @@ namespace System.Reflection
         /// Assumes Settings.Instance implements IDisplayUnitSettings; the cast throws otherwise.
         /// </summary>
         public static Unit GetDisplayUnit(this PropertyInfo propertyInfo) =>
-            propertyInfo.GetDisplayUnit((IDisplayUnitSettings) Settings.Instance);
+            propertyInfo.GetDisplayUnit(Settings.Instance);
 
         /// <summary>
         /// A UnitTypeAttribute wins and the unit comes from settings. A plain UnitsAttribute gives
@@ -45,7 +45,7 @@ namespace System.Reflection
             {
                 return new Unit
                 {
-                    DisplayName = ((TextAttribute) unitsAttribute).DisplayName,
+                    DisplayName = unitsAttribute.DisplayName,
                     Precision = unitsAttribute.Precision,
                     FromStorageUnit = m => m,
                     ToStorageUnit = m => m

@@ -835,7 +835,7 @@ namespace BraviTra.Core.ViewModels.Abstractions
                 Unit? unit = null;
                 if (measurement is IMeasurementWithDoseRateDisplayData dataWithPrecision)
                 {
-                    precision = (int?)dataWithPrecision.DoseRatePrecision;
+                    precision = dataWithPrecision.DoseRatePrecision;
 
                     if (displayProperty.GetUnitsType() == typeof(DoseRate)
                         && !string.IsNullOrEmpty(dataWithPrecision.DoseRateUnit))

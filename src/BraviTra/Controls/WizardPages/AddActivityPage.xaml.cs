@@ -27,7 +27,7 @@ namespace BraviTra.Controls.WizardPages
             InitializeComponent();
 
             // Create a settings instance if this sensor type has settings
-            var sensorSettings = sensorType.HasSettings ? (SensorSettings)Activator.CreateInstance(sensorType.SettingsType!)! : (SensorSettings)null;
+            var sensorSettings = sensorType.HasSettings ? (SensorSettings)Activator.CreateInstance(sensorType.SettingsType!)! : null;
             // A null SensorSettings hides both the dose-profile list and the telemetry switch,
             // because the XAML checks its type.
             this.FormViewModel = new()

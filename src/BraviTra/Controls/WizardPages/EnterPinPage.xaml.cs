@@ -110,13 +110,13 @@ namespace BraviTra.Controls.WizardPages
                     if (viewModel.Info.IsReadyToReturn)
                     {
                         Navigate(() => viewModel.ReturnViewModel.Asset == null ?
-                            (IssueReturnWizardPage) new EnterAssetPage(EnterAssetPageMode.ConfirmAssetOnReturn, false) :
+                            new EnterAssetPage(EnterAssetPageMode.ConfirmAssetOnReturn, false) :
                             new ReturnCheckInProgressPage());
                     }
                     else
                     {
                         Navigate(() => viewModel.IssueViewModel.Asset == null ?
-                                (IssueReturnWizardPage)new EnterZonePage() :
+                                new EnterZonePage() :
                                 new EnterActivityPage());
                     }
                 }

@@ -141,7 +141,7 @@ public partial class ReturnSuccessPage : HoldablePage
             var _____gtmergedparentValues = new object[(_____gtparentValues_Length = ___gtparentValues.Length) + 2];
             // Inherited entries are shifted right by the two local slots. This keeps the
             // innermost-first order that resource lookup walks outward through.
-            global::System.Array.Copy((global::System.Array)___gtparentValues, 0, (global::System.Array)_____gtmergedparentValues, 2, _____gtparentValues_Length);
+            global::System.Array.Copy(___gtparentValues, 0, _____gtmergedparentValues, 2, _____gtparentValues_Length);
             _____gtmergedparentValues[0] = __gtTmp_Label;
             _____gtmergedparentValues[1] = __gtTmp_Grid;
             // The target property is Style. A resource provider uses this to know what value is
@@ -198,7 +198,7 @@ public partial class ReturnSuccessPage : HoldablePage
             // Three local slots this time: the binding being configured, the view that owns it,
             // and the Grid. Example: with 4 inherited entries the array has 7 slots.
             var _____gtmergedparentValues_1 = new object[(_____gtparentValues_Length_1 = ___gtparentValues_1.Length) + 3];
-            global::System.Array.Copy((global::System.Array)___gtparentValues_1, 0, (global::System.Array)_____gtmergedparentValues_1, 3, _____gtparentValues_Length_1);
+            global::System.Array.Copy(___gtparentValues_1, 0, _____gtmergedparentValues_1, 3, _____gtparentValues_Length_1);
             _____gtmergedparentValues_1[0] = __gtTmp_BindingExtension;
             _____gtmergedparentValues_1[1] = __gtTmp_PropertyValueView;
             _____gtmergedparentValues_1[2] = __gtTmp_Grid;
@@ -254,7 +254,7 @@ public partial class ReturnSuccessPage : HoldablePage
             var ___gtparentValues_2 = parentValues;
             int _____gtparentValues_Length_2;
             var _____gtmergedparentValues_2 = new object[(_____gtparentValues_Length_2 = ___gtparentValues_2.Length) + 3];
-            global::System.Array.Copy((global::System.Array)___gtparentValues_2, 0, (global::System.Array)_____gtmergedparentValues_2, 3, _____gtparentValues_Length_2);
+            global::System.Array.Copy(___gtparentValues_2, 0, _____gtmergedparentValues_2, 3, _____gtparentValues_Length_2);
             _____gtmergedparentValues_2[0] = __gtTmp_BindingExtension_1;
             _____gtmergedparentValues_2[1] = __gtTmp_PropertyValueView;
             _____gtmergedparentValues_2[2] = __gtTmp_Grid;
@@ -310,7 +310,7 @@ public partial class ReturnSuccessPage : HoldablePage
             var ___gtparentValues_3 = parentValues;
             int _____gtparentValues_Length_3;
             var _____gtmergedparentValues_3 = new object[(_____gtparentValues_Length_3 = ___gtparentValues_3.Length) + 3];
-            global::System.Array.Copy((global::System.Array)___gtparentValues_3, 0, (global::System.Array)_____gtmergedparentValues_3, 3, _____gtparentValues_Length_3);
+            global::System.Array.Copy(___gtparentValues_3, 0, _____gtmergedparentValues_3, 3, _____gtparentValues_Length_3);
             _____gtmergedparentValues_3[0] = __gtTmp_BindingExtension_2;
             _____gtmergedparentValues_3[1] = __gtTmp_PropertyValueView_1;
             _____gtmergedparentValues_3[2] = __gtTmp_Grid;
@@ -354,7 +354,7 @@ public partial class ReturnSuccessPage : HoldablePage
             var ___gtparentValues_4 = parentValues;
             int _____gtparentValues_Length_4;
             var _____gtmergedparentValues_4 = new object[(_____gtparentValues_Length_4 = ___gtparentValues_4.Length) + 3];
-            global::System.Array.Copy((global::System.Array)___gtparentValues_4, 0, (global::System.Array)_____gtmergedparentValues_4, 3, _____gtparentValues_Length_4);
+            global::System.Array.Copy(___gtparentValues_4, 0, _____gtmergedparentValues_4, 3, _____gtparentValues_Length_4);
             _____gtmergedparentValues_4[0] = __gtTmp_BindingExtension_3;
             _____gtmergedparentValues_4[1] = __gtTmp_PropertyValueView_1;
             _____gtmergedparentValues_4[2] = __gtTmp_Grid;
@@ -407,7 +407,7 @@ public partial class ReturnSuccessPage : HoldablePage
             var ___gtparentValues_5 = parentValues;
             int _____gtparentValues_Length_5;
             var _____gtmergedparentValues_5 = new object[(_____gtparentValues_Length_5 = ___gtparentValues_5.Length) + 3];
-            global::System.Array.Copy((global::System.Array)___gtparentValues_5, 0, (global::System.Array)_____gtmergedparentValues_5, 3, _____gtparentValues_Length_5);
+            global::System.Array.Copy(___gtparentValues_5, 0, _____gtmergedparentValues_5, 3, _____gtparentValues_Length_5);
             _____gtmergedparentValues_5[0] = __gtTmp_BindingExtension_4;
             _____gtmergedparentValues_5[1] = __gtTmp_ContentView;
             _____gtmergedparentValues_5[2] = __gtTmp_Grid;
@@ -457,7 +457,7 @@ public partial class ReturnSuccessPage : HoldablePage
             var ___gtparentValues_6 = parentValues;
             int _____gtparentValues_Length_6;
             var _____gtmergedparentValues_6 = new object[(_____gtparentValues_Length_6 = ___gtparentValues_6.Length) + 3];
-            global::System.Array.Copy((global::System.Array)___gtparentValues_6, 0, (global::System.Array)_____gtmergedparentValues_6, 3, _____gtparentValues_Length_6);
+            global::System.Array.Copy(___gtparentValues_6, 0, _____gtmergedparentValues_6, 3, _____gtparentValues_Length_6);
             _____gtmergedparentValues_6[0] = __gtTmp_BindingExtension_5;
             _____gtmergedparentValues_6[1] = __gtTmp_PropertyValueView_2;
             _____gtmergedparentValues_6[2] = __gtTmp_Grid;
@@ -501,7 +501,7 @@ public partial class ReturnSuccessPage : HoldablePage
             var ___gtparentValues_7 = parentValues;
             int _____gtparentValues_Length_7;
             var _____gtmergedparentValues_7 = new object[(_____gtparentValues_Length_7 = ___gtparentValues_7.Length) + 3];
-            global::System.Array.Copy((global::System.Array)___gtparentValues_7, 0, (global::System.Array)_____gtmergedparentValues_7, 3, _____gtparentValues_Length_7);
+            global::System.Array.Copy(___gtparentValues_7, 0, _____gtmergedparentValues_7, 3, _____gtparentValues_Length_7);
             _____gtmergedparentValues_7[0] = __gtTmp_BindingExtension_6;
             _____gtmergedparentValues_7[1] = __gtTmp_PropertyValueView_2;
             _____gtmergedparentValues_7[2] = __gtTmp_Grid;
@@ -546,7 +546,7 @@ public partial class ReturnSuccessPage : HoldablePage
             var ___gtparentValues_8 = parentValues;
             int _____gtparentValues_Length_8;
             var _____gtmergedparentValues_8 = new object[(_____gtparentValues_Length_8 = ___gtparentValues_8.Length) + 3];
-            global::System.Array.Copy((global::System.Array)___gtparentValues_8, 0, (global::System.Array)_____gtmergedparentValues_8, 3, _____gtparentValues_Length_8);
+            global::System.Array.Copy(___gtparentValues_8, 0, _____gtmergedparentValues_8, 3, _____gtparentValues_Length_8);
             _____gtmergedparentValues_8[0] = __gtTmp_BindingExtension_7;
             _____gtmergedparentValues_8[1] = __gtTmp_PropertyValueView_3;
             _____gtmergedparentValues_8[2] = __gtTmp_Grid;
@@ -588,7 +588,7 @@ public partial class ReturnSuccessPage : HoldablePage
             var ___gtparentValues_9 = parentValues;
             int _____gtparentValues_Length_9;
             var _____gtmergedparentValues_9 = new object[(_____gtparentValues_Length_9 = ___gtparentValues_9.Length) + 3];
-            global::System.Array.Copy((global::System.Array)___gtparentValues_9, 0, (global::System.Array)_____gtmergedparentValues_9, 3, _____gtparentValues_Length_9);
+            global::System.Array.Copy(___gtparentValues_9, 0, _____gtmergedparentValues_9, 3, _____gtparentValues_Length_9);
             _____gtmergedparentValues_9[0] = __gtTmp_BindingExtension_8;
             _____gtmergedparentValues_9[1] = __gtTmp_PropertyValueView_3;
             _____gtmergedparentValues_9[2] = __gtTmp_Grid;

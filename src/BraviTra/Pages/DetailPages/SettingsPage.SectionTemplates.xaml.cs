@@ -29,7 +29,7 @@ namespace BraviTra.Pages.DetailPages;
             LogLevel.Critical => BraviTra.Resources.LocalizedText.LogLevel_Critical,
             LogLevel.None => BraviTra.Resources.LocalizedText.LogLevel_None,
 
-            _ => throw new NotSupportedException($"Localization of {nameof(LogLevel)}.{((Enum)m).ToDisplayString()} isn't supported.")
+            _ => throw new NotSupportedException($"Localization of {nameof(LogLevel)}.{m.ToDisplayString()} isn't supported.")
         }).ToList();
 
 

@@ -93,9 +93,9 @@ namespace QualaNor.Core.Classes.Extensions
         {
             // ChangeNo is the generated key, while ID is only a unique index, so one ID can appear
             // on only one change entry.
-            entity.HasKey(e => (object) e.ChangeNo);
+            entity.HasKey(e => e.ChangeNo);
             entity.Property(e => e.ChangeNo).ValueGeneratedOnAdd();
-            entity.HasIndex(e => (object) e.ID).IsUnique();
+            entity.HasIndex(e => e.ID).IsUnique();
 
             return entity;
         }

@@ -233,7 +233,7 @@ namespace QualaNor.Core.Database.Validation
                                  (!m.AssetTypeId.HasValue || m.AssetTypeId == move.Asset.AssetTypeId) &&
                                  m.IsCompulsory &&
                                  //Check that the rule applies to this BatchMoveType
-                                 ((int)m.MoveType == 0 || (int)m.MoveType == (int)move.BatchMoveRecord.MoveType)))
+                                 (m.MoveType == 0 || (int)m.MoveType == (int)move.BatchMoveRecord.MoveType)))
                 {
                     if (assetMoveRule.Evaluate(move) == false)
                     {

@@ -63,8 +63,8 @@ public abstract class Asset : ScopeManagedEntity, IValidatableEntity, ITaggableE
 	{
 		// Null means "no issue zone", which lets the next step fall through to the move zone
 		// instead of reading it as false.
-		Expression<Func<Asset, bool?>> issueZoneOffsite = asset => asset.CurrentIssueZone == null ? null : (bool?)asset.CurrentIssueZone.IsOffsite;
-		Expression<Func<Asset, bool?>> moveZoneOffsite = asset => asset.CurrentMoveZone == null ? null : (bool?)asset.CurrentMoveZone.IsOffsite;
+		Expression<Func<Asset, bool?>> issueZoneOffsite = asset => asset.CurrentIssueZone == null ? null : asset.CurrentIssueZone.IsOffsite;
+		Expression<Func<Asset, bool?>> moveZoneOffsite = asset => asset.CurrentMoveZone == null ? null : asset.CurrentMoveZone.IsOffsite;
 		// Picks the issue zone's flag whenever it exists, otherwise the move zone's flag, matching
 		// the precedence used for CurrentZone.
 		Expression<Func<Asset, bool?>> zoneOffsite = ExpressionExtensions.IfElse(ExpressionExtensions.Compose(issueZoneOffsite, m => m != null), issueZoneOffsite, moveZoneOffsite);

@@ -354,7 +354,7 @@ namespace QualaNor.Core.DbModels.Notifiers
                 Type = "Air",
                 AirSampleType = this.GetAirSampleType(airSamplerMeasurement.Type),
                 Barcode = airSamplerMeasurement.SampleNumber,
-                Volume = airSamplerMeasurement.SampleVolume.HasValue ? (decimal)Volume.Litre.FromStorageUnit(airSamplerMeasurement.SampleVolume.Value) : (decimal?)null,
+                Volume = airSamplerMeasurement.SampleVolume.HasValue ? (decimal)Volume.Litre.FromStorageUnit(airSamplerMeasurement.SampleVolume.Value) : null,
                 VolumeUnit = airSamplerMeasurement.SampleVolume.HasValue ? "L" : null,
                 DateTimeOn = radResponderNotification.SamplePoint.Timestamp.UtcDateTime,
                 DateTimeOff = radResponderNotification.SamplePoint.Timestamp.UtcDateTime.Add(airSamplerMeasurement.RunTime ?? TimeSpan.Zero),

@@ -83,24 +83,24 @@ namespace QualaNor.Core.DbModels.Reporting
 				case SubscriptionFrequency.Day:
 					// The recurrence is assumed to always have a next occurrence; if Next returns
 					// null, reading Value throws.
-					nextRun = new DateTimeOffset(((RecurrenceType)recurrence.Days().Build()).Next(lastRun)!.Value, TimeSpan.Zero);
+					nextRun = new DateTimeOffset(recurrence.Days().Build().Next(lastRun)!.Value, TimeSpan.Zero);
 					break;
 				case SubscriptionFrequency.WorkingDay:
 					// The same daily series, with Saturday and Sunday skipped.
-					nextRun = new DateTimeOffset(((RecurrenceType)recurrence.Days().Including(Day.MONDAY | Day.TUESDAY | Day.WEDNESDAY | Day.THURSDAY | Day.FRIDAY).Build()).Next(lastRun)!.Value, TimeSpan.Zero);
+					nextRun = new DateTimeOffset(recurrence.Days().Including(Day.MONDAY | Day.TUESDAY | Day.WEDNESDAY | Day.THURSDAY | Day.FRIDAY).Build().Next(lastRun)!.Value, TimeSpan.Zero);
 					break;
 				case SubscriptionFrequency.Week:
 					// Runs weekly on the weekday of StartDateTime. That weekday comes from the
 					// offset StartDateTime was stored with, not from UTC.
-					nextRun = new DateTimeOffset(((RecurrenceType)recurrence.Weeks().OnDay(StartDateTime.DayOfWeek).Build()).Next(lastRun)!.Value, TimeSpan.Zero);
+					nextRun = new DateTimeOffset(recurrence.Weeks().OnDay(StartDateTime.DayOfWeek).Build().Next(lastRun)!.Value, TimeSpan.Zero);
 					break;
 				case SubscriptionFrequency.Month:
 					// Runs monthly on the day of the month of StartDateTime.
-					nextRun = new DateTimeOffset(((RecurrenceType)recurrence.Months().OnDay(StartDateTime.Day).Build()).Next(lastRun)!.Value, TimeSpan.Zero);
+					nextRun = new DateTimeOffset(recurrence.Months().OnDay(StartDateTime.Day).Build().Next(lastRun)!.Value, TimeSpan.Zero);
 					break;
 				case SubscriptionFrequency.Year:
 					// Runs yearly on the day and month of StartDateTime.
-					nextRun = new DateTimeOffset(((RecurrenceType)recurrence.Years().OnDay(StartDateTime.Day).OnMonth(StartDateTime.DateTime).Build()).Next(lastRun)!.Value, TimeSpan.Zero);
+					nextRun = new DateTimeOffset(recurrence.Years().OnDay(StartDateTime.Day).OnMonth(StartDateTime.DateTime).Build().Next(lastRun)!.Value, TimeSpan.Zero);
 					break;											
 			}
 			return nextRun;

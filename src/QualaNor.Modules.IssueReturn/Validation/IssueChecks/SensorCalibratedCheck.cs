@@ -34,7 +34,7 @@ namespace QualaNor.Modules.IssueReturn.Validation.IssueChecks
                     var utcNow = DateTime.UtcNow;
                     // A null due date means no calibration deadline and passes; a date earlier
                     // than now in UTC fails. The comparison assumes the stored date is UTC too.
-                    if (((Sensor)sensor).CalibrationDueDate != null && ((Sensor)sensor).CalibrationDueDate < utcNow)
+                    if (sensor.CalibrationDueDate != null && sensor.CalibrationDueDate < utcNow)
                     {
                         var checkFailDescription = CustomResourceManager.GetCustomResourceOrDefault(nameof(LocalizedText.IssueReturnRecordsController_Exception_SensorOutOfCalibration), typeof(LocalizedText));
                         checkResult = new CheckFailResult(checkFailDescription);

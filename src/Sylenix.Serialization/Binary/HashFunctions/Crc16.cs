@@ -69,7 +69,7 @@ namespace Sylenix.Serialization.Binary.HashFunctions
                 num <<= crcLen - lenBits;
                 for (int index = 0; index < lenBits; ++index)
                 {
-                    if (((ulong)num & mask) > 0UL)
+                    if ((num & mask) > 0UL)
                         num = (UInt16)((uint)num << 1 ^ polynomial);
                     else
                         num <<= 1;

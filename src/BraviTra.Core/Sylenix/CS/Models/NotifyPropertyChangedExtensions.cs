@@ -141,7 +141,7 @@ namespace Sylenix.CS.Models
 							try
 							{
 								var collection = await (entityIdPropertyExpression == null ? client.CreateCollection<TProperty>(requestPath) : client.CreateCollection<TProperty>(requestPath, newValue.Value)).ConfigureAwait(false);
-								changeSubscription = !isCollection ? (RemoteObservableSubscription)new PropertyChangeSubscription<TProperty>(collection) : new CollectionChangeSubscription<TProperty>(collection);
+								changeSubscription = !isCollection ? new PropertyChangeSubscription<TProperty>(collection) : new CollectionChangeSubscription<TProperty>(collection);
 							}
 							catch (TaskCanceledException)
 							{

@@ -70,7 +70,7 @@ namespace BraviTra.Core.ViewModels.Server.Responses
             {
                 FacilityId = Asset?.FacilityId ?? User?.FacilityId,
                 CustomerId = Asset?.CustomerId ?? User?.CustomerId,
-                DomainId = (Guid?)(Asset?.DomainId ?? User?.DomainId),
+                DomainId = Asset?.DomainId ?? User?.DomainId,
             };
 
         protected override void SendPropertyChanged([CallerMemberName] string propertyName = "")

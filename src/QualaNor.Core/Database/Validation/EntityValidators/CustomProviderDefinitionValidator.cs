@@ -161,7 +161,7 @@ public class CustomProviderDefinitionValidator : EntityValidator<CustomProviderD
 
                         // Only the upper bound is checked here; a null BitIndex passes because the
                         // lifted comparison with null is false.
-                        if (configuration.RegisterMappings.Any(m => (int?)m.BitIndex > 15))
+                        if (configuration.RegisterMappings.Any(m => m.BitIndex > 15))
                         {
                             throw new ValidationException(LocalizedText.CustomProviderDefinition_Exception_ModbusBitIndexMustBeBetweenZeroAndFifteen);
                         }

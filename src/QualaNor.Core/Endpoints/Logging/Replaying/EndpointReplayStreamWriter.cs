@@ -55,7 +55,7 @@ public class EndpointReplayStreamWriter
         double replaySpeed,
         CancellationToken cancellationToken)
     {
-        var delayMs = (double)parsedLogLine.DelayMs / replaySpeed;
+        var delayMs = parsedLogLine.DelayMs / replaySpeed;
         log.Trace(
             m => m("Writing {0} bytes to stream with {1:0.00}ms delay. (bytes: {2})",
                 parsedLogLine.Bytes.Length,

@@ -22,14 +22,14 @@ class Dmc2000MeasurementsData : Dmc2000StatusData, IDmc2000ResponseData, IDmc200
         SystemFaultsAndTransmissionSettings = data.ReadEnumByte<Dmc2000SystemFaultsAndTransmissionSettings>();
         DetectorConfiguration = data.ReadEnumByte<Dmc2000DetectorConfiguration>();
 
-        PrimaryDose = (decimal)data.ReadNumber(7);
+        PrimaryDose = data.ReadNumber(7);
         // The decimal point character is skipped; the dose comes only from the seven-digit number.
         var _ = (char)data.Read(); // decimal point
 
         PrimaryRate = data.ReadUInt32();
         ElapsedTime = data.ReadDmc2000TimeSpan();
 
-        SecondaryDose = (decimal)data.ReadNumber(7);
+        SecondaryDose = data.ReadNumber(7);
         _ = (char)data.Read(); // decimal point
 
         SecondaryRate = data.ReadUInt32();
