@@ -19,7 +19,7 @@ namespace BraviTra.Converters
             {
                 // The channels are cast to int for the 0–255 overload of Color.FromRgba, so they
                 // must already be in byte range.
-                return Color.FromRgba(simpleColor.R, simpleColor.G, simpleColor.B, simpleColor.A);
+                return Color.FromRgba((int)simpleColor.R, (int)simpleColor.G, (int)simpleColor.B, (int)simpleColor.A);
             }
 
             // The value must be IConvertible; anything else throws InvalidCastException.

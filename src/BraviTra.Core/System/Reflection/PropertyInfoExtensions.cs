@@ -27,7 +27,7 @@ namespace System.Reflection
         /// Assumes Settings.Instance implements IDisplayUnitSettings; the cast throws otherwise.
         /// </summary>
         public static Unit GetDisplayUnit(this PropertyInfo propertyInfo) =>
-            propertyInfo.GetDisplayUnit(Settings.Instance);
+            propertyInfo.GetDisplayUnit((IDisplayUnitSettings) Settings.Instance);
 
         /// <summary>
         /// A UnitTypeAttribute wins and the unit comes from settings. A plain UnitsAttribute gives

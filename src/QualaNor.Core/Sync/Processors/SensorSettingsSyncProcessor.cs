@@ -20,6 +20,6 @@ namespace QualaNor.Core.Sync.Processors
         /// The cast to DbEntity selects that type's ID member for the match key.
         /// </summary>
         protected override ISyncEqualityComparer<SensorSettings> EntityComparer { get; } =
-            new EntityEqualityComparer<SensorSettings>(m => new { m.ID });
+            new EntityEqualityComparer<SensorSettings>(m => new { ((DbEntity)m).ID });
     }
 }

@@ -154,10 +154,10 @@ namespace Sylenix.EpdReader.CommandLayer.Mk2
         internal static Mk2WriteEndSessionRequest FromAlarmConfig(AlarmConfigOptions alarmConfig, AlarmPattern alarmPattern, ushort duration)
         {
             Mk2AlarmConfigOptions mk2AlarmConfig =
-                (alarmConfig.HasFlag(AlarmConfigOptions.HighVolume) ? Mk2AlarmConfigOptions.HighVolume : Mk2AlarmConfigOptions.None) |
-                (alarmConfig.HasFlag(AlarmConfigOptions.LedEnabled) ? Mk2AlarmConfigOptions.LedEnabled : Mk2AlarmConfigOptions.None) |
-                (alarmConfig.HasFlag(AlarmConfigOptions.SounderEnabled) ? Mk2AlarmConfigOptions.SounderEnabled : Mk2AlarmConfigOptions.None) |
-                (!alarmConfig.HasFlag(AlarmConfigOptions.HighTone) ? Mk2AlarmConfigOptions.LowTone : Mk2AlarmConfigOptions.None);
+                (alarmConfig.HasFlag(AlarmConfigOptions.HighVolume)     ? Mk2AlarmConfigOptions.HighVolume : Mk2AlarmConfigOptions.None) |
+                (alarmConfig.HasFlag(AlarmConfigOptions.LedEnabled)     ? Mk2AlarmConfigOptions.LedEnabled : Mk2AlarmConfigOptions.None) |
+                (alarmConfig.HasFlag(AlarmConfigOptions.SounderEnabled) ? Mk2AlarmConfigOptions.SounderEnabled : Mk2AlarmConfigOptions.None) | 
+                (!alarmConfig.HasFlag(AlarmConfigOptions.HighTone)      ? Mk2AlarmConfigOptions.LowTone : Mk2AlarmConfigOptions.None);
 
             // Flags fill the low nibble and the pattern is shifted into the high nibble. Example:
             // flags 0x06 with pattern 2 give 0x26. Duration is cut to 8 bits, so values above 255
