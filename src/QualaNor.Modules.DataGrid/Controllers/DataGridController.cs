@@ -57,9 +57,7 @@ public class DataGridController : Select2OptionsApiController<DataGridConfigurat
 			var model = DbSet.Where(x => x.ID == configuration.ID).SingleOrDefault();
 			if (model is not null)
 			{
-				if (model.UserId is not null && model.UserId != db.Auth.Id)
-					throw new Exception(Resources.LocalizedText.DataGrid_Exception_UnauthorizedDelete);
-				if (!capabilityAuthorizationHandler.CanEdit(model))
+				if (!CanChange(model))
 					throw new Exception(Resources.LocalizedText.DataGrid_Exception_UnauthorizedDelete);
 
 				var photos = GetPhotoIds(model.Layers);
@@ -79,9 +77,7 @@ public class DataGridController : Select2OptionsApiController<DataGridConfigurat
 		{
 			var model = DbSet.Single(x => x.ID == configuration.ID);
 
-			if (model.UserId is not null && model.UserId != db.Auth.Id)
-				throw new Exception(Resources.LocalizedText.DataGrid_Exception_UnauthorizedDuplicate);
-			if (!capabilityAuthorizationHandler.CanEdit(model))
+			if (!CanChange(model))
 				throw new Exception(Resources.LocalizedText.DataGrid_Exception_UnauthorizedDuplicate);
 
 			var newConfig = new DataGridConfiguration
@@ -180,11 +176,17 @@ public class DataGridController : Select2OptionsApiController<DataGridConfigurat
 
 	protected override void RemoveItem(DataGridConfiguration entity)
 	{
-		if ((entity.UserId is not null && entity.UserId != db.Auth.Id) || !capabilityAuthorizationHandler.CanEdit(entity))
+		if (!CanChange(entity))
 			throw new Exception(Resources.LocalizedText.DataGrid_Exception_UnauthorizedDelete);
 
 		base.RemoveItem(entity);
 	}
+
+	/// <summary>
+	/// Another user's own configuration, or one the caller's capabilities may not edit, cannot be changed.
+	/// </summary>
+	private bool CanChange(DataGridConfiguration configuration) =>
+		(configuration.UserId is null || configuration.UserId == db.Auth.Id) && capabilityAuthorizationHandler.CanEdit(configuration);
 
 	protected override Select2Option GetOption(DataGridConfiguration item)
 	{
@@ -201,7 +203,7 @@ public class DataGridController : Select2OptionsApiController<DataGridConfigurat
 			throw new Exception(Resources.LocalizedText.DataGrid_Exception_UnauthorizedSave);
 
 		var model = DbSet.Where(x => x.ID == viewModel.ID).SingleOrDefault();
-		if (model is not null && ((model.UserId is not null && model.UserId != db.Auth.Id) || !capabilityAuthorizationHandler.CanEdit(model)))
+		if (model is not null && !CanChange(model))
 			throw new Exception(Resources.LocalizedText.DataGrid_Exception_UnauthorizedSave);
 
 		if (viewModel.UserId is not null)
