@@ -31,21 +31,8 @@ namespace QualaNor.Modules.Simulation.Scenario.Controllers
 
                     // All positions on the set's timeline get a zero value for the new group,
                     // matching what InitializePosition creates for points added later.
-                    var positions = db.ScenarioTimelinePoints
-                        .Where(x => x.ScenarioSimulationSetId == scenarioSimulationSetMeasurementGroup.ScenarioSimulationSetId)
-                        .SelectMany(x => x.ScenarioPointPositions);
-
-                    foreach (var position in positions)
-                    {
-                        var value = new ScenarioPointPositionMeasurmentGroupValue()
-                        {
-                            ScenarioMeasurementGroupId = scenarioSimulationSetMeasurementGroup.ScenarioMeasurementGroupId,
-                            ScenarioPointPositionId = position.ID,
-                            Value = 0
-                        };
-
-                        db.ScenarioPointPositionMeasurmentGroupValues.Add(value);
-                    }
+                    AddZeroValues(PositionsOfSet(scenarioSimulationSetMeasurementGroup.ScenarioSimulationSetId),
+                        scenarioSimulationSetMeasurementGroup.ScenarioMeasurementGroupId);
                 }
                 else
                 {
@@ -55,9 +42,7 @@ namespace QualaNor.Modules.Simulation.Scenario.Controllers
 
                     if (oldGroupId != group.ScenarioMeasurementGroupId)
                     {
-                        var setPositions = db.ScenarioTimelinePoints
-                            .Where(x => x.ScenarioSimulationSetId == group.ScenarioSimulationSetId)
-                            .SelectMany(x => x.ScenarioPointPositions);
+                        var setPositions = PositionsOfSet(group.ScenarioSimulationSetId);
 
                         var oldValues = db.ScenarioPointPositionMeasurmentGroupValues
                             .Where(v => v.ScenarioMeasurementGroupId == oldGroupId && setPositions.Any(p => p.ID == v.ScenarioPointPositionId))
@@ -65,20 +50,38 @@ namespace QualaNor.Modules.Simulation.Scenario.Controllers
 
                         db.ScenarioPointPositionMeasurmentGroupValues.RemoveRange(oldValues);
 
-                        foreach (var position in setPositions.ToList())
-                        {
-                            db.ScenarioPointPositionMeasurmentGroupValues.Add(new ScenarioPointPositionMeasurmentGroupValue()
-                            {
-                                ScenarioMeasurementGroupId = group.ScenarioMeasurementGroupId,
-                                ScenarioPointPositionId = position.ID,
-                                Value = 0
-                            });
-                        }
+                        AddZeroValues(setPositions.ToList(), group.ScenarioMeasurementGroupId);
                     }
                 }
 
                 db.SaveChanges();
             });
+        }
+
+        /// <summary>
+        /// The positions on the set's timeline.
+        /// </summary>
+        private IQueryable<ScenarioPointPosition> PositionsOfSet(Guid scenarioSimulationSetId) =>
+            db.ScenarioTimelinePoints
+                .Where(x => x.ScenarioSimulationSetId == scenarioSimulationSetId)
+                .SelectMany(x => x.ScenarioPointPositions);
+
+        /// <summary>
+        /// Adds a zero value for the group at each position.
+        /// </summary>
+        private void AddZeroValues(IEnumerable<ScenarioPointPosition> positions, Guid scenarioMeasurementGroupId)
+        {
+            foreach (var position in positions)
+            {
+                var value = new ScenarioPointPositionMeasurmentGroupValue()
+                {
+                    ScenarioMeasurementGroupId = scenarioMeasurementGroupId,
+                    ScenarioPointPositionId = position.ID,
+                    Value = 0
+                };
+
+                db.ScenarioPointPositionMeasurmentGroupValues.Add(value);
+            }
         }
 
         [HttpPost]
