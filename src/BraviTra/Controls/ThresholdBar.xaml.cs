@@ -88,23 +88,9 @@ namespace BraviTra.Controls
             InitializeComponent();
             // Switching to or from the log scale moves the zone boundaries, so the bar has to be
             // redrawn.
-            settingsHandler = CreateWeakSettingsHandler(this);
+            settingsHandler = WeakSettingsHandler.Create(this, static (bar, sender, e) => bar.Settings_PropertyChanged(sender, e));
             Settings.Instance.PropertyChanged += settingsHandler;
             Redraw();
-        }
-
-        private static System.ComponentModel.PropertyChangedEventHandler CreateWeakSettingsHandler(ThresholdBar bar)
-        {
-            var weakBar = new WeakReference<ThresholdBar>(bar);
-            System.ComponentModel.PropertyChangedEventHandler handler = null;
-            handler = (sender, e) =>
-            {
-                if (weakBar.TryGetTarget(out ThresholdBar target))
-                    target.Settings_PropertyChanged(sender, e);
-                else
-                    Settings.Instance.PropertyChanged -= handler;
-            };
-            return handler;
         }
 
         protected override void OnBindingContextChanged()

@@ -18,7 +18,7 @@ public partial class ValueBar : ContentView
 
 		// The settings singleton holds a handler that references this bar only weakly, until the
 		// binding context is cleared, so the bar redraws when the log-scale setting changes.
-		settingsHandler = CreateSettingsHandler(new WeakReference<ValueBar>(this));
+		settingsHandler = WeakSettingsHandler.Create(this, static (bar, sender, e) => bar.Settings_PropertyChanged(sender, e));
 		BraviTra.Core.Settings.Instance.PropertyChanged += settingsHandler;
 
 		// Sets the column widths from the default limits before any binding applies.
@@ -36,19 +36,6 @@ public partial class ValueBar : ContentView
 	}
 
 	private readonly PropertyChangedEventHandler settingsHandler;
-
-	private static PropertyChangedEventHandler CreateSettingsHandler(WeakReference<ValueBar> reference)
-	{
-		PropertyChangedEventHandler handler = null;
-		handler = (sender, e) =>
-		{
-			if (reference.TryGetTarget(out var bar))
-				bar.Settings_PropertyChanged(sender, e);
-			else
-				BraviTra.Core.Settings.Instance.PropertyChanged -= handler;
-		};
-		return handler;
-	}
 
 	public double Value
 	{
