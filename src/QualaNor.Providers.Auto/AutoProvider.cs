@@ -127,7 +127,6 @@ namespace QualaNor.Providers.Auto
 									// from other providers are dropped.
 									if (Interlocked.CompareExchange(ref detectedProvider, item.Provider, null) == null)
 									{
-										detectedProvider = item.Provider;
 										log.Debug(_ => _("Auto provider has detected that the {0} provider is the one to use.", detectedProvider.DisplayName));
 
 										foreach (var childProviderTask in providersStreamsCache.Where(m => m.Provider != item.Provider))
