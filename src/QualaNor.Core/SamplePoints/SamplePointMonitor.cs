@@ -112,7 +112,7 @@ public class SamplePointMonitor : IDisposable
                 // Log debug
                 log.Debug(m => m("Attempting to process {0} sample point(s)...", samplePointCount));
 
-                // Targets created in this batch, so points of the same domain share one
+                // Targets created in this batch, so points of the same domain share one target.
                 var newTargets = new List<RadResponderTarget>();
 
                 // Get recipients
