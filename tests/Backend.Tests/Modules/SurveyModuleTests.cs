@@ -1,11 +1,13 @@
 using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
+using QualaNor.Authentication.Permissions;
 using QualaNor.Core.Authentication;
 using QualaNor.Core.Database;
 using QualaNor.Core.Database.Validation;
 using QualaNor.Core.DbModels;
 using QualaNor.Core.DbModels.SamplePoints;
 using QualaNor.Core.DbModels.SamplePoints.Abstractions;
+using QualaNor.Modules.IssueReturn.Authorization.Capabilities.DoseLimit;
 using QualaNor.Modules.Survey.Controllers;
 using QualaNor.Modules.Survey.Models;
 using QualaNor.Modules.Survey.Validation.EntityValidators;
@@ -80,5 +82,15 @@ public class SurveyModuleTests
             validate();
         else
             Assert.Throws<ValidationException>(validate);
+    }
+
+    [Fact]
+    public void Completing_a_sample_point_needs_the_edit_capability_not_the_view_one()
+    {
+        static string[] Actions(QualaNor.Core.Authentication.Capabilities.Abstractions.Capability capability)
+            => capability.Permissions.Where(m => m.ResourceType == AclResourceType.Action).Select(m => m.ResourcePath).ToArray();
+
+        Assert.DoesNotContain("/SamplePoints/CompleteSamplePoint", Actions(new CanViewSamplePointsCapability()));
+        Assert.Contains("/SamplePoints/CompleteSamplePoint", Actions(new CanEditSamplePointsCapability()));
     }
 }

@@ -26,6 +26,7 @@ namespace QualaNor.Modules.IssueReturn.Authorization.Capabilities.DoseLimit
             // strings, so they have to match the controller methods exactly.
             permissionsBuilder
                 .AddActionPermission<SamplePointsController>("Remove")
+                .AddActionPermission<SamplePointsController>("CompleteSamplePoint")
                 .AddActionPermission<GpsSamplePointsController>("Save")
                 .AddActionPermission<GpsSamplePointsController>("Remove")
                 .AddActionPermission<SpatialSamplePointsController>("Save")

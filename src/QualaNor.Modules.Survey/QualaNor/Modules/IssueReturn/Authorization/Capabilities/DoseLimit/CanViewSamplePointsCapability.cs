@@ -20,8 +20,8 @@ namespace QualaNor.Modules.IssueReturn.Authorization.Capabilities.DoseLimit
             ID = new Guid("399C326C-1F1A-4BDC-BC43-E6CCA50E3D76");
 
             // Grants read access to the generic, spatial and GPS sample point endpoints plus the
-            // views they render. CompleteSamplePoint is included here, so a view-only holder can
-            // also complete a sample point.
+            // views they render. Completing a sample point changes it, so CompleteSamplePoint is
+            // granted by CanEditSamplePointsCapability instead.
             permissionsBuilder
                 .AddActionPermission<SamplePointsController>(nameof(SamplePointsController.GetMany))
                 .AddActionPermission<SamplePointsController>(nameof(SamplePointsController.GetOne))
@@ -31,7 +31,6 @@ namespace QualaNor.Modules.IssueReturn.Authorization.Capabilities.DoseLimit
                 .AddActionPermission<GpsSamplePointsController>(nameof(GpsSamplePointsController.GetOne))
                 .AddActionPermission<SamplePointsController>(nameof(SamplePointsController.GetFilteredSamplePoints))
                 .AddActionPermission<SamplePointsController>(nameof(SamplePointsController.GetMeasurement))
-                .AddActionPermission<SamplePointsController>(nameof(SamplePointsController.CompleteSamplePoint))
                 .AddViewPermission("/Survey/Views/SamplePoint/Index.cshtml")
                 .AddViewPermission("/Survey/Views/SamplePoint/Overview.cshtml")
                 .AddViewPermission("/Survey/Views/Shared/SurveyHeader.cshtml")
