@@ -245,7 +245,9 @@ public class DataGridController : Select2OptionsApiController<DataGridConfigurat
 
 		foreach(var photoId in photoIdsToRemove)
 		{
-			var photo = db.Files.FirstOrDefault(x => x.ID == photoId);
+			// Only an image file that no asset or user shows as its photo can be a grid photo, so
+			// other features' files are never removed here.
+			var photo = db.Files.OfType<DbEntityFileEntity>().FirstOrDefault(x => x.ID == photoId && !db.Set<Asset>().Any(m => m.PhotoId == x.ID) && !db.Set<User>().Any(m => m.PhotoId == x.ID));
 			if (photo is not null)
 				db.Files.Remove(photo);
 		}
