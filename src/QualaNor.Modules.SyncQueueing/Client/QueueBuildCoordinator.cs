@@ -20,8 +20,8 @@ namespace QualaNor.Modules.SyncQueueing.Client
         private readonly IFullSyncApplicator fullSyncApplicator;
         private readonly ISyncStatePersistenceService syncStateTracker;
 
-        private readonly ConcurrentDictionary<Guid, Task> runningDomainBuilds =
-            new ConcurrentDictionary<Guid, Task>();
+        private readonly ConcurrentDictionary<Guid, Lazy<Task>> runningDomainBuilds =
+            new ConcurrentDictionary<Guid, Lazy<Task>>();
 
         public QueueBuildCoordinator(
             IFullSyncApplicator fullSyncApplicator,
@@ -45,13 +45,15 @@ namespace QualaNor.Modules.SyncQueueing.Client
                     log.Debug(m => m("Starting full-sync outbound queue build for domain {0}.", domainId));
 
                     // GetOrAdd allows us to check whether the value is about to be added by a competing
-                    // thread, and thus, this current method is the one that ends up adding it.
+                    // thread, and thus, this current method is the one that ends up adding it. The
+                    // factory may run on competing threads, so it only wraps the build in a Lazy;
+                    // the build starts once, from the Lazy that was stored.
                     var runningBuildTask = this.runningDomainBuilds.GetOrAdd(
                         domainId,
-                        async key =>
+                        key => new Lazy<Task>(async () =>
                         {
-                            // Set inside the factory so only a caller that built a task removes
-                            // the entry afterwards.
+                            // Set inside the stored Lazy's build so only the caller whose Lazy was
+                            // stored removes the entry afterwards.
                             added = true;
 
                             try
@@ -75,10 +77,10 @@ namespace QualaNor.Modules.SyncQueueing.Client
 
                                 syncStateTracker.PersistFullSyncState(domainId, FullSyncQueueStatus.QueueBuildFailed);
                             }
-                        });
+                        }));
 
 
-                    await runningBuildTask.ConfigureAwait(false);
+                    await runningBuildTask.Value.ConfigureAwait(false);
 
                     log.Debug(m => m("Finished full-sync outbound queue build for domain {0}.", domainId));
                 }
@@ -109,7 +111,7 @@ namespace QualaNor.Modules.SyncQueueing.Client
             {
                 log.Debug(m => m("Waiting for current full-sync outbound queue build for domain {0}.", domainId));
 
-                await existingBuildTask.WaitAsync(cancellationToken).ConfigureAwait(false);
+                await existingBuildTask.Value.WaitAsync(cancellationToken).ConfigureAwait(false);
 
                 log.Debug(m => m("Finished waiting for current full-sync outbound queue build for domain {0}.", domainId));
             }

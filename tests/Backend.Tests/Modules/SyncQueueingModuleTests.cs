@@ -1,6 +1,10 @@
+using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
 using QualaNor.Core.DbModels;
+using QualaNor.Core.Sync.Interfaces;
+using QualaNor.Modules.SyncQueueing.Client;
+using QualaNor.Modules.SyncQueueing.FullSync;
 using QualaNor.Modules.SyncQueueing.Ordering.EntityOrderers;
 using Sylenix.Observable.Interfaces;
 using Xunit;
@@ -57,5 +61,34 @@ public class SyncQueueingModuleTests
 
         Assert.Equal(5, all.Length);
         Assert.Equal(all.Skip(2).Select(m => m.ID), afterSecond.Select(m => m.ID));
+    }
+
+    private sealed class CountedBuild : IFullSyncApplicator, ISyncStatePersistenceService
+    {
+        private readonly Barrier starting = new(2);
+        public int Rebuilds;
+
+        public Task BuildFullSyncQueueForClient(Guid domainId, SyncClient syncClient, CancellationToken cancellationToken) => Task.CompletedTask;
+        public Task RebuildClientOutboundQueue(Guid domainId, CancellationToken cancellationToken) { Interlocked.Increment(ref Rebuilds); return Task.CompletedTask; }
+        public void PersistSyncConnectionState(ISyncConfig syncConfig, HubConnectionState newState) { }
+
+        // A second build starting meets the first one here; a lone build goes on after the wait.
+        public void PersistFullSyncState(Guid domainId, FullSyncQueueStatus newState)
+        {
+            if (newState == FullSyncQueueStatus.QueueBuilding)
+                starting.SignalAndWait(TimeSpan.FromSeconds(1));
+        }
+    }
+
+    [Fact]
+    public void Two_resumes_for_one_domain_at_once_rebuild_its_queue_once()
+    {
+        var build = new CountedBuild();
+        var coordinator = new QueueBuildCoordinator(build, build);
+        var domainId = Guid.NewGuid();
+
+        Task.WaitAll(Task.Run(() => coordinator.ResumeFullSyncQueueBuild(domainId)), Task.Run(() => coordinator.ResumeFullSyncQueueBuild(domainId)));
+
+        Assert.Equal(1, build.Rebuilds);
     }
 }
