@@ -1,7 +1,9 @@
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Logging;
+using Newtonsoft.Json;
 using QualaNor.TableStorage;
 using QualaNor.TableStorage.File;
+using QualaNor.TableStorage.RocksDb.Serialization;
 using Xunit;
 using Options = Microsoft.Extensions.Options.Options;
 
@@ -44,5 +46,18 @@ public class TableStorageTests
         var message = new LogMessage { Timestamp = DateTime.Now, Message = "local time" };
 
         await Assert.ThrowsAsync<TableStorageException>(() => storage.Insert(LogMessage.HandlerInfo.CreatePacket(Guid.Empty, message)));
+    }
+
+    [Fact]
+    public void Newtonsoft_storage_serializer_reads_stored_types_and_refuses_other_type_names()
+    {
+        var serializer = new NewtonsoftJsonStorageSerializer();
+        var message = new LogMessage(LogLevel.Error, "Tests", 3, "read failed", new InvalidOperationException("broken"));
+
+        var stored = (LogMessage)serializer.Deserialize(serializer.Serialize(message, typeof(LogMessage)), typeof(LogMessage));
+        Assert.Equal("broken", stored.Exception.Attributes["Message"]);
+
+        var other = System.Text.Encoding.UTF8.GetBytes("{\"$type\":\"System.Text.StringBuilder, System.Private.CoreLib\"}");
+        Assert.Throws<JsonSerializationException>(() => serializer.Deserialize(other, typeof(object)));
     }
 }
