@@ -1,8 +1,10 @@
 using Sylenix.Serialization.Converters;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Bson;
+using Newtonsoft.Json.Serialization;
 using System;
 using System.IO;
+using System.Linq;
 
 namespace Sylenix.Serialization.Bson
 {
@@ -16,9 +18,30 @@ namespace Sylenix.Serialization.Bson
                 S.Converters.Add(new PreciseIsoDateTimeConverter(3));
                 S.Converters.Add(new CastToStringJsonConverter());
                 S.TypeNameHandling = TypeNameHandling.Objects;
+                S.SerializationBinder = new StoredTypeBinder();
 
                 return S;
             }
+        }
+
+        /// <summary>
+        /// Binds a $type only to a type of this program, or to a generic collection, array or plain
+        /// value built from such types; any other type name is refused.
+        /// </summary>
+        private sealed class StoredTypeBinder : DefaultSerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                var type = base.BindToType(assemblyName, typeName);
+                return IsStoredType(type) ? type : throw new JsonSerializationException($"Type '{typeName}' is not allowed.");
+            }
+
+            private static bool IsStoredType(Type type) => type.HasElementType
+                ? IsStoredType(type.GetElementType())
+                : (type.IsValueType || type == typeof(string) || type == typeof(object)
+                    || type.Assembly == typeof(StoredTypeBinder).Assembly
+                    || type.IsGenericType && type.Namespace == "System.Collections.Generic")
+                  && type.GetGenericArguments().All(IsStoredType);
         }
 
         /// <summary>

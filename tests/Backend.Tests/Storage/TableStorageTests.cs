@@ -4,6 +4,7 @@ using Newtonsoft.Json;
 using QualaNor.TableStorage;
 using QualaNor.TableStorage.File;
 using QualaNor.TableStorage.RocksDb.Serialization;
+using Sylenix.Serialization.Bson;
 using Xunit;
 using Options = Microsoft.Extensions.Options.Options;
 
@@ -59,5 +60,17 @@ public class TableStorageTests
 
         var other = System.Text.Encoding.UTF8.GetBytes("{\"$type\":\"System.Text.StringBuilder, System.Private.CoreLib\"}");
         Assert.Throws<JsonSerializationException>(() => serializer.Deserialize(other, typeof(object)));
+    }
+
+    [Fact]
+    public void Bson_serializer_reads_stored_types_and_refuses_other_type_names()
+    {
+        var message = new LogMessage(LogLevel.Error, "Tests", 3, "read failed", new InvalidOperationException("broken"));
+
+        var stored = message.SerializeBsonNet().DeserializeBsonNet<LogMessage>();
+        Assert.Equal("broken", stored.Exception.Attributes["Message"]);
+
+        var other = new System.Text.StringBuilder().SerializeBsonNet();
+        Assert.Throws<JsonSerializationException>(() => other.DeserializeBsonNet<object>());
     }
 }
