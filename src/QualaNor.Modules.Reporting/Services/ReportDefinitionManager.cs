@@ -43,12 +43,13 @@ namespace QualaNor.Modules.Reporting.Services
         private readonly IAuthContext authContext;
 
         /// <summary>
-        /// Built-in reports merged with the stored rows on every listing. Each Revision group id
-        /// equals the report's ID, so callers look these up by ID. MasterReportId always points at
-        /// one of the first two entries, the portrait master (ed59989d-…) or the landscape master
-        /// (1d842c8a-…).
+        /// Built-in reports merged with the stored rows on every listing. Each read builds new
+        /// entries, so a save that turns one into a stored copy leaves the built-in report as it
+        /// is. Each Revision group id equals the report's ID, so callers look these up by ID.
+        /// MasterReportId always points at one of the first two entries, the portrait master
+        /// (ed59989d-…) or the landscape master (1d842c8a-…).
         /// </summary>
-        internal readonly IReadOnlyCollection<ReportDefinition> DEFAULT_REPORTS =
+        internal IReadOnlyCollection<ReportDefinition> DEFAULT_REPORTS =>
               new[]
               {
                   new ReportDefinition

@@ -172,4 +172,20 @@ public class ReportingModuleTests
         var copy = db.ReportDefinitions.AsNoTracking().Single(m => m.Title == "Dosimeters (copy)");
         Assert.Equal("Blank Report", XElement.Parse(copy.Xml).Attribute("DisplayName")?.Value);
     }
+
+    [Fact]
+    public async Task Saving_a_built_in_report_keeps_the_built_in_report_listed()
+    {
+        using var host = new LicensedBackEndHost();
+        var client = await host.AdminClient();
+        await host.AddModules(client, "QualaNor.Modules.Reporting");
+        using var scope = host.Services.CreateScope();
+        var auth = AuthContext.GetFullDomainAccess(scope.ServiceProvider.GetRequiredService<Domain>().ID);
+        var manager = scope.ServiceProvider.GetRequiredService<ReportDefinitionManagerFactory>()(auth);
+        var masterReport = new Guid("ed59989d-c397-4e5f-86a7-3f1b71f23599");
+
+        Assert.True(manager.SaveReport(masterReport, Encoding.UTF8.GetBytes(MASTER_LAYOUT)));
+
+        Assert.Contains(manager.GetAllReports(), m => m.ID == masterReport && m.IsDefault && m.Xml == null);
+    }
 }
