@@ -71,16 +71,16 @@ namespace QualaNor.TableStorage.Logging
                 }
 
                 int threadId = Thread.CurrentThread.ManagedThreadId;
-                var message = formatter(state, exception);
-                // Messages that format to null or empty are dropped and never cached.
-                if (string.IsNullOrEmpty(message))
-                {
-                    return;
-                }
-
                 LogMessage logMessage;
                 try
                 {
+                    var message = formatter(state, exception);
+                    // Messages that format to null or empty are dropped and never cached.
+                    if (string.IsNullOrEmpty(message))
+                    {
+                        return;
+                    }
+
                     logMessage = new LogMessage(logLevel, Name, threadId, string.Format("{0}", message), exception);
                 }
                 catch

@@ -1,7 +1,10 @@
+using Backend.Tests.Client;
 using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using QualaNor.TableStorage;
 using QualaNor.TableStorage.File;
+using QualaNor.TableStorage.Logging;
 using Xunit;
 using Options = Microsoft.Extensions.Options.Options;
 
@@ -44,5 +47,18 @@ public class TableStorageTests
         var message = new LogMessage { Timestamp = DateTime.Now, Message = "local time" };
 
         await Assert.ThrowsAsync<TableStorageException>(() => storage.Insert(LogMessage.HandlerInfo.CreatePacket(Guid.Empty, message)));
+    }
+
+    [Fact]
+    public async Task A_log_call_whose_arguments_do_not_fill_its_format_is_stored_as_the_format_failed_message()
+    {
+        ITableStorage storage = CreateFileStorage();
+        var from = DateTime.UtcNow.AddSeconds(-1);
+        using var provider = new TableStorageLoggerProvider((name, level) => true, false, new ServiceCollection().AddSingleton(storage).BuildServiceProvider());
+
+        provider.CreateLogger("Tests").LogWarning("{Asset} moved to {Zone}", "A-1");
+
+        await ClientOnBackEnd.Until(() => storage.GetLogs(from, DateTime.UtcNow.AddSeconds(1)).GetAwaiter().GetResult()
+            .Any(m => m.LogLevel == LogLevel.Error && m.Message.StartsWith("MESSAGE CANNOT BE FORMATTED")), 10);
     }
 }
