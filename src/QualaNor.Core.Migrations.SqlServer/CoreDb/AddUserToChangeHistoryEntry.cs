@@ -14,14 +14,13 @@ namespace QualaNor.Core.Migrations.SqlServer.CoreDb
         /// <inheritdoc />
         protected override void Up(MigrationBuilder migrationBuilder)
         {
-            // Existing rows receive 0 because the column is non-nullable and needs a value for
-            // every row already in the table.
+            // Nullable, as in the SQLite migration: existing rows get null, which the foreign key
+            // below accepts, where a default of 0 would name no user and stop the migration.
             migrationBuilder.AddColumn<int>(
                 name: "UserId",
                 table: "ChangeHistoryEntry",
                 type: "int",
-                nullable: false,
-                defaultValue: 0);
+                nullable: true);
 
             migrationBuilder.CreateIndex(
                 name: "IX_ChangeHistoryEntry_UserId",
