@@ -57,6 +57,19 @@ public class EpdFramingTests
     }
 
     [Fact]
+    public async Task A_Mk2_dose_threshold_write_comes_back_as_the_dose_threshold_layout()
+    {
+        var request = new Mk2WriteAlarmThresholdRequest { Hp10DoseWarning = 64, Hp10DoseAlarm = 128, Hp07DoseAlarm = 192 };
+        var bytes = Frame(0xABCDEF12, false, FrameType.Discovery, new Command(Mk2CommandId.Write_AlarmDoseThreshold, request));
+
+        var frame = await Read(bytes, FrameType.Discovery);
+
+        var command = Assert.Single(((CommandSessionData)frame.Session.Data).CommandList);
+        var thresholds = Assert.IsType<Mk2WriteAlarmThresholdRequest>(command.Data);
+        Assert.Equal((64u, 128u, 192u), (thresholds.Hp10DoseWarning, thresholds.Hp10DoseAlarm, thresholds.Hp07DoseAlarm));
+    }
+
+    [Fact]
     public async Task A_frame_whose_CRC_does_not_match_is_refused()
     {
         var bytes = Frame(123456, true, FrameType.Command, new Command(TruDoseCommandId.CountsId, new ReadCountsResponse { Counters = [] }, true));

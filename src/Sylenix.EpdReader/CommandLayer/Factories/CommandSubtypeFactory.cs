@@ -82,13 +82,13 @@ internal class CommandSubtypeFactory : ISubtypeFactory
                 case CommandId.Write_Config:
                     type = command.IsResponse ? typeof(EmptyResponse) : typeof(Mk2WriteConfigRequest);
                     break;
-                // The dose threshold write maps to the rate-off thresholds request, and the rate
-                // threshold write to the alarm threshold request.
+                // The dose threshold write maps to the alarm threshold request, and the rate
+                // threshold write to the rate-off thresholds request, as their reads do.
                 case CommandId.Write_AlarmDoseThreshold:
-                    type = command.IsResponse ? typeof(EmptyResponse) : typeof(Mk2WriteRateOffThresholdsRequest);
+                    type = command.IsResponse ? typeof(EmptyResponse) : typeof(Mk2WriteAlarmThresholdRequest);
                     break;
                 case CommandId.Write_AlarmRateThreshold:
-                    type = command.IsResponse ? typeof(EmptyResponse) : typeof(Mk2WriteAlarmThresholdRequest);
+                    type = command.IsResponse ? typeof(EmptyResponse) : typeof(Mk2WriteRateOffThresholdsRequest);
                     break;
                 case CommandId.Read_WearerId:
                     type = command.IsResponse ? typeof(Mk2ReadWearerIdResponse) : typeof(EmptyRequest);
