@@ -124,10 +124,13 @@ namespace BraviTra.Pages
         }
 
         /// <summary>
-        /// The catch keeps a failed setup from escaping this async void handler.
+        /// The catch keeps a failed setup from escaping this async void handler. Cancel disposes
+        /// the setup's client, which cancels its pending calls.
         /// </summary>
         private async void NextButton_Click(object sender, EventArgs e)
         {
+            tokenSource = new CancellationTokenSource();
+            using var cancelRegistration = tokenSource.Token.Register(() => ViewModel.Client?.Dispose());
             try
             {
                 await ViewModel.HandleSetupAsync();

@@ -293,6 +293,33 @@ public class ClientJobsTests(ClientOnBackEnd client) : IClassFixture<ClientOnBac
     }
 
     [Fact]
+    public async Task Cancel_on_the_getting_started_page_stops_a_setup_whose_server_does_not_answer()
+    {
+        await client.Onboarded;
+        var navigation = ((NavigationPage)Xamarin.Forms.Application.Current.MainPage).Navigation;
+        var silent = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+        silent.Start();
+        try
+        {
+            var start = new GettingStartedPage();
+            await navigation.PushAsync(start);
+            start.ViewModel.ServerUrl = $"http://127.0.0.1:{((IPEndPoint)silent.LocalEndpoint).Port}";
+
+            ClientOnBackEnd.Tap(ClientOnBackEnd.Named<View>(start, "NextButton"));
+            Assert.True(start.ViewModel.IsValidatingServerUrl);
+            ClientOnBackEnd.Tap(start, "CancelButton_Tapped");
+
+            await ClientOnBackEnd.Until(() => !start.ViewModel.IsValidatingServerUrl, seconds: 5);
+            Assert.Same(start, navigation.NavigationStack.Last());
+            await navigation.PopAsync();
+        }
+        finally
+        {
+            silent.Stop();
+        }
+    }
+
+    [Fact]
     public async Task The_onboarding_page_gone_back_to_goes_on_again()
     {
         var master = await client.Onboarded;
