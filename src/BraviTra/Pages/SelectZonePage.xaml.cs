@@ -128,14 +128,14 @@ namespace BraviTra.Pages
                             }
 
                             Application.Current.MainPage = new NavigationPage(await App.GetMainPage().ConfigureAwait(true));
+
+                            this.ViewModel.Dispose();
                         }
                     }
                     finally
                     {
                         setupViewModel.IsCompleting = false;
                     }
-
-                    this.ViewModel.Dispose();
                 }
             }
             catch (Exception ex)
