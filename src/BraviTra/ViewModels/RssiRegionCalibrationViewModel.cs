@@ -39,6 +39,7 @@ public class RssiRegionCalibrationViewModel : NotifyPropertyChanged
   public void Reset()
   {
     measurements = null;
+    SendPropertyChanged(nameof(AverageRssi));
     Progress = 0;
   }
 
@@ -69,6 +70,7 @@ public class RssiRegionCalibrationViewModel : NotifyPropertyChanged
       // There is no timeout, so this waits until ten changes have arrived.
       _ = await tcs.Task.ConfigureAwait(false);
       measurements = m;
+      SendPropertyChanged(nameof(AverageRssi));
     }
     finally
     {

@@ -320,6 +320,24 @@ public class ClientJobsTests(ClientOnBackEnd client) : IClassFixture<ClientOnBac
     }
 
     [Fact]
+    public async Task A_finished_RSSI_calibration_tells_its_view_the_new_average()
+    {
+        await client.Onboarded;
+        var record = new BraviTra.ViewModels.TelemetryDiagnosticsRecord(new EpdSensorType().SensorTypes.First(), "424242");
+        var region = new BraviTra.ViewModels.RssiRegionCalibrationViewModel();
+        var changed = new List<string>();
+        region.PropertyChanged += (_, e) => changed.Add(e.PropertyName);
+
+        var calibration = region.Calibrate(record);
+        for (var i = 0; i < BraviTra.ViewModels.RssiRegionCalibrationViewModel.REQUIRED_MEASUREMENT_COUNT; i++)
+            record.Update(new EpdMeasurement { Timestamp = DateTime.UtcNow, Info = new QualaNor.Providers.MeasurementInfo(60) });
+        await calibration;
+
+        Assert.Equal(60, region.AverageRssi);
+        Assert.Contains(nameof(region.AverageRssi), changed);
+    }
+
+    [Fact]
     public async Task The_onboarding_page_gone_back_to_goes_on_again()
     {
         var master = await client.Onboarded;
