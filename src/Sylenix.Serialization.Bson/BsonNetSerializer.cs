@@ -28,7 +28,7 @@ namespace Sylenix.Serialization.Bson
         /// Binds a $type only to a type of this program, or to a generic collection, array or plain
         /// value built from such types; any other type name is refused.
         /// </summary>
-        private sealed class StoredTypeBinder : DefaultSerializationBinder
+        public sealed class StoredTypeBinder : DefaultSerializationBinder
         {
             public override Type BindToType(string assemblyName, string typeName)
             {

@@ -1,5 +1,5 @@
 using Newtonsoft.Json;
-using Newtonsoft.Json.Serialization;
+using Sylenix.Serialization.Bson;
 using System.Text;
 
 namespace QualaNor.TableStorage.RocksDb.Serialization;
@@ -13,28 +13,8 @@ public class NewtonsoftJsonStorageSerializer : IStorageSerializer
     private static readonly JsonSerializerSettings Settings = new()
     {
         TypeNameHandling = TypeNameHandling.Objects,
-        SerializationBinder = new StoredTypeBinder()
+        SerializationBinder = new BsonNetSerializer.StoredTypeBinder()
     };
-
-    /// <summary>
-    /// Binds a $type only to a type of this program, or to a generic collection, array or plain
-    /// value built from such types; any other type name is refused.
-    /// </summary>
-    private sealed class StoredTypeBinder : DefaultSerializationBinder
-    {
-        public override Type BindToType(string assemblyName, string typeName)
-        {
-            var type = base.BindToType(assemblyName, typeName);
-            return IsStoredType(type) ? type : throw new JsonSerializationException($"Type '{typeName}' is not allowed.");
-        }
-
-        private static bool IsStoredType(Type type) => type.HasElementType
-            ? IsStoredType(type.GetElementType())
-            : (type.IsValueType || type == typeof(string) || type == typeof(object)
-                || type.Assembly == typeof(StoredTypeBinder).Assembly
-                || type.IsGenericType && type.Namespace == "System.Collections.Generic")
-              && type.GetGenericArguments().All(IsStoredType);
-    }
 
     public byte[] Serialize(object value, Type type)
     {
