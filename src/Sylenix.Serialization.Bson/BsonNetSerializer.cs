@@ -25,8 +25,9 @@ namespace Sylenix.Serialization.Bson
         }
 
         /// <summary>
-        /// Binds a $type only to a type of this program, or to a generic collection, array or plain
-        /// value built from such types; any other type name is refused.
+        /// Binds a $type only to a type of this program (built in, or built at run time on one of
+        /// its types, as custom measurements are), or to a generic collection, array or plain value
+        /// built from such types; any other type name is refused.
         /// </summary>
         public sealed class StoredTypeBinder : DefaultSerializationBinder
         {
@@ -40,6 +41,7 @@ namespace Sylenix.Serialization.Bson
                 ? IsStoredType(type.GetElementType())
                 : (type.IsValueType || type == typeof(string) || type == typeof(object)
                     || type.Assembly == typeof(StoredTypeBinder).Assembly
+                    || type.Assembly.IsDynamic && type.BaseType?.Assembly == typeof(StoredTypeBinder).Assembly
                     || type.IsGenericType && type.Namespace == "System.Collections.Generic")
                   && type.GetGenericArguments().All(IsStoredType);
         }
