@@ -10,6 +10,11 @@ namespace Sylenix.Serialization.Bson
 {
     public static class BsonNetSerializer
     {
+        /// <summary>
+        /// One binder for every serializer, so the type names it has looked up stay cached.
+        /// </summary>
+        private static readonly StoredTypeBinder binder = new StoredTypeBinder();
+
         private static JsonSerializer serializer
         {
             get
@@ -18,7 +23,7 @@ namespace Sylenix.Serialization.Bson
                 S.Converters.Add(new PreciseIsoDateTimeConverter(3));
                 S.Converters.Add(new CastToStringJsonConverter());
                 S.TypeNameHandling = TypeNameHandling.Objects;
-                S.SerializationBinder = new StoredTypeBinder();
+                S.SerializationBinder = binder;
 
                 return S;
             }
