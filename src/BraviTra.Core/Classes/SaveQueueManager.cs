@@ -8,8 +8,8 @@ using System.Threading.Tasks;
 namespace BraviTra.Core.Classes
 {
     /// <summary>
-    /// Runs save requests one at a time in arrival order. The isSaving flag is not synchronised, so
-    /// callers are expected to add requests from one context at a time.
+    /// Runs save requests one at a time in arrival order. The queue and the isSaving flag are only
+    /// touched under a lock on the queue, so requests may be added from any thread.
     /// </summary>
     public class SaveQueueManager<T> where T : Entity
     {
@@ -24,11 +24,17 @@ namespace BraviTra.Core.Classes
 
             var saveRequest = new SaveRequest { TaskToRun = task, TaskCompletionSource = tcs, Callback = callback };
 
-            saveQueue.Enqueue(saveRequest);
+            bool startProcessing;
+            lock (saveQueue)
+            {
+                saveQueue.Enqueue(saveRequest);
+                startProcessing = !isSaving;
+                isSaving = true;
+            }
 
             // Only the first caller drives processing; callers arriving while a save runs just
             // wait on their own completion source.
-            if (!isSaving)
+            if (startProcessing)
             {
                 await ProcessNextRequestAsync().ConfigureAwait(false);
             }
@@ -41,14 +47,17 @@ namespace BraviTra.Core.Classes
         public void ClearQueue()
         {
             // Refused during a save so a request being handled is not dropped halfway.
-            if (!isSaving) 
+            lock (saveQueue)
             {
-                saveQueue.Clear();
-                log.Debug(m => m("Clearing queue."));
-            }
-            else 
-            {
-                log.Warn(m => m("Cannot clear the queue while saving."));
+                if (!isSaving) 
+                {
+                    saveQueue.Clear();
+                    log.Debug(m => m("Clearing queue."));
+                }
+                else 
+                {
+                    log.Warn(m => m("Cannot clear the queue while saving."));
+                }
             }
         }
 
@@ -59,8 +68,10 @@ namespace BraviTra.Core.Classes
 
             try
             {
-                isSaving = true;
-                var currentRequest = saveQueue.Dequeue();
+                // isSaving was set under the lock by the caller that started this loop.
+                SaveRequest currentRequest;
+                lock (saveQueue)
+                    currentRequest = saveQueue.Dequeue();
                 try
                 {
                     var t = await currentRequest.TaskToRun().ConfigureAwait(false);
@@ -84,12 +95,15 @@ namespace BraviTra.Core.Classes
             }
             finally
             {
-                isSaving = false;
+                // The flag stays set while requests remain, so no second caller starts a loop
+                // between this check and the recursion below.
+                lock (saveQueue)
+                    isSaving = saveQueue.Count > 0;
             }
 
             // Recursion drains requests queued while this one ran, each handled by whichever
             // caller started processing.
-            if (saveQueue.Count > 0)
+            if (isSaving)
                 await ProcessNextRequestAsync().ConfigureAwait(false);
         }
 
