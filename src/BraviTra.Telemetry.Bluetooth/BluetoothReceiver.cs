@@ -60,7 +60,7 @@ namespace BraviTra.Telemetry.Bluetooth
             radFlashAnnounceProvider.BytesReceived += MonitoringStream_BytesReceived;
 
             // Every status change runs OnSerialConnectionStatusChanged, which starts scanning and
-            // the provider readers on Open and cancels any pending scan retry otherwise.
+            // the provider readers on Open and cancels any pending scan retry and scan otherwise.
             this.AttachPropertyChanged<BluetoothReceiver>(m => m.SerialConnectionStatus, this.OnSerialConnectionStatusChanged);
 
             duplicateDataCache = new InMemoryCacheClient<string, string>();
@@ -165,6 +165,10 @@ namespace BraviTra.Telemetry.Bluetooth
                 connectedCts?.Cancel();
                 connectedCts?.Dispose();
                 connectedCts = null;
+                // The previous session's scan is released too, so an adapter that goes off and on
+                // again gets one new scan instead of another one beside the old.
+                scanningObservable?.Dispose();
+                scanningObservable = null;
 
                 if (SerialConnectionStatus == ConnectionStatus.Connected)
                 {

@@ -1,10 +1,16 @@
 using System.Data.HashFunction.CRC;
 using System.IO.Pipelines;
+using System.Reactive.Linq;
+using System.Reactive.Subjects;
 using System.Text;
 using System.Threading.Channels;
 using MessagePack;
 using MessagePack.Resolvers;
+using BraviTra.ComPort.Bluetooth;
+using BraviTra.Telemetry.Bluetooth;
 using Newtonsoft.Json;
+using Plugin.BluetoothLE;
+using Sylenix.CS.Models;
 using Sylenix.CS.Universal.Converters;
 using Sylenix.IO.Bluetooth;
 using Sylenix.IO.Bluetooth.Advertisements.RadFlash;
@@ -129,5 +135,36 @@ public class BluetoothProtocolTests
             port.Push(scanResult);
 
         Assert.True(await interop.Connect([1, 2, 3, 4, 5, 6], CancellationToken.None));
+    }
+
+    /// <summary>An adapter the test powers off and on; counts the scans running on it.</summary>
+    private sealed class SwitchedAdapter : AbstractAdapter
+    {
+        public Subject<AdapterStatus> Power { get; } = new();
+        public int Scans { get; private set; }
+        public override string DeviceName => "BLE";
+        public override AdapterStatus Status { get; protected set; } = AdapterStatus.PoweredOn;
+        public override AdapterFeatures Features => AdapterFeatures.None;
+        public override bool IsScanning { get; protected set; }
+        public override IObservable<IScanResult> Scan(ScanConfig config = null) => Observable.Create<IScanResult>(_ => { Scans++; return () => Scans--; });
+        public override void StopScan() { }
+        public override IObservable<AdapterStatus> WhenStatusChanged() => Power;
+        public override IObservable<Plugin.BluetoothLE.Server.IGattServer> CreateGattServer() => throw new NotSupportedException();
+    }
+
+    [Fact]
+    public async Task A_Bluetooth_receiver_whose_adapter_went_off_and_on_stops_scanning_when_stopped()
+    {
+        NotifyPropertyChanged.IsGuiThreadFunc = () => false;
+        var adapter = new SwitchedAdapter();
+        var receiver = new BluetoothReceiver(new BluetoothPort(adapter));
+        await receiver.StartReceiving(CancellationToken.None);
+        adapter.Power.OnNext(AdapterStatus.PoweredOn);
+        adapter.Power.OnNext(AdapterStatus.PoweredOff);
+        adapter.Power.OnNext(AdapterStatus.PoweredOn);
+        Assert.Equal(1, adapter.Scans);
+
+        await receiver.StopReceiving(CancellationToken.None);
+        Assert.Equal(0, adapter.Scans);
     }
 }
