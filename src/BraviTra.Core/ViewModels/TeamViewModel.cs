@@ -35,12 +35,12 @@ namespace BraviTra.Core.ViewModels
 
         public override void Dispose()
         {
-            DetachPropertyChanging<TeamViewModel>(m => m.Records,
-                OnRecordsChanging);
             base.Dispose();
             // Clearing Records after base disposal runs OnRecordsChanging, which detaches from the
-            // last collection.
+            // last collection, so its own handler is detached only after that.
             Records = null;
+            DetachPropertyChanging<TeamViewModel>(m => m.Records,
+                OnRecordsChanging);
         }
 
         private RemoteObservableCollection<IssueReturnRecord>? records;

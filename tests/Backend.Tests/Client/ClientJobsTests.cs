@@ -320,6 +320,30 @@ public class ClientJobsTests(ClientOnBackEnd client) : IClassFixture<ClientOnBac
     }
 
     [Fact]
+    public async Task A_disposed_team_view_model_lets_go_of_its_records_and_their_rows()
+    {
+        var master = await client.Onboarded;
+        var epd = new EpdSensorType().SensorTypes.Single(m => m.MeasurementType == typeof(EpdMeasurement));
+        var asset = new Sensor { ID = Guid.NewGuid(), AssetTypeId = epd.ID, SerialNo = "888888", IsEnabled = true };
+        using (var db = client.Db())
+        {
+            db.Assets.Add(asset);
+            db.IssueReturnRecords.Add(new IssueReturnRecord
+            {
+                ID = Guid.NewGuid(), AssetId = asset.ID, UserId = db.Users.Single(m => m.UserNumber == "U100").ID, Type = IssueReturnRecordType.Manual,
+                ZoneId = db.Zones.Single(m => m.Name == "Gate 1").ID, DateIssued = DateTimeOffset.UtcNow
+            });
+            db.SaveChanges();
+        }
+        var team = new TeamViewModel(master.ViewModel);
+        await ClientOnBackEnd.Until(() => team.Rows.Any(m => m.Record.AssetId == asset.ID));
+
+        team.Dispose();
+
+        Assert.Empty(team.Rows);
+    }
+
+    [Fact]
     public async Task A_finished_RSSI_calibration_tells_its_view_the_new_average()
     {
         await client.Onboarded;
