@@ -66,6 +66,7 @@ namespace BraviTra.Core.Classes
             if (saveQueue.Count == 0)
                 return;
 
+            bool moreRequests = false;
             try
             {
                 // isSaving was set under the lock by the caller that started this loop.
@@ -98,12 +99,13 @@ namespace BraviTra.Core.Classes
                 // The flag stays set while requests remain, so no second caller starts a loop
                 // between this check and the recursion below.
                 lock (saveQueue)
-                    isSaving = saveQueue.Count > 0;
+                    moreRequests = isSaving = saveQueue.Count > 0;
             }
 
             // Recursion drains requests queued while this one ran, each handled by whichever
-            // caller started processing.
-            if (isSaving)
+            // caller started processing; the flag is read under the lock above, as a caller that
+            // finds it cleared starts its own loop.
+            if (moreRequests)
                 await ProcessNextRequestAsync().ConfigureAwait(false);
         }
 
