@@ -32,11 +32,11 @@ public enum MoveType
     [Display(nameof(MoveType_Unirradiated), typeof(LocalizedText))]
     Unirradiated,
 
-    /// <summary>An internal move between zones, e.g. an asset returned into another zone than its current one.</summary>
+    /// <summary>An internal move between zones, e.g. an asset returned into another zone than its current one, or new assets saved with a zone, placing them there.</summary>
     [Display(nameof(MoveType_Internal), typeof(LocalizedText))]
     Internal,
 
-    /// <summary>An internal move made when new assets are saved with a zone, placing them there.</summary>
+    /// <summary>An asset missing internally; no move the program makes is of this type.</summary>
     [Display(nameof(MoveType_InternallyMissing), typeof(LocalizedText))]
     InternallyMissing
 }

@@ -45,6 +45,29 @@ public class LabelPrinterSaveTests
     }
 
     [Fact]
+    public async Task New_sensors_saved_with_a_zone_are_placed_there_by_an_internal_move()
+    {
+        using var host = new LicensedBackEndHost();
+        var client = await host.AdminClient();
+        var zone = new Zone { Name = "Store" };
+        Guid epdId;
+        using (var db = host.Db())
+        {
+            epdId = db.AssetTypes.OfType<QualaNor.SensorTypes.SensorType>().Single(m => m.Name == "EPD").ID;
+            db.Zones.Add(zone);
+            db.SaveChanges();
+        }
+
+        var saved = await client.PostAsync("/Sensors/Save", BackEndHost.Form(("Asset.ID", Guid.Empty.ToString()), ("Asset.SerialNo", "EPD-5"), ("Asset.AssetTypeId", epdId.ToString()), ("ZoneId", zone.ID.ToString())));
+
+        Assert.Contains("\"Successful\":true", await saved.Content.ReadAsStringAsync());
+        using var check = host.Db();
+        var move = check.BatchMoveRecords.Single();
+        Assert.Equal((MoveType.Internal, zone.ID), (move.MoveType, move.ZoneId));
+        Assert.Equal(zone.ID, check.Sensors.Single(m => m.SerialNo == "EPD-5").CurrentMoveZoneId);
+    }
+
+    [Fact]
     public async Task A_printer_whose_connection_drops_is_marked_offline()
     {
         using var host = new LicensedBackEndHost();

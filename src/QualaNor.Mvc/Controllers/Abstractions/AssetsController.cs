@@ -463,7 +463,7 @@ public abstract class AssetsController<TAsset, TFilter> : Select2OptionsApiContr
                 batchMoveRecord.IssuePeriod = new DateTime(utcNow.Year, utcNow.Month, 1, 0, 0, 0, DateTimeKind.Utc);
                 batchMoveRecord.BatchNo = batchMoveRecordManager.GetNextBatchNo(string.Empty);
                 batchMoveRecord.ZoneId = request.ZoneId.Value;
-                batchMoveRecord.MoveType = MoveType.InternallyMissing;
+                batchMoveRecord.MoveType = MoveType.Internal;
 
                 db.BatchMoveRecords.Add(batchMoveRecord);
             }
