@@ -69,11 +69,11 @@ namespace QualaNor.Mvc.Services {
                 if (existingProvider is not CustomProvider customExistingProvider) {
                     throw new Exception(LocalizedText.ProviderAccessor_OverrideSystemProvider_Exception);
                 }
-                // Single throws if no sensor type, or more than one, matches the configured ID.
-                // The sensor type is set before the update and set again for new providers, so the
-                // configuration always carries a resolved sensor type.
-                customExistingProvider.Configuration.SensorType = sensorTypeAccessor.SensorTypes.Single(x => x.ID == customExistingProvider.Configuration.SensorTypeId);
                 customProviderFactory.UpdateProvider(customExistingProvider, providerDefinition);
+                // Single throws if no sensor type, or more than one, matches the configured ID.
+                // The sensor type is resolved from the new configuration's ID after the update, as
+                // for new providers, so the configuration always carries its own sensor type.
+                customExistingProvider.Configuration.SensorType = sensorTypeAccessor.SensorTypes.Single(x => x.ID == customExistingProvider.Configuration.SensorTypeId);
                 providerLookup.AddOrUpdate(existingProvider.Name, customExistingProvider);
             } else {
                 var newProvider = customProviderFactory.GetProvider(providerDefinition);

@@ -40,15 +40,15 @@ public class SensorInterfaceTests
         }
     }
 
-    private static async Task<CustomSensorType> SaveCustomSensorType(HttpClient client, LicensedBackEndHost host)
+    private static async Task<CustomSensorType> SaveCustomSensorType(HttpClient client, LicensedBackEndHost host, string displayName = "Weather station")
     {
-        var saved = await client.PostAsync("/CustomSensorTypes/Save", BackEndHost.Form(("ID", Guid.Empty.ToString()), ("DisplayName", "Weather station"),
+        var saved = await client.PostAsync("/CustomSensorTypes/Save", BackEndHost.Form(("ID", Guid.Empty.ToString()), ("DisplayName", displayName),
             ("CustomMeasurementConfiguration.CustomMeasurementProperties[0].Name", "Temperature"),
             ("CustomMeasurementConfiguration.CustomMeasurementProperties[0].DisplayName", "Temperature"),
             ("CustomMeasurementConfiguration.CustomMeasurementProperties[0].TypeName", "Double")));
         Assert.Contains("\"Successful\":true", await saved.Content.ReadAsStringAsync());
         using var db = host.Db();
-        return db.AssetTypes.OfType<CustomSensorType>().Single();
+        return db.AssetTypes.OfType<CustomSensorType>().Single(m => m.DisplayName == displayName);
     }
 
     [Fact]
@@ -80,6 +80,27 @@ public class SensorInterfaceTests
         var provider = host.Services.GetRequiredService<IProviderAccessor>().FindByName("ModbusHR");
         Assert.Equal(sensorType.ID, Assert.IsType<QualaNor.Providers.Custom.Modbus.ModbusCustomProvider>(provider).Configuration.SensorType.ID);
         Assert.Contains("\"Successful\":false", await Save());
+    }
+
+    [Fact]
+    public async Task A_custom_provider_updated_to_another_sensor_type_takes_that_type()
+    {
+        using var host = new LicensedBackEndHost();
+        var client = await host.AdminClient();
+        var first = await SaveCustomSensorType(client, host);
+        var second = await SaveCustomSensorType(client, host, "Rain gauge");
+        CustomProviderDefinition Definition(CustomSensorType sensorType) => new()
+        {
+            Name = "ModbusHR", PollInterval = TimeSpan.FromSeconds(5), CustomProviderType = QualaNor.Providers.Custom.CustomProviderType.Modbus, SensorTypeId = sensorType.ID,
+            Json = "{\"Protocol\":\"Tcp\",\"RegisterMappings\":[{\"RegisterAddress\":0,\"RegisterType\":\"HoldingRegister\",\"MeasurementPropertyName\":\"Temperature\"}]}",
+        };
+        var registrator = host.Services.GetRequiredService<IProviderRegistrator>();
+
+        registrator.RegisterOrUpdateCustomProvider(Definition(first));
+        registrator.RegisterOrUpdateCustomProvider(Definition(second));
+
+        var provider = Assert.IsType<QualaNor.Providers.Custom.Modbus.ModbusCustomProvider>(host.Services.GetRequiredService<IProviderAccessor>().FindByName("ModbusHR"));
+        Assert.Equal(second.ID, provider.Configuration.SensorType.ID);
     }
 
     [Fact]
