@@ -168,6 +168,11 @@ namespace QualaNor.Modules.IssueReturn.Controllers
                     // object field by field. Without the include, the type tests below would find
                     // nothing and silently copy no dose values.
                     var record = db.IssueReturnRecords.Include(m => m.ReturnResult).First(m => m.ID == viewModel.ID);
+                    // The stored record must be an adjustment too, so an issue or return record is
+                    // not overwritten through an adjustment-typed payload carrying its ID.
+                    if (record.Type != IssueReturnRecordType.Adjust)
+                        throw new NotSupportedException(
+                            $"Issue/return records must be adjustments to be modified using {nameof(IssueReturnRecordsController)}.{nameof(SaveDoseRecord)}.");
                     record.UserId = viewModel.UserId;
                     record.DateIssued = viewModel.DateIssued;
                     record.DateReturned = viewModel.DateReturned;

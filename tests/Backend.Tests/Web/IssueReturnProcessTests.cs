@@ -59,4 +59,40 @@ public class IssueReturnProcessTests
         // Nothing is left open to return a second time.
         Assert.Contains("\"Successful\":false", await Post("Return", new NewReturnRequest { Reason = "Again", Records = [ManualReturn(sensors[0])] }));
     }
+
+    [Fact]
+    public async Task A_dose_adjustment_save_edits_an_adjustment_and_leaves_a_returned_issue_as_it_was()
+    {
+        using var host = new LicensedBackEndHost();
+        var client = await host.AdminClient();
+        await host.AddModules(client, "QualaNor.Modules.IssueReturn");
+        var issued = DateTimeOffset.UtcNow.AddHours(-8);
+        User ann = new() { FirstName = "Ann", LastName = "Lee", RoleId = FixedRoleProvider.Instance.Technician.ID }, bob = new() { FirstName = "Bob", LastName = "Ray", RoleId = FixedRoleProvider.Instance.Technician.ID };
+        IssueReturnRecord Record(IssueReturnRecordType type, Sensor sensor) => new() { Type = type, Asset = sensor, User = ann, DateIssued = issued, DateReturned = issued.AddHours(8), Reason = "End of shift" };
+        IssueReturnRecord manual, adjustment;
+        using (var db = host.Db())
+        {
+            var epd = db.AssetTypes.OfType<SensorType>().Single(m => m.Name == "EPD");
+            db.Users.AddRange(ann, bob);
+            manual = Record(IssueReturnRecordType.Manual, new Sensor { SerialNo = "EPD-1", AssetTypeId = epd.ID });
+            adjustment = Record(IssueReturnRecordType.Adjustment, new Sensor { SerialNo = "EPD-2", AssetTypeId = epd.ID });
+            adjustment.ReturnResult = new QualaNor.SensorTypes.Epd.EpdResult { SerialNo = "EPD-2" };
+            db.IssueReturnRecords.AddRange(manual, adjustment);
+            db.SaveChanges();
+        }
+        async Task<string> SaveAsBobsAdjustment(IssueReturnRecord record)
+            => await (await client.PostAsync("/IssueReturnRecords/SaveDoseRecord", BackEndHost.Form(("ID", record.ID.ToString()), ("Type", "Adjustment"),
+                ("AssetId", record.AssetId.ToString()), ("UserId", bob.ID.ToString()), ("DateIssued", issued.AddHours(1).ToString("o")), ("DateReturned", issued.AddHours(2).ToString("o"))))).Content.ReadAsStringAsync();
+        IssueReturnRecord Stored(IssueReturnRecord record)
+        {
+            using var db = host.Db();
+            return db.IssueReturnRecords.Single(m => m.ID == record.ID);
+        }
+
+        Assert.Contains("\"Successful\":true", await SaveAsBobsAdjustment(adjustment));
+        Assert.Equal((bob.ID, issued.AddHours(2)), (Stored(adjustment).UserId, Stored(adjustment).DateReturned));
+
+        Assert.Contains("\"Successful\":false", await SaveAsBobsAdjustment(manual));
+        Assert.Equal((IssueReturnRecordType.Manual, ann.ID, issued, issued.AddHours(8)), (Stored(manual).Type, Stored(manual).UserId, Stored(manual).DateIssued, Stored(manual).DateReturned));
+    }
 }
