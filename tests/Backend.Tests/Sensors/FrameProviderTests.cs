@@ -2,11 +2,14 @@ using System.Data.HashFunction.CRC;
 using QualaNor.Providers;
 using QualaNor.Providers.Custom;
 using QualaNor.Providers.Custom.Modbus;
+using QualaNor.Providers.RadEye;
 using QualaNor.Providers.RadFlash;
 using QualaNor.SensorTypes;
 using QualaNor.SensorTypes.HeartRateMonitor;
+using QualaNor.SensorTypes.RadEye;
 using QualaNor.SensorTypes.RadFlash;
 using Xunit;
+using RadEyeFrameType = QualaNor.Providers.RadEye.Framing.FrameType;
 
 namespace Backend.Tests.Sensors;
 
@@ -61,6 +64,27 @@ public class FrameProviderTests
         payload[7] ^= 0xFF;
         provider.Enqueue(payload);
         Assert.Null(await provider.ReadAsync(CancellationToken.None));
+    }
+
+    [Fact]
+    public async Task RadEye_announce_reads_SPRD_GN_count_rates_sent_in_tenths_of_cpm()
+    {
+        using var provider = new RadEyeAnnounceProvider();
+        byte sequence = 0;
+        async Task<MeasurementReceivedEventArgs> Announce(RadEyeFrameType type, byte[] frame)
+        {
+            provider.Enqueue([60, 1, 2, 3, 4, 5, 6, sequence++, (byte)type, .. frame]);
+            return await provider.ReadAsync(CancellationToken.None);
+        }
+
+        await Announce(RadEyeFrameType.Type, [.. "SPRD-GN\0"u8, 20, 0, 37, 0]);
+        await Announce(RadEyeFrameType.SerialNumber, [.. "12345"u8, .. new byte[15]]);
+        // Unit code 2 (tenths of cpm) for both count rates: 600 is 60 cpm, 1 cps.
+        await Announce(RadEyeFrameType.ValueUnits, [2, 0, 0, 0x02, .. BitConverter.GetBytes(600u), .. new byte[12]]);
+        var args = await Announce(RadEyeFrameType.AutoStatus, [.. new byte[14], .. BitConverter.GetBytes(1200u), 100, 0]);
+
+        var measurement = Assert.IsType<RadEyeMeasurement>(args.Measurements.Single());
+        Assert.Equal((1.0, 2.0), (measurement.CountRate2, measurement.CountRate));
     }
 
     private class Definition : ICustomProviderDefinition

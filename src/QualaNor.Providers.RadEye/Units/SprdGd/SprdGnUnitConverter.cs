@@ -46,6 +46,19 @@ namespace QualaNor.Providers.RadEye.Units.SprdGd
         #region Static/Constant Fields
         private static readonly DoseRateValueUnit[] DOSE_RATE_UNITS = new[] { DoseRateValueUnit.Svh, DoseRateValueUnit.Gyh, DoseRateValueUnit.Rh, DoseRateValueUnit.Remh };
         private static readonly CountRateValueUnit[] COUNT_RATE_UNITS = new[] { CountRateValueUnit.cpm, CountRateValueUnit.cps, CountRateValueUnit.tenthCpm, CountRateValueUnit.hundredthCps };
+
+        /// <summary>
+        /// The tenthCpm code carries the rate in tenths of counts per minute, so a raw 600 is
+        /// 60 cpm, which is 1 cps stored.
+        /// </summary>
+        private static Unit<CountRate> TenthsOfCountsPerMinute => new Unit<CountRate>
+        {
+            Name = "Tenths of counts per minute",
+            DisplayName = CountRate.CountsPerMinute.DisplayName,
+            FromStorageUnit = (cps) => cps * 600,
+            ToStorageUnit = (tenthCpm) => tenthCpm / 600,
+            Precision = 1
+        };
         #endregion
 
 
@@ -92,9 +105,8 @@ namespace QualaNor.Providers.RadEye.Units.SprdGd
                     entry.CountRate2Unit = CountRate.CountsPerMinute;
                     break;
 
-                // tenthCpm is stored as plain counts per minute, the same as cpm.
                 case CountRateValueUnit.tenthCpm:
-                    entry.CountRate2Unit = CountRate.CountsPerMinute;
+                    entry.CountRate2Unit = TenthsOfCountsPerMinute;
                     break;
 
                 case CountRateValueUnit.hundredthCps:
@@ -119,7 +131,7 @@ namespace QualaNor.Providers.RadEye.Units.SprdGd
                     break;
 
                 case CountRateValueUnit.tenthCpm:
-                    entry.CountRateUnit = CountRate.CountsPerMinute;
+                    entry.CountRateUnit = TenthsOfCountsPerMinute;
                     break;
 
                 case CountRateValueUnit.hundredthCps:
@@ -194,8 +206,7 @@ namespace QualaNor.Providers.RadEye.Units.SprdGd
 
         #region UnitConverter methods
         /// <summary>
-        /// Returns null for unknown codes. tenthCpm maps to CountsPerMinute here too, so a
-        /// tenth-scaled value is not rescaled.
+        /// Returns null for unknown codes.
         /// </summary>
         private Unit GetCountRateUnitConverter(CountRateValueUnit rateUnit)
         {
@@ -212,7 +223,7 @@ namespace QualaNor.Providers.RadEye.Units.SprdGd
                     break;
 
                 case CountRateValueUnit.tenthCpm:
-                    result = CountRate.CountsPerMinute;
+                    result = TenthsOfCountsPerMinute;
                     break;
 
                 case CountRateValueUnit.hundredthCps:
@@ -245,7 +256,7 @@ namespace QualaNor.Providers.RadEye.Units.SprdGd
                     break;
 
                 case CountRateValueUnit.tenthCpm:
-                    result = CountRate.CountsPerMinute;
+                    result = TenthsOfCountsPerMinute;
                     break;
 
                 case CountRateValueUnit.hundredthCps:
