@@ -120,10 +120,10 @@ namespace Sylenix.ElectronicDosemeter.Dmc.Abstractions
 			if (!(connectionInfo is DmcConnectionInfo dmcConnectionInfo))
 				throw new ArgumentException("Connection information is not a DmcConnectionInfo", nameof(connectionInfo));
 
-			AddState(DmcReaderState.InSession);
-
 			// Replace EPD with newly registered device...
+			// The old device's removal clears InSession, so the flag is set only after it.
 			Epd?.DeviceRemoved();
+			AddState(DmcReaderState.InSession);
 			// Epd must be set before subscribing, because OnEpdRemoved compares the sender against
 			// Epd.
 			var dmcDevice = this.Epd = this.NewDevice(dmcConnectionInfo);

@@ -9,6 +9,7 @@ using Sylenix.ElectronicDosemeter.Dmc.Responses.ResponseData;
 using Sylenix.ElectronicDosemeter.Dmc.Serialization;
 using Sylenix.IO.Ports.ComPort;
 using Sylenix.IO.Ports.Interfaces;
+using QualaNor.SensorTypes.Dmc;
 using Xunit;
 
 namespace Backend.Tests.Devices;
@@ -86,6 +87,21 @@ public class DmcProtocolTests
         var dose = Assert.IsType<DmcLifetimeDoseReponse>(response.DmcFunctionResponse.DmcFunctionResponseData);
         Assert.Equal((1.5f, 90f), (dose.LifeDose, dose.LifeDoseMinutes));
         Assert.Null(await reader.SendCommand(command, TimeSpan.FromSeconds(1), CancellationToken.None));
+    }
+
+    [Fact]
+    public async Task A_session_started_over_a_previous_one_still_waits_at_its_end_until_the_dosemeter_is_removed()
+    {
+        using var reader = new DmcReader(new Port { Descriptor = "COM9" }, new AnsweringPort());
+        var sensorType = new DmcSensorType().SensorTypes[0];
+        await reader.StartSession(new DmcConnectionInfo(reader.ID, sensorType, "00123456", DmcModel.Dmc3000), CancellationToken.None);
+        var second = await reader.StartSession(new DmcConnectionInfo(reader.ID, sensorType, "00123457", DmcModel.Dmc3000), CancellationToken.None);
+
+        var ending = reader.EndSession(second, CancellationToken.None);
+
+        Assert.False(ending.IsCompleted);
+        ((DmcDevice)second).Dispose(); // the dosemeter leaves the reader
+        await ending.WaitAsync(TimeSpan.FromSeconds(1));
     }
 
     /// <summary>
