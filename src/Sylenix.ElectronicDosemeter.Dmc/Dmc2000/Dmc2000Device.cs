@@ -300,9 +300,37 @@ public class Dmc2000Device : DmcDeviceBase
     }
 
     ///<inheritdoc/>
-    public override Task Transfer(QualaNor.SensorTypes.SensorSettings settings, System.Threading.CancellationToken token, bool setThresholds = false)
+    public override async Task Transfer(QualaNor.SensorTypes.SensorSettings settings, System.Threading.CancellationToken token, bool setThresholds = false)
     {
-        throw new NotImplementedException("DMC2000 transfer operations not yet implemented");
+        // As in DmcDevice.Transfer, the settings type is checked even when setThresholds is false,
+        // and only the alarm thresholds are written; dose, assignment and telemetry stay as read.
+        if (settings is not DmcSettings epdSettings)
+        {
+            throw new ArgumentException("The settings must be of type DmcSettings.", nameof(settings));
+        }
+
+        if (setThresholds)
+        {
+            this.ValidateThresholds(epdSettings);
+
+            // The thresholds are written as in Issue, keeping the time threshold as read.
+            Dmc2000AssignmentMeasurementsThresholdsResponseData readAssignmentData =
+                await this.ReadAssignmentMeasurementsThresholds(token).ConfigureAwait(false);
+
+            Dmc2000ThresholdsData thresholdData = new()
+            {
+                PrimaryDoseThreshold                = (uint)epdSettings.Hp10DoseAlarmThreshold,
+                PrimaryDoseWarning                  = (uint)(epdSettings.Hp10DoseWarningThreshold ?? epdSettings.Hp10DoseAlarmThreshold),
+                PrimaryRateThreshold                = (uint)epdSettings.Hp10DoseRateAlarmThreshold,
+                PrimaryRateWarning                  = (uint)epdSettings.Hp10DoseRateWarningThreshold,
+                TimeThreshold                       = readAssignmentData.Thresholds.TimeThreshold,
+            };
+
+            await this.SendWriteRequestWithRetryPolicy(
+                Dmc2000FunctionRequestId.WritePrimaryThresholds,
+                thresholdData.ToPayload(),
+                token).ConfigureAwait(false);
+        }
     }
 
     ///<inheritdoc/>

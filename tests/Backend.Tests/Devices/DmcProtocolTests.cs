@@ -3,6 +3,7 @@ using System.Reflection;
 using System.Text;
 using Sylenix.CS.Universal.Converters;
 using Sylenix.ElectronicDosemeter.Dmc;
+using Sylenix.ElectronicDosemeter.Dmc.Dmc2000;
 using Sylenix.ElectronicDosemeter.Dmc.DmcRequests;
 using Sylenix.ElectronicDosemeter.Dmc.Responses;
 using Sylenix.ElectronicDosemeter.Dmc.Responses.ResponseData;
@@ -10,6 +11,7 @@ using Sylenix.ElectronicDosemeter.Dmc.Serialization;
 using Sylenix.IO.Ports.ComPort;
 using Sylenix.IO.Ports.Interfaces;
 using QualaNor.SensorTypes.Dmc;
+using QualaNor.SensorTypes.Epd;
 using Xunit;
 
 namespace Backend.Tests.Devices;
@@ -102,6 +104,17 @@ public class DmcProtocolTests
         Assert.False(ending.IsCompleted);
         ((DmcDevice)second).Dispose(); // the dosemeter leaves the reader
         await ending.WaitAsync(TimeSpan.FromSeconds(1));
+    }
+
+    [Fact]
+    public async Task A_DMC2000_transfer_without_thresholds_completes_and_refuses_settings_of_another_type()
+    {
+        using var reader = new Dmc2000Reader(new Port { Descriptor = "COM9" }, new AnsweringPort());
+        var device = await reader.StartSession(new DmcConnectionInfo(reader.ID, new DmcSensorType().SensorTypes[0], "123456", DmcModel.Dmc2000), CancellationToken.None);
+
+        await device.Transfer(new DmcSettings { IsTelemetryEnabled = true }, CancellationToken.None);
+
+        await Assert.ThrowsAsync<ArgumentException>(() => device.Transfer(new EpdSettings(), CancellationToken.None));
     }
 
     /// <summary>
