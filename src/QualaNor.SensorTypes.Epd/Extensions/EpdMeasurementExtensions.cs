@@ -61,8 +61,8 @@ namespace QualaNor.SensorTypes.Epd.Extensions
 				epdMeasurement.HpNDoseRate = RAND.NextDouble() * 10;
 				epdMeasurement.HpGDoseRate = RAND.NextDouble() * 10;
 			}
-			// The sum of the two rates is written into a dose field.
-			epdMeasurement.HpGPlusNDose = epdMeasurement.HpNDoseRate + epdMeasurement.HpGDoseRate;
+			// The combined rate is the sum of the two rates, as the providers set it.
+			epdMeasurement.HpGPlusNDoseRate = epdMeasurement.HpNDoseRate + epdMeasurement.HpGDoseRate;
 		}
 	}
 }

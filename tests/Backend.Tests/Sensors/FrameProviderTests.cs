@@ -5,6 +5,8 @@ using QualaNor.Providers.Custom.Modbus;
 using QualaNor.Providers.RadEye;
 using QualaNor.Providers.RadFlash;
 using QualaNor.SensorTypes;
+using QualaNor.SensorTypes.Epd.Extensions;
+using QualaNor.SensorTypes.Epd.Neutron;
 using QualaNor.SensorTypes.HeartRateMonitor;
 using QualaNor.SensorTypes.RadEye;
 using QualaNor.SensorTypes.RadFlash;
@@ -85,6 +87,17 @@ public class FrameProviderTests
 
         var measurement = Assert.IsType<RadEyeMeasurement>(args.Measurements.Single());
         Assert.Equal((1.0, 2.0), (measurement.CountRate2, measurement.CountRate));
+    }
+
+    [Fact]
+    public void Neutron_EPD_demo_data_puts_the_summed_rates_in_the_combined_rate_and_keeps_the_combined_dose()
+    {
+        var measurement = new NeutronEpdMeasurement { HpGPlusNDose = 15 };
+
+        measurement.InjectDemoData();
+
+        Assert.Equal(measurement.HpGDoseRate + measurement.HpNDoseRate, measurement.HpGPlusNDoseRate);
+        Assert.Equal(15, measurement.HpGPlusNDose);
     }
 
     private class Definition : ICustomProviderDefinition
