@@ -90,8 +90,10 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
                 name: "ManualExpiryDate",
                 table: "UserQualifications");
 
-            // The split expiry period values are dropped outright and are not folded back into a
-            // month count.
+            // A period in months or years is folded back into a month count in WorkerType, which
+            // is renamed to ExpirationPeriodInMonths below; other periods are dropped.
+            migrationBuilder.Sql("UPDATE QualificationTypes SET WorkerType = CASE ExpirationPeriod_Unit WHEN 1 THEN CAST(ExpirationPeriod_Quantity AS INTEGER) WHEN 2 THEN CAST(ExpirationPeriod_Quantity * 12 AS INTEGER) END");
+
             migrationBuilder.DropColumn(
                 name: "ExpirationPeriod_ID",
                 table: "QualificationTypes");
@@ -128,9 +130,9 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
                 name: "UserId",
                 table: "DbEntityTags");
 
-            // Renaming keeps whatever values QualificationTypes.WorkerType holds; they become
-            // ExpirationPeriodInMonths unchanged, with no conversion. This column is separate from
-            // the Users.WorkerType dropped above.
+            // QualificationTypes.WorkerType now holds the month counts set above; they become
+            // ExpirationPeriodInMonths. This column is separate from the Users.WorkerType dropped
+            // above.
             migrationBuilder.RenameColumn(
                 name: "WorkerType",
                 table: "QualificationTypes",

@@ -15,9 +15,8 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
         /// <inheritdoc />
         protected override void Up(MigrationBuilder migrationBuilder)
         {
-            // Existing values in this column stay in the rows under the name WorkerType. The
-            // ExpirationPeriod_* columns added below start null for every existing qualification
-            // type, so no stored value moves into them.
+            // The column is renamed to WorkerType; its month counts are moved into the
+            // ExpirationPeriod_* columns added below and WorkerType is then cleared.
             migrationBuilder.RenameColumn(
                 name: "ExpirationPeriodInMonths",
                 table: "QualificationTypes",
@@ -78,8 +77,9 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
                 type: "TEXT",
                 nullable: true);
 
-            // ExpirationPeriod_ID, _Quantity and _Unit are all nullable and all null for existing
-            // rows. Code reading them must handle a missing period, not just a zero quantity.
+            // ExpirationPeriod_ID, _Quantity and _Unit are all nullable. An existing row with a
+            // month count gets it as a period in months below; the others stay null, so code
+            // reading them must handle a missing period, not just a zero quantity.
             migrationBuilder.AddColumn<Guid>(
                 name: "ExpirationPeriod_ID",
                 table: "QualificationTypes",
@@ -98,6 +98,9 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
                 table: "QualificationTypes",
                 type: "INTEGER",
                 nullable: true);
+
+            // Unit 1 is DateTimeIntervalUnit.Month.
+            migrationBuilder.Sql("UPDATE QualificationTypes SET ExpirationPeriod_ID = randomblob(16), ExpirationPeriod_Quantity = WorkerType, ExpirationPeriod_Unit = 1, WorkerType = NULL WHERE WorkerType IS NOT NULL");
 
             // Unlike Users.IsClassified, this is a nullable bool, so it has three states: true,
             // false, and null (not set).

@@ -140,6 +140,29 @@ public class SqliteMigrationTests
         });
     }
 
+    // AddDcsCompatibilityModules replaces ExpirationPeriodInMonths with ExpirationPeriod; a
+    // qualification type stored before keeps its period in months and gets no worker type.
+    [Fact]
+    public void QualificationTypeKeepsItsExpirationPeriodOverAddDcsCompatibilityModules()
+    {
+        WithCoreDatabase((context, connection) =>
+        {
+            context.Database.Migrate("20250815145912_AddNumericFieldDefinition");
+            Insert(connection, "QualificationTypes", ("ID", new byte[16]), ("ExpirationPeriodInMonths", 6));
+
+            context.Database.Migrate("20250910125914_AddDcsCompatibilityModules");
+
+            using var command = connection.CreateCommand();
+            command.CommandText = "select WorkerType is null, ExpirationPeriod_ID is not null, ExpirationPeriod_Quantity, ExpirationPeriod_Unit from QualificationTypes";
+            using var reader = command.ExecuteReader();
+            Assert.True(reader.Read());
+            Assert.True(reader.GetBoolean(0));
+            Assert.True(reader.GetBoolean(1));
+            Assert.Equal(6.0, reader.GetDouble(2));
+            Assert.Equal(1, reader.GetInt32(3));
+        });
+    }
+
     static void WithCoreDatabase(Action<DbContext, DbConnection> body) =>
         WithDatabase(() => new CoreDbDesignTimeContextFactory().CreateDbContext([]), body);
 
