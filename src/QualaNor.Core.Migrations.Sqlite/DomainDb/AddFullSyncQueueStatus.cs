@@ -51,8 +51,6 @@ namespace QualaNor.Core.Migrations.Sqlite.DomainDb
             modelBuilder
                 .HasAnnotation("ProductVersion", "10.0.8");
 
-            // This model has no IsClientOffline property while the current snapshot does, so that
-            // property came from a later change and is not part of this migration.
             modelBuilder.Entity("QualaNor.Core.DbModels.Domain", b =>
                 {
                     b.Property<byte[]>("ID")
@@ -111,6 +109,9 @@ namespace QualaNor.Core.Migrations.Sqlite.DomainDb
 
                     b.Property<string>("HostDateDisconnected")
                         .HasColumnType("TEXT");
+
+                    b.Property<bool>("IsClientOffline")
+                        .HasColumnType("INTEGER");
 
                     b.Property<bool>("IsDefault")
                         .HasColumnType("INTEGER");

@@ -81,8 +81,6 @@ namespace QualaNor.Core.Migrations.Sqlite.DomainDb
                     b.Property<string>("HostDateDisconnected")
                         .HasColumnType("TEXT");
 
-                    // Included here but absent from the AddFullSyncQueueStatus target model, so
-                    // this column depends on a migration applied after that one.
                     b.Property<bool>("IsClientOffline")
                         .HasColumnType("INTEGER");
 

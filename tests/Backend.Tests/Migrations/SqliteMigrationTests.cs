@@ -5,6 +5,8 @@ using System.IO;
 using System.Linq;
 using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using QualaNor.Core.Authentication.Capabilities.Abstractions;
@@ -31,12 +33,7 @@ public class SqliteMigrationTests
     [MemberData(nameof(Contexts))]
     public void NewDatabaseMigratesToTheModel(string which)
     {
-        WithDatabase(() => which switch
-        {
-            "Core" => new CoreDbDesignTimeContextFactory().CreateDbContext([]),
-            "Domain" => new DomainDbDesignTimeContextFactory().CreateDbContext([]),
-            _ => new IdentityDbDesignTimeContextFactory().CreateDbContext([]),
-        }, (context, connection) =>
+        WithDatabase(() => Create(which), (context, connection) =>
         {
             context.Database.Migrate();
 
@@ -50,6 +47,31 @@ public class SqliteMigrationTests
             Assert.Empty(context.Model.GetEntityTypes().Select(e => e.GetTableName()).Where(t => t != null && !tables.Contains(t)).Distinct());
         });
     }
+
+    // The last migration's target model is the model snapshot, so the table rebuilds and model
+    // diffs that start from it keep every column the migrations made.
+    [Theory]
+    [InlineData("Domain")]
+    [InlineData("Identity")]
+    public void LastMigrationTargetsTheSnapshotModel(string which)
+    {
+        WithDatabase(() => Create(which), (context, _) =>
+        {
+            var assembly = context.GetService<IMigrationsAssembly>();
+            var initializer = context.GetService<IModelRuntimeInitializer>();
+            var last = assembly.CreateMigration(assembly.Migrations.Last().Value, context.Database.ProviderName);
+            Assert.False(context.GetService<IMigrationsModelDiffer>().HasDifferences(
+                initializer.Initialize(last.TargetModel).GetRelationalModel(),
+                initializer.Initialize(assembly.ModelSnapshot.Model).GetRelationalModel()));
+        });
+    }
+
+    static DbContext Create(string which) => which switch
+    {
+        "Core" => new CoreDbDesignTimeContextFactory().CreateDbContext([]),
+        "Domain" => new DomainDbDesignTimeContextFactory().CreateDbContext([]),
+        _ => new IdentityDbDesignTimeContextFactory().CreateDbContext([]),
+    };
 
     // MigrateThresholdsToSettings makes settings rows from the thresholds of four sensor types only;
     // an activity that also has thresholds of another type links to its settings row, and the
