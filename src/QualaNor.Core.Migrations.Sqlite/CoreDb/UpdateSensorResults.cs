@@ -31,7 +31,8 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
     {
         /// <summary>
         /// All six columns are nullable REAL with no default, so every row that already exists gets
-        /// NULL in them, whatever its result type. They have to be nullable for two reasons. First,
+        /// NULL in them; the RadFlash and RadEye rows then get 0 in their three, because the model
+        /// reads them as non-nullable doubles. They have to be nullable for two reasons. First,
         /// the table is shared with EpdResult, TldResult and base rows, which have no such
         /// properties and could never supply a value. Second, SQLite accepts ALTER TABLE ADD COLUMN
         /// for a NOT NULL column only when it also has a non-null default. The six adds don't
@@ -90,6 +91,9 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
                 table: "SensorResults",
                 type: "REAL",
                 nullable: true);
+
+            migrationBuilder.Sql("UPDATE SensorResults SET Hp10DoseAlarmThreshold = 0, Hp10DoseRateAlarmThreshold = 0, Hp10DoseRateWarningThreshold = 0 WHERE SensorResultType = 'RadFlashResult'");
+            migrationBuilder.Sql("UPDATE SensorResults SET RadEyeResult_Hp10DoseAlarmThreshold = 0, RadEyeResult_Hp10DoseRateAlarmThreshold = 0, RadEyeResult_Hp10DoseRateWarningThreshold = 0 WHERE SensorResultType = 'RadEyeResult'");
         }
 
         /// <summary>
@@ -2410,8 +2414,8 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
                         .HasColumnType("INTEGER")
                         .HasColumnName("RadEyeResult_Hp10DoseAlarm2");
 
-                    // Column added by Up as RadEyeResult_Hp10DoseAlarmThreshold. Rows written
-                    // before this migration hold NULL here, because Up gives no default.
+                    // Column added by Up as RadEyeResult_Hp10DoseAlarmThreshold. Up gives RadEye
+                    // rows written before this migration 0 here.
                     b.Property<double>("Hp10DoseAlarmThreshold")
                         .HasColumnType("REAL")
                         .HasColumnName("RadEyeResult_Hp10DoseAlarmThreshold");
@@ -2516,8 +2520,8 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
                         .HasColumnType("INTEGER");
 
                     // Column added by Up under its plain name, Hp10DoseAlarmThreshold, together
-                    // with the rate alarm and rate warning thresholds below. Rows written before
-                    // this migration hold NULL here.
+                    // with the rate alarm and rate warning thresholds below. Up gives RadFlash rows
+                    // written before this migration 0 here.
                     b.Property<double>("Hp10DoseAlarmThreshold")
                         .HasColumnType("REAL");
 

@@ -115,6 +115,27 @@ public class SqliteMigrationTests
         });
     }
 
+    // UpdateSensorResults adds the Hp10 thresholds the model reads as non-nullable doubles; a RadFlash
+    // or RadEye result stored before has a number in them.
+    [Fact]
+    public void RadFlashAndRadEyeResultsHaveThresholdsAfterUpdateSensorResults()
+    {
+        WithCoreDatabase((context, connection) =>
+        {
+            context.Database.Migrate("20220210105114_AddRadEyeResult");
+            Insert(connection, "SensorResults", ("ID", new byte[16]), ("SensorResultType", "RadFlashResult"));
+            Insert(connection, "SensorResults", ("ID", Enumerable.Repeat((byte)1, 16).ToArray()), ("SensorResultType", "RadEyeResult"));
+
+            context.Database.Migrate("20220210160714_UpdateSensorResults");
+
+            using var command = connection.CreateCommand();
+            command.CommandText = "select count(*) from SensorResults where coalesce(Hp10DoseAlarmThreshold, RadEyeResult_Hp10DoseAlarmThreshold) = 0"
+                + " and coalesce(Hp10DoseRateAlarmThreshold, RadEyeResult_Hp10DoseRateAlarmThreshold) = 0"
+                + " and coalesce(Hp10DoseRateWarningThreshold, RadEyeResult_Hp10DoseRateWarningThreshold) = 0";
+            Assert.Equal(2L, command.ExecuteScalar());
+        });
+    }
+
     // Going back from UpdateReportRevision, a report definition keeps its group and version as
     // ReportId and Revision.
     [Fact]
