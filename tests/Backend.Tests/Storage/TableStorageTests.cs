@@ -4,10 +4,13 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
 using QualaNor.TableStorage;
+using QualaNor.TableStorage.CouchbaseLite.Retention;
 using QualaNor.TableStorage.File;
 using QualaNor.TableStorage.Logging;
+using QualaNor.TableStorage.Retention;
 using QualaNor.TableStorage.RocksDb.Serialization;
 using Sylenix.Serialization.Bson;
+using System.IO.Abstractions;
 using Xunit;
 using Options = Microsoft.Extensions.Options.Options;
 
@@ -75,6 +78,25 @@ public class TableStorageTests
 
         var other = new System.Text.StringBuilder().SerializeBsonNet();
         Assert.Throws<JsonSerializationException>(() => other.DeserializeBsonNet<object>());
+    }
+
+    [Fact]
+    public void Log_retention_deletes_buckets_older_than_the_days_limit_while_under_the_size_limit()
+    {
+        var path = Path.Combine(Path.GetTempPath(), "storage-tests", Guid.NewGuid().ToString("N"));
+        var logPath = LogRetentionService.GetLogDirectoryPaths(path)[0];
+        var recent = DateTime.UtcNow.AddDays(-1);
+        foreach (var bucket in new[] { Path.Combine(logPath, "2020", "01", "05"), Path.Combine(logPath, recent.ToString("yyyy"), recent.ToString("MM"), recent.ToString("dd")) })
+        {
+            Directory.CreateDirectory(bucket);
+            File.WriteAllText(Path.Combine(bucket, "data"), "log");
+        }
+        var options = new TableStorageOptions { Path = path, LogRetention = new RetentionOptions { DaysLimit = 30, SizeLimit = "10Gb" } };
+
+        new LogRetentionService(Options.Create(options), new FileSystem()).Purge();
+
+        Assert.False(Directory.Exists(Path.Combine(logPath, "2020", "01", "05")));
+        Assert.True(File.Exists(Path.Combine(logPath, recent.ToString("yyyy"), recent.ToString("MM"), recent.ToString("dd"), "data")));
     }
 
     [Fact]

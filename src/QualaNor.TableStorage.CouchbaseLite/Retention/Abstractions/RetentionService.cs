@@ -9,6 +9,7 @@ using Microsoft.Extensions.Options;
 using QualaNor.TableStorage.Extensions;
 using QualaNor.TableStorage.Retention;
 using System.Collections.Generic;
+using System.Linq;
 using System.IO.Abstractions;
 
 namespace QualaNor.TableStorage.CouchbaseLite.Retention.Abstractions;
@@ -109,6 +110,25 @@ public abstract class RetentionService : ITableStorageRetentionService
             currentUsageBytes.ToFriendlyString(),
             totalDiskCapacityBytes.ToFriendlyString()));
 
+        // Buckets whose data is all older than DaysLimit days are deleted first, oldest first,
+        // whatever the usage. A DaysLimit of zero or less, or none, skips this step.
+        if (retentionOptions.DaysLimit > 0)
+        {
+            DateTime cutoffUtc = DateTime.UtcNow.AddDays(-retentionOptions.DaysLimit.Value);
+            IDirectoryInfo? expiredDirectory;
+            while ((expiredDirectory = fileSystem.GetDirectoryToDelete(directoryPaths)) != null && GetDataEndUtc(expiredDirectory) <= cutoffUtc)
+            {
+                long sizeBytes = fileSystem.CalculateDirectorySize(expiredDirectory.FullName);
+                expiredDirectory.Delete(recursive: true);
+                currentUsageBytes -= sizeBytes;
+
+                log.Info(m => m("Deleted directory {0} older than {1} days, freed {2}.",
+                    expiredDirectory.FullName,
+                    retentionOptions.DaysLimit,
+                    sizeBytes.ToFriendlyString()));
+            }
+        }
+
         // Deletes one folder per iteration until the policy is satisfied or nothing is left to
         // delete; the null check prevents an endless loop when the limit cannot be reached.
         while (policy.ShouldPurgeForSize(currentUsageBytes, totalDiskCapacityBytes))
@@ -139,6 +159,22 @@ public abstract class RetentionService : ITableStorageRetentionService
             retentionOptions.PurgeInterval.ToFriendlyString("0"),
             currentUsageBytes.ToFriendlyString(),
             totalDiskCapacityBytes.ToFriendlyString()));
+    }
+
+    /// <summary>
+    /// When the data of a dated bucket folder ends: yyyy/MM folders (average buckets) hold a month,
+    /// yyyy/MM/dd folders a day, and a folder that holds nothing any more counts from its start.
+    /// </summary>
+    private static DateTime GetDataEndUtc(IDirectoryInfo directory)
+    {
+        var parts = new List<int>();
+        for (var d = directory; parts.Count < 3 && int.TryParse(d?.Name, out int part); d = d.Parent)
+            parts.Insert(0, part);
+
+        var startUtc = new DateTime(parts[0], parts.Count > 1 ? parts[1] : 1, parts.Count > 2 ? parts[2] : 1, 0, 0, 0, DateTimeKind.Utc);
+        if (!directory.EnumerateFileSystemInfos().Any())
+            return startUtc;
+        return parts.Count switch { 1 => startUtc.AddYears(1), 2 => startUtc.AddMonths(1), _ => startUtc.AddDays(1) };
     }
 
     #endregion RetentionService
