@@ -30,14 +30,16 @@ namespace QualaNor.TableStorage
                 return new[] { message };
             }
 
-            var chunks = SplitText(message.Message).ToArray();
+            // Each part keeps room for its "[Part i/n] " tag: no message has more parts than
+            // characters, so the tag is never longer than one built from its length.
+            var chunks = SplitText(message.Message, MaximumMessagePartLength - $"[Part {message.Message.Length}/{message.Message.Length}] ".Length).ToArray();
             var messages = new LogMessage[chunks.Length];
 
             for (int i = 0; i < chunks.Length; i++)
             {
                 // Distinct timestamps keep parts from sharing a key; part 1 keeps the original
                 // time and each later part is one tick earlier. A 65,000-character message gives
-                // parts of 30,000, 30,000 and 5,000, tagged "[Part 1/3]" and so on.
+                // parts with 29,981, 29,981 and 5,038 characters of it, tagged "[Part 1/3]" and so on.
                 messages[i] = new LogMessage
                 {
                     // Keep timestamps effectively identical by offsetting by tick.
@@ -54,12 +56,12 @@ namespace QualaNor.TableStorage
             return messages;
         }
 
-        private static IEnumerable<string> SplitText(string text)
+        private static IEnumerable<string> SplitText(string text, int partLength)
         {
             int offset = 0;
             while (offset < text.Length)
             {
-                int length = MaximumMessagePartLength;
+                int length = partLength;
                 if (length > (text.Length - offset))
                 {
                     length = text.Length - offset;

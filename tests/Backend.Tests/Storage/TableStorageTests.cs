@@ -100,6 +100,18 @@ public class TableStorageTests
     }
 
     [Fact]
+    public void A_long_log_message_is_split_into_parts_within_the_maximum_length()
+    {
+        var text = new string('x', 65_000);
+
+        var parts = new LogMessage(LogLevel.Information, "Tests", 1, text, null) { Timestamp = DateTime.UtcNow }.SplitForStorage();
+
+        Assert.Equal(3, parts.Count);
+        Assert.All(parts, part => Assert.True(part.Message.Length <= LogMessageChunking.MaximumMessagePartLength));
+        Assert.Equal(text, string.Concat(parts.Select(part => part.Message[(part.Message.IndexOf("] ") + 2)..])));
+    }
+
+    [Fact]
     public async Task A_log_call_whose_arguments_do_not_fill_its_format_is_stored_as_the_format_failed_message()
     {
         ITableStorage storage = CreateFileStorage();
