@@ -985,9 +985,12 @@ public class RocksDbStorage : TableStorageBase, IPurgableTableStorage
             }
             long smallestTicks = ExtractTimestampFromKey(smallestKeyBytes);
             long largestTicks = ExtractTimestampFromKey(largestKeyBytes);
-            fileRanges.Add((Math.Min(smallestTicks, largestTicks), Math.Max(smallestTicks, largestTicks), (long)file.FileMetadata.FileSize, file.FileMetadata.FileName));
+            (long minTicks, long maxTicks) = GetTimestampRange(db, smallestKeyBytes, largestKeyBytes, Math.Min(smallestTicks, largestTicks), Math.Max(smallestTicks, largestTicks));
+            fileRanges.Add((minTicks, maxTicks, (long)file.FileMetadata.FileSize, file.FileMetadata.FileName));
         }
-        fileRanges.Sort((a, b) => a.minTicks.CompareTo(b.minTicks));
+        // Files whose data ends first are counted first, so the cutoff (the end of the last
+        // counted file) is the earliest that takes the counted files out whole.
+        fileRanges.Sort((a, b) => a.maxTicks.CompareTo(b.maxTicks));
         // For example, with currentSize 120 MB and maxSizeBytes 100 MB, files are counted until at
         // least 20 MB is reached.
         long sizeToRemove = currentSize - maxSizeBytes;
@@ -1036,6 +1039,32 @@ public class RocksDbStorage : TableStorageBase, IPurgableTableStorage
             return true;
         }
         return false;
+    }
+
+    /// <summary>
+    /// Widens a file's time range to the first and last timestamp of every series (collection
+    /// prefix and sensor) between its smallest and largest key. Keys sort by series before time, so
+    /// with several series in a file its smallest and largest keys hold timestamps of different
+    /// sensors, not its oldest and newest.
+    /// </summary>
+    private static (long minTicks, long maxTicks) GetTimestampRange(RocksDb db, byte[] smallestKey, byte[] largestKey, long minTicks, long maxTicks)
+    {
+        using Iterator iterator = db.NewIterator();
+        iterator.Seek(smallestKey);
+        while (iterator.Valid() && CompareKeys(iterator.Key(), largestKey) <= 0)
+        {
+            byte[] key = iterator.Key();
+            // The series' keys all start with the key up to its last ':'; that ':' turned into ';'
+            // sorts after all of them.
+            byte[] seriesEnd = key[..(Array.LastIndexOf(key, (byte)':') + 1)];
+            seriesEnd[^1]++;
+            minTicks = Math.Min(minTicks, ExtractTimestampFromKey(key));
+            iterator.SeekForPrev(CompareKeys(seriesEnd, largestKey) < 0 ? seriesEnd : largestKey);
+            maxTicks = Math.Max(maxTicks, ExtractTimestampFromKey(iterator.Key()));
+            iterator.Seek(seriesEnd);
+        }
+
+        return (minTicks, maxTicks);
     }
 
     /// <summary>

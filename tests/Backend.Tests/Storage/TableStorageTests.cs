@@ -8,6 +8,7 @@ using QualaNor.TableStorage.CouchbaseLite.Retention;
 using QualaNor.TableStorage.File;
 using QualaNor.TableStorage.Logging;
 using QualaNor.TableStorage.Retention;
+using QualaNor.TableStorage.RocksDb;
 using QualaNor.TableStorage.RocksDb.Serialization;
 using Sylenix.Serialization.Bson;
 using System.IO.Abstractions;
@@ -109,6 +110,56 @@ public class TableStorageTests
         Assert.Equal(3, parts.Count);
         Assert.All(parts, part => Assert.True(part.Message.Length <= LogMessageChunking.MaximumMessagePartLength));
         Assert.Equal(text, string.Concat(parts.Select(part => part.Message[(part.Message.IndexOf("] ") + 2)..])));
+    }
+
+    static readonly Guid SensorA = new("00000000-0000-0000-0000-000000000001"), SensorB = new("88888888-0000-0000-0000-000000000001"), SensorC = new("ffffffff-0000-0000-0000-000000000001");
+
+    // Writes log entries of sensors for days of January 2024 into two database files, one after the
+    // other, then purges the logs down to the total size less the given amount. Keys sort by sensor
+    // before time, so each file holds the series of several sensors.
+    static async Task<(RocksDbStorage Storage, long Limit)> PurgeRocksDbLogs((Guid Sensor, int From, int To, int PerDay)[][] files, Func<long, long> limitOf)
+    {
+        var options = new TableStorageOptions { Path = Path.Combine(Path.GetTempPath(), "storage-tests", Guid.NewGuid().ToString("N")), LogRetention = new RetentionOptions() };
+        var storage = new RocksDbStorage(Options.Create(options));
+        var random = new Random(1);
+        long size = 0;
+        foreach (var file in files)
+        {
+            foreach (var (sensor, from, to, perDay) in file)
+                for (var day = from; day <= to; day++)
+                    await storage.Insert(LogMessage.HandlerInfo.CreatePacket(sensor, Enumerable.Range(0, perDay).Select(i => (IStorageEntity)new LogMessage
+                    {
+                        Timestamp = new DateTime(2024, 1, day, 0, 0, i, DateTimeKind.Utc),
+                        Message = Convert.ToBase64String(random.GetItems(Enumerable.Range(0, 256).Select(x => (byte)x).ToArray(), 2000)),
+                    })));
+            size = storage.GetDatabaseSizeBytes(DatabaseCategory.Log);
+        }
+        var limit = limitOf(size);
+        options.LogRetention.SizeLimit = limit.ToString();
+
+        storage.PurgeLogs();
+        return (storage, limit);
+    }
+
+    [Fact]
+    public async Task RocksDb_size_purge_of_several_sensors_brings_the_storage_within_its_limit_and_keeps_the_newest_data()
+    {
+        try
+        {
+            // The older file holds sensor A's days 1 to 10 and B's day 2; going down to half must take it all.
+            var (storage, limit) = await PurgeRocksDbLogs([[(SensorA, 1, 10, 50), (SensorB, 2, 2, 10)], [(SensorB, 11, 12, 50), (SensorC, 11, 12, 50)]], size => size / 2);
+            Assert.True(storage.GetDatabaseSizeBytes(DatabaseCategory.Log) <= limit);
+            RocksDbStorage.CloseDatabase();
+
+            // The older file holds sensor A's days 1 to 12; going down a little takes days 1 to 4, not A's day 12.
+            (storage, limit) = await PurgeRocksDbLogs([[(SensorA, 1, 12, 50), (SensorB, 1, 1, 10)], [(SensorB, 3, 4, 20), (SensorC, 3, 4, 20)]], size => size - 100_000);
+            Assert.True(storage.GetDatabaseSizeBytes(DatabaseCategory.Log) <= limit);
+            Assert.Equal(50, (await storage.Select(LogMessage.HandlerInfo, SensorA, new DateTime(2024, 1, 12, 0, 0, 0, DateTimeKind.Utc), null)).Count());
+        }
+        finally
+        {
+            RocksDbStorage.CloseDatabase();
+        }
     }
 
     [Fact]
