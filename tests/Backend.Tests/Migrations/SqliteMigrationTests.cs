@@ -5,6 +5,8 @@ using System.IO;
 using System.Linq;
 using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using QualaNor.Core.Authentication.Capabilities.Abstractions;
@@ -31,12 +33,7 @@ public class SqliteMigrationTests
     [MemberData(nameof(Contexts))]
     public void NewDatabaseMigratesToTheModel(string which)
     {
-        WithDatabase(() => which switch
-        {
-            "Core" => new CoreDbDesignTimeContextFactory().CreateDbContext([]),
-            "Domain" => new DomainDbDesignTimeContextFactory().CreateDbContext([]),
-            _ => new IdentityDbDesignTimeContextFactory().CreateDbContext([]),
-        }, (context, connection) =>
+        WithDatabase(() => Create(which), (context, connection) =>
         {
             context.Database.Migrate();
 
@@ -50,6 +47,31 @@ public class SqliteMigrationTests
             Assert.Empty(context.Model.GetEntityTypes().Select(e => e.GetTableName()).Where(t => t != null && !tables.Contains(t)).Distinct());
         });
     }
+
+    // The last migration's target model is the model snapshot, so the table rebuilds and model
+    // diffs that start from it keep every column the migrations made.
+    [Theory]
+    [InlineData("Domain")]
+    [InlineData("Identity")]
+    public void LastMigrationTargetsTheSnapshotModel(string which)
+    {
+        WithDatabase(() => Create(which), (context, _) =>
+        {
+            var assembly = context.GetService<IMigrationsAssembly>();
+            var initializer = context.GetService<IModelRuntimeInitializer>();
+            var last = assembly.CreateMigration(assembly.Migrations.Last().Value, context.Database.ProviderName);
+            Assert.False(context.GetService<IMigrationsModelDiffer>().HasDifferences(
+                initializer.Initialize(last.TargetModel).GetRelationalModel(),
+                initializer.Initialize(assembly.ModelSnapshot.Model).GetRelationalModel()));
+        });
+    }
+
+    static DbContext Create(string which) => which switch
+    {
+        "Core" => new CoreDbDesignTimeContextFactory().CreateDbContext([]),
+        "Domain" => new DomainDbDesignTimeContextFactory().CreateDbContext([]),
+        _ => new IdentityDbDesignTimeContextFactory().CreateDbContext([]),
+    };
 
     // MigrateThresholdsToSettings makes settings rows from the thresholds of four sensor types only;
     // an activity that also has thresholds of another type links to its settings row, and the
@@ -90,6 +112,27 @@ public class SqliteMigrationTests
             using var command = connection.CreateCommand();
             command.CommandText = "select EpdResult_WearerId || '/' || EpdResult_WearerName from SensorResults";
             Assert.Equal("W1/Ann", command.ExecuteScalar());
+        });
+    }
+
+    // UpdateSensorResults adds the Hp10 thresholds the model reads as non-nullable doubles; a RadFlash
+    // or RadEye result stored before has a number in them.
+    [Fact]
+    public void RadFlashAndRadEyeResultsHaveThresholdsAfterUpdateSensorResults()
+    {
+        WithCoreDatabase((context, connection) =>
+        {
+            context.Database.Migrate("20220210105114_AddRadEyeResult");
+            Insert(connection, "SensorResults", ("ID", new byte[16]), ("SensorResultType", "RadFlashResult"));
+            Insert(connection, "SensorResults", ("ID", Enumerable.Repeat((byte)1, 16).ToArray()), ("SensorResultType", "RadEyeResult"));
+
+            context.Database.Migrate("20220210160714_UpdateSensorResults");
+
+            using var command = connection.CreateCommand();
+            command.CommandText = "select count(*) from SensorResults where coalesce(Hp10DoseAlarmThreshold, RadEyeResult_Hp10DoseAlarmThreshold) = 0"
+                + " and coalesce(Hp10DoseRateAlarmThreshold, RadEyeResult_Hp10DoseRateAlarmThreshold) = 0"
+                + " and coalesce(Hp10DoseRateWarningThreshold, RadEyeResult_Hp10DoseRateWarningThreshold) = 0";
+            Assert.Equal(2L, command.ExecuteScalar());
         });
     }
 
@@ -137,6 +180,29 @@ public class SqliteMigrationTests
             Assert.Equal(new DateOnly(2024, 5, 1), reader.GetFieldValue<DateOnly>(0));
             Assert.Equal(new DateOnly(2025, 5, 1), reader.GetFieldValue<DateOnly>(1));
             Assert.Equal(new DateOnly(2024, 5, 2), reader.GetFieldValue<DateOnly>(2));
+        });
+    }
+
+    // AddDcsCompatibilityModules replaces ExpirationPeriodInMonths with ExpirationPeriod; a
+    // qualification type stored before keeps its period in months and gets no worker type.
+    [Fact]
+    public void QualificationTypeKeepsItsExpirationPeriodOverAddDcsCompatibilityModules()
+    {
+        WithCoreDatabase((context, connection) =>
+        {
+            context.Database.Migrate("20250815145912_AddNumericFieldDefinition");
+            Insert(connection, "QualificationTypes", ("ID", new byte[16]), ("ExpirationPeriodInMonths", 6));
+
+            context.Database.Migrate("20250910125914_AddDcsCompatibilityModules");
+
+            using var command = connection.CreateCommand();
+            command.CommandText = "select WorkerType is null, ExpirationPeriod_ID is not null, ExpirationPeriod_Quantity, ExpirationPeriod_Unit from QualificationTypes";
+            using var reader = command.ExecuteReader();
+            Assert.True(reader.Read());
+            Assert.True(reader.GetBoolean(0));
+            Assert.True(reader.GetBoolean(1));
+            Assert.Equal(6.0, reader.GetDouble(2));
+            Assert.Equal(1, reader.GetInt32(3));
         });
     }
 
