@@ -118,8 +118,8 @@ namespace QualaNor.Core.Notifications
 
                     // Telemetry events are filtered by the target's open and close flags: an open
                     // event needs NotifyOnCreate and a closed one needs NotifyOnClose. Other event
-                    // types always pass.
-                    var transitionsToNotify = evts.Where(evt =>
+                    // types always pass. Only the event of this trigger is notified to its targets.
+                    var transitionsToNotify = new[] { evt }.Where(evt =>
                     {
                         if (evt is TelemetryEvent telemetryEvt)
                         {

@@ -9,8 +9,10 @@ using QualaNor.Core.Database;
 using QualaNor.Core.DbModels;
 using QualaNor.Core.DbModels.Abstract;
 using QualaNor.Core.DbModels.EventTriggers;
+using QualaNor.Core.DbModels.Notifications;
 using QualaNor.Core.DbModels.NotificationTargets;
 using QualaNor.Core.Handlers;
+using QualaNor.Core.Notifications;
 using QualaNor.Providers;
 using QualaNor.SensorTypes;
 using QualaNor.SensorTypes.Epd;
@@ -115,5 +117,35 @@ public class EventNotificationTests
         for (var i = 0; i < 100 && !check.Notifications.Any(m => m.Status == NotificationState.Sent); i++)
             await Task.Delay(100);
         Assert.Equal(NotificationState.Sent, check.Notifications.Select(m => m.Status).Single());
+    }
+
+    [Fact]
+    public async Task Dosimetry_events_of_two_triggers_queued_together_notify_each_trigger_of_its_own_event_only()
+    {
+        using var host = new LicensedBackEndHost();
+        var epdTypeId = new Guid("7D7D09D3-256A-4C15-9318-F86BEA6AE1F0");
+        var sensor = new Sensor { AssetTypeId = epdTypeId, SerialNo = "S-100", Name = "S-100", IsEnabled = true };
+        var triggers = new[] { "Dose limit", "Calibration due" }.Select(name => new IssueEventTrigger
+        {
+            Name = name, SensorTypeId = epdTypeId, IssueCheckTypeName = name,
+            NotificationTargets = [new SmsTarget { SmsNumber = "+15550100", NotifyOnCreate = true }],
+        }).ToArray();
+        var events = triggers.Select(trigger => new DosimetryEvent { Name = trigger.Name, Timestamp = DateTimeOffset.UtcNow, DateIssued = DateTimeOffset.UtcNow, Sensor = sensor, Trigger = trigger, EventStatus = EventStatus.Active }).ToArray();
+        using (var db = host.Db())
+        {
+            db.Assets.Add(sensor);
+            db.EventTriggers.AddRange(triggers);
+            db.Events.AddRange(events);
+            db.SaveChanges();
+        }
+
+        NotificationProducer.Instance.QueueNotificationsAsync(events);
+
+        using var check = host.Db();
+        for (var i = 0; i < 100 && !check.Notifications.Any(); i++)
+            await Task.Delay(100);
+        Assert.Equal(
+            events.Select(evt => (evt.ID, evt.Trigger.NotificationTargets.Single().ID)).OrderBy(m => m.Item1),
+            check.Notifications.OfType<EventNotification>().AsEnumerable().Select(m => (m.EventId, m.TargetId)).OrderBy(m => m.Item1));
     }
 }
