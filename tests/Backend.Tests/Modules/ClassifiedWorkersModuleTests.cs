@@ -5,6 +5,7 @@ using QualaNor.Core.Database;
 using QualaNor.Core.Database.Validation;
 using QualaNor.Core.DbModels;
 using QualaNor.Core.DbModels.EventTriggers.ReturnChecks;
+using QualaNor.Modules.ClassifiedWorkers.Models.Filters;
 using QualaNor.Modules.ClassifiedWorkers.Validation.EntityValidator;
 using QualaNor.Modules.ClassifiedWorkers.Validation.IssueChecks;
 using QualaNor.Modules.IssueReturn.Validation.IssueChecks;
@@ -86,5 +87,22 @@ public class ClassifiedWorkersModuleTests
             validate();
         else
             Assert.Throws<ValidationException>(validate);
+    }
+
+    [Fact]
+    public void The_passbook_record_index_filtered_by_a_facility_lists_the_records_of_that_facilitys_workers_only()
+    {
+        using var connection = new SqliteConnection("Data Source=:memory:;Foreign Keys=False");
+        using var db = Db(connection);
+        var (north, south) = (Guid.NewGuid(), Guid.NewGuid());
+        var ann = new User { ID = Guid.NewGuid(), FirstName = "Ann", LastName = "Lee", FacilityId = north };
+        var bob = new User { ID = Guid.NewGuid(), FirstName = "Bob", LastName = "Ray", FacilityId = south };
+        db.Users.AddRange(ann, bob);
+        db.PassbookRecords.AddRange(Passbook(ann.ID, DateTimeOffset.UtcNow.AddDays(-2)), Passbook(bob.ID, DateTimeOffset.UtcNow.AddDays(-1)));
+        db.SaveChanges();
+
+        var listed = db.PassbookRecords.Where(new PassbookRecordIndexFilter { FacilityId = north }.GetExpression()).Select(m => m.UserId).ToArray();
+
+        Assert.Equal([ann.ID], listed);
     }
 }

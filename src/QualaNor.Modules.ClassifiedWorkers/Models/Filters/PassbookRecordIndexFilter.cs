@@ -53,6 +53,12 @@ namespace QualaNor.Modules.ClassifiedWorkers.Models.Filters
                 ls.Add(m => m.UserId == UserId);
             }
 
+            // A record has no facility of its own; it belongs to its worker's facility.
+            if (FacilityId.HasValue)
+            {
+                ls.Add(m => m.User.FacilityId == FacilityId);
+            }
+
             if (!string.IsNullOrEmpty(BookNo))
             {
                 // Book numbers must match exactly, unlike the partial matches in the word search.
