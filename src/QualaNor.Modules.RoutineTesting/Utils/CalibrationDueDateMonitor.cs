@@ -37,18 +37,27 @@ public class CalibrationDueDateMonitor : IDisposable
     {
         // Works in its own full-access context rather than the one that raised the event. That
         // context is disposed when the handler returns.
-        using var manager = new CalibrationDueDateManager(new CoreDbContext(AuthContext.FullSystemAccess));
+        var dbContext = new CoreDbContext(AuthContext.FullSystemAccess);
+        using var manager = new CalibrationDueDateManager(dbContext);
 
         // Calibration definitions have been added or changed
         var changedDefinitions = e.AllChangedEntities
             .OfType<CalibrationDefinition>();
 
-        // Each ID is looked up as an asset. An ID that matches no asset changes nothing.
+        // A definition applies to the assets of the asset types linked to it.
         if (changedDefinitions.Any())
         {
             foreach (var definition in changedDefinitions)
             {
-                manager.UpdateCalibrationDueDate(definition.ID);
+                var assetIds = dbContext.AssetTypeRoutineTestDefinitionRelationships
+                    .Where(m => m.RoutineTestDefinitionId == definition.ID)
+                    .Join(dbContext.Assets, m => m.AssetTypeId, m => m.AssetTypeId, (relationship, asset) => asset.ID)
+                    .ToArray();
+
+                foreach (var assetId in assetIds)
+                {
+                    manager.UpdateCalibrationDueDate(assetId);
+                }
             }
         }
 

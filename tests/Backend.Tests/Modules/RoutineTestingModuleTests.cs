@@ -1,3 +1,4 @@
+using Backend.Tests.Web;
 using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
 using QualaNor.Core.Authentication;
@@ -13,6 +14,7 @@ using Xunit;
 
 namespace Backend.Tests.Modules;
 
+[Collection(nameof(StartTests))]
 public class RoutineTestingModuleTests
 {
     /// <summary>The core context on an in-memory SQLite database; saves skip validation.</summary>
@@ -69,5 +71,26 @@ public class RoutineTestingModuleTests
         new AssetStateManager(db).UpdateAssetState(probe.ID);
 
         Assert.Contains(db.AssetStateRelationships.Local, m => m.AssetId == probe.ID && m.StateId == overdue.ID);
+    }
+
+    [Fact]
+    public void Enabling_a_calibration_definition_sets_the_calibration_due_date_of_the_assets_of_its_asset_types()
+    {
+        using var host = new BackEndHost();
+        using var db = host.Db();
+        db.SaveChangesOptions.SuppressValidation = true;
+        var meterType = new CustomAssetType { Name = "Meter" };
+        var meter = new CustomAsset { Name = "M-1", SerialNo = "M-1", AssetType = meterType };
+        var calibration = new CalibrationDefinition { Name = "Annual", Code = "CAL", IsEnabled = false, Interval = new DateTimeInterval(1, DateTimeIntervalUnit.Year) };
+        db.AddRange(calibration, meterType, meter,
+            new AssetTypeRoutineTestDefinitionRelationship { AssetTypeId = meterType.ID, RoutineTestDefinitionId = calibration.ID },
+            new CalibrationResult { AssetId = meter.ID, RoutineTestDefinitionId = calibration.ID, State = RoutineTestResultState.Passed, Timestamp = Day(2024, 6, 1), ExpiryDate = Day(2025, 6, 1) });
+        db.SaveChanges();
+
+        calibration.IsEnabled = true;
+        db.SaveChanges();
+
+        using var check = host.Db();
+        Assert.Equal(Day(2025, 6, 1), check.Assets.Single(m => m.ID == meter.ID).CalculatedCalibrationDueDate);
     }
 }
