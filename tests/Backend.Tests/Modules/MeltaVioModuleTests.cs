@@ -3,12 +3,16 @@ using Microsoft.EntityFrameworkCore;
 using Newtonsoft.Json.Linq;
 using QualaNor.Core.Authentication;
 using QualaNor.Core.Database;
+using QualaNor.Core.Database.Validation;
 using QualaNor.Core.Database.Sanitization.EntitySanitizers;
 using QualaNor.Core.Database.Sanitization.EntitySanitizers.Interfaces;
 using QualaNor.Core.DbModels;
+using QualaNor.Core.DbModels.OwnedTypes;
 using QualaNor.Modules.MeltaVio.Controllers;
 using QualaNor.Modules.MeltaVio.Models.Filters;
+using QualaNor.Modules.MeltaVio.Validation.EntityValidators;
 using QualaNor.SensorTypes.Epd;
+using Sylenix.Observable.Validation;
 using Xunit;
 
 namespace Backend.Tests.Modules;
@@ -76,5 +80,33 @@ public class MeltaVioModuleTests
 
         Assert.True(response.Successful, response.Message);
         Assert.Equal("North site", (string)JObject.FromObject(response.Data)["Report"]![0]!["Rows"]![0]!["FacilityName"]);
+    }
+
+    [Theory]
+    [InlineData(2024, false)]
+    [InlineData(2026, true)]
+    public void A_new_working_life_extension_is_accepted_only_as_the_latest_of_its_source(int startYear, bool accepted)
+    {
+        using var connection = new SqliteConnection("Data Source=:memory:;Foreign Keys=False");
+        connection.Open();
+        using var db = new CoreDbContext(AuthContext.FullSystemAccess, null, new DbContextOptionsBuilder<CoreDbContext>().UseSqlite(connection).Options, null, false, null);
+        db.Database.EnsureCreated();
+        db.SaveChangesOptions.SuppressValidation = true;
+        RadioactiveSourceWorkingLifeExtension Extension(Guid sourceId, int year) => new()
+        {
+            RadioactiveSourceId = sourceId, RoutineTestDefinitionId = Guid.NewGuid(), StartDate = new DateTimeOffset(year, 1, 1, 0, 0, 0, TimeSpan.Zero),
+            Duration = new DateTimeInterval(1, DateTimeIntervalUnit.Year), Interval = new DateTimeInterval(1, DateTimeIntervalUnit.Year),
+        };
+        var source = new RadioactiveSource { SerialNo = "CS-137-1", AssetType = new QualaNor.SensorTypes.RadioactiveSource.RadioactiveSourceType { Name = "Cs-137" } };
+        db.AddRange(source, Extension(source.ID, 2025));
+        db.SaveChanges();
+
+        db.RadioactiveSourceWorkingLifeExtensions.Add(Extension(source.ID, startYear));
+        var validate = () => new RadioactiveSourceWorkingLifeExtensionValidator().Validate(db, new DbValidationRequest(db.ChangeTracker.Entries().ToArray()));
+
+        if (accepted)
+            validate();
+        else
+            Assert.Throws<ValidationException>(validate);
     }
 }

@@ -24,9 +24,9 @@ namespace QualaNor.Modules.MeltaVio.Validation.EntityValidators
 
             foreach (var workingLifeExtensionEntry in modelList)
             {
-                // Only a changed start date triggers the check; edits to other fields of an older
-                // extension are allowed.
-                var isDatesUpdated = workingLifeExtensionEntry.Properties.Single(m => m.Metadata.Name == nameof(RadioactiveSourceWorkingLifeExtension.StartDate)).IsModified;
+                // A new extension or a changed start date triggers the check; edits to other fields
+                // of an older extension are allowed.
+                var isDatesUpdated = workingLifeExtensionEntry.State == EntityState.Added || workingLifeExtensionEntry.Properties.Single(m => m.Metadata.Name == nameof(RadioactiveSourceWorkingLifeExtension.StartDate)).IsModified;
 
                 if (!isDatesUpdated)
                 {
