@@ -5,6 +5,7 @@ using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Linq;
 using System.Linq.Expressions;
+using System.Threading;
 
 using Sylenix.CS.Models;
 using Sylenix.Collections.Specialized;
@@ -198,8 +199,9 @@ namespace Sylenix.Collections.ObjectModel
         }
 
         /// <summary>
-        /// On each change, scans the collection and moves the changed item in front of the first
-        /// item found out of order. Only one item moves per call.
+        /// On each change, scans the collection and, when an item is found out of order, moves the
+        /// changed item in front of the first other item it sorts before, or last. Only one item
+        /// moves per call.
         /// </summary>
         private static void MaintainOrderBy<TItem, TOrderBy>(this ObservableCollection<TItem> collection, Expression<Func<TItem, TOrderBy>> expression, bool isAscending)
             where TItem : NotifyPropertyChanged
@@ -220,17 +222,14 @@ namespace Sylenix.Collections.ObjectModel
                     var comparison = hasPrevious ? value.CompareTo(previous) : 0;
                     if (isAscending && comparison < 0 || !isAscending && comparison > 0)
                     {
-                        var target = item;
-                        if (ReferenceEquals(item, toResort))
-                        {
-                            target = list.First(other => isAscending
-                                ? value.CompareTo(propertyInfo.GetValue(other)) < 0
-                                : value.CompareTo(propertyInfo.GetValue(other)) > 0);
-                        }
+                        var resortValue = (TOrderBy)propertyInfo.GetValue(toResort);
+                        var target = list.FirstOrDefault(other => !ReferenceEquals(other, toResort) && (isAscending
+                                ? resortValue.CompareTo(propertyInfo.GetValue(other)) < 0
+                                : resortValue.CompareTo(propertyInfo.GetValue(other)) > 0));
                         collection.Remove(toResort);
                         // Takes the index after the removal, so the item is inserted directly
-                        // before the target item.
-                        collection.Insert(collection.IndexOf(target), toResort);
+                        // before the target item, or last when no item follows it.
+                        collection.Insert(target == null ? collection.Count : collection.IndexOf(target), toResort);
                         break;
                     }
 
@@ -239,7 +238,17 @@ namespace Sylenix.Collections.ObjectModel
                 }
             };
 
-            collection.AttachToItemPropertyChanged(expression, action);
+            collection.AttachToItemPropertyChanged(expression, action, false, false);
+            // An added item is re-sorted after the Add event, on the current context (the GUI
+            // thread's), as the collection refuses changes while it raises CollectionChanged to
+            // more than one handler. A removal leaves the order as it is.
+            collection.AttachToItemAdded(item =>
+            {
+                if (SynchronizationContext.Current is SynchronizationContext context)
+                    context.Post(_ => { if (collection.Contains(item)) action(item); }, null);
+                else
+                    action(item);
+            }, false);
             
             // Runs once per item over a copy, because action itself changes the collection.
             foreach (var item in collection.ToList())
