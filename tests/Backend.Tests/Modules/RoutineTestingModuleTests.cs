@@ -14,7 +14,6 @@ using Xunit;
 
 namespace Backend.Tests.Modules;
 
-[Collection(nameof(StartTests))]
 public class RoutineTestingModuleTests
 {
     /// <summary>The core context on an in-memory SQLite database; saves skip validation.</summary>
@@ -72,6 +71,12 @@ public class RoutineTestingModuleTests
 
         Assert.Contains(db.AssetStateRelationships.Local, m => m.AssetId == probe.ID && m.StateId == overdue.ID);
     }
+}
+
+[Collection(nameof(StartTests))]
+public class CalibrationDueDateMonitorTests
+{
+    private static DateTimeOffset Day(int year, int month, int day) => new(year, month, day, 0, 0, 0, TimeSpan.Zero);
 
     [Fact]
     public void Enabling_a_calibration_definition_sets_the_calibration_due_date_of_the_assets_of_its_asset_types()
