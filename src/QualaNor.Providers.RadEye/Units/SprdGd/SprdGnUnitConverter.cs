@@ -46,19 +46,6 @@ namespace QualaNor.Providers.RadEye.Units.SprdGd
         #region Static/Constant Fields
         private static readonly DoseRateValueUnit[] DOSE_RATE_UNITS = new[] { DoseRateValueUnit.Svh, DoseRateValueUnit.Gyh, DoseRateValueUnit.Rh, DoseRateValueUnit.Remh };
         private static readonly CountRateValueUnit[] COUNT_RATE_UNITS = new[] { CountRateValueUnit.cpm, CountRateValueUnit.cps, CountRateValueUnit.tenthCpm, CountRateValueUnit.hundredthCps };
-
-        /// <summary>
-        /// The tenthCpm code carries the rate in tenths of counts per minute, so a raw 600 is
-        /// 60 cpm, which is 1 cps stored.
-        /// </summary>
-        private static Unit<CountRate> TenthsOfCountsPerMinute => new Unit<CountRate>
-        {
-            Name = "Tenths of counts per minute",
-            DisplayName = CountRate.CountsPerMinute.DisplayName,
-            FromStorageUnit = (cps) => cps * 600,
-            ToStorageUnit = (tenthCpm) => tenthCpm / 600,
-            Precision = 1
-        };
         #endregion
 
 
@@ -106,7 +93,7 @@ namespace QualaNor.Providers.RadEye.Units.SprdGd
                     break;
 
                 case CountRateValueUnit.tenthCpm:
-                    entry.CountRate2Unit = TenthsOfCountsPerMinute;
+                    entry.CountRate2Unit = CountRate.TenthsOfCountsPerMinute;
                     break;
 
                 case CountRateValueUnit.hundredthCps:
@@ -131,7 +118,7 @@ namespace QualaNor.Providers.RadEye.Units.SprdGd
                     break;
 
                 case CountRateValueUnit.tenthCpm:
-                    entry.CountRateUnit = TenthsOfCountsPerMinute;
+                    entry.CountRateUnit = CountRate.TenthsOfCountsPerMinute;
                     break;
 
                 case CountRateValueUnit.hundredthCps:
@@ -223,7 +210,7 @@ namespace QualaNor.Providers.RadEye.Units.SprdGd
                     break;
 
                 case CountRateValueUnit.tenthCpm:
-                    result = TenthsOfCountsPerMinute;
+                    result = CountRate.TenthsOfCountsPerMinute;
                     break;
 
                 case CountRateValueUnit.hundredthCps:
@@ -256,7 +243,7 @@ namespace QualaNor.Providers.RadEye.Units.SprdGd
                     break;
 
                 case CountRateValueUnit.tenthCpm:
-                    result = TenthsOfCountsPerMinute;
+                    result = CountRate.TenthsOfCountsPerMinute;
                     break;
 
                 case CountRateValueUnit.hundredthCps:

@@ -30,6 +30,25 @@ namespace QualaNor.SensorTypes.Units
       }
     }
 
+    /// <summary>
+    /// This unit does not appear in Units, and it reuses the counts-per-minute display name.
+    /// Example: 1 cps stored is 60 cpm, which is 600 in this unit.
+    /// </summary>
+    public static Unit<CountRate> TenthsOfCountsPerMinute
+    {
+      get
+      {
+        return new Unit<CountRate>
+        {
+          Name = "Tenths of counts per minute",
+          DisplayName = LocalizedText.CountRate_CountsPerMinute_DisplayName,
+          FromStorageUnit = (cps) => cps * 600,
+          ToStorageUnit = (tenthCpm) => tenthCpm / 600,
+          Precision = 1
+        };
+      }
+    }
+
     public static Unit<CountRate> CountsPerSecond
     {
       get
