@@ -158,22 +158,7 @@ public class Dmc2000Device : DmcDeviceBase
 
         log.Info("Starting Write Primary alarm thresholds...");
 
-        // The dose warning falls back to the alarm threshold when no warning is set. The casts to
-        // uint rely on ValidateThresholds having rejected negatives and values above 999000;
-        // TimeThreshold is kept as read.
-        Dmc2000ThresholdsData thresholdData = new()
-        {
-            PrimaryDoseThreshold                = (uint)epdSettings.Hp10DoseAlarmThreshold,
-            PrimaryDoseWarning                  = (uint)(epdSettings.Hp10DoseWarningThreshold ?? epdSettings.Hp10DoseAlarmThreshold),
-            PrimaryRateThreshold                = (uint)epdSettings.Hp10DoseRateAlarmThreshold,
-            PrimaryRateWarning                  = (uint)epdSettings.Hp10DoseRateWarningThreshold,
-            TimeThreshold                       = readAssignmentData.Thresholds.TimeThreshold,
-        };
-
-        await this.SendWriteRequestWithRetryPolicy(
-            Dmc2000FunctionRequestId.WritePrimaryThresholds,
-            thresholdData.ToPayload(),
-            token).ConfigureAwait(false);
+        Dmc2000ThresholdsData thresholdData = await this.WritePrimaryThresholds(epdSettings, readAssignmentData, token).ConfigureAwait(false);
 
         log.Info("Finished Write Primary alarm thresholds.");
 
@@ -317,20 +302,33 @@ public class Dmc2000Device : DmcDeviceBase
             Dmc2000AssignmentMeasurementsThresholdsResponseData readAssignmentData =
                 await this.ReadAssignmentMeasurementsThresholds(token).ConfigureAwait(false);
 
-            Dmc2000ThresholdsData thresholdData = new()
-            {
-                PrimaryDoseThreshold                = (uint)epdSettings.Hp10DoseAlarmThreshold,
-                PrimaryDoseWarning                  = (uint)(epdSettings.Hp10DoseWarningThreshold ?? epdSettings.Hp10DoseAlarmThreshold),
-                PrimaryRateThreshold                = (uint)epdSettings.Hp10DoseRateAlarmThreshold,
-                PrimaryRateWarning                  = (uint)epdSettings.Hp10DoseRateWarningThreshold,
-                TimeThreshold                       = readAssignmentData.Thresholds.TimeThreshold,
-            };
-
-            await this.SendWriteRequestWithRetryPolicy(
-                Dmc2000FunctionRequestId.WritePrimaryThresholds,
-                thresholdData.ToPayload(),
-                token).ConfigureAwait(false);
+            await this.WritePrimaryThresholds(epdSettings, readAssignmentData, token).ConfigureAwait(false);
         }
+    }
+
+    /// <summary>
+    /// Writes the settings' primary thresholds, for Issue and Transfer, and returns what was
+    /// written. The dose warning falls back to the alarm threshold when no warning is set. The
+    /// casts to uint rely on ValidateThresholds having rejected negatives and values above 999000;
+    /// TimeThreshold is kept as read.
+    /// </summary>
+    private async Task<Dmc2000ThresholdsData> WritePrimaryThresholds(DmcSettings epdSettings, Dmc2000AssignmentMeasurementsThresholdsResponseData readAssignmentData, System.Threading.CancellationToken token)
+    {
+        Dmc2000ThresholdsData thresholdData = new()
+        {
+            PrimaryDoseThreshold                = (uint)epdSettings.Hp10DoseAlarmThreshold,
+            PrimaryDoseWarning                  = (uint)(epdSettings.Hp10DoseWarningThreshold ?? epdSettings.Hp10DoseAlarmThreshold),
+            PrimaryRateThreshold                = (uint)epdSettings.Hp10DoseRateAlarmThreshold,
+            PrimaryRateWarning                  = (uint)epdSettings.Hp10DoseRateWarningThreshold,
+            TimeThreshold                       = readAssignmentData.Thresholds.TimeThreshold,
+        };
+
+        await this.SendWriteRequestWithRetryPolicy(
+            Dmc2000FunctionRequestId.WritePrimaryThresholds,
+            thresholdData.ToPayload(),
+            token).ConfigureAwait(false);
+
+        return thresholdData;
     }
 
     ///<inheritdoc/>
