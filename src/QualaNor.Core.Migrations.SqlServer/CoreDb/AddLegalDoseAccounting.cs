@@ -13,8 +13,16 @@ namespace QualaNor.Core.Migrations.SqlServer.CoreDb
     {
         protected override void Up(MigrationBuilder migrationBuilder)
         {
-            // The old flags are dropped before the new column is added, and no existing values are
-            // copied over, so every user's choice is lost and every row gets the default value 1.
+            migrationBuilder.AddColumn<int>(
+                name: "LegalDoseAccounting",
+                table: "Users",
+                type: "int",
+                defaultValue: 1);
+
+            // Each existing user keeps the accounting its flags chose before they are dropped:
+            // EPD legal gives EpdLegal (2), else TLD legal gives TldLegal (1), else None (0).
+            migrationBuilder.Sql("UPDATE Users SET LegalDoseAccounting = CASE WHEN IsEpdLegal = 1 THEN 2 WHEN IsTldLegal = 1 THEN 1 ELSE 0 END");
+
             migrationBuilder.DropColumn(
                 name: "IsEpdLegal",
                 table: "Users");
@@ -22,24 +30,13 @@ namespace QualaNor.Core.Migrations.SqlServer.CoreDb
             migrationBuilder.DropColumn(
                 name: "IsTldLegal",
                 table: "Users");
-
-            migrationBuilder.AddColumn<int>(
-                name: "LegalDoseAccounting",
-                table: "Users",
-                type: "int",
-                defaultValue: 1);
         }
 
         /// <summary>
-        /// Down cannot restore per-user choices: every row gets IsEpdLegal false and IsTldLegal
-        /// true, whatever LegalDoseAccounting held.
+        /// Down gives each user back the flags of the mode it held.
         /// </summary>
         protected override void Down(MigrationBuilder migrationBuilder)
         {
-            migrationBuilder.DropColumn(
-                name: "LegalDoseAccounting",
-                table: "Users");
-
             migrationBuilder.AddColumn<bool>(
                 name: "IsEpdLegal",
                 table: "Users",
@@ -51,6 +48,12 @@ namespace QualaNor.Core.Migrations.SqlServer.CoreDb
                 table: "Users",
                 type: "bit",
                 defaultValue: true);
+
+            migrationBuilder.Sql("UPDATE Users SET IsEpdLegal = CASE WHEN LegalDoseAccounting = 2 THEN 1 ELSE 0 END, IsTldLegal = CASE WHEN LegalDoseAccounting = 1 THEN 1 ELSE 0 END");
+
+            migrationBuilder.DropColumn(
+                name: "LegalDoseAccounting",
+                table: "Users");
         }
     }
 }

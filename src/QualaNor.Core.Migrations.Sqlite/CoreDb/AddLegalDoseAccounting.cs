@@ -13,8 +13,17 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
         /// <inheritdoc />
         protected override void Up(MigrationBuilder migrationBuilder)
         {
-            // Both flags are dropped before the replacement column exists, so their values are
-            // gone once Up runs.
+            migrationBuilder.AddColumn<int>(
+                name: "LegalDoseAccounting",
+                table: "Users",
+                type: "INTEGER",
+                nullable: false,
+                defaultValue: 1);
+
+            // Each existing user keeps the accounting its flags chose before they are dropped:
+            // EPD legal gives EpdLegal (2), else TLD legal gives TldLegal (1), else None (0).
+            migrationBuilder.Sql("UPDATE Users SET LegalDoseAccounting = CASE WHEN IsEpdLegal = 1 THEN 2 WHEN IsTldLegal = 1 THEN 1 ELSE 0 END");
+
             migrationBuilder.DropColumn(
                 name: "IsEpdLegal",
                 table: "Users");
@@ -22,26 +31,11 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
             migrationBuilder.DropColumn(
                 name: "IsTldLegal",
                 table: "Users");
-
-            // No values are carried over from the dropped flags, so every existing user gets
-            // accounting mode 1, whatever the flags held before.
-            migrationBuilder.AddColumn<int>(
-                name: "LegalDoseAccounting",
-                table: "Users",
-                type: "INTEGER",
-                nullable: false,
-                defaultValue: 1);
         }
 
         /// <inheritdoc />
         protected override void Down(MigrationBuilder migrationBuilder)
         {
-            migrationBuilder.DropColumn(
-                name: "LegalDoseAccounting",
-                table: "Users");
-
-            // Flags come back with fixed defaults, IsEpdLegal false and IsTldLegal true, for every
-            // user; the mode each user held is not read back into them.
             migrationBuilder.AddColumn<bool>(
                 name: "IsEpdLegal",
                 table: "Users",
@@ -55,6 +49,13 @@ namespace QualaNor.Core.Migrations.Sqlite.CoreDb
                 type: "INTEGER",
                 nullable: false,
                 defaultValue: true);
+
+            // The flags come back from the mode each user held.
+            migrationBuilder.Sql("UPDATE Users SET IsEpdLegal = CASE WHEN LegalDoseAccounting = 2 THEN 1 ELSE 0 END, IsTldLegal = CASE WHEN LegalDoseAccounting = 1 THEN 1 ELSE 0 END");
+
+            migrationBuilder.DropColumn(
+                name: "LegalDoseAccounting",
+                table: "Users");
         }
     }
 }

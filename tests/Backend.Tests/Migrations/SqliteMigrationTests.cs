@@ -206,6 +206,28 @@ public class SqliteMigrationTests
         });
     }
 
+    // AddLegalDoseAccounting replaces the users' IsEpdLegal/IsTldLegal flags with one mode: a user
+    // stored before keeps the accounting its flags chose, and gets its flags back when it is undone.
+    [Fact]
+    public void UserKeepsItsLegalDoseAccountingOverAddLegalDoseAccounting()
+    {
+        WithCoreDatabase((context, connection) =>
+        {
+            context.Database.Migrate("20260429131726_AddUserIsLegalBools");
+            Insert(connection, "Roles", ("ID", new byte[16]));
+            Insert(connection, "Users", ("ID", new byte[16]), ("IsEpdLegal", true), ("IsTldLegal", false));
+
+            context.Database.Migrate("20260430085950_AddLegalDoseAccounting");
+            using var command = connection.CreateCommand();
+            command.CommandText = "select LegalDoseAccounting from Users";
+            Assert.Equal(2L, command.ExecuteScalar());
+
+            context.Database.Migrate("20260429131726_AddUserIsLegalBools");
+            command.CommandText = "select IsEpdLegal * 10 + IsTldLegal from Users";
+            Assert.Equal(10L, command.ExecuteScalar());
+        });
+    }
+
     static void WithCoreDatabase(Action<DbContext, DbConnection> body) =>
         WithDatabase(() => new CoreDbDesignTimeContextFactory().CreateDbContext([]), body);
 
