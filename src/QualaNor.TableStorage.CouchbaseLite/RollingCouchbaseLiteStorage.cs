@@ -155,7 +155,9 @@ namespace QualaNor.TableStorage.CouchbaseLite
             var results = new List<IStorageEntity>();
 
             var currentBucketStart = DateTime.UtcNow;
-            var retentionLimit = currentBucketStart.AddDays(-1);
+            // The look-back covers the whole previous day: it ends at the start of the bucket that
+            // holds this time yesterday, so a call just after a bucket boundary still reads it.
+            var retentionLimit = currentBucketStart.AddDays(-1).ToBucketTimestamp(handlerInfo);
 
             while (results.Count < take && currentBucketStart >= retentionLimit)
             {
