@@ -33,7 +33,7 @@ public class SyncClientSyncFailuresController : ApiController<CoreDbContext, Syn
           .Subscribe(entry => entry.SyncClient).Build();
     }
 
-    public async Task<ApiResponse<PagingResponse<SyncEntryFailure>>> GetFilteredSyncErrors(PagingRequest<SyncEntryFailure, SyncClientOutboundQueueFailureFilter> request,
+    public async Task<ApiResponse<PagingResponse<SyncEntryFailureIndexRowViewModel>>> GetFilteredSyncErrors(PagingRequest<SyncEntryFailure, SyncClientOutboundQueueFailureFilter> request,
         CancellationToken cancellationToken)
     {
         return await ApiResponseBuilder.Create(async () =>
