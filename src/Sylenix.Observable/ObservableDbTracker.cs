@@ -123,7 +123,7 @@ namespace Sylenix.Observable
                     }
                 }
             }
-            else
+            else if (!ObservableRelationship.Unsubscribe(subscriptionID))
             {
                 log.Trace(m => m("Trying to unsubscribe from non-existent subscription {0}", subscriptionID));
             }
@@ -155,9 +155,41 @@ namespace Sylenix.Observable
 
                     observableCache.Add(key, observable);
                 }
+                else
+                {
+                    observableCache[key].UsageCount++;
+                }
 
                 // This read happens while the lock is still held.
                 return (ObservableRelationship<TParent, TChild>)observableCache[key];
+            }
+        }
+
+        /// <summary>
+        /// Takes one user off the relationship subscription with this ID; the last one removes
+        /// and disposes it. Returns false when no relationship subscription has this ID.
+        /// </summary>
+        public static bool Unsubscribe(Guid subscriptionID)
+        {
+            lock (observableCache)
+            {
+                var key = observableCache.Where(m => m.Value.SubscriptionID == subscriptionID)
+                    .Select(m => m.Key)
+                    .FirstOrDefault();
+
+                if (key == null)
+                    return false;
+
+                var observable = observableCache[key];
+                observable.UsageCount--;
+
+                if (observable.UsageCount <= 0)
+                {
+                    observableCache.Remove(key);
+                    observable.Dispose();
+                }
+
+                return true;
             }
         }
     }
@@ -187,9 +219,9 @@ namespace Sylenix.Observable
         public object ParentId { get; set; }
         public Func<TParent, object> IdSelector { get; set; }
         /// <summary>
-        /// Unlike ObservableDbSet this starts at 0, and Resolve never increases it.
+        /// Like ObservableDbSet this starts at 1, and each later Resolve adds one.
         /// </summary>
-        public int UsageCount { get; set; }
+        public int UsageCount { get; set; } = 1;
         public string Description { get; internal set; }
 
 
