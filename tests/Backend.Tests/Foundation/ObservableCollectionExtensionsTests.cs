@@ -1,4 +1,5 @@
 using System.Collections.ObjectModel;
+using System.Runtime.CompilerServices;
 using Sylenix.Collections.ObjectModel;
 using Sylenix.CS.Models;
 using Xunit;
@@ -49,5 +50,23 @@ public class ObservableCollectionExtensionsTests
         {
             SynchronizationContext.SetSynchronizationContext(previous);
         }
+    }
+
+    [Fact]
+    public void A_collection_attached_to_and_dropped_is_collected()
+    {
+        var dropped = AttachedAndDropped();
+
+        GC.Collect();
+
+        Assert.False(dropped.IsAlive);
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    private static WeakReference AttachedAndDropped()
+    {
+        var readings = new ObservableCollection<Reading>();
+        readings.AttachToItemAdded(_ => { }, false);
+        return new WeakReference(readings);
     }
 }

@@ -5,6 +5,7 @@ using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Linq;
 using System.Linq.Expressions;
+using System.Runtime.CompilerServices;
 using System.Threading;
 
 using Sylenix.CS.Models;
@@ -16,12 +17,13 @@ namespace Sylenix.Collections.ObjectModel
     public static class ObservableCollectionExtensions
     {
         /// <summary>
-        /// Keys pair a collection with the delegate it was given, so Detach can find the wrapping
+        /// Maps each collection to the delegates it was given, so Detach can find the wrapping
         /// handler. Adding the same action to the same collection twice throws a duplicate key
-        /// error.
+        /// error. The table holds its collections weakly, so a collection dropped without Detach
+        /// is collected together with its handlers.
         /// </summary>
-        private static readonly Dictionary<Tuple<System.Collections.IList, object>, NotifyCollectionChangedEventHandler> handlerDictionary = 
-            new Dictionary<Tuple<System.Collections.IList, object>, NotifyCollectionChangedEventHandler>();
+        private static readonly ConditionalWeakTable<System.Collections.IList, Dictionary<object, NotifyCollectionChangedEventHandler>> handlerDictionary = 
+            new ConditionalWeakTable<System.Collections.IList, Dictionary<object, NotifyCollectionChangedEventHandler>>();
 
         /// <summary>
         /// Removes items one at a time so every removal raises a Remove event, unlike Clear, which
@@ -259,32 +261,30 @@ namespace Sylenix.Collections.ObjectModel
 
         private static void Attach<T>(this ObservableCollection<T> collection, Action<T> action, NotifyCollectionChangedEventHandler handler)
         {
-            Tuple<System.Collections.IList, object> key = new Tuple<System.Collections.IList, object>(collection, action);
-            handlerDictionary.Add(key, handler);
+            handlerDictionary.GetOrCreateValue(collection).Add(action, handler);
             collection.CollectionChanged += handler;
         }
 
         private static void Attach<T>(this ObservableCollection<T> collection, Action action, NotifyCollectionChangedEventHandler handler)
         {
-            Tuple<System.Collections.IList, object> key = new Tuple<System.Collections.IList, object>(collection, action);
-            handlerDictionary.Add(key, handler);
+            handlerDictionary.GetOrCreateValue(collection).Add(action, handler);
             collection.CollectionChanged += handler;
         }
 
         private static void Detach<T>(this ObservableCollection<T> collection, Action<T> action)
         {
-            Tuple<System.Collections.IList, object> key = new Tuple<System.Collections.IList, object>(collection, action);
-            var handler = handlerDictionary[key];
+            var handlers = handlerDictionary.GetOrCreateValue(collection);
+            var handler = handlers[action];
             collection.CollectionChanged -= handler;
-            handlerDictionary.Remove(key);
+            handlers.Remove(action);
         }
 
         private static void Detach<T>(this ObservableCollection<T> collection, Action action)
         {
-            Tuple<System.Collections.IList, object> key = new Tuple<System.Collections.IList, object>(collection, action);
-            var handler = handlerDictionary[key];
+            var handlers = handlerDictionary.GetOrCreateValue(collection);
+            var handler = handlers[action];
             collection.CollectionChanged -= handler;
-            handlerDictionary.Remove(key);
+            handlers.Remove(action);
         }
     }
 }
