@@ -162,10 +162,12 @@ namespace QualaNor.Core.Endpoints
                         serialEndpoint.ProviderName, serialEndpoint.SensorType, serialEndpoint.SerialNo, linkedCts.Token).ConfigureAwait(false);
                 }
             }
-            catch (Exception)
+            catch (Exception er)
             {
-                // top level catch statement handles all unhandled exceptions
-                log.Error(m => m("Error reading data on {0}. Closing port.", serialEndpoint.ComPort), exception: null);
+                // Rethrown so that the caller's catch marks the endpoint faulted and waits
+                // RETRY_TIMEOUT before the port is opened again, or ends the loop on a cancel.
+                log.Error(m => m("Error reading data on {0}. Closing port.", serialEndpoint.ComPort), er);
+                throw;
             }
         }
     }

@@ -1,5 +1,9 @@
 using System.IO.Ports;
+using System.Runtime.InteropServices;
 using System.Text;
+using Microsoft.Extensions.DependencyInjection;
+using QualaNor.Core.DbModels.Endpoints;
+using QualaNor.Core.Endpoints;
 using Sylenix.IO.Ports.ComPort;
 using Sylenix.IO.Ports.ComPort.CombinedReader;
 using Sylenix.IO.Ports.ComPort.Extensions;
@@ -30,6 +34,46 @@ public class PortTests
         Assert.Equal(CombinedReaderType.EpdReader, info.ReaderType);
         Assert.Equal(new Version(1, 2, 3), info.Version);
         Assert.Equal("V", serialPort.Written);
+    }
+
+    [DllImport("libc")] private static extern int posix_openpt(int flags);
+    [DllImport("libc")] private static extern int grantpt(int fd);
+    [DllImport("libc")] private static extern int unlockpt(int fd);
+    [DllImport("libc")] private static extern IntPtr ptsname(int fd);
+    [DllImport("libc")] private static extern int close(int fd);
+
+    [Fact]
+    public async Task A_serial_endpoint_whose_reading_fails_is_faulted_and_waits_before_opening_its_port_again()
+    {
+        // A pseudo-terminal stands in for the COM port.
+        var terminal = posix_openpt(0x102); // O_RDWR | O_NOCTTY
+        grantpt(terminal);
+        unlockpt(terminal);
+        var scopes = new FailingScopes();
+        var endpoint = new SerialEndpoint { Name = "Reader", ComPort = Marshal.PtrToStringAnsi(ptsname(terminal)) };
+
+        using (var monitor = new SerialEndpointMonitor(scopes, endpoint))
+        {
+            monitor.StartAsync();
+            await Task.Delay(500);
+
+            Assert.Equal(EndpointState.Faulted, endpoint.State);
+            Assert.Equal(1, scopes.Created);
+        }
+        close(terminal);
+    }
+
+    /// <summary>
+    /// Fails every read at its first step.
+    /// </summary>
+    private sealed class FailingScopes : IServiceScopeFactory
+    {
+        public int Created;
+        public IServiceScope CreateScope()
+        {
+            Interlocked.Increment(ref Created);
+            throw new InvalidOperationException("No services.");
+        }
     }
 
     /// <summary>
