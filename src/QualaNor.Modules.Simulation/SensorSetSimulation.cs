@@ -111,7 +111,7 @@ public class SensorSetSimulation
                     switch (this.simulationSet)
                     {
                         case ScenarioSimulationSet: await this.ScenarioTask(endTime, linkedCts).ConfigureAwait(false); break;
-                        default: await this.AdhocTask(endTime, linkedCts).ConfigureAwait(false); break;
+                        default: await this.AdhocTask(endTime, currentSimulationRun, linkedCts).ConfigureAwait(false); break;
                     }
 
                     // The end moves later by the time the run spent paused, so the remaining time
@@ -184,7 +184,7 @@ public class SensorSetSimulation
         }
     }
 
-    private async Task AdhocTask(DateTimeOffset endTime, CancellationTokenSource linkedCts)
+    private async Task AdhocTask(DateTimeOffset endTime, SimulationRun currentSimulationRun, CancellationTokenSource linkedCts)
     {
         try
         {
@@ -198,11 +198,14 @@ public class SensorSetSimulation
                 }
             }
 
-            var remainingTime = endTime - DateTimeOffset.UtcNow;
+            // The sensors run to the end moved later by the time spent paused, as the run does, so
+            // the remaining time is re-read after every delay.
+            var remainingTime = GetRemainingTime(endTime, currentSimulationRun);
 
-            if (remainingTime > TimeSpan.Zero)
+            while (remainingTime > TimeSpan.Zero)
             {
                 await Task.Delay(remainingTime, linkedCts.Token).ConfigureAwait(false);
+                remainingTime = GetRemainingTime(endTime, currentSimulationRun);
             }
         }
         finally

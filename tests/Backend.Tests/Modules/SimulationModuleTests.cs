@@ -1,5 +1,8 @@
+using Backend.Tests.Web;
 using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
 using QualaNor.Core.Authentication;
 using QualaNor.Core.Database;
 using QualaNor.Core.Database.Validation;
@@ -92,5 +95,49 @@ public class SimulationModuleTests
             validate();
         else
             Assert.Throws<ValidationException>(validate);
+    }
+}
+
+[Collection(nameof(StartTests))]
+public class SimulationSetRunTests
+{
+    [Fact]
+    public async Task An_adhoc_run_keeps_its_sensors_running_until_its_end_moved_later_by_the_time_paused()
+    {
+        using var host = new BackEndHost();
+        var sensor = new Sensor { AssetTypeId = new Guid("7D7D09D3-256A-4C15-9318-F86BEA6AE1F0"), SerialNo = "S-200", Name = "S-200", IsEnabled = true };
+        var set = new SimulationSet { Name = "Leak drill" };
+        using (var db = host.Db())
+        {
+            db.Assets.Add(sensor);
+            db.SimulationSets.Add(set);
+            db.SimulationSensorConfigurations.Add(new SimulationSensorConfiguration { SimulationSetId = set.ID, SensorId = sensor.ID, MeasurementTypeName = "EpdMeasurement", Interval = TimeSpan.FromMilliseconds(50) });
+            // The run ends within a second, which a recorded pause of a minute moves later.
+            db.SimulationRuns.Add(new SimulationRun { SimulationSetId = set.ID, StartTime = DateTimeOffset.UtcNow, EndTime = DateTimeOffset.UtcNow.AddSeconds(1), TimeSpentPaused = TimeSpan.FromMinutes(1) });
+            db.SaveChanges();
+        }
+        var scopes = new CountingScopes(host.Services.GetRequiredService<IServiceScopeFactory>());
+        var simulation = new SensorSetSimulation(set, host.Services.GetRequiredService<IHostApplicationLifetime>(), c => new SensorSimulation(c, scopes, null));
+
+        simulation.Start();
+        await Task.Delay(1500);
+        var ticks = scopes.Created;
+        await Task.Delay(300);
+        simulation.Cancel();
+
+        Assert.True(scopes.Created > ticks, $"{ticks} ticks past the end unmoved, {scopes.Created} after");
+    }
+
+    /// <summary>
+    /// Counts the scopes a sensor simulation creates, one a tick.
+    /// </summary>
+    private sealed class CountingScopes(IServiceScopeFactory inner) : IServiceScopeFactory
+    {
+        public int Created;
+        public IServiceScope CreateScope()
+        {
+            Interlocked.Increment(ref Created);
+            return inner.CreateScope();
+        }
     }
 }
