@@ -132,13 +132,16 @@ namespace BraviTra.Telemetry.Bluetooth
 
         public override Task StopReceiving(CancellationToken cancellationToken)
         {
-            if (SerialConnectionStatus == ConnectionStatus.Connected)
+            // A held adapter subscription is released too while the adapter is off or not yet on,
+            // so powering it on after the stop starts no scan.
+            if (SerialConnectionStatus == ConnectionStatus.Connected || statusChangedSubscription != null)
             {
                 log.Debug(m => m("Stopping receiving data from {0}...", DisplayName));
 
                 SerialConnectionStatus = ConnectionStatus.Disconnecting;
 
                 statusChangedSubscription?.Dispose();
+                statusChangedSubscription = null;
                 scanningObservable?.Dispose();
 
                 SerialConnectionStatus = ConnectionStatus.Disconnected;
@@ -233,8 +236,9 @@ namespace BraviTra.Telemetry.Bluetooth
 
                     log.Debug(m => m("Restarting the receiving process on {0} now.", DisplayName));
 
-                    // StopReceiving only acts when the status is Open, and StartReceiving only
-                    // when it is not. Together they re-drive the status so that a new scan starts.
+                    // StopReceiving acts when the status is Open (or an adapter subscription is
+                    // held), and StartReceiving only when the status is not Open. Together they
+                    // re-drive the status so that a new scan starts.
                     await StopReceiving(token).ConfigureAwait(false);
 
                     await StartReceiving(token).ConfigureAwait(false);

@@ -167,4 +167,18 @@ public class BluetoothProtocolTests
         await receiver.StopReceiving(CancellationToken.None);
         Assert.Equal(0, adapter.Scans);
     }
+
+    [Fact]
+    public async Task A_Bluetooth_receiver_stopped_while_its_adapter_is_off_starts_no_scan_when_it_comes_on()
+    {
+        NotifyPropertyChanged.IsGuiThreadFunc = () => false;
+        var adapter = new SwitchedAdapter();
+        var receiver = new BluetoothReceiver(new BluetoothPort(adapter));
+        await receiver.StartReceiving(CancellationToken.None);
+        adapter.Power.OnNext(AdapterStatus.PoweredOff);
+
+        await receiver.StopReceiving(CancellationToken.None);
+        adapter.Power.OnNext(AdapterStatus.PoweredOn);
+        Assert.Equal(0, adapter.Scans);
+    }
 }
