@@ -363,18 +363,18 @@ namespace BraviTra.Telemetry.Bluetooth
             var canBeCached = false;
             var key = $"{address}";
             var currentMeasurement = HexConverter.ToString(data);
-            // The cache never updates an existing entry. A changed payload is not cached until the
-            // first entry expires, so repeats of the new payload pass until then.
+            // A changed payload replaces the cached one, so only repeats of the latest payload are
+            // duplicates.
             var dataIsCached = duplicateDataCache.TryGet(key, out var latestMeasurement);
 
             isDuplicate = dataIsCached && latestMeasurement == currentMeasurement;
-            canBeCached = !dataIsCached && !string.IsNullOrEmpty(currentMeasurement);
+            canBeCached = !isDuplicate && !string.IsNullOrEmpty(currentMeasurement);
 
             if (canBeCached)
             {
-                // The entry expires a fixed 60 seconds after it is created, and repeat packets do
-                // not extend it.
-                duplicateDataCache.GetOrCreate(key, _ => currentMeasurement, DateTime.UtcNow.Add(DUPLICATE_DATA_TIMEOUT));
+                // The entry expires a fixed 60 seconds after its payload is cached, and repeat
+                // packets do not extend it.
+                duplicateDataCache.UpdateOrCreate(key, (_, _) => currentMeasurement, DateTime.UtcNow.Add(DUPLICATE_DATA_TIMEOUT));
             }
             
             return isDuplicate;

@@ -141,12 +141,13 @@ public class BluetoothProtocolTests
     private sealed class SwitchedAdapter : AbstractAdapter
     {
         public Subject<AdapterStatus> Power { get; } = new();
+        public Subject<IScanResult> Results { get; } = new();
         public int Scans { get; private set; }
         public override string DeviceName => "BLE";
         public override AdapterStatus Status { get; protected set; } = AdapterStatus.PoweredOn;
         public override AdapterFeatures Features => AdapterFeatures.None;
         public override bool IsScanning { get; protected set; }
-        public override IObservable<IScanResult> Scan(ScanConfig config = null) => Observable.Create<IScanResult>(_ => { Scans++; return () => Scans--; });
+        public override IObservable<IScanResult> Scan(ScanConfig config = null) => Observable.Create<IScanResult>(o => { Scans++; var results = Results.Subscribe(o); return () => { Scans--; results.Dispose(); }; });
         public override void StopScan() { }
         public override IObservable<AdapterStatus> WhenStatusChanged() => Power;
         public override IObservable<Plugin.BluetoothLE.Server.IGattServer> CreateGattServer() => throw new NotSupportedException();
@@ -180,5 +181,35 @@ public class BluetoothProtocolTests
         await receiver.StopReceiving(CancellationToken.None);
         adapter.Power.OnNext(AdapterStatus.PoweredOn);
         Assert.Equal(0, adapter.Scans);
+    }
+
+    private sealed record Advertisement(byte[] ManufacturerData) : IAdvertisementData
+    {
+        public string LocalName => null;
+        public bool IsConnectable => false;
+        public IReadOnlyList<byte[]> ServiceData => [];
+        public Guid[] ServiceUuids => [];
+        public int TxPower => 0;
+    }
+
+    [Fact]
+    public async Task A_Bluetooth_receiver_passes_a_payload_that_comes_again_after_another_and_drops_a_repeat()
+    {
+        NotifyPropertyChanged.IsGuiThreadFunc = () => false;
+        var adapter = new SwitchedAdapter();
+        var receiver = new BluetoothReceiver(new BluetoothPort(adapter));
+        var received = new System.Collections.Concurrent.ConcurrentQueue<byte>();
+        receiver.BytesReceived += (_, e) => received.Enqueue(e.Bytes[^1]);
+        await receiver.StartReceiving(CancellationToken.None);
+        adapter.Power.OnNext(AdapterStatus.PoweredOn);
+
+        // RadEye payloads (manufacturer data 01 02 ...) from one device: A, B, B again, A again, then C.
+        foreach (var payload in new byte[] { 0xA, 0xB, 0xB, 0xA, 0xC })
+            adapter.Results.OnNext(new ScanResult(null, -60, new Advertisement([0x01, 0x02, 0x00, 0x00, payload])));
+        for (var waited = 0; !received.Contains((byte)0xC) && waited < 5000; waited += 50)
+            await Task.Delay(50);
+
+        Assert.Equal(new byte[] { 0xA, 0xB, 0xA, 0xC }, received);
+        await receiver.StopReceiving(CancellationToken.None);
     }
 }
