@@ -27,9 +27,18 @@ namespace BraviTra.Core.SignalR
             AttachPropertyChanging<ZoneObservable>(m => m.Zone, OnZoneChanging);
         }
 
+        /// <summary>
+        /// Releases the zone loaded in Create and stops following the current zone, so a later
+        /// Create loads it again through its own client.
+        /// </summary>
         public void Dispose()
         {
+            this.UnloadProperty(m => m.Zone, m => m.ZoneId);
             DetachPropertyChanging<ZoneObservable>(m => m.Zone, OnZoneChanging);
+            if (zone != null)
+            {
+                zone.PropertyChanged -= Zone_PropertyChanged;
+            }
         }
 
         public Zone Zone

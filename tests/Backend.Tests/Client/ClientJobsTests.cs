@@ -344,6 +344,37 @@ public class ClientJobsTests(ClientOnBackEnd client) : IClassFixture<ClientOnBac
     }
 
     [Fact]
+    public async Task A_zone_observable_made_again_on_a_new_connection_follows_changes_to_the_zone()
+    {
+        var server = (await client.Onboarded).ViewModel.Client;
+        // The main page's connection sets up its own observables just after it reports Connected; they read the zone first.
+        await Task.Delay(TimeSpan.FromSeconds(2));
+        BraviTra.Core.SignalR.CollectionChangedClient Connection() => new(server.ServerUri, server.AuthState, server.HttpClient, server.AllowCertificateWithThumbprint);
+        var allZones = AppState.Instance.Zone;
+        using var db = client.Db();
+        var gate = db.Zones.Single(m => m.Name == "Gate 1");
+        AppState.Instance.Zone = new BraviTra.Core.Models.ZoneItem { ID = gate.ID };
+        try
+        {
+            // As the main page does on each connection: its observable is disposed, then its client.
+            using (var first = Connection())
+            using (var zone = (BraviTra.Core.SignalR.ZoneObservable)await BraviTra.Core.SignalR.ZoneObservable.Create(first))
+                await ClientOnBackEnd.Until(() => zone.Zone != null);
+            using var again = Connection();
+            using var zoneAgain = (BraviTra.Core.SignalR.ZoneObservable)await BraviTra.Core.SignalR.ZoneObservable.Create(again);
+            await ClientOnBackEnd.Until(() => zoneAgain.Zone != null);
+
+            gate.ControlledAreaAccessCode = 7;
+            db.SaveChanges();
+            await ClientOnBackEnd.Until(() => zoneAgain.Zone.ControlledAreaAccessCode == 7, seconds: 10);
+        }
+        finally
+        {
+            AppState.Instance.Zone = allZones;
+        }
+    }
+
+    [Fact]
     public async Task A_finished_RSSI_calibration_tells_its_view_the_new_average()
     {
         await client.Onboarded;
