@@ -16,8 +16,13 @@ public class DomainObservable : NotifyPropertyChanged, IDisposable {
         AttachPropertyChanging<DomainObservable>(m => m.Domain, OnDomainChanging);
     }
 
+    // Releases the domain loaded in Create and stops following it, so a later Create loads it
+    // again through its own client.
     public void Dispose() {
+        this.UnloadProperty(m => m.Domain, m => m.DomainId);
         DetachPropertyChanging<DomainObservable>(m => m.Domain, OnDomainChanging);
+        if (this.domain != null)
+            this.domain.PropertyChanged -= Domain_PropertyChanged;
     }
 
     public Domain? Domain {
