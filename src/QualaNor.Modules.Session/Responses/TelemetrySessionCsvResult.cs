@@ -65,8 +65,8 @@ public class TelemetrySessionCsvResult : DoseCsvResult<TelemetrySession>
             if (calculateTotalRecords)
             {
                 // Counts run concurrently, one per sensor per session, and the total is their sum.
-                // DateEnded.Value throws if a session has no end date.
-                var queries = query.Select(async m => await tableStorage.Count(m.sensor, m.DateStarted.UtcDateTime, m.DateEnded.Value.UtcDateTime))
+                // A session with no end date is still in progress, so it counts up to now.
+                var queries = query.Select(async m => await tableStorage.Count(m.sensor, m.DateStarted.UtcDateTime, m.DateEnded?.UtcDateTime ?? DateTime.UtcNow))
                                    .ToArray();
 
                 var recordCounts = await Task.WhenAll(queries);
@@ -129,8 +129,8 @@ public class TelemetrySessionCsvResult : DoseCsvResult<TelemetrySession>
                 foreach (var sensor in session.Assets.Select(m => m.Asset)
                                                      .OfType<Sensor>())
                 {
-                    // get subset of data
-                    var measurements = await tableStorage.GetMeasurements(sensor, timezone, session.DateStarted.UtcDateTime, session.DateEnded.Value.UtcDateTime);
+                    // get subset of data; a session still in progress runs up to now
+                    var measurements = await tableStorage.GetMeasurements(sensor, timezone, session.DateStarted.UtcDateTime, session.DateEnded?.UtcDateTime ?? DateTime.UtcNow);
 
                     foreach (var measurement in measurements.OfType<Measurement>())
                     {

@@ -1,9 +1,15 @@
+using Backend.Tests.Web;
 using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
 using QualaNor.Core.Authentication;
 using QualaNor.Core.Database;
 using QualaNor.Core.DbModels;
 using QualaNor.Modules.Session.Controllers;
+using QualaNor.Providers;
+using QualaNor.SensorTypes;
+using QualaNor.SensorTypes.Epd;
+using QualaNor.TableStorage;
 using Xunit;
 
 namespace Backend.Tests.Modules;
@@ -43,5 +49,32 @@ public class SessionModuleTests
         Assert.Equal(started.AddHours(1), stored.DateStarted);
         Assert.Equal(new[] { kept, added }.OrderBy(m => m), stored.Assets.Select(m => m.AssetId).OrderBy(m => m));
         Assert.Equal(2, db.AssetTelemetrySessionRelationships.Count());
+    }
+}
+
+[Collection(nameof(StartTests))]
+public class SessionCsvDownloadTests
+{
+    [Fact]
+    public async Task A_session_still_in_progress_is_exported_with_its_measurements_up_to_now()
+    {
+        using var host = new LicensedBackEndHost();
+        var client = await host.AdminClient();
+        await host.AddModules(client, "QualaNor.Modules.Session");
+        var started = DateTimeOffset.UtcNow.AddHours(-2);
+        using (var db = host.Db())
+        {
+            var epd = db.AssetTypes.OfType<SensorType>().Single(m => m.Name == "EPD");
+            var sensor = new Sensor { SerialNo = "EPD-1", AssetTypeId = epd.ID };
+            db.TelemetrySessions.Add(new TelemetrySession { DateStarted = started, Assets = [new AssetTelemetrySessionRelationship { Asset = sensor }] });
+            db.SaveChanges();
+            await host.Services.GetRequiredService<ITableStorage>().Insert(epd.ToHandlerInfo().CreatePacket(sensor.ID, new EpdMeasurement { Timestamp = started.UtcDateTime.AddHours(1), Hp10DoseRate = 1.5 }));
+        }
+
+        var csv = await (await client.GetAsync("/TelemetrySessions/DownloadTelemetrySessionsCsv")).Content.ReadAsStringAsync();
+
+        var rows = csv.Split("\r\n");
+        Assert.Equal(2, rows.Length);
+        Assert.Contains("\"1.5\"", rows[1]);
     }
 }
