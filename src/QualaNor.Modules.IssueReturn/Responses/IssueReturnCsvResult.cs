@@ -74,7 +74,7 @@ namespace QualaNor.Modules.IssueReturn.Responses
             try
             {
                 // Write out the headers.
-                await streamWriter.WriteLineAsync(string.Join(",", columns.Select(m => m.Header).Select(m => string.Format("\"{0}\"", m)))).ConfigureAwait(false);
+                await streamWriter.WriteLineAsync(string.Join(",", columns.Select(m => m.Header).Select(m => string.Format("\"{0}\"", m.Replace("\"", "\"\""))))).ConfigureAwait(false);
                 foreach (var record in records)
                 {
                     var sensor = record.Asset as Sensor;
@@ -91,7 +91,7 @@ namespace QualaNor.Modules.IssueReturn.Responses
                         List<string> rowData = sensorTypes.SelectMany(kvp => kvp.Value.Select(column =>
                             sensor.SensorType == kvp.Key ? column.GetDisplayValue(measurement, culture) : string.Empty))
                             .ToList();
-                        var csvRowStr = string.Join(",", rowData.Select(m => string.Format("\"{0}\"", m)));
+                        var csvRowStr = string.Join(",", rowData.Select(m => string.Format("\"{0}\"", m.Replace("\"", "\"\""))));
 
                         if (!string.IsNullOrWhiteSpace(csvRowStr))
                             await streamWriter.WriteLineAsync(csvRowStr).ConfigureAwait(false);

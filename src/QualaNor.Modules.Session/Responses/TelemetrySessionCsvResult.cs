@@ -109,7 +109,7 @@ public class TelemetrySessionCsvResult : DoseCsvResult<TelemetrySession>
             await using var streamWriter = new StreamWriter(context.HttpContext.Response.Body, Encoding.UTF8);
 
             // Writes the CSV header
-            await streamWriter.WriteAsync(string.Join(',', headers.Select(h => $"\"{h}\"")));
+            await streamWriter.WriteAsync(string.Join(',', headers.Select(h => $"\"{h.Replace("\"", "\"\"")}\"")));
 
             var culture = CultureInfo.GetCultureInfo(displaySettings.CultureName);
 
@@ -143,7 +143,7 @@ public class TelemetrySessionCsvResult : DoseCsvResult<TelemetrySession>
                         data.AddRange(columns.SelectMany(kvp => kvp.Value.Select(column => kvp.Key == sensor.SensorType ? column.GetDisplayValue(measurement, culture) : string.Empty)));
 
                         // send data
-                        await streamWriter.WriteAsync("\r\n" + string.Join(',', data.Select(m => $"\"{m}\"")));
+                        await streamWriter.WriteAsync("\r\n" + string.Join(',', data.Select(m => $"\"{m.Replace("\"", "\"\"")}\"")));
                     }
                 }
             }

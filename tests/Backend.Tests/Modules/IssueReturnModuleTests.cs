@@ -1,3 +1,4 @@
+using Backend.Tests.Web;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using QualaNor.Core.Database.Validation;
@@ -8,7 +9,11 @@ using QualaNor.Modules.IssueReturn.Helpers;
 using QualaNor.Modules.IssueReturn.Validation.EntityValidators;
 using QualaNor.Modules.IssueReturn.Validation.IssueChecks;
 using QualaNor.Modules.IssueReturn.Validation.IssueChecks.Interfaces;
+using QualaNor.Providers;
+using QualaNor.SensorTypes;
+using QualaNor.SensorTypes.Epd;
 using QualaNor.SensorTypes.Tld;
+using QualaNor.TableStorage;
 using Sylenix.Observable.Validation;
 using Xunit;
 
@@ -81,5 +86,30 @@ public class IssueReturnModuleTests
         var result = new UserStartEndDatesCheck().CheckCanIssue(null, new IssueCheckParameters { User = user });
 
         Assert.Equal(expected, result.Result);
+    }
+}
+
+[Collection(nameof(StartTests))]
+public class IssueReturnCsvDownloadTests
+{
+    [Fact]
+    public async Task A_quote_in_a_dose_csv_value_is_doubled_so_the_row_keeps_its_columns()
+    {
+        using var host = new LicensedBackEndHost();
+        var client = await host.AdminClient();
+        await host.AddModules(client, "QualaNor.Modules.IssueReturn");
+        var issued = DateTimeOffset.UtcNow.AddHours(-8);
+        using (var db = host.Db())
+        {
+            var epd = db.AssetTypes.OfType<SensorType>().Single(m => m.Name == "EPD");
+            var sensor = new Sensor { SerialNo = "EPD-1", AssetTypeId = epd.ID };
+            db.IssueReturnRecords.Add(new IssueReturnRecord { Type = IssueReturnRecordType.Manual, Asset = sensor, DateIssued = issued, DateReturned = issued.AddHours(8), Reason = "End of shift" });
+            db.SaveChanges();
+            await host.Services.GetRequiredService<ITableStorage>().Insert(epd.ToHandlerInfo().CreatePacket(sensor.ID, new EpdMeasurement { Timestamp = issued.UtcDateTime.AddHours(1), WearerName = "Ann \"Red\" Lee" }));
+        }
+
+        var csv = await (await client.GetAsync("/IssueReturnRecords/DownloadDoseCsv")).Content.ReadAsStringAsync();
+
+        Assert.Contains("\"Ann \"\"Red\"\" Lee\"", csv);
     }
 }
