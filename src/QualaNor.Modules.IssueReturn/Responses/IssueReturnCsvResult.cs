@@ -98,9 +98,12 @@ namespace QualaNor.Modules.IssueReturn.Responses
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                log.Error(m => m("An error occurred when writing the issue/return CSV result."));
+                log.Error(m => m("An error occurred when writing the issue/return CSV result."), ex);
+                // Rethrown so the response fails: rows already sent cannot be recalled, but the
+                // server then ends the download as broken instead of as a complete file.
+                throw;
             }
         }
     }

@@ -150,9 +150,10 @@ public class TelemetrySessionCsvResult : DoseCsvResult<TelemetrySession>
         }
         catch (Exception ex)
         {
-            // Errors are logged, not rethrown; the response body may already be partly written, so
-            // the client can receive a truncated file.
+            // Errors are logged and rethrown; the response body may already be partly written, so
+            // the server then ends the download as broken instead of as a complete file.
             log.LogError(ex, $"An error occurred when writing the session dose CSV result.");
+            throw;
         }
     }
 

@@ -1,6 +1,9 @@
 using Backend.Tests.Web;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.TestHost;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.DependencyInjection.Extensions;
 using QualaNor.Core.Database.Validation;
 using QualaNor.Core.DbModels;
 using QualaNor.Core.DbModels.EventTriggers.ReturnChecks;
@@ -14,6 +17,7 @@ using QualaNor.SensorTypes;
 using QualaNor.SensorTypes.Epd;
 using QualaNor.SensorTypes.Tld;
 using QualaNor.TableStorage;
+using QualaNor.TableStorage.NoOp;
 using Sylenix.Observable.Validation;
 using Xunit;
 
@@ -92,10 +96,25 @@ public class IssueReturnModuleTests
 [Collection(nameof(StartTests))]
 public class IssueReturnCsvDownloadTests
 {
-    [Fact]
-    public async Task A_quote_in_a_dose_csv_value_is_doubled_so_the_row_keeps_its_columns()
+    /// <summary>The back end whose measurement reads fail, as when the storage cannot be read.</summary>
+    private sealed class FailingReadsHost : LicensedBackEndHost
     {
-        using var host = new LicensedBackEndHost();
+        private sealed class FailingReads : NoOpStorage
+        {
+            public override Task<IEnumerable<IStorageEntity>> Select(HandlerInfo handlerInfo, Guid sensorId, DateTime from, DateTime? to, bool includeStartKey = true, bool includeStopKey = true, int? take = null)
+                => throw new IOException("The storage could not be read.");
+        }
+
+        protected override void ConfigureWebHost(IWebHostBuilder builder)
+        {
+            base.ConfigureWebHost(builder);
+            builder.ConfigureTestServices(services => services.Replace(ServiceDescriptor.Singleton<ITableStorage, FailingReads>()));
+        }
+    }
+
+    /// <summary>Downloads the dose CSV of one returned EPD that measured once, worn by the given wearer.</summary>
+    private static async Task<string> DownloadDoseCsv(LicensedBackEndHost host, string wearerName)
+    {
         var client = await host.AdminClient();
         await host.AddModules(client, "QualaNor.Modules.IssueReturn");
         var issued = DateTimeOffset.UtcNow.AddHours(-8);
@@ -105,11 +124,24 @@ public class IssueReturnCsvDownloadTests
             var sensor = new Sensor { SerialNo = "EPD-1", AssetTypeId = epd.ID };
             db.IssueReturnRecords.Add(new IssueReturnRecord { Type = IssueReturnRecordType.Manual, Asset = sensor, DateIssued = issued, DateReturned = issued.AddHours(8), Reason = "End of shift" });
             db.SaveChanges();
-            await host.Services.GetRequiredService<ITableStorage>().Insert(epd.ToHandlerInfo().CreatePacket(sensor.ID, new EpdMeasurement { Timestamp = issued.UtcDateTime.AddHours(1), WearerName = "Ann \"Red\" Lee" }));
+            await host.Services.GetRequiredService<ITableStorage>().Insert(epd.ToHandlerInfo().CreatePacket(sensor.ID, new EpdMeasurement { Timestamp = issued.UtcDateTime.AddHours(1), WearerName = wearerName }));
         }
+        return await (await client.GetAsync("/IssueReturnRecords/DownloadDoseCsv")).Content.ReadAsStringAsync();
+    }
 
-        var csv = await (await client.GetAsync("/IssueReturnRecords/DownloadDoseCsv")).Content.ReadAsStringAsync();
+    [Fact]
+    public async Task A_quote_in_a_dose_csv_value_is_doubled_so_the_row_keeps_its_columns()
+    {
+        using var host = new LicensedBackEndHost();
 
-        Assert.Contains("\"Ann \"\"Red\"\" Lee\"", csv);
+        Assert.Contains("\"Ann \"\"Red\"\" Lee\"", await DownloadDoseCsv(host, "Ann \"Red\" Lee"));
+    }
+
+    [Fact]
+    public async Task A_dose_csv_whose_measurements_cannot_be_read_fails_instead_of_arriving_as_a_complete_file()
+    {
+        using var host = new FailingReadsHost();
+
+        await Assert.ThrowsAsync<HttpRequestException>(() => DownloadDoseCsv(host, "Ann"));
     }
 }
