@@ -52,6 +52,10 @@ namespace Sylenix.Mvc.Responses
             StreamWriter writer = new StreamWriter(stream, Encoding.UTF8);
             if (Data.Count > 0)
             {
+                // The data carries no field lengths, so a fixed-width column is as wide as its
+                // widest value, header included.
+                var widths = FixedWidth ? Data.ToDictionary(m => m.Key, m => m.Value.Select(v => v?.Length ?? 0).Append(m.Key.Length).Max()) : null;
+
                 //first write the headers
                 if (!HideHeaderRow)
                 {
@@ -59,7 +63,7 @@ namespace Sylenix.Mvc.Responses
                     {
                         if (!FixedWidth && item != Data.Keys.First())
                             writer.Write(",");
-                        WriteValue(writer, item);
+                        WriteValue(writer, item, widths?[item]);
                     }
                     writer.WriteLine();
                 }
@@ -76,7 +80,7 @@ namespace Sylenix.Mvc.Responses
                         if (!FixedWidth && column != Data.Keys.First())
                             writer.Write(",");
                         var stringValue = Data[column].ElementAt(i);
-                        WriteValue(writer, stringValue);
+                        WriteValue(writer, stringValue, widths?[column]);
                     }
 
                     writer.WriteLine();
