@@ -65,8 +65,8 @@ public class TelemetrySessionCsvResult : DoseCsvResult<TelemetrySession>
             if (calculateTotalRecords)
             {
                 // Counts run concurrently, one per sensor per session, and the total is their sum.
-                // DateEnded.Value throws if a session has no end date.
-                var queries = query.Select(async m => await tableStorage.Count(m.sensor, m.DateStarted.UtcDateTime, m.DateEnded.Value.UtcDateTime))
+                // A session with no end date is still in progress, so it counts up to now.
+                var queries = query.Select(async m => await tableStorage.Count(m.sensor, m.DateStarted.UtcDateTime, m.DateEnded?.UtcDateTime ?? DateTime.UtcNow))
                                    .ToArray();
 
                 var recordCounts = await Task.WhenAll(queries);
@@ -109,7 +109,7 @@ public class TelemetrySessionCsvResult : DoseCsvResult<TelemetrySession>
             await using var streamWriter = new StreamWriter(context.HttpContext.Response.Body, Encoding.UTF8);
 
             // Writes the CSV header
-            await streamWriter.WriteAsync(string.Join(',', headers.Select(h => $"\"{h}\"")));
+            await streamWriter.WriteAsync(string.Join(',', headers.Select(h => $"\"{h.Replace("\"", "\"\"")}\"")));
 
             var culture = CultureInfo.GetCultureInfo(displaySettings.CultureName);
 
@@ -129,8 +129,8 @@ public class TelemetrySessionCsvResult : DoseCsvResult<TelemetrySession>
                 foreach (var sensor in session.Assets.Select(m => m.Asset)
                                                      .OfType<Sensor>())
                 {
-                    // get subset of data
-                    var measurements = await tableStorage.GetMeasurements(sensor, timezone, session.DateStarted.UtcDateTime, session.DateEnded.Value.UtcDateTime);
+                    // get subset of data; a session still in progress runs up to now
+                    var measurements = await tableStorage.GetMeasurements(sensor, timezone, session.DateStarted.UtcDateTime, session.DateEnded?.UtcDateTime ?? DateTime.UtcNow);
 
                     foreach (var measurement in measurements.OfType<Measurement>())
                     {
@@ -143,16 +143,17 @@ public class TelemetrySessionCsvResult : DoseCsvResult<TelemetrySession>
                         data.AddRange(columns.SelectMany(kvp => kvp.Value.Select(column => kvp.Key == sensor.SensorType ? column.GetDisplayValue(measurement, culture) : string.Empty)));
 
                         // send data
-                        await streamWriter.WriteAsync("\r\n" + string.Join(',', data.Select(m => $"\"{m}\"")));
+                        await streamWriter.WriteAsync("\r\n" + string.Join(',', data.Select(m => $"\"{m.Replace("\"", "\"\"")}\"")));
                     }
                 }
             }
         }
         catch (Exception ex)
         {
-            // Errors are logged, not rethrown; the response body may already be partly written, so
-            // the client can receive a truncated file.
+            // Errors are logged and rethrown; the response body may already be partly written, so
+            // the server then ends the download as broken instead of as a complete file.
             log.LogError(ex, $"An error occurred when writing the session dose CSV result.");
+            throw;
         }
     }
 
