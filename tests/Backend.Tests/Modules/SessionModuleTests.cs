@@ -71,10 +71,13 @@ public class SessionCsvDownloadTests
             await host.Services.GetRequiredService<ITableStorage>().Insert(epd.ToHandlerInfo().CreatePacket(sensor.ID, new EpdMeasurement { Timestamp = started.UtcDateTime.AddHours(1), Hp10DoseRate = 1.5 }));
         }
 
+        client.DefaultRequestHeaders.Add("TimeZone", "Asia/Tokyo");
         var csv = await (await client.GetAsync("/TelemetrySessions/DownloadTelemetrySessionsCsv")).Content.ReadAsStringAsync();
 
         var rows = csv.Split("\r\n");
         Assert.Equal(2, rows.Length);
         Assert.Contains("\"1.5\"", rows[1]);
+        // The measurement's time is shown once converted into the client's time zone.
+        Assert.Contains(started.UtcDateTime.AddHours(1 + 9).ToString("HH:mm"), rows[1]);
     }
 }

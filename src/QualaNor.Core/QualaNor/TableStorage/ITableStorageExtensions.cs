@@ -30,15 +30,13 @@ public static partial class ITableStorageExtensions
   }
 
   /// <summary>
-  /// Reads a sensor's measurements between two UTC times; with a time zone, their timestamps are
-  /// converted into it, else they stay in UTC.
+  /// Reads a sensor's measurements between two UTC times. Their timestamps stay in UTC whatever
+  /// the time zone: the CSV columns that write them convert each one into the client's time zone,
+  /// so a timestamp converted here as well would be shifted twice.
   /// </summary>
   public static async Task<IEnumerable<IStorageEntity>> GetMeasurements(this ITableStorage tableStorage, Sensor sensor, TimeZoneInfo timeZone, DateTime from, DateTime to)
   {
     var output = (await tableStorage.Select(sensor, from, to).ConfigureAwait(false)).ToList();
-    if (timeZone != null)
-      foreach (var measurement in output.OfType<Measurement>())
-        measurement.Timestamp = TimeZoneInfo.ConvertTimeFromUtc(DateTime.SpecifyKind(measurement.Timestamp, DateTimeKind.Utc), timeZone);
     return output;
   }
 
