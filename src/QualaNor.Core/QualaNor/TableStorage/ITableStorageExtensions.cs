@@ -34,11 +34,8 @@ public static partial class ITableStorageExtensions
   /// the time zone: the CSV columns that write them convert each one into the client's time zone,
   /// so a timestamp converted here as well would be shifted twice.
   /// </summary>
-  public static async Task<IEnumerable<IStorageEntity>> GetMeasurements(this ITableStorage tableStorage, Sensor sensor, TimeZoneInfo timeZone, DateTime from, DateTime to)
-  {
-    var output = (await tableStorage.Select(sensor, from, to).ConfigureAwait(false)).ToList();
-    return output;
-  }
+  public static Task<IEnumerable<IStorageEntity>> GetMeasurements(this ITableStorage tableStorage, Sensor sensor, TimeZoneInfo timeZone, DateTime from, DateTime to)
+    => tableStorage.Select(sensor, from, to);
 
   public static async Task<int> Count(this ITableStorage tableStorage, Sensor sensor, DateTime from, DateTime? to, bool includeStartKey = true, bool includeStopKey = true)
   {
