@@ -154,10 +154,17 @@ namespace BraviTra.Devices
             return Task.FromResult(new EpdIssueReturnResponse());
         }
 
+        /// <summary>The EPD does not answer the return that clears it, as one taken out too soon; a test sets it.</summary>
+        public bool FailsToClear { get; set; }
+
         public Task<EpdIssueReturnResponse> Return(CancellationToken token)
         {
             lock (syncRoot)
             {
+                if (FailsToClear)
+                {
+                    throw new TimeoutException("The EPD did not answer the return.");
+                }
                 IsIssued = false;
             }
             return Task.FromResult(new EpdIssueReturnResponse());

@@ -205,6 +205,35 @@ public class ClientJobsTests(ClientOnBackEnd client) : IClassFixture<ClientOnBac
     }
 
     [Fact]
+    public async Task A_return_whose_EPD_could_not_be_cleared_keeps_its_warning_on_screen_until_tapped()
+    {
+        var master = await client.Onboarded;
+        UseTheDefaultIssueReturnSettings();
+        master.NavigateTo(typeof(ElectronicIssueReturnPage));
+        var page = (ElectronicIssueReturnPage)master.Detail;
+        IssueReturnWizardFrame Frame() => page.Wizard.WizardFrame;
+
+        var epd = new EpdStandIn(234567);
+        ClientHost.Reader.Insert(epd);
+        ClientOnBackEnd.Type(await Shown<EnterUserPage>(Frame), "UserNumberTextBox", "U100");
+        ClientOnBackEnd.Type(await Shown<EnterActivityPage>(Frame), "ActivityCodeTextBox", "T1");
+        ClientOnBackEnd.Tap(await Shown<IssueConfirmationPage>(Frame), "NextButton_Tapped");
+        await Shown<IssueSuccessPage>(Frame);
+        ClientHost.Reader.Remove();
+        await Task.Delay(TimeSpan.FromSeconds(10.5));
+        epd.FailsToClear = true;
+        ClientHost.Reader.Insert(epd);
+        var success = await Shown<ReturnSuccessPage>(Frame);
+
+        Assert.NotEmpty(success.SafeReturnViewModel.Warnings);
+        ClientHost.Reader.Remove();
+        await Task.Delay(HoldablePage.DISPLAY_TIME + TimeSpan.FromSeconds(1));
+        Assert.Same(success, Frame()?.CurrentPage);
+        ClientOnBackEnd.Tap(success);
+        await ClientOnBackEnd.Until(() => Frame() == null);
+    }
+
+    [Fact]
     public async Task A_manual_issue_asks_for_the_wearer_the_zone_and_the_asset()
     {
         var master = await client.Onboarded;

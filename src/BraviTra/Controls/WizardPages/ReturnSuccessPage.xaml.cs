@@ -31,9 +31,14 @@ namespace BraviTra.Controls.WizardPages
                 SafeReturnViewModel = ViewModel.ReturnViewModel;
                 SafeInfo = ViewModel.Info;
 
-                // A null warnings list counts the same as an empty one, so no tap will release the
-                // hold.
+                // A null warnings list counts the same as an empty one. A return with warnings holds
+                // the page until a tap releases it, so the warnings are not lost when the EPD is
+                // taken out.
                 this.isReturnedWithWarnings = SafeReturnViewModel.Warnings?.Any() == true;
+                if (this.isReturnedWithWarnings)
+                {
+                    IsOnHold = true;
+                }
             }
         }
 
