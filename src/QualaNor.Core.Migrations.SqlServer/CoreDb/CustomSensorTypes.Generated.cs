@@ -15,14 +15,6 @@ namespace QualaNor.Core.Migrations.SqlServer.CoreDb
         /// <inheritdoc />
         protected override void Up(MigrationBuilder migrationBuilder)
         {
-            migrationBuilder.DropForeignKey(
-                name: "FK_Events_Sensors_SensorId",
-                table: "Events");
-
-            migrationBuilder.DropIndex(
-                name: "IX_Sensors_SensorTypeId_SerialNo_DateDisabled",
-                table: "Assets");
-
             migrationBuilder.AlterColumn<string>(
                 name: "SensorSettingsType",
                 table: "SensorSettings",
@@ -110,14 +102,6 @@ namespace QualaNor.Core.Migrations.SqlServer.CoreDb
                 table: "CustomProviderDefinitions",
                 column: "SensorTypeId",
                 principalTable: "AssetTypes",
-                principalColumn: "ID",
-                onDelete: ReferentialAction.Restrict);
-
-            migrationBuilder.AddForeignKey(
-                name: "FK_Events_Assets_SensorId1",
-                table: "Events",
-                column: "SensorId",
-                principalTable: "Assets",
                 principalColumn: "ID",
                 onDelete: ReferentialAction.Restrict);
 
