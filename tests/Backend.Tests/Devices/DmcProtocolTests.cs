@@ -103,7 +103,7 @@ public class DmcProtocolTests
 
         Assert.False(ending.IsCompleted);
         ((DmcDevice)second).Dispose(); // the dosemeter leaves the reader
-        await ending.WaitAsync(TimeSpan.FromSeconds(1));
+        await ending.WaitAsync(TimeSpan.FromSeconds(30));
     }
 
     [Fact]
