@@ -206,8 +206,7 @@ public class BluetoothProtocolTests
         // RadEye payloads (manufacturer data 01 02 ...) from one device: A, B, B again, A again, then C.
         foreach (var payload in new byte[] { 0xA, 0xB, 0xB, 0xA, 0xC })
             adapter.Results.OnNext(new ScanResult(null, -60, new Advertisement([0x01, 0x02, 0x00, 0x00, payload])));
-        for (var waited = 0; !received.Contains((byte)0xC) && waited < 5000; waited += 50)
-            await Task.Delay(50);
+        await Backend.Tests.Client.ClientOnBackEnd.Until(() => received.Contains((byte)0xC), seconds: 5);
 
         Assert.Equal(new byte[] { 0xA, 0xB, 0xA, 0xC }, received);
         await receiver.StopReceiving(CancellationToken.None);

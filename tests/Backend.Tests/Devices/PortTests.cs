@@ -55,7 +55,7 @@ public class PortTests
         using (var monitor = new SerialEndpointMonitor(scopes, endpoint))
         {
             monitor.StartAsync();
-            await Task.Delay(500);
+            await Backend.Tests.Client.ClientOnBackEnd.Until(() => endpoint.State == EndpointState.Faulted, seconds: 5);
 
             Assert.Equal(EndpointState.Faulted, endpoint.State);
             Assert.Equal(1, scopes.Created);

@@ -122,7 +122,7 @@ public class SimulationSetRunTests
         simulation.Start();
         await Task.Delay(1500);
         var ticks = scopes.Created;
-        await Task.Delay(300);
+        await Backend.Tests.Client.ClientOnBackEnd.Until(() => scopes.Created > ticks, seconds: 10);
         simulation.Cancel();
 
         Assert.True(scopes.Created > ticks, $"{ticks} ticks past the end unmoved, {scopes.Created} after");
