@@ -92,7 +92,8 @@ public sealed class ClientOnBackEnd : IDisposable
         setup.ViewModel.Password = LicensedBackEndHost.AdminPassword;
         Tap(Named<View>(setup, "NextButton"));
         var zones = await Shown<BraviTra.Pages.SelectZonePage>(app);
-        await Until(() => zones.ViewModel.SelectedZone != null && !zones.ViewModel.IsLoading);
+        // The button is enabled once its bindings have taken the loaded zones in; a tap before that is swallowed.
+        await Until(() => zones.ViewModel.SelectedZone != null && !zones.ViewModel.IsLoading && Named<View>(zones, "NextButton").IsEnabled);
         Tap(Named<View>(zones, "NextButton"));
 
         var master = await Shown<MasterPage>(app);

@@ -25,8 +25,10 @@ namespace Backend.Tests.Devices;
 
 /// <summary>
 /// Bluetooth adapters: the BleuIO dongle's text lines and the nRF52 adapter's binary frames, down to the
-/// RadFlash advertisement parser.
+/// RadFlash advertisement parser. Its receiver tests set the client's process-wide NotifyPropertyChanged.IsGuiThreadFunc,
+/// so they run in the client's collection.
 /// </summary>
+[Collection("Client")]
 public class BluetoothProtocolTests
 {
     [Fact]
